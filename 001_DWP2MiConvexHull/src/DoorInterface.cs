@@ -1,0 +1,7 @@
+/// <summary>
+/// One call for both directions: the bool picks the target state.
+/// </summary>
+public interface DoorInterface
+{
+    void Open(bool open);
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no members or logic.
+/// </summary>
+public class FindMissingComponents : MonoBehaviour
+{
+}

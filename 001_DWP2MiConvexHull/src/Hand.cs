@@ -1,0 +1,9 @@
+/// <summary>
+/// None comes last, so default(Hand) is Left, not None.
+/// </summary>
+public enum Hand
+{
+    Left,
+    Right,
+    None
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Tag : MonoBehaviour
+{
+    private void Awake()
+    {
+        name = "Tag";
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class TarpTrigger : MonoBehaviour
+{   
+	void Start()
+	{
+        //Ignore Raycast
+        this.gameObject.layer = 2;
+	}
+
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class UIInputSubmitOnDeselect : MonoBehaviour {
+	void OnSelect (bool to)
+    {
+		if (!to)
+		{
+            gameObject.SendMessage("OnSubmit", GetComponent<UIInput>().text);
+		}
+	}
+}
