@@ -5,7 +5,7 @@ using System.Globalization;
 namespace UnityEngine
 {
     [Serializable]
-    public struct Bounds : IEquatable<Bounds>
+    public partial struct Bounds
     {
         Vector3 m_Center, m_Extents;
 
@@ -14,10 +14,10 @@ namespace UnityEngine
         public Vector3 center { get => m_Center; set => m_Center = value; }
         public Vector3 extents { get => m_Extents; set => m_Extents = value; }
         public Vector3 size { get => m_Extents * 2f; set => m_Extents = value * 0.5f; }
-        public Vector3 min { get => m_Center - m_Extents; set => SetMinMax(value, max); }
-        public Vector3 max { get => m_Center + m_Extents; set => SetMinMax(min, value); }
+        public Vector3 min => m_Center - m_Extents;
+        public Vector3 max => m_Center + m_Extents;
 
-        public void SetMinMax(Vector3 min, Vector3 max)
+        void SetMinMax(Vector3 min, Vector3 max)
         {
             m_Extents = (max - min) * 0.5f;
             m_Center = min + m_Extents;
@@ -44,7 +44,6 @@ namespace UnityEngine
 
         public Vector3 ClosestPoint(Vector3 p) => Vector3.Min(Vector3.Max(p, min), max);
 
-        public bool IntersectRay(Ray ray) => IntersectRay(ray, out _);
 
         // Slab test; distance is 0 when the origin is inside.
         public bool IntersectRay(Ray ray, out float distance)
@@ -69,17 +68,11 @@ namespace UnityEngine
             return true;
         }
 
-        public static bool operator ==(Bounds a, Bounds b) => a.m_Center == b.m_Center && a.m_Extents == b.m_Extents;
-        public static bool operator !=(Bounds a, Bounds b) => !(a == b);
-
-        public bool Equals(Bounds o) => m_Center.Equals(o.m_Center) && m_Extents.Equals(o.m_Extents);
-        public override bool Equals(object o) => o is Bounds b && Equals(b);
-        public override int GetHashCode() => HashCode.Combine(m_Center, m_Extents);
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "Center: {0}, Extents: {1}", m_Center, m_Extents);
     }
 
     [Serializable]
-    public struct Ray
+    public partial struct Ray
     {
         Vector3 m_Origin, m_Direction;
 
