@@ -1,5 +1,4 @@
 using UnityEngine;
-using HTC.UnityPlugin.Vive;
 
 /// <summary>
 /// Copies the target's world position and rotation each frame.

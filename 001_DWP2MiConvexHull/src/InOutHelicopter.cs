@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using SmartFoxClientAPI.Data;
 using HeliSimPack.MFD;
 using UnityEngine.UI;
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using FlightSimControls;
 
 /// <summary>
 /// Implements IVehicleOperate for an aircraft built on Silantro: reads stick and throttle input for

@@ -1,5 +1,4 @@
 using UnityEngine;
-using FlightSimControls;
 using DWP2.ShipController;
 
 /// <summary>

@@ -3,10 +3,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using VacuumShaders.FieldOfView;
 using UnityEngine.Rendering;
 using UnityEngine.SceneManagement;
-using VacuumShaders.FieldOfView.BuiltIn;
 using TMPro;
 
 public class PatientBase : MonoBehaviour, IPatient, IGlanceable

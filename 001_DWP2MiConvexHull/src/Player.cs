@@ -4,7 +4,6 @@ using UnityEngine;
 using System;
 using TMPro;
 using static DebugExtensions;
-using static CustomActions;
 using RootMotion.FinalIK;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using AvatarSystem;
 using TMPro;
 using Sfs2X.Requests;
 using Sfs2X.Entities;

@@ -11,7 +11,6 @@ using System;
 using DebugExtensions;
 using System.Collections.Generic;
 
-using Valve.Newtonsoft.Json.Linq;
 
 //===============================================================================
 public class StartMenu : MonoBehaviour

@@ -1,9 +1,6 @@
-using Demonstrations;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Medical;
-using GameplayIngredients;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System;
