@@ -1,0 +1,90 @@
+// Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour (Unity engine): component access, enabled state, coroutines, Invoke.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine.StandIn;
+
+namespace UnityEngine
+{
+    public partial class Component : Object
+    {
+        [NonSerialized] internal GameObject go;
+
+        internal override bool IsLive => !destroyed && go is not null;
+        public GameObject gameObject => go;
+        public Transform transform => go?.transform;
+        public new string name { get => go?.name; set { if (go is not null) go.name = value; } }
+        public string tag { get => go?.tag; set => go.tag = value; }
+        public bool CompareTag(string t) => go.CompareTag(t);
+
+        public T GetComponent<T>() => go.GetComponent<T>();
+        public Component GetComponent(Type type) => go.GetComponent(type);
+        public Component GetComponent(string type) => go.GetComponent(type);
+        public bool TryGetComponent<T>(out T component) => go.TryGetComponent(out component);
+        public T[] GetComponents<T>() => go.GetComponents<T>();
+        public Component[] GetComponents(Type type) => go.GetComponents(type);
+        public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>(false);
+        public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
+        public Component GetComponentInChildren(Type type, bool includeInactive = false) => go.GetComponentInChildren(type, includeInactive);
+        public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>(false);
+        public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
+        public T GetComponentInParent<T>() => go.GetComponentInParent<T>(false);
+        public T GetComponentInParent<T>(bool includeInactive) => go.GetComponentInParent<T>(includeInactive);
+        public Component GetComponentInParent(Type type, bool includeInactive = false) => go.GetComponentInParent(type, includeInactive);
+        public T[] GetComponentsInParent<T>() => go.GetComponentsInParent<T>(false);
+        public T[] GetComponentsInParent<T>(bool includeInactive) => go.GetComponentsInParent<T>(includeInactive);
+
+        public void SendMessage(string methodName) => go.SendMessage(methodName);
+        public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
+        public void SendMessage(string methodName, object value, SendMessageOptions options) => go.SendMessage(methodName, value, options);
+        public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, options);
+        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.BroadcastMessage(methodName, value, options);
+        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessageUpwards(methodName, value, options);
+    }
+
+    public partial class Behaviour : Component
+    {
+        bool isEnabled = true;
+
+        public bool enabled
+        {
+            get => isEnabled;
+            set
+            {
+                if (isEnabled == value) return;
+                isEnabled = value;
+                if (this is MonoBehaviour b && IsLive && go.activeInHierarchy)
+                {
+                    if (value) Host.Activate(b); else Host.Deactivate(b, false);
+                }
+            }
+        }
+        public bool isActiveAndEnabled => IsLive && isEnabled && go.activeInHierarchy;
+    }
+
+    public partial class MonoBehaviour : Behaviour
+    {
+        [NonSerialized] internal bool awoken, started, onEnabled;
+
+        public static void print(object message) => Debug.Log(message);
+
+        public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine, null);
+        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            var e = Host.CallMethod(this, methodName, value, value != null) as IEnumerator;
+            return e == null ? null : Host.StartCoroutine(this, e, methodName);
+        }
+        public void StopCoroutine(Coroutine routine) => Host.StopCoroutines(this, c => c == routine);
+        public void StopCoroutine(IEnumerator routine) => Host.StopCoroutines(this, c => c.root == routine);
+        public void StopCoroutine(string methodName) => Host.StopCoroutines(this, c => c.method == methodName);
+        public void StopAllCoroutines() => Host.StopCoroutines(this, c => true);
+
+        public void Invoke(string methodName, float time) => Host.AddInvoke(this, methodName, time, -1f);
+        public void InvokeRepeating(string methodName, float time, float repeatRate) => Host.AddInvoke(this, methodName, time, repeatRate);
+        public void CancelInvoke() => Host.CancelInvoke(this, null);
+        public void CancelInvoke(string methodName) => Host.CancelInvoke(this, methodName);
+        public bool IsInvoking() => Host.IsInvoking(this, null);
+        public bool IsInvoking(string methodName) => Host.IsInvoking(this, methodName);
+    }
+}

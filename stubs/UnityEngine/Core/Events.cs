@@ -1,0 +1,61 @@
+// Stand-in for UnityEngine.Events (Unity engine): UnityEvent and UnityAction with runtime listeners.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
+
+    [Serializable]
+    public abstract partial class UnityEventBase
+    {
+        [NonSerialized] internal List<Delegate> calls = new();
+
+        public void RemoveAllListeners() => calls.Clear();
+        internal void Add(Delegate d) => calls.Add(d);
+        internal void Remove(Delegate d) { int i = calls.LastIndexOf(d); if (i >= 0) calls.RemoveAt(i); }
+        internal void Raise(params object[] args)
+        {
+            foreach (var d in calls.ToArray())
+            {
+                try { d.DynamicInvoke(args); }
+                catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException); }
+            }
+        }
+    }
+
+    [Serializable]
+    public partial class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) => Add(call);
+        public void RemoveListener(UnityAction call) => Remove(call);
+        public void Invoke() => Raise();
+    }
+
+    [Serializable]
+    public partial class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call) => Add(call);
+        public void RemoveListener(UnityAction<T0> call) => Remove(call);
+        public void Invoke(T0 arg0) => Raise(arg0);
+    }
+
+    [Serializable]
+    public partial class UnityEvent<T0, T1> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1> call) => Add(call);
+        public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
+        public void Invoke(T0 arg0, T1 arg1) => Raise(arg0, arg1);
+    }
+
+    [Serializable]
+    public partial class UnityEvent<T0, T1, T2> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1, T2> call) => Add(call);
+        public void RemoveListener(UnityAction<T0, T1, T2> call) => Remove(call);
+        public void Invoke(T0 arg0, T1 arg1, T2 arg2) => Raise(arg0, arg1, arg2);
+    }
+}

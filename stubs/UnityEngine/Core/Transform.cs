@@ -1,0 +1,147 @@
+// Stand-in for UnityEngine.Transform and the Transform side of RectTransform (Unity engine): hierarchy and local/world pose.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine.StandIn;
+
+namespace UnityEngine
+{
+    public enum Space { World = 0, Self = 1 }
+
+    public partial class Transform : Component, IEnumerable
+    {
+        [NonSerialized] internal Transform parentT;
+        [NonSerialized] internal readonly List<Transform> children = new();
+        Vector3 lp, ls = Vector3.one;
+        Quaternion lr = Quaternion.identity;
+
+        public bool hasChanged { get; set; } = true;
+
+        public Transform parent { get => parentT; set => SetParent(value, true); }
+        public void SetParent(Transform p) => SetParent(p, true);
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            if (p == parentT) return;
+            for (var t = p; t is not null; t = t.parentT)
+                if (t == this) { Debug.LogError("Cannot make a transform a child of itself"); return; }
+            Vector3 wp = position, wsc = lossyScale; Quaternion wr = rotation;
+            bool was = go.activeInHierarchy;
+            var oldRoot = root;
+            parentT?.children.Remove(this);
+            parentT = p;
+            if (p is not null) p.children.Add(this);
+            else go.sceneHandle = oldRoot.go.sceneHandle;
+            if (worldPositionStays)
+            {
+                position = wp; rotation = wr;
+                var ps = p is null ? Vector3.one : p.lossyScale;
+                localScale = new Vector3(Div(wsc.x, ps.x), Div(wsc.y, ps.y), Div(wsc.z, ps.z));
+            }
+            hasChanged = true;
+            if (p is not null && p.go.isAsset && !go.isAsset) Host.MakeAsset(go);
+            if (was != go.activeInHierarchy) Host.ActiveChanged(go, !was);
+        }
+        static float Div(float a, float b) => b == 0f ? a : a / b;
+
+        public Transform root { get { var t = this; while (t.parentT is not null) t = t.parentT; return t; } }
+        public int childCount => children.Count;
+        public Transform GetChild(int index) => children[index];
+        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
+        public Transform Find(string n)
+        {
+            var t = this;
+            foreach (var part in n.Split('/'))
+            {
+                t = t.children.Find(c => c.name == part);
+                if (t is null) return null;
+            }
+            return t;
+        }
+        public int GetSiblingIndex() => parentT?.children.IndexOf(this) ?? 0;
+        public void SetSiblingIndex(int index)
+        {
+            if (parentT is null) return;
+            parentT.children.Remove(this);
+            parentT.children.Insert(Math.Clamp(index, 0, parentT.children.Count), this);
+        }
+        public void SetAsFirstSibling() => SetSiblingIndex(0);
+        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
+        public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null); }
+        public bool IsChildOf(Transform p) { for (var t = this; t is not null; t = t.parentT) if (t == p) return true; return false; }
+
+        public Vector3 localPosition { get => lp; set { lp = value; hasChanged = true; } }
+        public Quaternion localRotation { get => lr; set { lr = value; hasChanged = true; } }
+        public Vector3 localScale { get => ls; set { ls = value; hasChanged = true; } }
+        public Vector3 localEulerAngles { get => lr.eulerAngles; set => localRotation = Quaternion.Euler(value); }
+
+        public Matrix4x4 localToWorldMatrix => parentT is null ? Matrix4x4.TRS(lp, lr, ls) : parentT.localToWorldMatrix * Matrix4x4.TRS(lp, lr, ls);
+        public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
+
+        public Vector3 position
+        {
+            get => parentT is null ? lp : parentT.localToWorldMatrix.MultiplyPoint3x4(lp);
+            set => localPosition = parentT is null ? value : parentT.worldToLocalMatrix.MultiplyPoint3x4(value);
+        }
+        public Quaternion rotation
+        {
+            get => parentT is null ? lr : parentT.rotation * lr;
+            set => localRotation = parentT is null ? value : Quaternion.Inverse(parentT.rotation) * value;
+        }
+        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 lossyScale => parentT is null ? ls : Vector3.Scale(parentT.lossyScale, ls);
+
+        public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
+        public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
+        public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
+
+        public Vector3 TransformPoint(Vector3 p) => localToWorldMatrix.MultiplyPoint3x4(p);
+        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
+        public Vector3 TransformDirection(Vector3 d) => rotation * d;
+        public Vector3 TransformDirection(float x, float y, float z) => TransformDirection(new Vector3(x, y, z));
+        public Vector3 TransformVector(Vector3 v) => localToWorldMatrix.MultiplyVector(v);
+        public Vector3 InverseTransformPoint(Vector3 p) => worldToLocalMatrix.MultiplyPoint3x4(p);
+        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
+        public Vector3 InverseTransformVector(Vector3 v) => worldToLocalMatrix.MultiplyVector(v);
+
+        public void Translate(Vector3 t) => Translate(t, Space.Self);
+        public void Translate(Vector3 t, Space relativeTo) => position += relativeTo == Space.World ? t : TransformDirection(t);
+        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
+        public void Translate(float x, float y, float z, Space relativeTo) => Translate(new Vector3(x, y, z), relativeTo);
+        public void Translate(Vector3 t, Transform relativeTo) => position += relativeTo == null ? t : relativeTo.TransformDirection(t);
+
+        public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
+        public void Rotate(Vector3 eulers, Space relativeTo)
+        {
+            var q = Quaternion.Euler(eulers);
+            if (relativeTo == Space.Self) localRotation = lr * q;
+            else rotation = q * rotation;
+        }
+        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z), Space.Self);
+        public void Rotate(float x, float y, float z, Space relativeTo) => Rotate(new Vector3(x, y, z), relativeTo);
+        public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
+        public void Rotate(Vector3 axis, float angle, Space relativeTo)
+        {
+            if (relativeTo == Space.Self) axis = TransformDirection(axis);
+            rotation = Quaternion.AngleAxis(angle, axis) * rotation;
+        }
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            var q = Quaternion.AngleAxis(angle, axis);
+            position = point + q * (position - point);
+            rotation = q * rotation;
+        }
+
+        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
+        public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
+        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
+        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+        {
+            var d = worldPosition - position;
+            if (d.sqrMagnitude > 1e-12f) rotation = Quaternion.LookRotation(d, worldUp);
+        }
+    }
+
+    public partial class RectTransform : Transform
+    {
+    }
+}
