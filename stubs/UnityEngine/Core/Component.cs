@@ -13,7 +13,8 @@ namespace UnityEngine
         internal override bool IsLive => !destroyed && go is not null;
         public GameObject gameObject => go;
         public Transform transform => go?.transform;
-        public new string name { get => go?.name; set { if (go is not null) go.name = value; } }
+        internal override string GetName() => go?.name ?? objName;
+        internal override void SetName(string n) { if (go is not null) go.name = n; else objName = n; }
         public string tag { get => go?.tag; set => go.tag = value; }
         public bool CompareTag(string t) => go.CompareTag(t);
 

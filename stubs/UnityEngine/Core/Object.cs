@@ -17,7 +17,9 @@ namespace UnityEngine
         [NonSerialized] internal bool destroyed;
         [NonSerialized] internal string objName = "";
 
-        public string name { get => objName; set => objName = value ?? ""; }
+        public string name { get => GetName(); set => SetName(value ?? ""); }
+        internal virtual string GetName() => objName;
+        internal virtual void SetName(string n) => objName = n;
         public HideFlags hideFlags { get; set; }
         public int GetInstanceID() => instanceId;
 
