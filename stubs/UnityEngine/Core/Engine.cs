@@ -85,7 +85,11 @@ namespace UnityEngine
         public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Write(LogType.Error, message?.ToString() ?? "Null");
         public static void LogError(object message, Object context) => LogError(message);
-        public static void LogException(Exception exception) => Write(LogType.Exception, exception.GetType().FullName + ": " + exception.Message, exception.StackTrace ?? "");
+        public static void LogException(Exception exception)
+        {
+            var stack = exception.StackTrace ?? "";
+            Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message + "\n" + stack.Split('\n')[0].TrimEnd(), stack);
+        }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
     }
 

@@ -160,7 +160,7 @@ namespace UnityEngine
                     bool engine = t.Assembly == typeof(Object).Assembly;
                     foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (f.IsNotSerialized || f.IsInitOnly || f.IsLiteral) continue;
+                        if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly || f.IsLiteral) continue;
                         if (!engine && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                         list.Add(f);
                     }
@@ -200,7 +200,7 @@ namespace UnityEngine
                 foreach (var e in (IList)v) nl.Add(CopyValue(e, map, depth + 1));
                 return nl;
             }
-            if (t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t) && t.Namespace?.StartsWith("System") != true)
+            if ((t.Attributes & TypeAttributes.Serializable) != 0 && !typeof(Delegate).IsAssignableFrom(t) && t.Namespace?.StartsWith("System") != true)
             {
                 var n = New(t);
                 CopyFields(v, n, map, depth + 1);

@@ -14,7 +14,7 @@ namespace UnityEngine.StandIn
         static readonly List<MonoBehaviour> behaviours = new(), pending = new();
         static int deferDepth;
         static float fixedAccum;
-        static bool started;
+        static bool started, inFrame;
 
         internal static void Register(GameObject g)
         {
@@ -163,6 +163,7 @@ namespace UnityEngine.StandIn
                 else if (registered.Any(r => r.index == 0)) DoLoad(new Load { reg = registered.First(r => r.index == 0), op = new AsyncOperation() });
             }
             Time.frameCount++;
+            inFrame = true;
             Time.unscaledDeltaTime = dt;
             Time.unscaledTime += dt;
             Time.deltaTime = dt * Time.timeScale;
@@ -193,6 +194,7 @@ namespace UnityEngine.StandIn
             GUIPass();
             Resume(Phase.End);
             RunDestroys();
+            inFrame = false;
             RunLoads();
         }
 
@@ -398,7 +400,7 @@ namespace UnityEngine.StandIn
                 Debug.LogError("Scene '" + key + "' couldn't be loaded because it has not been added to the build settings");
                 return null;
             }
-            var l = new Load { reg = reg, mode = mode, op = new AsyncOperation(), async = async, frame = Time.frameCount };
+            var l = new Load { reg = reg, mode = mode, op = new AsyncOperation(), async = async, frame = Time.frameCount + (inFrame ? 0 : 1) };
             loads.Add(l);
             return async ? l.op : null;
         }
@@ -407,7 +409,7 @@ namespace UnityEngine.StandIn
         {
             foreach (var l in loads.ToArray())
             {
-                if (l.async && (Time.frameCount <= l.frame || !l.op.allowSceneActivation))
+                if (l.async && (Time.frameCount <= l.frame || !l.op.allowSceneActivation) || Time.frameCount < l.frame)
                 {
                     l.op.prog = 0.9f;
                     continue;
