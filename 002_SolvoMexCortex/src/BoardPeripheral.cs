@@ -85,6 +85,8 @@ namespace SolvoMex.Cortex
         /// instance.
         /// </summary>
         private readonly IntPtr thisHandle;
+        private readonly BoardStreamSignal callback;
+        private readonly BoardPropertySignal pcallback;
 
         /// <summary>
         /// This is called twice: with a zero value pointer it only reports the length, then it
@@ -149,10 +151,10 @@ namespace SolvoMex.Cortex
             // The GCHandle is allocated before either callback is connected, because the callbacks
             // need it as userInfo.
             this.thisHandle = GCHandle.ToIntPtr(GCHandle.Alloc(this));
-            var callback = new BoardStreamSignal(AnyRawStreamReceived);
+            this.callback = new BoardStreamSignal(AnyRawStreamReceived);
             // The returned identifier is kept so the finalizer can disconnect this exact callback.
             this.streamId = SolvoMexBoardPeripheralConnectStreamCallback(pointer, callback, this.thisHandle);
-            var pcallback = new BoardPropertySignal(AnyRawPropertyChanged);
+            this.pcallback = new BoardPropertySignal(AnyRawPropertyChanged);
             this.propertyId = SolvoMexBoardPeripheralConnectPropertyCallback(pointer, pcallback, this.thisHandle);
         }
 
@@ -508,7 +510,7 @@ namespace SolvoMex.Cortex
                     name = "EmulationState";
                     break;
                 case (int)BoardProperty.MagnetometerState:
-                    name = "MagnetormeterState";
+                    name = "MagnetometerState";
                     break;
                 case (int)BoardProperty.EmulationModes:
                     name = "EmulationModes";

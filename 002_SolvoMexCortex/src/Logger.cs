@@ -127,6 +127,7 @@ namespace SolvoMex.Cortex
         /// Native signature; message is a zero-terminated UTF-8 pointer.
         /// </summary>
         private delegate void LogEntrySignal(IntPtr message, IntPtr userInfo);
+        private static readonly LogEntrySignal signal = AnyLogReceived;
 
         // Events
 
@@ -143,7 +144,7 @@ namespace SolvoMex.Cortex
             // The GCHandle is allocated before Make so the callback can resolve this instance.
             this.ThisHandle = GCHandle.ToIntPtr(GCHandle.Alloc(this));
             // The level crosses to native as its int value, from 1 to 5.
-            this.Handle = Make((int)this.Level, AnyLogReceived, this.ThisHandle);
+            this.Handle = Make((int)this.Level, signal, this.ThisHandle);
         }
 
         ~CallbackLogEntry()
