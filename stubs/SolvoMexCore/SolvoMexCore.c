@@ -13,7 +13,6 @@
 #define _GNU_SOURCE
 #include <pthread.h>
 #include <stdarg.h>
-#include <stddef.h>
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -452,98 +451,40 @@ SensorDescriptor SolvoMexBoardPeripheralGetSensorDescriptor(void *handle, int in
     return descriptor;
 }
 
-/* Writes a setting of the given size into the board, at the given offset. */
-static Result write_(void *handle, size_t offset, const void *value, size_t size, const char *what)
-{
-    Result result;
-    Board *board = enter(handle, &result);
-    if (!board)
-        return result;
-    memcpy((char *)board + offset, value, size);
-    say(DEBUG, "%s: wrote %s", board->name, what);
-    leave();
-    return result;
-}
+/* Read, Write and Get of a setting the board keeps in a field. */
+#define SETTING(Name, field, Type, property, what)                      \
+    Result SolvoMexBoardPeripheralRead##Name(void *handle)              \
+    {                                                                   \
+        return read_(handle, property, what);                           \
+    }                                                                   \
+    Result SolvoMexBoardPeripheralWrite##Name(void *handle, Type value) \
+    {                                                                   \
+        Result result;                                                  \
+        Board *board = enter(handle, &result);                          \
+        if (!board)                                                     \
+            return result;                                              \
+        board->field = value;                                           \
+        say(DEBUG, "%s: wrote %s", board->name, what);                  \
+        leave();                                                        \
+        return result;                                                  \
+    }                                                                   \
+    Type SolvoMexBoardPeripheralGet##Name(void *handle)                 \
+    {                                                                   \
+        Result result;                                                  \
+        Type value = { 0 };                                             \
+        Board *board = enter(handle, &result);                          \
+        if (board)                                                      \
+        {                                                               \
+            value = board->field;                                       \
+            leave();                                                    \
+        }                                                               \
+        return value;                                                   \
+    }
 
-/* Copies a setting of the given size out of the board (zeros on a bad handle). */
-static void get(void *handle, size_t offset, void *value, size_t size)
-{
-    Result result;
-    Board *board = enter(handle, &result);
-    memset(value, 0, size);
-    if (!board)
-        return;
-    memcpy(value, (char *)board + offset, size);
-    leave();
-}
-
-Result SolvoMexBoardPeripheralReadMagnetometerState(void *handle)
-{
-    return read_(handle, MAGNETOMETER, "magnetometer state");
-}
-
-Result SolvoMexBoardPeripheralWriteMagnetometerState(void *handle, uint8_t value)
-{
-    return write_(handle, offsetof(Board, magnetometer), &value, 1, "magnetometer state");
-}
-
-uint8_t SolvoMexBoardPeripheralGetMagnetometerState(void *handle)
-{
-    uint8_t value;
-    get(handle, offsetof(Board, magnetometer), &value, 1);
-    return value;
-}
-
-Result SolvoMexBoardPeripheralReadStreamTimeslots(void *handle)
-{
-    return read_(handle, TIMESLOTS, "stream timeslots");
-}
-
-Result SolvoMexBoardPeripheralWriteStreamTimeslots(void *handle, StreamTimeslots value)
-{
-    return write_(handle, offsetof(Board, timeslots), &value, sizeof value, "stream timeslots");
-}
-
-StreamTimeslots SolvoMexBoardPeripheralGetStreamTimeslots(void *handle)
-{
-    StreamTimeslots value;
-    get(handle, offsetof(Board, timeslots), &value, sizeof value);
-    return value;
-}
-
-Result SolvoMexBoardPeripheralReadEmulationState(void *handle)
-{
-    return read_(handle, EMULATION, "emulation state");
-}
-
-Result SolvoMexBoardPeripheralWriteEmulationState(void *handle, uint8_t value)
-{
-    return write_(handle, offsetof(Board, emulation), &value, 1, "emulation state");
-}
-
-uint8_t SolvoMexBoardPeripheralGetEmulationState(void *handle)
-{
-    uint8_t value;
-    get(handle, offsetof(Board, emulation), &value, 1);
-    return value;
-}
-
-Result SolvoMexBoardPeripheralReadEmulationModes(void *handle)
-{
-    return read_(handle, MODES, "emulation modes");
-}
-
-Result SolvoMexBoardPeripheralWriteEmulationModes(void *handle, EmulationModes value)
-{
-    return write_(handle, offsetof(Board, modes), &value, sizeof value, "emulation modes");
-}
-
-EmulationModes SolvoMexBoardPeripheralGetEmulationModes(void *handle)
-{
-    EmulationModes value;
-    get(handle, offsetof(Board, modes), &value, sizeof value);
-    return value;
-}
+SETTING(MagnetometerState, magnetometer, uint8_t, MAGNETOMETER, "magnetometer state")
+SETTING(EmulationState, emulation, uint8_t, EMULATION, "emulation state")
+SETTING(EmulationModes, modes, EmulationModes, MODES, "emulation modes")
+SETTING(StreamTimeslots, timeslots, StreamTimeslots, TIMESLOTS, "stream timeslots")
 
 Result SolvoMexBoardPeripheralReadSerialNumber(void *handle)
 {
@@ -552,9 +493,14 @@ Result SolvoMexBoardPeripheralReadSerialNumber(void *handle)
 
 Result SolvoMexBoardPeripheralWriteSerialNumber(void *handle, const char *value)
 {
-    char serial[64] = "";
-    snprintf(serial, sizeof serial, "%s", value ? value : "");
-    return write_(handle, offsetof(Board, serial), serial, sizeof serial, "serial number");
+    Result result;
+    Board *board = enter(handle, &result);
+    if (!board)
+        return result;
+    snprintf(board->serial, sizeof board->serial, "%s", value ? value : "");
+    say(DEBUG, "%s: wrote serial number", board->name);
+    leave();
+    return result;
 }
 
 const char *SolvoMexBoardPeripheralGetSerialNumber(void *handle)
