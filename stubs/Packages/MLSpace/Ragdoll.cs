@@ -10,8 +10,8 @@ namespace MLSpace
         public bool isFullRagdoll;
 
         // The asset types these as the project's MLSpace.VoidFunc; Action keeps this assembly free of the game's.
-        public event Action OnTimeEnd;
-        public event Action OnBlendEnd;
+        public Action OnTimeEnd;
+        public Action OnBlendEnd;
 
         public void startRagdoll(int[] hitParts = null, Vector3 hitForce = default) => isFullRagdoll = true;
 
