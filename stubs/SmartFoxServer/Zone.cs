@@ -140,7 +140,7 @@ namespace SmartFoxServer
                 users.Remove(session);
             }
             tcp.Close();
-            Console.WriteLine("user left: " + session.Name + " (" + session.Id + ")");
+            if (session.Name != null) Console.WriteLine("user left: " + session.Name + " (" + session.Id + ")");
         }
 
         private void Handle(Session s, string command, ISFSObject p)
