@@ -30,7 +30,8 @@ fi
 
 dotnet build "$here/SmartFoxServer.csproj" -c Release -o "$run/bin" -nologo -v q >"$run/build.log" 2>&1 \
     || { cat "$run/build.log" >&2; echo "up.sh: build failed" >&2; exit 1; }
-(cd "$run" && setsid dotnet "$run/bin/SmartFoxServer.dll" >"$run/server.log" 2>&1 < /dev/null & echo $! >"$run/server.pid")
+setsid dotnet "$run/bin/SmartFoxServer.dll" >"$run/server.log" 2>&1 </dev/null &
+echo $! >"$run/server.pid"
 for _ in $(seq 100); do
     accepts && { echo "SmartFoxServer stand-in running on 127.0.0.1:$port (pid $(cat "$run/server.pid"), log $run/server.log)"; exit 0; }
     running || break
