@@ -16,7 +16,7 @@ public class P3D_Brush
 {
     public Color Color = Color.white;
     public float Opacity = 1f;
-    public Vector2 Size = new Vector2(10f, 10f);
+    public Vector2 Size;
     public float Angle;
     public Texture2D Shape;
 
