@@ -1,6 +1,6 @@
 // Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUISkin, Event): clicks and typing come from the host, drawn text is recorded.
 using System;
-using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.StandIn;
 
 namespace UnityEngine
@@ -57,15 +57,13 @@ namespace UnityEngine
 
     public partial class GUISkin : Object
     {
-        public GUIStyle label = new() { name = "label" }, button = new() { name = "button" }, box = new() { name = "box" };
-        public GUIStyle verticalScrollbar = new() { name = "verticalscrollbar" }, verticalScrollbarThumb = new() { name = "verticalscrollbarthumb" };
+        public GUIStyle label = new() { name = "label" }, button = new() { name = "button" };
+        public GUIStyle verticalScrollbar = new(), verticalScrollbarThumb = new();
         public GUIStyle[] customStyles = { new GUIStyle() };
 
         internal GUIStyle Find(string styleName)
         {
-            foreach (var s in new[] { label, button, box, verticalScrollbar, verticalScrollbarThumb })
-                if (string.Equals(s.name, styleName, StringComparison.OrdinalIgnoreCase)) return s;
-            foreach (var s in customStyles)
+            foreach (var s in customStyles.Prepend(button).Prepend(label))
                 if (s != null && string.Equals(s.name, styleName, StringComparison.OrdinalIgnoreCase)) return s;
             return new GUIStyle { name = styleName };
         }
