@@ -45,7 +45,10 @@ namespace UnityEngine
         internal override Mesh LocalMesh => sharedMesh;
     }
 
-    public partial class LineRenderer : Renderer { }
+    public partial class LineRenderer : Renderer
+    {
+        public Color startColor = Color.white, endColor = Color.white;
+    }
 
     public partial class SpriteRenderer : Renderer
     {
@@ -90,6 +93,7 @@ namespace UnityEngine
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Color GetColor(string name) => colors.TryGetValue(name, out var c) ? c : Color.white;
         public void SetColor(string name, Color value) => colors[name] = value;
+        public bool SetPass(int pass) => true;
     }
 
     public static class SortingLayer

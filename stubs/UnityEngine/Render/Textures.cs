@@ -70,6 +70,7 @@ namespace UnityEngine
     {
         public RenderTexture(RenderTextureDescriptor desc) { width = desc.width; height = desc.height; }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { this.width = width; this.height = height; }
+        public bool autoGenerateMips = true;
         public void Release() { }
     }
 

@@ -13,6 +13,7 @@ namespace UnityEngine.Video
         public float playbackSpeed = 1f;
         public long frame = -1;
         public ulong frameCount;
+        public RenderTexture targetTexture;
         bool playing;
         double position;
         float since;
