@@ -7,7 +7,7 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material sharedMaterial;
-        bool ownMaterial;
+        [System.NonSerialized] bool ownMaterial;
 
         public Material material
         {
@@ -170,7 +170,7 @@ namespace UnityEngine
 
     public static class Gizmos
     {
-        public static Color color { get; set; } = Color.white;
+        public static Color color { set { } }
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawRay(Vector3 from, Vector3 direction) { }
         public static void DrawWireSphere(Vector3 center, float radius) { }
