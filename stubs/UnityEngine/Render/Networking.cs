@@ -18,18 +18,17 @@ namespace UnityEngine
             body.Append(Uri.EscapeDataString(fieldName)).Append('=').Append(Uri.EscapeDataString(value ?? ""));
         }
 
-        public byte[] data => Encoding.UTF8.GetBytes(body.ToString());
+        internal byte[] data => Encoding.UTF8.GetBytes(body.ToString());
     }
 }
 
 namespace UnityEngine.Networking
 {
-    public partial class DownloadHandler : IDisposable
+    public partial class DownloadHandler
     {
         public byte[] data { get; protected set; }
         public string text => data == null ? null : Encoding.UTF8.GetString(data);
         internal virtual void Receive(byte[] bytes) => data = bytes;
-        public void Dispose() { }
     }
 
     public partial class DownloadHandlerBuffer : DownloadHandler { }
@@ -41,30 +40,29 @@ namespace UnityEngine.Networking
         internal override void Receive(byte[] bytes) => File.WriteAllBytes(path, bytes);
     }
 
-    public partial class UploadHandlerRaw : IDisposable
+    public partial class UploadHandlerRaw
     {
         internal readonly byte[] data;
         internal string contentType;
         public UploadHandlerRaw(byte[] data) { this.data = data; }
-        public void Dispose() { }
     }
 
     public partial class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        public UnityWebRequest webRequest { get; internal set; }
+        internal UnityWebRequest webRequest;
         public override bool isDone => webRequest.isDone;
         public override float progress => isDone ? 1f : 0f;
     }
 
-    public partial class UnityWebRequest : IDisposable
+    public partial class UnityWebRequest
     {
         static readonly HttpClient http = new HttpClient();
         readonly Dictionary<string, string> headers = new Dictionary<string, string>();
         volatile bool done;
 
-        public string url, method;
+        readonly string url, method;
+        internal UploadHandlerRaw uploadHandler;
         public DownloadHandler downloadHandler;
-        public UploadHandlerRaw uploadHandler;
         public long responseCode { get; private set; }
         public string error { get; private set; }
         public bool isNetworkError { get; private set; }
@@ -118,6 +116,5 @@ namespace UnityEngine.Networking
             return op;
         }
 
-        public void Dispose() { }
     }
 }

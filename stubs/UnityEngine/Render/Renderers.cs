@@ -26,7 +26,7 @@ namespace UnityEngine
             get
             {
                 var m = LocalMesh;
-                var lb = this is SkinnedMeshRenderer s && s.localBounds.size != Vector3.zero ? s.localBounds : m != null ? m.bounds : new Bounds(Vector3.zero, Vector3.zero);
+                var lb = this is SkinnedMeshRenderer s ? s.localBounds : m != null ? m.bounds : new Bounds(Vector3.zero, Vector3.zero);
                 var b = new Bounds(transform.TransformPoint(lb.min), Vector3.zero);
                 for (int i = 1; i < 8; i++)
                     b.Encapsulate(transform.TransformPoint(new Vector3((i & 1) != 0 ? lb.max.x : lb.min.x, (i & 2) != 0 ? lb.max.y : lb.min.y, (i & 4) != 0 ? lb.max.z : lb.min.z)));
@@ -39,10 +39,8 @@ namespace UnityEngine
 
     public partial class SkinnedMeshRenderer : Renderer
     {
-        public Mesh sharedMesh;
         public bool updateWhenOffscreen;
         public Bounds localBounds;
-        internal override Mesh LocalMesh => sharedMesh;
     }
 
     public partial class LineRenderer : Renderer
@@ -82,7 +80,7 @@ namespace UnityEngine
         public int renderQueue = 2000;
 
         public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source)
+        internal Material(Material source)
         {
             name = source.name;
             shader = source.shader;
@@ -90,8 +88,7 @@ namespace UnityEngine
             foreach (var kv in source.colors) colors[kv.Key] = kv.Value;
         }
 
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Color GetColor(string name) => colors.TryGetValue(name, out var c) ? c : Color.white;
+        public Color color { get => colors.TryGetValue("_Color", out var c) ? c : Color.white; set => SetColor("_Color", value); }
         public void SetColor(string name, Color value) => colors[name] = value;
         public bool SetPass(int pass) => true;
     }
@@ -135,7 +132,7 @@ namespace UnityEngine
 
     public partial class LODGroup : Component
     {
-        public LOD[] lods = new LOD[0];
+        LOD[] lods = new LOD[0];
         public LOD[] GetLODs() => (LOD[])lods.Clone();
         public void SetLODs(LOD[] value) => lods = (LOD[])value.Clone();
         public void RecalculateBounds() { }
@@ -160,12 +157,7 @@ namespace UnityEngine
 
     public partial class Terrain : Behaviour
     {
-        public Terrain leftNeighbor, topNeighbor, rightNeighbor, bottomNeighbor;
-
-        public void SetNeighbors(Terrain left, Terrain top, Terrain right, Terrain bottom)
-        {
-            leftNeighbor = left; topNeighbor = top; rightNeighbor = right; bottomNeighbor = bottom;
-        }
+        public void SetNeighbors(Terrain left, Terrain top, Terrain right, Terrain bottom) { }
     }
 
     public static class Gizmos
