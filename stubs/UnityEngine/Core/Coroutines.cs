@@ -26,18 +26,10 @@ namespace UnityEngine
     }
 
     public sealed partial class WaitForEndOfFrame : YieldInstruction { }
-    public sealed partial class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract partial class CustomYieldInstruction
     {
         public abstract bool keepWaiting { get; }
-    }
-
-    public partial class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float end;
-        public WaitForSecondsRealtime(float time) { end = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting => Time.realtimeSinceStartup < end;
     }
 
     public sealed partial class WaitUntil : CustomYieldInstruction
@@ -47,28 +39,16 @@ namespace UnityEngine
         public override bool keepWaiting => !predicate();
     }
 
-    public sealed partial class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
-    }
-
     public partial class AsyncOperation : YieldInstruction
     {
         internal bool done;
         internal float prog;
-        bool allow = true;
         public virtual bool isDone => done;
         public virtual float progress => done ? 1f : prog;
-        public bool allowSceneActivation { get => allow; set => allow = value; }
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed;
         internal void Complete()
         {
             done = true;
             prog = 1f;
-            completed?.Invoke(this);
         }
     }
 }

@@ -15,7 +15,7 @@ namespace UnityEngine
         internal static readonly Stopwatch clock = Stopwatch.StartNew();
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        public static float unscaledTime { get; internal set; }
+        internal static float unscaledTime;
         public static float unscaledDeltaTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
@@ -31,10 +31,6 @@ namespace UnityEngine
         public static bool runInBackground { get; set; }
         public static void Quit() => Host.QuitRequested = true;
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
-        public static event LogCallback logMessageReceived;
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-        internal static void RaiseLog(string c, string s, LogType t) => logMessageReceived?.Invoke(c, s, t);
-        internal static void ClearEvents() => logMessageReceived = null;
     }
 
     public static partial class Screen
@@ -74,21 +70,16 @@ namespace UnityEngine
 
     public static partial class Debug
     {
-        internal static void Write(LogType type, string text, string stack = "")
-        {
-            Console.WriteLine(type == LogType.Log ? text : type + ": " + text);
-            Application.RaiseLog(text, stack, type);
-        }
+        static void Write(LogType type, string text) => Console.WriteLine(type == LogType.Log ? text : type + ": " + text);
         public static void Log(object message) => Write(LogType.Log, message?.ToString() ?? "Null");
         public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => Write(LogType.Warning, message?.ToString() ?? "Null");
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Write(LogType.Error, message?.ToString() ?? "Null");
         public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception exception)
         {
             var stack = exception.StackTrace ?? "";
-            Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message + "\n" + stack.Split('\n')[0].TrimEnd(), stack);
+            Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message + "\n" + stack.Split('\n')[0].TrimEnd());
         }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
     }
@@ -97,8 +88,7 @@ namespace UnityEngine
     {
         internal static readonly Dictionary<string, object> values = new();
         public static void SetString(string key, string value) => values[key] = value;
-        public static string GetString(string key) => GetString(key, "");
-        public static string GetString(string key, string defaultValue) => values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
+        public static string GetString(string key) => values.TryGetValue(key, out var v) && v is string s ? s : "";
         public static void DeleteKey(string key) => values.Remove(key);
     }
 

@@ -14,7 +14,6 @@ namespace UnityEngine.Events
     {
         [NonSerialized] internal List<Delegate> calls = new();
 
-        public void RemoveAllListeners() => calls.Clear();
         internal void Add(Delegate d) => calls.Add(d);
         internal void Remove(Delegate d) { int i = calls.LastIndexOf(d); if (i >= 0) calls.RemoveAt(i); }
         internal void Raise(params object[] args)

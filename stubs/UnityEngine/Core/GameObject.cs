@@ -69,9 +69,7 @@ namespace UnityEngine
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => comps.FirstOrDefault(c => type.IsInstanceOfType(c) && c.IsLive);
         public Component GetComponent(string type) => comps.FirstOrDefault(c => c.GetType().Name == type && c.IsLive);
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T[] GetComponents<T>() => comps.Where(c => c is T && c.IsLive).Cast<T>().ToArray();
-        public Component[] GetComponents(Type type) => comps.Where(c => type.IsInstanceOfType(c) && c.IsLive).ToArray();
 
         IEnumerable<GameObject> Below(bool includeInactive)
         {
@@ -116,16 +114,12 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) => Host.AllGameObjects.FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
         public static GameObject[] FindGameObjectsWithTag(string tag) => Host.AllGameObjects.Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
 
         public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
         public void SendMessage(string methodName, object value, SendMessageOptions options) => Send(new[] { this }, methodName, value, options);
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => Send(Below(false), methodName, value, options);
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => Send(Above(false), methodName, value, options);
 
         void Send(IEnumerable<GameObject> targets, string method, object value, SendMessageOptions options)
         {

@@ -7,16 +7,13 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        Alpha1 = 49, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8,
         LeftBracket = 91, RightBracket = 93,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127,
-        Keypad0 = 256, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
-        KeypadPeriod, KeypadDivide, KeypadMultiply, KeypadMinus, KeypadPlus, KeypadEnter,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-        RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
-        Mouse0 = 323, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6
+        E = 101, G = 103, H = 104, J = 106, L = 108, M = 109, N = 110, O = 111, P = 112, R = 114, V = 118, X = 120, Z = 122,
+        Delete = 127, Keypad7 = 263, Keypad8, Keypad9,
+        KeypadDivide = 267, KeypadMultiply, KeypadMinus, KeypadPlus, KeypadEnter,
+        F7 = 288, RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
+        Mouse0 = 323, Mouse1
     }
 
     public static partial class Input
@@ -25,7 +22,6 @@ namespace UnityEngine
         internal static readonly HashSet<KeyCode> hostKeys = new(), pressed = new();
         internal static readonly HashSet<string> hostButtons = new(), pressedButtons = new();
         internal static readonly Dictionary<string, float> axes = new();
-        internal static string typed = "";
         internal static Vector3 hostMouse;
         // Frame side: what the scripts read during a frame.
         static readonly HashSet<KeyCode> held = new(), down = new(), up = new();
@@ -38,7 +34,6 @@ namespace UnityEngine
             foreach (var k in pressed) hostKeys.Remove(k);
             foreach (var b in pressedButtons) hostButtons.Remove(b);
             pressed.Clear(); pressedButtons.Clear();
-            inputString = typed; typed = "";
             mousePosition = hostMouse;
         }
         static void Edges<T>(HashSet<T> now, HashSet<T> h, HashSet<T> d, HashSet<T> u)
@@ -52,38 +47,23 @@ namespace UnityEngine
         {
             hostKeys.Clear(); pressed.Clear(); hostButtons.Clear(); pressedButtons.Clear(); axes.Clear();
             held.Clear(); down.Clear(); up.Clear(); bHeld.Clear(); bDown.Clear(); bUp.Clear();
-            typed = ""; inputString = ""; hostMouse = mousePosition = Vector3.zero;
-        }
-
-        static KeyCode Parse(string name)
-        {
-            var n = name.Replace(" ", "");
-            if (n.Length == 1 && char.IsDigit(n[0])) n = "Alpha" + n;
-            if (n.Equals("enter", StringComparison.OrdinalIgnoreCase)) n = "Return";
-            if (n.Equals("ctrl", StringComparison.OrdinalIgnoreCase)) n = "LeftControl";
-            if (Enum.TryParse(n, true, out KeyCode k)) return k;
-            throw new ArgumentException("Input Key named: " + name + " is unknown");
+            hostMouse = mousePosition = Vector3.zero;
         }
 
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-        public static bool GetKey(string name) => GetKey(Parse(name));
         public static bool GetKeyDown(string name) => GetKeyDown(Parse(name));
         public static bool GetKeyUp(string name) => GetKeyUp(Parse(name));
+        static KeyCode Parse(string name) => Enum.TryParse(name.Replace(" ", ""), true, out KeyCode k) ? k : throw new ArgumentException("Input Key named: " + name + " is unknown");
         public static bool GetButton(string name) => bHeld.Contains(name);
         public static bool GetButtonDown(string name) => bDown.Contains(name);
         public static bool GetButtonUp(string name) => bUp.Contains(name);
         public static float GetAxis(string name) => axes.TryGetValue(name, out var v) ? v : 0f;
-        public static float GetAxisRaw(string name) => GetAxis(name);
-        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
         public static Vector3 mousePosition { get; private set; }
         public static Vector2 mouseScrollDelta => new Vector2(0f, GetAxis("Mouse ScrollWheel"));
-        public static bool anyKey => held.Count > 0;
-        public static bool anyKeyDown => down.Count > 0;
-        public static string inputString { get; private set; } = "";
         public static string[] GetJoystickNames() => Array.Empty<string>();
     }
 }

@@ -8,8 +8,6 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
-
     public partial class Object
     {
         [NonSerialized] static int nextId;
@@ -20,8 +18,6 @@ namespace UnityEngine
         public string name { get => GetName(); set => SetName(value ?? ""); }
         internal virtual string GetName() => objName;
         internal virtual void SetName(string n) => objName = n;
-        public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() => instanceId;
 
         internal virtual bool IsLive => !destroyed;
 
@@ -44,7 +40,6 @@ namespace UnityEngine
             Host.DestroyLater(obj, t);
         }
         public static void DestroyImmediate(Object obj) => Host.DestroyNow(obj);
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Host.DestroyNow(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -54,11 +49,9 @@ namespace UnityEngine
         }
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T), false);
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)FindObjectOfType(typeof(T), includeInactive);
         public static Object FindObjectOfType(Type type) => FindObjectOfType(type, false);
         public static Object FindObjectOfType(Type type, bool includeInactive) => Found(type, includeInactive).FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => Found(typeof(T), false).Cast<T>().ToArray();
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => Found(typeof(T), includeInactive).Cast<T>().ToArray();
         public static Object[] FindObjectsOfType(Type type) => Found(type, false).ToArray();
 
         static IEnumerable<Object> Found(Type type, bool includeInactive)
@@ -75,7 +68,6 @@ namespace UnityEngine
         // Instantiate: deep copy of a GameObject tree (or of a plain asset) with reference remapping.
         public static Object Instantiate(Object original) => Clone(original, null, false, null, null);
         public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false, null, null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Clone(original, parent, instantiateInWorldSpace, null, null);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, true, position, rotation);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Clone(original, parent, true, position, rotation);
         public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false, null, null);

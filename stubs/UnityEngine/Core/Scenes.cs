@@ -7,35 +7,19 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single = 0, Additive = 1 }
 
-    public partial struct Scene : IEquatable<Scene>
+    public partial struct Scene
     {
         internal int handle;
         internal Scene(int handle) { this.handle = handle; }
 
         public string name => Host.SceneInfo(handle).name;
         public int buildIndex => Host.SceneInfo(handle).index;
-        public bool isLoaded => Host.SceneInfo(handle).loaded;
-        public bool IsValid() => handle != 0;
-        public GameObject[] GetRootGameObjects()
-        {
-            int h = handle;
-            return Host.AllGameObjects.Where(g => g.transform.parentT is null && g.sceneHandle == h).ToArray();
-        }
-
-        public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
-        public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
-        public bool Equals(Scene o) => handle == o.handle;
-        public override bool Equals(object o) => o is Scene s && s.handle == handle;
-        public override int GetHashCode() => handle;
     }
 
     public static partial class SceneManager
     {
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
 
-        public static int sceneCountInBuildSettings => Host.BuildSceneCount;
         public static Scene GetActiveScene() => Host.ActiveScene;
 
         public static void LoadScene(int sceneBuildIndex) => Host.QueueLoad(sceneBuildIndex, LoadSceneMode.Single, false);
@@ -56,8 +40,6 @@ namespace UnityEngine.SceneManagement
         }
 
         internal static void RaiseLoaded(Scene s, LoadSceneMode m) => sceneLoaded?.Invoke(s, m);
-        internal static void RaiseUnloaded(Scene s) => sceneUnloaded?.Invoke(s);
-        internal static void RaiseActiveChanged(Scene a, Scene b) => activeSceneChanged?.Invoke(a, b);
-        internal static void ClearEvents() { sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null; }
+        internal static void ClearEvents() => sceneLoaded = null;
     }
 }

@@ -53,7 +53,6 @@ namespace UnityEngine.StandIn
         public static void SetMousePosition(Vector3 position) => Input.hostMouse = position;
         public static void SetMouseButton(int button, bool down) => SetKey(KeyCode.Mouse0 + button, down);
         public static void ClickMouse(int button) => PressKey(KeyCode.Mouse0 + button);
-        public static void TypeString(string text) => Input.typed += text;
 
         // IMGUI: clicks and typing apply to the next OnGUI pass only
         static readonly List<string> clicks = new();
@@ -113,7 +112,7 @@ namespace UnityEngine.StandIn
             Input.Clear(); PlayerPrefs.values.Clear(); Random.rng = new System.Random();
             clicks.Clear(); typing.Clear(); guiTexts = new(); lastScreen = new(); ScreenChanged = null;
             QuitRequested = false; SetScreen(1920, 1080); Cursor.visible = true; Cursor.lockState = CursorLockMode.None;
-            SceneManager.ClearEvents(); Application.ClearEvents();
+            SceneManager.ClearEvents();
             ResetHooks?.Invoke();
         }
     }

@@ -181,7 +181,6 @@ namespace UnityEngine.StandIn
                 Time.deltaTime = Time.fixedDeltaTime;
                 ForEach("FixedUpdate");
                 Hook(AfterFixedUpdate);
-                Resume(Phase.Fixed);
             }
             Time.deltaTime = frameDt;
 
@@ -199,7 +198,7 @@ namespace UnityEngine.StandIn
         }
 
         // Coroutines
-        enum Phase { Fixed, Update, End }
+        enum Phase { Update, End }
         static readonly List<Coroutine> coroutines = new();
 
         internal static Coroutine StartCoroutine(MonoBehaviour b, IEnumerator e, string method)
@@ -254,7 +253,6 @@ namespace UnityEngine.StandIn
 
         static bool Ready(Coroutine co, Phase p)
         {
-            if (co.wait is WaitForFixedUpdate) return p == Phase.Fixed;
             if (co.wait is WaitForEndOfFrame) return p == Phase.End;
             if (p != Phase.Update) return false;
             switch (co.wait)
@@ -286,10 +284,6 @@ namespace UnityEngine.StandIn
 
         internal static void AddInvoke(MonoBehaviour b, string name, float time, float rate) =>
             invokes.Add(new Inv { b = b, name = name, due = Time.time + time, rate = rate });
-        internal static void CancelInvoke(MonoBehaviour b, string name) =>
-            invokes.RemoveAll(i => i.b == (object)b && (name == null || i.name == name));
-        internal static bool IsInvoking(MonoBehaviour b, string name) =>
-            invokes.Any(i => i.b == (object)b && (name == null || i.name == name));
 
         static void RunInvokes()
         {
@@ -382,12 +376,11 @@ namespace UnityEngine.StandIn
 
         internal static Scene DontDestroyScene => new Scene(ddol.handle);
         internal static Scene ActiveScene => new Scene(activeHandle);
-        internal static int BuildSceneCount => registered.Count == 0 ? 0 : registered.Max(r => r.index) + 1;
         internal static Scene SceneOf(GameObject g) => new Scene(g.transform.root.gameObject.sceneHandle);
-        internal static (string name, int index, bool loaded) SceneInfo(int handle)
+        internal static (string name, int index) SceneInfo(int handle)
         {
             var r = handle == ddol.handle ? ddol : loaded.FirstOrDefault(s => s.handle == handle) ?? none;
-            return (r.name, r.index, r.loaded);
+            return (r.name, r.index);
         }
         internal static Scene LoadedScene(int index) => new Scene(loaded.FirstOrDefault(s => s.index == index)?.handle ?? 0);
         internal static Scene LoadedScene(string name) => new Scene(loaded.FirstOrDefault(s => s.name == name)?.handle ?? 0);
@@ -409,7 +402,7 @@ namespace UnityEngine.StandIn
         {
             foreach (var l in loads.ToArray())
             {
-                if (l.async && (Time.frameCount <= l.frame || !l.op.allowSceneActivation) || Time.frameCount < l.frame)
+                if (l.async ? Time.frameCount <= l.frame : Time.frameCount < l.frame)
                 {
                     l.op.prog = 0.9f;
                     continue;
@@ -421,7 +414,6 @@ namespace UnityEngine.StandIn
 
         static void DoLoad(Load l)
         {
-            var old = ActiveScene;
             if (l.mode == LoadSceneMode.Single)
             {
                 foreach (var g in objects.ToArray())
@@ -430,7 +422,6 @@ namespace UnityEngine.StandIn
                 {
                     s.loaded = false;
                     loaded.Remove(s);
-                    Hook(() => SceneManager.RaiseUnloaded(new Scene(s.handle)));
                 }
             }
             var rec = new SceneRec { handle = nextHandle++, index = l.reg.index, name = l.reg.name, loaded = true };
@@ -444,7 +435,6 @@ namespace UnityEngine.StandIn
             }
             buildingHandle = 0;
             var scene = new Scene(rec.handle);
-            if (l.mode == LoadSceneMode.Single) Hook(() => SceneManager.RaiseActiveChanged(old, scene));
             Hook(() => SceneManager.RaiseLoaded(scene, l.mode));
             l.op.Complete();
         }
@@ -457,7 +447,6 @@ namespace UnityEngine.StandIn
                 if (!g.destroyed && g.transform.parentT is null && g.sceneHandle == rec.handle) DestroyNow(g);
             rec.loaded = false;
             loaded.Remove(rec);
-            Hook(() => SceneManager.RaiseUnloaded(scene));
             var op = new AsyncOperation();
             op.Complete();
             return op;
