@@ -60,6 +60,7 @@ namespace UnityEngine
                 foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
                     if (req != null && GetComponent(req) == null && !req.IsAbstract) AddComponent(req);
             var c = (Component)New(type);
+            if (c is MonoBehaviour) FillNulls(c, 0);
             c.go = this;
             comps.Add(c);
             if (c is MonoBehaviour b && activeInHierarchy) Host.Activate(b);

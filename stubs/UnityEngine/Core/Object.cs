@@ -138,9 +138,22 @@ namespace UnityEngine
         }
 
         static readonly Dictionary<Type, FieldInfo[]> fieldCache = new();
+        static readonly Assembly engineAsm = typeof(Object).Assembly;
+
+        // Types Unity serializes: primitives, enums, strings, Objects, engine types, [Serializable] classes/structs, 1-D arrays and List<T> of those.
+        static bool Serializable(Type t)
+        {
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+            if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface) return false;
+            var e = t.IsArray && t.GetArrayRank() == 1 ? t.GetElementType() : IsList(t) ? t.GetGenericArguments()[0] : null;
+            if (e != null) return !e.IsArray && !IsList(e) && Serializable(e);
+            if (t.Assembly == engineAsm) return true;
+            return (t.Attributes & TypeAttributes.Serializable) != 0 && !t.IsAbstract && t.Namespace?.StartsWith("System") != true;
+        }
+        static bool IsList(Type t) => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
 
         // Serialized fields as Unity picks them: engine types keep all their state (except [NonSerialized]);
-        // script types: public or [SerializeField], not static, not readonly, not [NonSerialized].
+        // script types: public or [SerializeField]; never static, readonly, [NonSerialized] or of a type Unity does not serialize.
         internal static FieldInfo[] SerializedFields(Type type)
         {
             lock (fieldCache)
@@ -149,10 +162,10 @@ namespace UnityEngine
                 var list = new List<FieldInfo>();
                 for (var t = type; t != null && t != typeof(object); t = t.BaseType)
                 {
-                    bool engine = t.Assembly == typeof(Object).Assembly;
+                    bool engine = t.Assembly == engineAsm;
                     foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly || f.IsLiteral) continue;
+                        if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly || f.IsLiteral || !Serializable(f.FieldType)) continue;
                         if (!engine && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                         list.Add(f);
                     }
@@ -165,6 +178,7 @@ namespace UnityEngine
         {
             foreach (var f in SerializedFields(from.GetType()))
                 f.SetValue(to, CopyValue(f.GetValue(from), map, depth));
+            if (to is MonoBehaviour) FillNulls(to, 0);
         }
 
         static object CopyValue(object v, Dictionary<object, object> map, int depth)
@@ -172,33 +186,40 @@ namespace UnityEngine
             if (v is null) return null;
             if (v is Object o) return map.TryGetValue(o, out var c) ? c : o;
             var t = v.GetType();
-            if (t.IsPrimitive || t.IsEnum || v is string || depth > 10) return v;
-            if (t.IsValueType)
-            {
-                if (t.Assembly == typeof(Object).Assembly || t.Namespace == "System") return v;
-                object box = v;
-                CopyFields(v, box, map, depth + 1);
-                return box;
-            }
+            if (t.IsPrimitive || t.IsEnum || v is string || depth > 10 || t.IsValueType && t.Assembly == engineAsm) return v;
             if (v is Array a)
             {
                 var na = Array.CreateInstance(t.GetElementType(), a.Length);
                 for (int i = 0; i < a.Length; i++) na.SetValue(CopyValue(a.GetValue(i), map, depth + 1), i);
                 return na;
             }
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            if (IsList(t))
             {
                 var nl = (IList)Activator.CreateInstance(t);
                 foreach (var e in (IList)v) nl.Add(CopyValue(e, map, depth + 1));
                 return nl;
             }
-            if ((t.Attributes & TypeAttributes.Serializable) != 0 && !typeof(Delegate).IsAssignableFrom(t) && t.Namespace?.StartsWith("System") != true)
+            var n = t.IsValueType ? v : New(t);
+            CopyFields(v, n, map, depth + 1);
+            return n;
+        }
+
+        // Unity's serializer leaves no serialized string, array, list or plain serializable object of a script null.
+        internal static void FillNulls(object o, int depth)
+        {
+            if (depth > 7) return;
+            foreach (var f in SerializedFields(o.GetType()))
             {
-                var n = New(t);
-                CopyFields(v, n, map, depth + 1);
-                return n;
+                var ft = f.FieldType;
+                if (f.DeclaringType.Assembly == engineAsm || ft.IsValueType || typeof(Object).IsAssignableFrom(ft)) continue;
+                var v = f.GetValue(o);
+                if (v == null)
+                {
+                    v = ft == typeof(string) ? "" : ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : New(ft);
+                    f.SetValue(o, v);
+                }
+                if (v is not string && v is not IList) FillNulls(v, depth + 1);
             }
-            return v;
         }
     }
 }
