@@ -51,6 +51,12 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
+            if (type == typeof(RectTransform) && tr.GetType() == typeof(Transform))
+            {
+                tr = tr.Replace(new RectTransform());
+                comps[0] = tr;
+                return tr;
+            }
             if (typeof(Transform).IsAssignableFrom(type) || type.IsAbstract)
             {
                 Debug.LogError("Cannot add component of type " + type.Name + " to " + name);

@@ -40,6 +40,18 @@ namespace UnityEngine
         }
         static float Div(float a, float b) => b == 0f ? a : a / b;
 
+        // A GameObject given a RectTransform: the new transform takes this one's place, pose and children.
+        internal Transform Replace(Transform t)
+        {
+            t.go = go; t.lp = lp; t.lr = lr; t.ls = ls;
+            t.parentT = parentT;
+            if (parentT is not null) parentT.children[parentT.children.IndexOf(this)] = t;
+            foreach (var c in children) { c.parentT = t; t.children.Add(c); }
+            children.Clear();
+            destroyed = true;
+            return t;
+        }
+
         public Transform root { get { var t = this; while (t.parentT is not null) t = t.parentT; return t; } }
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];

@@ -36,7 +36,7 @@ namespace UnityEngine.StandIn
             var sw = Stopwatch.StartNew();
             while (!condition())
             {
-                if (sw.Elapsed.TotalSeconds > realSeconds) return false;
+                if (sw.Elapsed.TotalSeconds > realSeconds) return condition();
                 Step();
                 Thread.Sleep(5);
             }

@@ -322,6 +322,11 @@ namespace UnityEngine.StandIn
         internal static void DestroyNow(Object obj)
         {
             if (obj is null || obj.destroyed) return;
+            if ((obj as GameObject ?? (obj as Component)?.gameObject)?.isAsset == true)
+            {
+                Debug.LogError("Destroying assets is not permitted to avoid data loss.");
+                return;
+            }
             switch (obj)
             {
                 case GameObject g:
