@@ -67,13 +67,11 @@ namespace UnityEngine.StandIn
         internal static string ConsumeTyped(int fieldIndex) => typing.Remove(fieldIndex, out var t) ? t : null;
         internal static int NextTextFieldIndex() => fieldIndex++;
         internal static void RecordText(string text) => guiTexts.Add(text);
-        internal static event Action BeforeGUI;
 
         static void GUIPass()
         {
             guiTexts = new List<string>();
             fieldIndex = 0;
-            Hook(BeforeGUI);
             ForEach("OnGUI");
             clicks.Clear();
             typing.Clear();
