@@ -40,11 +40,14 @@ namespace UnityEngine
     }
 
     public enum CursorLockMode { None = 0, Locked = 1, Confined = 2 }
+    public enum CursorMode { Auto = 0, ForceSoftware = 1 }
 
     public static partial class Cursor
     {
         public static bool visible { get; set; } = true;
         public static CursorLockMode lockState { get; set; }
+        // The texture is a Texture2D in Unity; Object keeps this file free of the rendering types. Nothing is drawn.
+        public static void SetCursor(Object texture, Vector2 hotspot, CursorMode cursorMode) { }
     }
 
     public static partial class Random
@@ -66,6 +69,12 @@ namespace UnityEngine
         }
     }
 
+    public static partial class StackTraceUtility
+    {
+        public static string ExtractStackTrace() => new StackTrace(1, true).ToString();
+        public static string ExtractStringFromException(object exception) => exception?.ToString() ?? "";
+    }
+
     public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
 
     public static partial class Debug
@@ -74,6 +83,7 @@ namespace UnityEngine
         public static void Log(object message) => Write(LogType.Log, message?.ToString() ?? "Null");
         public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => Write(LogType.Warning, message?.ToString() ?? "Null");
+        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Write(LogType.Error, message?.ToString() ?? "Null");
         public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception exception)
