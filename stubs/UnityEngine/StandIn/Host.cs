@@ -36,7 +36,7 @@ namespace UnityEngine.StandIn
             var sw = Stopwatch.StartNew();
             while (!condition())
             {
-                if (sw.Elapsed.TotalSeconds > realSeconds) return false;
+                if (sw.Elapsed.TotalSeconds > realSeconds) return condition();
                 Step();
                 Thread.Sleep(5);
             }
@@ -53,7 +53,6 @@ namespace UnityEngine.StandIn
         public static void SetMousePosition(Vector3 position) => Input.hostMouse = position;
         public static void SetMouseButton(int button, bool down) => SetKey(KeyCode.Mouse0 + button, down);
         public static void ClickMouse(int button) => PressKey(KeyCode.Mouse0 + button);
-        public static void TypeString(string text) => Input.typed += text;
 
         // IMGUI: clicks and typing apply to the next OnGUI pass only
         static readonly List<string> clicks = new();
@@ -68,13 +67,11 @@ namespace UnityEngine.StandIn
         internal static string ConsumeTyped(int fieldIndex) => typing.Remove(fieldIndex, out var t) ? t : null;
         internal static int NextTextFieldIndex() => fieldIndex++;
         internal static void RecordText(string text) => guiTexts.Add(text);
-        internal static event Action BeforeGUI;
 
         static void GUIPass()
         {
             guiTexts = new List<string>();
             fieldIndex = 0;
-            Hook(BeforeGUI);
             ForEach("OnGUI");
             clicks.Clear();
             typing.Clear();
@@ -113,7 +110,7 @@ namespace UnityEngine.StandIn
             Input.Clear(); PlayerPrefs.values.Clear(); Random.rng = new System.Random();
             clicks.Clear(); typing.Clear(); guiTexts = new(); lastScreen = new(); ScreenChanged = null;
             QuitRequested = false; SetScreen(1920, 1080); Cursor.visible = true; Cursor.lockState = CursorLockMode.None;
-            SceneManager.ClearEvents(); Application.ClearEvents();
+            SceneManager.ClearEvents();
             ResetHooks?.Invoke();
         }
     }
