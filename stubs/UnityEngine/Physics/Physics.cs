@@ -91,10 +91,10 @@ namespace UnityEngine
             var all = Colliders(~0, QueryTriggerInteraction.Collide).Select(x => (x.col, x.s, rb: x.col.attachedRigidbody)).ToArray();
             var now = new HashSet<(Collider, Collider)>(new PairEq());
             for (int i = 0; i < all.Length; i++)
-                for (int j = i + 1; j < all.Length; j++)
+                for (int j = 0; j < all.Length && all[i].col.isTrigger; j++)
                 {
                     var (x, y) = (all[i], all[j]);
-                    if (!x.col.isTrigger && !y.col.isTrigger || x.col.gameObject == y.col.gameObject) continue;
+                    if (y.col.isTrigger && j <= i || x.col.gameObject == y.col.gameObject) continue;
                     bool dx = x.rb != null || x.col is CharacterController, dy = y.rb != null || y.col is CharacterController;
                     if (!dx && !dy || x.rb != null && ReferenceEquals(x.rb, y.rb) || !x.s.Overlaps(y.s)) continue;
                     now.Add((x.col, y.col));
