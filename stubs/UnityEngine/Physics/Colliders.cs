@@ -5,6 +5,8 @@ namespace UnityEngine
 {
     public partial class Collider : Component
     {
+        static Collider() => Physics.Init();
+
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.AI (Unity engine): NavMeshAgent moves straight towards its destination at its speed each frame; NavMesh.SamplePosition finds the given point; NavMeshObstacle keeps its state.
 using System;
-using System.Runtime.CompilerServices;
 using UnityEngine.StandIn;
 
 namespace UnityEngine.AI
@@ -63,8 +62,7 @@ namespace UnityEngine.AI
             if (flat.sqrMagnitude > 1e-8f) transform.rotation = Quaternion.LookRotation(flat);
         }
 
-        [ModuleInitializer]
-        internal static void Init() => Host.AfterUpdate += dt =>
+        static NavMeshAgent() => Host.AfterUpdate += dt =>
         {
             foreach (var g in Host.AllGameObjects)
                 if (g.activeInHierarchy)

@@ -79,7 +79,6 @@ namespace UnityEngine
         }
         static HashSet<(Collider, Collider)> touching = new(new PairEq());
 
-        [ModuleInitializer]
         internal static void Init()
         {
             Host.AfterFixedUpdate += StepTriggers;
