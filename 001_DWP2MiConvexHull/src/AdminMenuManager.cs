@@ -276,7 +276,7 @@ public class AdminMenuManager : MonoBehaviour
             // The label is shared before the place request goes out.
             SendAllIEDDescriptions();
             MyPlayer.main.sfsMyPlayer.SFSAdmin_PlaceAsset(name, _buttonID, hitRef.point,
-                MyPlayer.main.transform.rotation.eulerAngles, Global.PlayerId, false);
+                MyPlayer.main.transform.rotation.eulerAngles, Global.PlayerId, false, 0, 0, 0, 0, 0, 0);
         }
         Close();
     }

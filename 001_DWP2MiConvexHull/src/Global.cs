@@ -49,12 +49,14 @@ public class Global : MonoBehaviour
 	public static int VersionMinor = 0;
 	public static int VersionPatch = 1;
 	public static int LevelSelect = 1;
+	// Scene build indices of the levels; 0 and 7 are menu scenes (NIMSPro3.OnLevelFinishedloading).
+	public enum LEVEL { METRA = 1, UNF_CAMPUS, CRUISE_SHIP, WILDWOOD, VILLAGES, AIRPORT, MALL = 8, JEWISH_COMMUNITY_CENTER, COMMUTER_RAIL, COURTHOUSE }
 	public static int NewSimSelected = 0;
 
 
 	//Admin selects value from dropdown
-	public static bool Belvora = false;
-	public static bool SELVAVEL_Campus = false;
+	public static bool Metra = false;
+	public static bool UNF_Campus = false;
 	public static bool CruiseShip = false;
 	public static bool Wildwood = false;
 	public static bool Villages = false;
@@ -407,8 +409,8 @@ public class Global : MonoBehaviour
 		VersionPatch = 1;
 		LevelSelect = 1;
 		NewSimSelected = 0;
-		Belvora = false;
-		SELVAVEL_Campus = false;
+		Metra = false;
+		UNF_Campus = false;
 		CruiseShip = false;
 		Wildwood = false;
 		Villages = false;

@@ -9,6 +9,8 @@ using TMPro;
 
 public class PatientBase : MonoBehaviour, IPatient, IGlanceable
 {
+    // AddEventToPatient load types for events a server reply applies locally (1 broadcasts).
+    public static class EventType { public const int INJURY = 2; public const int TREATMENT = 3; }
     //======================================================================
     //GLANCEABLE INTERFACE CODE
     //======================================================================

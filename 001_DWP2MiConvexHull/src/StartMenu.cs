@@ -8,7 +8,7 @@ using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
 using Sfs2X.Entities.Variables;
 using System;
-using DebugExtensions;
+using static DebugExtensions;
 using System.Collections.Generic;
 
 

@@ -269,7 +269,7 @@ public class UIPanelManager : MonoBehaviour
         if(MyPlayer.main.playerType == MyPlayer.PLAYER_TYPE.LAW_ENFORCEMENT)
         foreach(UIActionButtonNew button in treatmentButtons)
             {
-                if(button.state == UIActionButtonNew.State.TREATMENT_AVAILABLE && button.treatmentSkillReq == 0)
+                if(button.state == UIActionButtonNew.State.BUTTON_CLEAR && button.treatmentSkillReq == 0)
                 {
                     button.SetButtonState(UIActionButtonNew.State.TREATMENT_UNAVAILABLE);
                 }

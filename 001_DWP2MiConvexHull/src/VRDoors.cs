@@ -31,7 +31,7 @@ public class VRDoors : SimplifiedDoors
                 toAngle = Quaternion.Euler(DefaultAngle.x, DefaultAngle.y, CurrentAngle.z);
             }
         }
-        if (Hinge == OpenDir.Hing)
+        if (Hinge == OpenDir.Side)
         {
             if (upAxis == UpAxis.Y)
             {

@@ -57,7 +57,7 @@ public class VehicleHandler
                         // this local transform; otherwise the server state is applied locally.
                         if (!sfsVehicle.isHome())
                         {
-                            sfsVehicle.putPosition(vehToRegister.GetTransform(), Vector3.zero);
+                            sfsVehicle.putPosition(vehToRegister.GetTransform(), Vector3.zero, 0, 0);
                             sendPosition(sfsVehicle);
                         }
                         else
