@@ -1,0 +1,70 @@
+// The program's start. It plays the Unity host's part and no more: it builds the scenes (Scenes),
+// runs the frame loop, passes the user's typed input in and prints what the screen shows when it
+// changes. Start the server side first (./server-up.sh). Commands, one a line:
+//   click <label>        click the IMGUI button (or toggle) drawn with that text
+//   type <n> <text>      type into the n-th text field of the screen (as shown by [n: ...])
+//   key <KeyCode>        press a key for one frame (e.g. key Escape)
+//   quit
+// Argument "firesim" starts in the fire-sim MainMenu scene instead of scene 0.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+public static class Program
+{
+    // Each command takes the rest of its line; false ends the program.
+    public static readonly Dictionary<string, Func<string, bool>> Commands = new Dictionary<string, Func<string, bool>>
+    {
+        ["click"] = label => { Host.ClickGUI(label); return true; },
+        ["type"] = rest =>
+        {
+            var parts = rest.Split(' ', 2);
+            Host.TypeGUI(int.Parse(parts[0]), parts.Length > 1 ? parts[1] : "");
+            return true;
+        },
+        ["key"] = key => { Host.PressKey(Enum.Parse<KeyCode>(key, true)); return true; },
+        ["quit"] = _ => false,
+    };
+
+    public static int Main(string[] args)
+    {
+        Scenes.Register();
+        if (args.Length > 0 && args[0] == "firesim")
+        {
+            UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.FireSimMainMenu);
+        }
+        Host.ScreenChanged += lines =>
+        {
+            Console.WriteLine("--- screen ---");
+            foreach (var line in lines) Console.WriteLine("  " + line);
+        };
+
+        var input = new ConcurrentQueue<string>();
+        new Thread(() =>
+        {
+            string line;
+            while ((line = Console.ReadLine()) != null) input.Enqueue(line);
+            input.Enqueue("quit");
+        }) { IsBackground = true }.Start();
+
+        while (!Host.QuitRequested)
+        {
+            while (input.TryDequeue(out var line))
+            {
+                var parts = line.Trim().Split(' ', 2);
+                if (!Commands.TryGetValue(parts[0], out var command))
+                {
+                    Console.WriteLine("unknown command: " + parts[0]);
+                    continue;
+                }
+                if (!command(parts.Length > 1 ? parts[1] : "")) return 0;
+            }
+            Host.Step();
+            Thread.Sleep(16);
+        }
+        return 0;
+    }
+}

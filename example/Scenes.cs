@@ -1,0 +1,54 @@
+// The scenes the host builds, as the Unity editor's scene files would hold them: the objects,
+// their components and their inspector values. Placeholders stand in for art (blank textures,
+// empty prefabs carrying the components the scripts use).
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+public static partial class Scenes
+{
+    public const int Menu = 0;
+    public const int FireSimMainMenu = 7;
+
+    // The project's root folder (the one holding NIMSPro3.slnx).
+    public static readonly string Root = FindRoot();
+
+    public static void Register()
+    {
+        Host.StreamingAssetsPath = Path.Combine(Root, "001_DWP2MiConvexHull", "StreamingAssets");
+        Host.RegisterScene(Menu, "Menu", BuildMenu);
+        foreach (Global.LEVEL level in Enum.GetValues(typeof(Global.LEVEL)))
+        {
+            Host.RegisterScene((int)level, level.ToString(), BuildLevel);
+        }
+        RegisterFireSim();
+    }
+
+    // The fire-sim client's scenes (FireSim.cs).
+    static partial void RegisterFireSim();
+
+    // Scene 0 of the triage client: one object carrying NIMSPro3, StartMenu and Simulation
+    // (NIMSPro3 requires the other two).
+    static void BuildMenu()
+    {
+        var nims = new GameObject("NIMSPro3").AddComponent<NIMSPro3>();
+        nims.Port = 9933;
+        nims.Zone = "NIMSPro3.2";
+        nims.Production = false;
+        nims.ConfigTesting = Path.Combine(Root, "001_DWP2MiConvexHull", "config") + Path.DirectorySeparatorChar;
+        nims.ConfigXML = "nimspro3.xml";
+    }
+
+    // A level scene of the triage client.
+    static void BuildLevel()
+    {
+    }
+
+    static string FindRoot()
+    {
+        var dir = new DirectoryInfo(AppContext.BaseDirectory);
+        while (dir != null && !File.Exists(Path.Combine(dir.FullName, "NIMSPro3.slnx"))) dir = dir.Parent;
+        return dir?.FullName ?? Directory.GetCurrentDirectory();
+    }
+}
