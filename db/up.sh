@@ -3,6 +3,7 @@
 # the SQL mode the client's SQL needs, creates database nimspro3 and user nims/nims, (re)loads
 # db/schema.sql, then loads each data file given as an argument, in order.
 # Usage (as root; mariadb-server installed): db/up.sh [data.sql ...]
+# Setting: NIMS_DB_NAME, the database name (default nimspro3).
 set -euo pipefail
 here=$(cd "$(dirname "$0")" && pwd)
 die() { echo "db/up.sh: $*" >&2; exit 1; }
@@ -29,19 +30,20 @@ fi
 root -e "SET GLOBAL sql_mode = 'STRICT_TRANS_TABLES,ERROR_FOR_DIVISION_BY_ZERO,NO_ENGINE_SUBSTITUTION'" \
     || die "cannot set sql_mode"
 
-root <<'SQL' || die "cannot create database nimspro3 or user nims"
-CREATE DATABASE IF NOT EXISTS nimspro3 CHARACTER SET utf8mb4 COLLATE utf8mb4_general_ci;
+db=${NIMS_DB_NAME:-nimspro3}
+root <<SQL || die "cannot create database $db or user nims"
+CREATE DATABASE IF NOT EXISTS \`$db\` CHARACTER SET utf8mb4 COLLATE utf8mb4_general_ci;
 CREATE USER IF NOT EXISTS 'nims'@'127.0.0.1' IDENTIFIED BY 'nims';
 CREATE USER IF NOT EXISTS 'nims'@'localhost' IDENTIFIED BY 'nims';
-GRANT ALL PRIVILEGES ON nimspro3.* TO 'nims'@'127.0.0.1';
-GRANT ALL PRIVILEGES ON nimspro3.* TO 'nims'@'localhost';
+GRANT ALL PRIVILEGES ON \`$db\`.* TO 'nims'@'127.0.0.1';
+GRANT ALL PRIVILEGES ON \`$db\`.* TO 'nims'@'localhost';
 SQL
 
-root nimspro3 < "$here/schema.sql" || die "cannot load $here/schema.sql"
+root "$db" < "$here/schema.sql" || die "cannot load $here/schema.sql"
 for f in "$@"; do
-    root nimspro3 < "$f" || die "cannot load $f"
+    root "$db" < "$f" || die "cannot load $f"
 done
 
-mariadb -h127.0.0.1 -P3306 -unims -pnims nimspro3 -e "SELECT 1" >/dev/null \
+mariadb -h127.0.0.1 -P3306 -unims -pnims "$db" -e "SELECT 1" >/dev/null \
     || die "nims cannot connect to 127.0.0.1:3306"
-echo "db/up.sh: MariaDB ready on 127.0.0.1:3306, database nimspro3 (user nims/nims)"
+echo "db/up.sh: MariaDB ready on 127.0.0.1:3306, database $db (user nims/nims)"

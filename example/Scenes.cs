@@ -33,7 +33,7 @@ public static partial class Scenes
     static void BuildMenu()
     {
         var nims = new GameObject("NIMSPro3").AddComponent<NIMSPro3>();
-        nims.Port = 9933;
+        nims.Port = int.Parse(Environment.GetEnvironmentVariable("SFS_PORT") ?? "9933");
         nims.Zone = "NIMSPro3.2";
         nims.Production = false;
         nims.ConfigTesting = Path.Combine(Root, "001_DWP2MiConvexHull", "config") + Path.DirectorySeparatorChar;
