@@ -40,10 +40,26 @@ public static partial class Scenes
         nims.ConfigXML = "nimspro3.xml";
     }
 
-    // A level scene of the triage client.
+    // A level scene of the triage client: each part adds what its jobs look up.
     static void BuildLevel()
     {
+        AddLevelPlayer();
+        AddLevelPatients();
+        AddLevelVehicles();
+        AddLevelProps();
+        AddLevelVR();
     }
+
+    // The player, start points, HUD and the prefabs the loader spawns (Level.cs).
+    static partial void AddLevelPlayer();
+    // Patient prefabs and panels (Patients.cs).
+    static partial void AddLevelPatients();
+    // Vehicles and hospitals (Vehicles.cs).
+    static partial void AddLevelVehicles();
+    // Doors, rooms, weapons, admin menu, IEDs, HUD helpers (Props.cs).
+    static partial void AddLevelProps();
+    // The VR rig and the gloves (VR.cs).
+    static partial void AddLevelVR();
 
     static string FindRoot()
     {
