@@ -38,6 +38,8 @@ public static partial class Scenes
         nims.Production = false;
         nims.ConfigTesting = Path.Combine(Root, "001_DWP2MiConvexHull", "config") + Path.DirectorySeparatorChar;
         nims.ConfigXML = "nimspro3.xml";
+        nims.avatars = new[] { AvatarPrefab("Avatar0") };
+        SetSimulationPrefabs(nims.GetComponent<Simulation>());
     }
 
     // A level scene of the triage client: each part adds what its jobs look up.

@@ -146,7 +146,8 @@ namespace SmartFoxServer
             Send(s, "query", reply);
         }
 
-        // Gives the new simulation the template simulation's player rows, unless it has players.
+        // Gives the new simulation the template simulation's player, patient and tarp rows, unless
+        // it has players (patients and tarps belong to a simulation by its name, as players do).
         private void NewSim(Session s, ISFSObject p)
         {
             string sim = p.GetUtfString("room");
@@ -154,13 +155,16 @@ namespace SmartFoxServer
             {
                 if (Convert.ToInt64(db.Scalar("SELECT COUNT(*) FROM player WHERE simulation = @p0", sim)) == 0)
                 {
-                    List<Dictionary<string, object>> rows = db.RawRows("SELECT * FROM player WHERE simulation = @p0", templateSim);
-                    if (rows.Count == 0) throw new InvalidOperationException("The template simulation '" + templateSim + "' has no players");
-                    foreach (Dictionary<string, object> row in rows)
+                    foreach (string table in new[] { "player", "patient", "tarp" })
                     {
-                        string[] columns = row.Keys.Where(c => c != "id" && c != "simulation").ToArray();
-                        string sql = "INSERT INTO player (`simulation`" + string.Concat(columns.Select(c => ", `" + c + "`")) + ") VALUES " + InList(0, columns.Length + 1);
-                        db.Execute(sql, new object[] { sim }.Concat(columns.Select(c => row[c])).ToArray());
+                        List<Dictionary<string, object>> rows = db.RawRows("SELECT * FROM `" + table + "` WHERE simulation = @p0", templateSim);
+                        if (rows.Count == 0 && table == "player") throw new InvalidOperationException("The template simulation '" + templateSim + "' has no players");
+                        foreach (Dictionary<string, object> row in rows)
+                        {
+                            string[] columns = row.Keys.Where(c => c != "id" && c != "simulation").ToArray();
+                            string sql = "INSERT INTO `" + table + "` (`simulation`" + string.Concat(columns.Select(c => ", `" + c + "`")) + ") VALUES " + InList(0, columns.Length + 1);
+                            db.Execute(sql, new object[] { sim }.Concat(columns.Select(c => row[c])).ToArray());
+                        }
                     }
                 }
             }

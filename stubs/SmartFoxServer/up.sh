@@ -4,7 +4,8 @@
 # pid in .build/sfs/server.pid; waits until the port accepts. A running one is reused.
 # Usage: stubs/SmartFoxServer/up.sh [stop]
 # Settings (environment): SFS_PORT, NIMS_DB (connection string), SFS_ADMINS (comma list of
-# admin user names), SFS_TEMPLATE_SIM (simulation whose players "create_sim" copies).
+# admin user names), SFS_TEMPLATE_SIM (simulation whose players, patients and tarps "create_sim"
+# copies).
 set -euo pipefail
 here=$(cd "$(dirname "$0")" && pwd)
 run="$(cd "$here/../.." && pwd)/.build/sfs"

@@ -52,7 +52,14 @@ namespace UnityEngine
         public static Object FindObjectOfType(Type type) => FindObjectOfType(type, false);
         public static Object FindObjectOfType(Type type, bool includeInactive) => Found(type, includeInactive).FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => Found(typeof(T), false).Cast<T>().ToArray();
-        public static Object[] FindObjectsOfType(Type type) => Found(type, false).ToArray();
+        // The array is of the asked type, as Unity's is, so callers may cast it to T[].
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            var found = Found(type, false).ToArray();
+            var typed = (Object[])Array.CreateInstance(type, found.Length);
+            Array.Copy(found, typed, found.Length);
+            return typed;
+        }
 
         static IEnumerable<Object> Found(Type type, bool includeInactive)
         {
