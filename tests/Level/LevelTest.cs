@@ -1,0 +1,59 @@
+using System;
+using System.Linq;
+using MySqlConnector;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+// Drives the triage client from scene 0 through the menus into the level as a user does: log in as
+// a new user, create a simulation of the first level, pick the first player and avatar, then a
+// start point. Each test has its own user, so its own simulation room.
+public abstract class LevelTest : GameTest
+{
+    protected readonly string User = "lv" + Guid.NewGuid().ToString("N").Substring(0, 8);
+    protected string Sim => User + " sim";
+
+    // Up to the player list of the new simulation: its room exists from here on.
+    protected void ToPlayerList()
+    {
+        // TEMP until the menus land: scene 0's textures and the level switch.
+        foreach (var n in "ArrowLeft ArrowLeftOver ArrowRight ArrowRightOver Background ButtonBlack ButtonGreen ButtonNormal ButtonOver ButtonRed ButtonWhite ButtonYellow ErrorBackground Label LabelOver ScrollbarThumb ScrollbarTrack TextArea TitleAvatar TitleConnect TitleLevel TitlePlayer TitleStart TitleUserProfile".Split(' '))
+            Host.RegisterResource("UI/" + n, new Texture2D(64, 32, TextureFormat.RGBA32, false));
+        Host.Step();
+        Global.Metra = true;
+        Host.TypeGUI(0, User);
+        Click("Connect");
+        Click("new simulation");
+        Click("Metra");
+        Until(() => Host.ScreenText.Contains("Rescue 1"), "the player list");
+    }
+
+    // Player, avatar and start point; returns once the player is set up in the level.
+    protected void IntoLevel(string startPoint = "Start A")
+    {
+        Click("Rescue 1");
+        Click("Select");
+        Click(startPoint);
+        Until(() => Global.MyPlayer != null && Global.MyPlayer.InSimulation, "the player set up", 30f);
+    }
+
+    protected void Click(string label)
+    {
+        Until(() => Host.ScreenText.Contains(label), "'" + label + "' on screen");
+        Host.ClickGUI(label);
+    }
+
+    // Runs SQL on the game's database (as the instructor's tools would), values as @p0, @p1 ...;
+    // returns the inserted id.
+    protected static int Sql(string sql, params object[] values)
+    {
+        string cs = Environment.GetEnvironmentVariable("NIMS_DB") ?? "Server=127.0.0.1;Port=3306;Database=nimspro3;User ID=nims;Password=nims";
+        using var conn = new MySqlConnection(cs);
+        conn.Open();
+        using var cmd = new MySqlCommand(sql, conn);
+        for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
+        cmd.ExecuteNonQuery();
+        return (int)cmd.LastInsertedId;
+    }
+
+    protected static PatientBase Patient(string name) => Global.Patient.Patients.First(p => p.DialogName == name);
+}

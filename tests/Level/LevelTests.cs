@@ -1,0 +1,197 @@
+using System.Collections.Generic;
+using System.Linq;
+using Sfs2X.Core;
+using Sfs2X.Entities.Data;
+using Sfs2X.Entities.Variables;
+using Sfs2X.Requests;
+using TMPro;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+// Jobs J6-J9 from the program's start, and the rules they rest on.
+public class LevelTests : LevelTest
+{
+    static bool Near(Vector3 a, Vector3 b) => Vector3.Distance(a, b) < 0.01f;
+
+    static SFSArray Floats(params float[] values)
+    {
+        var a = new SFSArray();
+        foreach (float v in values) a.AddFloat(v);
+        return a;
+    }
+
+    [Fact]
+    public void J6_the_level_loads_the_player_patients_tarp_and_placed_ied()
+    {
+        ToPlayerList();
+        using (var admin = new Peer("a" + User, Sim))
+        {
+            // An instructor placed a box IED in the simulation: room variable TestIEDs.
+            var box = new SFSObject();
+            box.PutUtfString("name", "Box 1");
+            box.PutInt("assetIndex", 2);
+            box.PutFloat("px", 5);
+            box.PutFloat("pz", 8);
+            var assets = new SFSObject();
+            assets.PutSFSObject("Asset_0", box);
+            admin.Sfs.Send(new SetRoomVariablesRequest(new List<RoomVariable> { new SFSRoomVariable("TestIEDs", assets) }, admin.Sfs.LastJoinedRoom));
+            Until(() => Global.SimulationRoom.GetVariable("TestIEDs").GetSFSObjectValue().ContainsKey("Asset_0"), "the IED placed");
+        }
+        IntoLevel("Start B");
+
+        MyPlayer me = Global.MyPlayer;
+        Assert.True(Near(new Vector3(10, 0, 0), me.transform.position));
+        Assert.IsType<HUDScreen>(MyPlayer.screen);
+        Assert.Equal("Rescue 1 ", me.Avatar.transform.Find("NamePlate(Clone)").GetComponent<TextMeshPro>().text);
+        Assert.Equal(new[] { "John Walker", "Ruth Elder" }, Global.Patient.Patients.Select(p => p.DialogName).OrderBy(n => n));
+        Assert.StartsWith("simpleMan", Patient("John Walker").name);
+        Assert.StartsWith("dep_oldWoman", Patient("Ruth Elder").name);
+        Assert.True(Near(new Vector3(-3, 0, 5), Patient("Ruth Elder").transform.position));
+        Assert.Equal("RED", Global.Tarps.Single().GetComponent<HelixColor>().TriageColor());
+        Assert.True(Near(new Vector3(5, 0, 8), GameObject.Find("Box 1").transform.position));
+    }
+
+    [Fact]
+    public void J7_own_state_is_published_and_other_players_appear_move_and_leave()
+    {
+        ToPlayerList();
+        IntoLevel("Start B");
+        var peer = new Peer("p" + User, Sim);
+        peer.InSim("Rescue 2", 2, 2, 2);
+        Until(() => Global.Players.Count == 1, "the other player shown");
+        Player other = Global.Players[0];
+        Assert.Equal("Rescue 2", other.PlayerName);
+        Assert.NotNull(other.Avatar);
+
+        peer.Set("px", 4.0, "pz", 3.0);
+        Until(() => Near(other.transform.position, new Vector3(4, 0, 3)), "the other player moved");
+
+        var me = peer.Sfs.UserManager.GetUserByName(User);
+        Until(() => { peer.Sfs.ProcessEvents(); return me.GetVariable("in_sim")?.GetBoolValue() == true; }, "own state published");
+        Assert.Equal("Rescue 1", me.GetVariable("name").GetStringValue());
+        Assert.Equal(10.0, me.GetVariable("px").GetDoubleValue(), 3);
+
+        peer.Dispose();
+        Until(() => Global.Players.Count == 0 && other == null, "the other player gone");
+    }
+
+    [Fact]
+    public void J8_move_aim_select_and_click()
+    {
+        ToPlayerList();
+        IntoLevel();
+        using var peer = new Peer("p" + User, Sim);
+        peer.InSim("Rescue 2", 2, 0, 2);
+        Until(() => Global.MyPlayer.playerSelected != null, "the player in the crosshair selected");
+        Assert.True(Global.MyPlayer.playersPatientsDisplayScript.gameObject.activeSelf);
+
+        Host.ClickMouse(0);
+        Until(() => Core.actionMenuActive != null, "the action menu over the player");
+        var join = Core.actionMenuActive.GetComponentInChildren<UIActionButtonNew>();
+        Host.SetAxis("Mouse Y", -0.3f);
+        Until(() => Core.clickableHighlighted == join && join.highlightGlowObject.activeSelf, "its button highlighted");
+        Host.SetAxis("Mouse Y", 0.3f);
+        Until(() => Core.clickableHighlighted == null && !join.highlightGlowObject.activeSelf, "the button left");
+        Host.SetAxis("Mouse Y", 0);
+        Host.ClickMouse(0);
+        Until(() => Core.actionMenuActive == null, "the menu closed by a click off it");
+
+        Host.SetAxis("Vertical", -1);
+        Host.SetAxis("Mouse X", 1);
+        for (int i = 0; i < 30; i++) Host.Step();
+        Host.SetAxis("Vertical", 0);
+        Host.SetAxis("Mouse X", 0);
+        Assert.True(Global.MyPlayer.transform.position.z < -0.5f);
+        Assert.True(Global.MyPlayer.transform.eulerAngles.y > 10f);
+    }
+
+    [Fact]
+    public void J9_clock_sync_and_networked_object_motion()
+    {
+        TimeSynch.ServerTime = 0;
+        ToPlayerList();
+        IntoLevel();
+        Until(() => TimeSynch.ServerTime > 0, "the server's time");
+        Assert.Equal(TimeSynch.ServerTime + TimeSynch.ServerTripTime / 2, TimeSynch.SynchedTime);
+
+        using var peer = new Peer("p" + User, Sim);
+        // Something pushes the crate (as an IED blast does) and starts its sync.
+        var crate = GameObject.Find("Crate");
+        var sync = crate.GetComponent<SFSObjSyncHandler>();
+        crate.transform.position = new Vector3(1, 0.5f, 6);
+        sync.StartUpdatingTransform();
+        ISFSObject move = peer.Wait(SFSEvent.EXTENSION_RESPONSE, "move").GetSFSArray("transformations").GetSFSObject(0);
+        Assert.Equal(1, move.GetInt("id"));
+        Assert.Equal(1f, move.GetSFSArray("position").GetFloat(0));
+        Until(() => !sync.isUpdating, "the crate's sync stopped once it rests");
+
+        var t = new SFSObject();
+        t.PutInt("id", 1);
+        t.PutUtfString("type", "obj");
+        t.PutSFSArray("position", Floats(3, 0.5f, 6));
+        t.PutSFSArray("rotation", Floats(0, 90, 0));
+        var request = new SFSObject();
+        request.PutUtfString("command", "move");
+        request.PutSFSObject("transform", t);
+        peer.Sfs.Send(new ExtensionRequest("transform", request));
+        Until(() => Near(crate.transform.position, new Vector3(3, 0.5f, 6)), "the other client's move applied");
+    }
+
+    [Fact]
+    public void A_load_that_gets_an_error_reply_shows_it_and_the_level_still_loads()
+    {
+        Sql("RENAME TABLE med_injuries TO med_injuries_off");
+        try
+        {
+            ToPlayerList();
+            IntoLevel();
+        }
+        finally
+        {
+            Sql("RENAME TABLE med_injuries_off TO med_injuries");
+        }
+        Until(() => Host.ScreenText.Any(l => l.Contains("med_injuries")), "the server's error shown");
+        Host.ClickGUI("close");
+        Host.Step();
+    }
+
+    [Fact]
+    public void A_patient_row_the_loader_cannot_use_is_left_out()
+    {
+        Sql("INSERT INTO patient (simulation, name, sex, age) VALUES (@p0, 'Pat Unknown', 'U', 40)", Sim);
+        ToPlayerList();
+        IntoLevel();
+        Assert.Equal(2, Global.Patient.Patients.Count);
+    }
+
+    [Fact]
+    public void A_patient_added_later_aged_60_or_more_gets_the_elderly_model()
+    {
+        ToPlayerList();
+        IntoLevel();
+        using var peer = new Peer("p" + User, Sim);
+        peer.InSim("Rescue 2", 2, 8, 0);
+        int id = Sql("INSERT INTO patient (simulation, name, sex, age, pos_x, pos_z) VALUES (@p0, 'Walter Old', 'M', 70, 6, 6)", Sim);
+        var message = new SFSObject();
+        message.PutUtfString("msg", "new_patient");
+        message.PutInt("id", id);
+        peer.Sfs.Send(new ObjectMessageRequest(message, peer.Sfs.LastJoinedRoom, peer.Sfs.UserManager.GetUserList()));
+        Until(() => Global.Patient.GetPatientById(id) != null, "the new patient spawned");
+        Assert.StartsWith("dep_oldMan", Global.Patient.GetPatientById(id).name);
+    }
+
+    [Fact]
+    public void Users_listed_after_one_not_in_the_simulation_still_appear()
+    {
+        ToPlayerList();
+        using var menus = new Peer("a" + User, Sim);
+        menus.Set("in_sim", false, "name", "Rescue 2");
+        using var later = new Peer("b" + User, Sim);
+        later.InSim("Rescue 3", 3, 2, 2);
+        IntoLevel();
+        Until(() => Global.Players.Count == 1, "the later user shown");
+        Assert.Equal("b" + User, Global.Players[0].GuestName);
+        Assert.True(Global.PlayersLoaded);
+    }
+}

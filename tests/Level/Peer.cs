@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Sfs2X;
+using Sfs2X.Core;
+using Sfs2X.Entities.Data;
+using Sfs2X.Entities.Variables;
+using Sfs2X.Requests;
+using UnityEngine.StandIn;
+using Xunit;
+
+// Another player: a plain Sfs2X client on the same server that joins the simulation room and sets
+// user variables as a player's client would (the game's own statics allow one game per process).
+sealed class Peer : IDisposable
+{
+    public readonly SmartFox Sfs = new SmartFox(false);
+    public readonly List<BaseEvent> Events = new List<BaseEvent>();
+
+    public Peer(string name, string room)
+    {
+        foreach (string t in new[] { SFSEvent.CONNECTION, SFSEvent.LOGIN, SFSEvent.ROOM_JOIN, SFSEvent.EXTENSION_RESPONSE, SFSEvent.OBJECT_MESSAGE })
+        {
+            Sfs.AddEventListener(t, e => Events.Add(e));
+        }
+        Sfs.Connect("127.0.0.1", int.Parse(Environment.GetEnvironmentVariable("SFS_PORT") ?? "9933"));
+        Wait(SFSEvent.CONNECTION);
+        Sfs.Send(new LoginRequest(name, "", "NIMSPro3.2"));
+        Wait(SFSEvent.LOGIN);
+        Sfs.Send(new JoinRoomRequest(room));
+        Wait(SFSEvent.ROOM_JOIN);
+    }
+
+    // Steps the game's frames until the event came here; returns its params.
+    public ISFSObject Wait(string type, string cmd = null)
+    {
+        BaseEvent found = null;
+        Assert.True(Host.RunUntil(() =>
+        {
+            Sfs.ProcessEvents();
+            found = Events.FirstOrDefault(e => e.Type == type && (cmd == null || (string)e.Params["cmd"] == cmd));
+            return found != null;
+        }, 15f), "peer waited for " + type + " " + cmd);
+        Events.Remove(found);
+        return found.Params["params"] as ISFSObject ?? found.Params["message"] as ISFSObject;
+    }
+
+    // Sets user variables: name/value pairs.
+    public void Set(params object[] pairs)
+    {
+        var vars = new List<UserVariable>();
+        for (int i = 0; i < pairs.Length; i += 2) vars.Add(new SFSUserVariable((string)pairs[i], pairs[i + 1]));
+        Sfs.Send(new SetUserVariablesRequest(vars));
+    }
+
+    // What a player's client publishes once in the simulation (PlayerBase.SendData), at a position.
+    public void InSim(string playerName, int id, float x, float z) =>
+        Set("in_sim", true, "id", id, "name", playerName, "last", "", "avatar", 0, "currenthealth", 4, "visible", true,
+            "px", (double)x, "py", 0.0, "pz", (double)z, "rx", 0.0, "ry", 0.0, "rz", 0.0);
+
+    public void Dispose() => Sfs.Disconnect();
+}
