@@ -285,18 +285,23 @@ AND player.`name` IS NOT NULL
 ORDER BY Concat(registration.`name`, ', ', registration.fname) ASC, registration_log.Scenario ASC;
 
 -- Fire-sim client (extension "fire"): column names equal the reply keys the client reads.
--- type is the scene enum (1 Faust, 2 NIMSFire); path is the video bucket.
+-- type is the scene enum (1 Faust, 2 NIMSFire); path is the video bucket. A simulation is played
+-- in the game room of its name, whose room variables scbaDelay and hoseDelay (minutes) come from here.
 CREATE TABLE firesim_simulation (
     id INT NOT NULL PRIMARY KEY,
     name VARCHAR(255) NOT NULL DEFAULT '',
     type INT NOT NULL DEFAULT 0,
-    path VARCHAR(255) NOT NULL DEFAULT ''
+    path VARCHAR(255) NOT NULL DEFAULT '',
+    scbaDelay DOUBLE NOT NULL DEFAULT 0,
+    hoseDelay DOUBLE NOT NULL DEFAULT 0
 );
 
+-- admin: the user variable "admin" a user gets with the unit (1 trainer, 0 firefighter).
 CREATE TABLE firesim_unit (
     UnitID INT NOT NULL PRIMARY KEY,
     Unit_Name VARCHAR(255) NOT NULL DEFAULT '',
-    Unit_Callsign VARCHAR(255) NOT NULL DEFAULT ''
+    Unit_Callsign VARCHAR(255) NOT NULL DEFAULT '',
+    admin INT NOT NULL DEFAULT 0
 );
 
 -- Forward..Dir12 hold the LocationID reached in that direction.
@@ -326,11 +331,11 @@ CREATE TABLE firesim_situation (
     SituLevel_desc VARCHAR(255) NOT NULL DEFAULT ''
 );
 
--- ceililng_overlay_ii (spelled as the client reads it) is read with GetLong.
+-- The video of a location at a situation level. The reply's ceililng_overlay_ii (read with GetLong)
+-- is the placed ceiling-fire overlay at that location, from firesim_overlay.
 CREATE TABLE firesim_preview (
     LocationID INT NOT NULL,
     SituLevelID INT NOT NULL,
-    ceililng_overlay_ii BIGINT NOT NULL DEFAULT 0,
     Visual_filename VARCHAR(255) NOT NULL DEFAULT '',
     PRIMARY KEY (LocationID, SituLevelID)
 );

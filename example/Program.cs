@@ -1,14 +1,17 @@
 // The program's start. It plays the Unity host's part and no more: it builds the scenes (Scenes),
-// runs the frame loop, passes the user's typed input in and prints what the screen shows when it
-// changes. Start the server side first (./server-up.sh). Commands, one a line:
+// runs the frame loop, passes the user's typed input in and prints what the screen shows (IMGUI, and
+// the uGUI's texts) when it changes. Start the server side first (./server-up.sh). Commands, one a line:
 //   click <label>        click the IMGUI button (or toggle) drawn with that text
 //   type <n> <text>      type into the n-th text field of the screen (as shown by [n: ...])
 //   key <KeyCode>        press a key for one frame (e.g. key Escape)
+//   press <name>         press the uGUI button (or toggle) of that object name
+//   fill <name> <text>   type the text into the uGUI input field of that object name
 //   quit
 // Argument "firesim" starts in the fire-sim MainMenu scene instead of scene 0.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -26,6 +29,15 @@ public static class Program
             return true;
         },
         ["key"] = key => { Host.PressKey(Enum.Parse<KeyCode>(key, true)); return true; },
+        ["press"] = name => { if (!Scenes.Press(name)) Console.WriteLine("nothing to press: " + name); return true; },
+        ["fill"] = rest =>
+        {
+            var parts = rest.Split(' ', 2);
+            var field = GameObject.Find(parts[0])?.GetComponent<TMPro.TMP_InputField>();
+            if (field != null) field.text = parts.Length > 1 ? parts[1] : "";
+            else Console.WriteLine("no input field: " + parts[0]);
+            return true;
+        },
         ["quit"] = _ => false,
     };
 
@@ -43,6 +55,7 @@ public static class Program
         };
 
         var input = new ConcurrentQueue<string>();
+        var shownUI = new List<string>();
         new Thread(() =>
         {
             string line;
@@ -63,6 +76,13 @@ public static class Program
                 if (!command(parts.Length > 1 ? parts[1] : "")) return 0;
             }
             Host.Step();
+            var ui = Scenes.UIText();
+            if (!ui.SequenceEqual(shownUI))
+            {
+                shownUI = ui;
+                Console.WriteLine("--- ui ---");
+                foreach (var line in ui) Console.WriteLine("  " + line);
+            }
             Thread.Sleep(16);
         }
         return 0;

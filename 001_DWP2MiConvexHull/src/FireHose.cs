@@ -82,10 +82,9 @@ public class FireHose : MonoBehaviour
 
     public void Init()
     {
-        // Axes are swapped relative to the fields' use in Update: y takes the yaw angle and x the
-        // pitch, so a non-zero start rotation is reapplied with axes exchanged.
-        y = transform.localEulerAngles.y;
-        x = transform.localEulerAngles.x;
+        // y holds the pitch and x the yaw, as Update uses them.
+        y = transform.localEulerAngles.x;
+        x = transform.localEulerAngles.y;
         fireHose = GetComponentInChildren<ParticleSystem>();
         fireHoseOn.SetActive(false);
         fireHoseOff.SetActive(true);

@@ -104,6 +104,7 @@ public class FireMenuManager : MonoBehaviour
         }
         if(locations != null)
         {
+            int currentSelectedindex = previewLocationDropdown.value;
             for (int i = 0; i < locations.Count; i++)
             {
                 if(locations[i].SFSLocation().id == SimulationManager.main.currentLocationId)

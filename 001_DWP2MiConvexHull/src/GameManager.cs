@@ -244,7 +244,7 @@ public class GameManager : MonoBehaviour
         if (_dataToProcess.Count == 0)
             return;
 
-        if (_dataToProcess[0].SFSUnit() != null)
+        if (_dataToProcess[0] is SFSUnit)
         {
             _dataToProcess.Sort((x, y) =>
             {
@@ -252,7 +252,7 @@ public class GameManager : MonoBehaviour
                 return x.SFSUnit().name.CompareTo(y.SFSUnit().name);
             });
         }
-        else if (_dataToProcess[0].SFSSimulation() != null)
+        else if (_dataToProcess[0] is SFSSimulation)
         {
             ISFSData _tempSim = new SFSSimulation();
             // Bubble sort over Count - 1 passes; with ids 3,1,2 the first pass gives 1,2,3 and the

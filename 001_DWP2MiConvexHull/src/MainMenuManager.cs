@@ -123,7 +123,7 @@ public class MainMenuManager : MonoBehaviour
                 else
                 {
                     // Stops the pending timeout check so it cannot report a failure later.
-                    StopCoroutine(timeoutCoroutine);
+                    if(timeoutCoroutine != null) StopCoroutine(timeoutCoroutine);
                 }
                 break;
         }
@@ -234,14 +234,14 @@ public class MainMenuManager : MonoBehaviour
     }
 
     /// <summary>
-    /// If still connected 10 seconds after login was sent, the attempt counts as timed out and the
-    /// connection is reset.
+    /// If still connected but not logged in 10 seconds after login was sent, the attempt counts as
+    /// timed out and the connection is reset.
     /// </summary>
     private IEnumerator ICheckForTimeout()
     {
         isTimeout = false;
         yield return new WaitForSeconds(10);
-        if(SFSManager.main.SFS.IsConnected)
+        if(SFSManager.main.SFS.IsConnected && SFSManager.main.SFS.MySelf == null)
         {
             isTimeout = true;
             SFSManager.main.ResetSFS();

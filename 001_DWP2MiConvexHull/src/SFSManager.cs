@@ -275,6 +275,7 @@ public class SFSManager : MonoBehaviour
 
     private void SFSEvent_OnConnectionLost(BaseEvent e)
     {
+        FindObjectOfType<MainMenuManager>()?.OnLoginFailed();
     }
 
     private void SFSEvent_OnLogin(BaseEvent e)
@@ -284,6 +285,7 @@ public class SFSManager : MonoBehaviour
 
     private void SFSEvent_OnLoginError(BaseEvent e)
     {
+        FindObjectOfType<MainMenuManager>()?.OnLoginFailed();
     }
 
     private void SFSEvent_OnJoinRoom(BaseEvent e)
@@ -309,6 +311,7 @@ public class SFSManager : MonoBehaviour
 
     private void SFSEvent_OnJoinRoomError(BaseEvent e)
     {
+        FindObjectOfType<MainMenuManager>()?.OnLoginFailed();
     }
 
    

@@ -139,6 +139,7 @@ public class SimulationManager : MonoBehaviour
                 
                 //-File will already be cached so it loads faster and all the data will already be there when we get to the sim scene
                 SFSManager.main.SFSRequest_PreviewList();
+                SFSManager.main.SFSRequest_OverlayList();
 
                 //-Sets player name for their locaiton display
                 playerUnitName.text = playerUnit.name;

@@ -204,7 +204,7 @@ public class UI_MagnetControls : MonoBehaviour
         }
 
         //General Updates
-        transform.position = new Vector3(_data.SFSOverlay().vectorA.x * Screen.width, _data.SFSOverlay().vectorA.y * Screen.height, 0);
+        if (data.typeId != 1) transform.position = new Vector3(_data.SFSOverlay().vectorA.x * Screen.width, _data.SFSOverlay().vectorA.y * Screen.height, 0);
         magnetTool.transform.localScale = new Vector3(_data.SFSOverlay().vectorA.z, _data.SFSOverlay().vectorA.z, _data.SFSOverlay().vectorA.z);
 
 
@@ -637,14 +637,12 @@ public class UI_MagnetControls : MonoBehaviour
                 
                 break;
             case SimulationManager.Overlay.HOSE_1:
-                // Both hose cases check the user in vectorB.y but take the callsign from
-                // vectorB.x.
-                if (SFSManager.main.GetUserByID((int)data.SFSOverlay().vectorB.y) != null)
+                if (SFSManager.main.GetUserByID((int)data.SFSOverlay().vectorB.x) != null)
                     infoTitle.text = SFSManager.main.GetUserByID((int)data.SFSOverlay().vectorB.x)?.GetVariable(SFSUserVariables.CALLSIGN)?.GetStringValue() + "'s Hose";
                 
                 break;
             case SimulationManager.Overlay.HOSE_2:
-                if (SFSManager.main.GetUserByID((int)data.SFSOverlay().vectorB.y) != null)
+                if (SFSManager.main.GetUserByID((int)data.SFSOverlay().vectorB.x) != null)
                     infoTitle.text = SFSManager.main.GetUserByID((int)data.SFSOverlay().vectorB.x)?.GetVariable(SFSUserVariables.CALLSIGN)?.GetStringValue() + "'s Hose";
 
                 break;

@@ -274,6 +274,23 @@ namespace SmartFoxServer
             if (p.GetBool("aj")) Join(s, room, p.GetInt("l"));
         }
 
+        // A game room the server keeps for the extension (a fire-sim simulation), made once with its variables.
+        public Room GameRoom(string name, ISFSObject vars)
+        {
+            lock (Gate)
+            {
+                Room room = rooms.FirstOrDefault(r => r.Name == name);
+                if (room != null) return room;
+                room = new Room { Id = nextRoomId++, Name = name, IsGame = true, MaxUsers = int.MaxValue };
+                Copy(room.Vars, vars);
+                rooms.Add(room);
+                SFSObject added = new SFSObject();
+                added.PutSFSObject("room", room.ToWire(false));
+                foreach (Session u in users) u.Send("roomAdd", added);
+                return room;
+            }
+        }
+
         // Stores the changes (a NULL value deletes) and sends them to everyone in the room.
         public void SetRoomVars(Room room, ISFSObject changes)
         {
@@ -284,7 +301,7 @@ namespace SmartFoxServer
             room.Send("roomVariablesUpdate", update);
         }
 
-        private void SetUserVars(Session s, ISFSObject changes)
+        public void SetUserVars(Session s, ISFSObject changes)
         {
             Copy(s.Vars, changes);
             SFSObject update = new SFSObject();

@@ -17,11 +17,13 @@ namespace SmartFoxServer
         private readonly string templateSim;
         private readonly object createLock = new object();
         private readonly Stopwatch clock = Stopwatch.StartNew();
+        private readonly FireExtension fire;
 
         public ZoneExtension(Db db, string templateSim)
         {
             this.db = db;
             this.templateSim = templateSim;
+            fire = new FireExtension(db, this);
         }
 
         public Zone Zone { get; set; }
@@ -40,6 +42,7 @@ namespace SmartFoxServer
                     case "patient": Patient(s, p); break;
                     case "doors": Doors(s, p); break;
                     case "slots": Slots(s, p); break;
+                    case "fire": fire.Handle(s, p); break;
                     default: throw new InvalidOperationException("Unknown extension command '" + cmd + "'");
                 }
             }
@@ -60,7 +63,7 @@ namespace SmartFoxServer
             return reply;
         }
 
-        private static SFSObject Response(string cmd, ISFSObject p)
+        internal static SFSObject Response(string cmd, ISFSObject p)
         {
             SFSObject msg = new SFSObject();
             msg.PutUtfString("cmd", cmd);

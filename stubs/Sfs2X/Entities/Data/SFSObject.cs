@@ -40,6 +40,7 @@ namespace Sfs2X.Entities.Data
         public void PutInt(string key, int val) => Put(key, new SFSDataWrapper(SFSDataType.INT, val));
         public void PutFloat(string key, float val) => Put(key, new SFSDataWrapper(SFSDataType.FLOAT, val));
         public void PutDouble(string key, double val) => Put(key, new SFSDataWrapper(SFSDataType.DOUBLE, val));
+        public void PutLong(string key, long val) => Put(key, new SFSDataWrapper(SFSDataType.LONG, val));
         public void PutUtfString(string key, string val) => Put(key, new SFSDataWrapper(SFSDataType.UTF_STRING, val));
         public void PutIntArray(string key, int[] val) => Put(key, new SFSDataWrapper(SFSDataType.INT_ARRAY, val));
         public void PutByteArray(string key, ByteArray val) => Put(key, new SFSDataWrapper(SFSDataType.BYTE_ARRAY, val));
