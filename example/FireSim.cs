@@ -124,7 +124,7 @@ public static partial class Scenes
         var ui = Node<Animator>("UI", null).transform;
         ui.gameObject.AddComponent<UI_AnimationController>();
         var helper = ui.gameObject.AddComponent<UI_ButtonHelper>();
-        Node("_Canvas_MagnetBoard_", ui);
+        Spot("_Canvas_MagnetBoard_", ui, 960, 540);
         var menus = Node<MenuOrganizer>("_Canvas_Menus_", ui);
         var carry = Node<UI_CarryingHelper>("CarryingHelper", ui);
         var hover = carry.gameObject.AddComponent<UI_HoverDetails>();
@@ -142,7 +142,7 @@ public static partial class Scenes
         var players = Node<PlayerMenuManager>("MenuPlayers", menus.transform, false);
         var pl = players.transform;
         menus.PlayerList = Node<VerticalLayoutGroup>("PlayerList", pl);
-        Set(players, "locationDropdown", Node<TMP_Dropdown>("PlayerLocation", pl), "injuryDropdown", Node<TMP_Dropdown>("PlayerInjury", pl),
+        Set(players, "locationDropdown", Node<TMP_Dropdown>("MoveLocation", pl), "injuryDropdown", Node<TMP_Dropdown>("PlayerInjury", pl),
             "inputField", Node<TMP_InputField>("PlayerMessage", pl), "playerInjuries", new List<string> { "Low air", "Trapped", "Injured" });
         Btn("Button_SelectAll", pl, "All", players.SelectAll);
         Btn("Button_SelectNone", pl, "None", players.SelectNone);
@@ -168,6 +168,7 @@ public static partial class Scenes
         Btn("MenuButtonLeft", ui, "Navigation");
         string[] ways = { "Forward", "Back", "Left", "Right", "Up", "Down" };
         var nav = Node("NavigationMenu", ui).transform;
+        // Until the first move, Forward leads to the arrival point (location 1).
         var directions = ways.Select((w, i) => Direction("Button_" + w, nav, i, w, false))
             .Concat(Enumerable.Range(1, 6).Select(i => Direction("Button_Room (" + i + ")", nav, 5 + i, "Room " + i, true))).ToArray();
         var equipment = Node("EquipmentMenu", ui);
@@ -187,6 +188,7 @@ public static partial class Scenes
         helper.isAdmin = true;
         helper.toolFireHose1 = Hose("ToolFireHose1", ui, false).gameObject;
         helper.toolFireHose2 = Hose("ToolFireHose2", ui, false).gameObject;
+        helper.toolFireHose1.transform.localEulerAngles = helper.toolFireHose2.transform.localEulerAngles = new Vector3(10f, 30f, 0f);
         helper.magnetCeilingFire = Magnet("MagnetCeilingFire", 1);
         helper.magnetCrewMember = Magnet("MagnetCrewMember", 1103);
         Set(helper, "timedTaskScreen", task, "countdownText", Text("Countdown", task.transform), "messageScreen", message,
@@ -217,6 +219,7 @@ public static partial class Scenes
     {
         var d = Node<DirectionButton>(name, parent);
         d.id = id;
+        d.sceneID = id == 0 ? 1 : 0;
         var b = d.gameObject.AddComponent<Button>();
         return Set(d, "isRoomButton", room, "button", b, "text", Text("Label", d.transform, label), "fill", Node<Image>("Fill", d.transform), "background", b.targetGraphic = d.gameObject.AddComponent<Image>());
     }

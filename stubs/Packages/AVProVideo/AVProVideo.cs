@@ -1,4 +1,5 @@
-// Stand-in for RenderHeads.Media.AVProVideo (AVPro Video package): MediaPlayer keeps the media it was told to open; nothing is decoded or shown, so no media event is raised.
+// Stand-in for RenderHeads.Media.AVProVideo (AVPro Video package): MediaPlayer keeps the media it was told to open; nothing is decoded or shown. An autoplay open of media that exists (a URL, or a file in StreamingAssets) counts as started on the next frame.
+using System.IO;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -30,12 +31,22 @@ namespace RenderHeads.Media.AVProVideo
         public MediaPath MediaPath;
         public bool AutoStart;
         public MediaPlayerEvent Events = new MediaPlayerEvent();
+        bool starting;
 
         public bool OpenMedia(MediaPath path, bool autoPlay = true)
         {
             MediaPath = path;
             AutoStart = autoPlay;
+            starting = autoPlay && (path.PathType == MediaPathType.AbsolutePathOrURL || File.Exists(Path.Combine(Application.streamingAssetsPath, path.Path)));
             return true;
+        }
+
+        void Update()
+        {
+            if (!starting) return;
+            starting = false;
+            Events.Invoke(this, MediaPlayerEvent.EventType.Started, ErrorCode.None);
+            Events.Invoke(this, MediaPlayerEvent.EventType.FirstFrameReady, ErrorCode.None);
         }
     }
 

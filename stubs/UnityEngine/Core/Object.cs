@@ -140,11 +140,11 @@ namespace UnityEngine
         static readonly Dictionary<Type, FieldInfo[]> fieldCache = new();
         static readonly Assembly engineAsm = typeof(Object).Assembly;
 
-        // Types Unity serializes: primitives, enums, strings, Objects, engine types, [Serializable] classes/structs, 1-D arrays and List<T> of those.
+        // Types Unity serializes: primitives, enums, strings, Objects, engine types (not coroutines or other yield instructions), [Serializable] classes/structs, 1-D arrays and List<T> of those.
         static bool Serializable(Type t)
         {
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
-            if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface) return false;
+            if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || typeof(YieldInstruction).IsAssignableFrom(t)) return false;
             var e = t.IsArray && t.GetArrayRank() == 1 ? t.GetElementType() : IsList(t) ? t.GetGenericArguments()[0] : null;
             if (e != null) return !e.IsArray && !IsList(e) && Serializable(e);
             if (t.Assembly == engineAsm) return true;

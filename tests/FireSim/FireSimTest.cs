@@ -1,0 +1,136 @@
+using System;
+using System.Collections;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Sfs2X;
+using Sfs2X.Core;
+using Sfs2X.Entities.Data;
+using Sfs2X.Entities.Variables;
+using Sfs2X.Requests;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Object = UnityEngine.Object;
+
+// Fire-sim tests start in the MainMenu scene on a fresh SmartFox client. Videos come from a video
+// file server on loopback (blank placeholder files; each holds its own name). Jobs after login
+// begin behind the subscription check: Init and the SFS login, as a successful check would go on.
+public abstract class FireSimTest : GameTest
+{
+    protected static readonly string Root = Directory.CreateTempSubdirectory("firesim").FullName;
+    static readonly LoopbackHttp VideoServer = new LoopbackHttp(path =>
+    {
+        string file = Path.Combine(Root, "videos", path.TrimStart('/'));
+        return File.Exists(file) ? (200, File.ReadAllBytes(file)) : (404, new byte[0]);
+    });
+
+    protected FireSimTest()
+    {
+        foreach (string name in new[] { "A_smoke", "A_fire", "B", "C", "C_fire" })
+        {
+            string file = Path.Combine(Root, "videos", "sims", "faust3", name + ".mp4");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, name);
+        }
+        File.Delete(Path.Combine(Root, "_scene.mp4"));
+        File.Delete(Path.Combine(Root, "_preview.mp4"));
+        Host.StreamingAssetsPath = Root;
+        Scenes.VideoServerUrl = VideoServer.Url;
+        Global.SFS = new SmartFox(false);
+        SceneManager.LoadScene(Scenes.FireSimMainMenu);
+        Until(() => SFSManager.main != null, "main menu");
+    }
+
+    protected static T Find<T>(Func<T, bool> match = null) where T : Object => Object.FindObjectsOfType<T>().FirstOrDefault(match ?? (_ => true));
+
+    protected static GameObject Active(string name) => GameObject.Find(name);
+
+    protected static string Video(string name) => File.ReadAllText(Path.Combine(Root, name));
+
+    protected static void Press(string name) => Xunit.Assert.True(Scenes.Press(name), "pressed " + name);
+
+    protected static bool Shows(string text) => Scenes.UIText().Contains(text);
+
+    // Behind the subscription check: the form left as OnLogin leaves it, then what a successful
+    // check goes on to: SFSManager.Init and MainMenuManager.IValidateSFS (login, timeout check).
+    protected static void LogIn(string user)
+    {
+        var menu = Find<MainMenuManager>();
+        menu.loginMenu.transform.Find("LoginContent").gameObject.SetActive(false);
+        menu.loginMenu.transform.Find("LoadingContent").gameObject.SetActive(true);
+        SFSManager.main.Init();
+        menu.StartCoroutine((IEnumerator)typeof(MainMenuManager).GetMethod("IValidateSFS", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(menu, new object[] { user, "" }));
+    }
+
+    // The simulation option's press, then the unit option's (their buttons' clicks).
+    protected static void PickSimulation(string user)
+    {
+        LogIn(user);
+        Until(() => Find<SimulationRoomOptionHandler>() != null, "simulation list");
+        Find<SimulationRoomOptionHandler>().OnButtonClicked();
+        Until(() => Find<UnitOptionHandler>() != null, "unit list");
+    }
+
+    protected static void Take(int unit) => Find<UnitOptionHandler>(u => u.data.id == unit).OnButtonClicked();
+
+    protected static void StartAs(string user, int unit)
+    {
+        PickSimulation(user);
+        Take(unit);
+        Until(() => GameManager.main.isSimInProgress, "simulation started");
+    }
+
+    protected static void MoveTo(string direction, int location)
+    {
+        Press("Button_" + direction);
+        Until(() => SimulationManager.main.currentLocationId == location, "at location " + location);
+    }
+
+    // Another player on its own connection (a second machine), in room Faust with a unit.
+    protected sealed class Peer : IDisposable
+    {
+        readonly SmartFox sfs = new SmartFox(false);
+        readonly ConcurrentQueue<string> replies = new ConcurrentQueue<string>();
+        readonly System.Threading.Timer pump;
+
+        public Peer(string name)
+        {
+            sfs.AddEventListener(SFSEvent.EXTENSION_RESPONSE, e => replies.Enqueue((string)e.Params["cmd"]));
+            sfs.AddEventListener(SFSEvent.LOGIN, e => replies.Enqueue("login"));
+            pump = new System.Threading.Timer(_ => sfs.ProcessEvents(), null, 0, 10);
+            sfs.Connect("127.0.0.1", int.Parse(Environment.GetEnvironmentVariable("SFS_PORT") ?? "9933"));
+            Wait(() => sfs.IsConnected);
+            sfs.Send(new LoginRequest(name, "", "NIMSPro3.2"));
+            Wait(() => replies.Contains("login"));
+        }
+
+        // Into room Faust with the unit (and its callsign, as the client sets it).
+        public Peer Join(int unit, string callsign)
+        {
+            sfs.Send(new JoinRoomRequest("Faust"));
+            Fire("reqUnit", "reqUnitId", unit);
+            sfs.Send(new SetUserVariablesRequest(new[] { new SFSUserVariable(SFSUserVariables.CALLSIGN, callsign) }));
+            Wait(() => replies.Contains("reqUnit"));
+            return this;
+        }
+
+        public void Fire(string command, string key, int value)
+        {
+            var p = new SFSObject();
+            p.PutUtfString("command", command);
+            p.PutInt(key, value);
+            sfs.Send(new ExtensionRequest("fire", p));
+        }
+
+        static void Wait(Func<bool> condition) => Xunit.Assert.True(SpinWait.SpinUntil(condition, 5000), "peer");
+
+        public void Dispose()
+        {
+            sfs.Disconnect();
+            pump.Dispose();
+        }
+    }
+}
