@@ -1,11 +1,12 @@
 // The program's start. It plays the Unity host's part and no more: it builds the scenes (Scenes),
 // runs the frame loop, passes the user's typed input in and prints what the screen shows when it
 // changes. Start the server side first (./server-up.sh). Commands, one a line:
-//   click <label>        click the IMGUI button (or toggle) drawn with that text
+//   click <label>        click the IMGUI button (or toggle) drawn with that text (\n: a line break)
 //   type <n> <text>      type into the n-th text field of the screen (as shown by [n: ...])
 //   key <KeyCode>        press a key for one frame (e.g. key Escape)
 //   quit
-// Argument "firesim" starts in the fire-sim MainMenu scene instead of scene 0.
+// Argument "firesim" starts in the fire-sim MainMenu scene instead of scene 0; "fastlogin" starts
+// scene 0 with StartMenu's FastLogin box ticked (log in from the registration roster).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -18,7 +19,7 @@ public static class Program
     // Each command takes the rest of its line; false ends the program.
     public static readonly Dictionary<string, Func<string, bool>> Commands = new Dictionary<string, Func<string, bool>>
     {
-        ["click"] = label => { Host.ClickGUI(label); return true; },
+        ["click"] = label => { Host.ClickGUI(label.Replace("\\n", "\n")); return true; },
         ["type"] = rest =>
         {
             var parts = rest.Split(' ', 2);
@@ -31,6 +32,7 @@ public static class Program
 
     public static int Main(string[] args)
     {
+        Scenes.FastLogin = args.Length > 0 && args[0] == "fastlogin";
         Scenes.Register();
         if (args.Length > 0 && args[0] == "firesim")
         {
@@ -39,7 +41,7 @@ public static class Program
         Host.ScreenChanged += lines =>
         {
             Console.WriteLine("--- screen ---");
-            foreach (var line in lines) Console.WriteLine("  " + line);
+            foreach (var line in lines) Console.WriteLine("  " + line.Replace("\n", "\\n"));
         };
 
         var input = new ConcurrentQueue<string>();

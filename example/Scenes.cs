@@ -17,6 +17,7 @@ public static partial class Scenes
     public static void Register()
     {
         Host.StreamingAssetsPath = Path.Combine(Root, "001_DWP2MiConvexHull", "StreamingAssets");
+        RegisterMenuResources();
         Host.RegisterScene(Menu, "Menu", BuildMenu);
         foreach (Global.LEVEL level in Enum.GetValues(typeof(Global.LEVEL)))
         {
@@ -38,6 +39,11 @@ public static partial class Scenes
         nims.Production = false;
         nims.ConfigTesting = Path.Combine(Root, "001_DWP2MiConvexHull", "config") + Path.DirectorySeparatorChar;
         nims.ConfigXML = "nimspro3.xml";
+        nims.Skin = new GUISkin { name = "NIMSSkin" };
+        nims.avatars = MenuAvatars();
+        nims.Metra = true;
+        nims.GetComponent<StartMenu>().FastLogin = FastLogin;
+        new GameObject("TimerManager").AddComponent<TimerManager>();
     }
 
     // A level scene of the triage client: each part adds what its jobs look up.

@@ -308,7 +308,7 @@ public class Global : MonoBehaviour
 
 	public static void ShowMessage (string msg)
 	{
-		DebugScreen = new DebugScreen ();
+		DebugScreen ??= new DebugScreen ();
 		// Each call flips swap, so consecutive messages alternate between white and dark grey and
 		// stay easy to tell apart.
 		swap = swap == 0 ? 1 : 0;
@@ -326,12 +326,12 @@ public class Global : MonoBehaviour
 
 	public static void ShowError (string msg)
 	{
-		ErrorScreen = new ErrorScreen ();
 		string text = msg;
 		if (ShowErrorScreen)
 		{
 			text = ErrorScreen.errorMessage + "\n" + msg;
 		}
+		ErrorScreen = new ErrorScreen ();
 		ErrorScreen.Message (text);
 		// HideError clears this flag and the error colour.
 		ShowErrorScreen = true;

@@ -183,6 +183,7 @@ public class NIMSPro3 : MonoBehaviour
 		// the menu scene makes a new entry object.
 		if (SceneManager.GetActiveScene().buildIndex != 0)
 		{
+			Global.SFS = new SmartFox(false);
             Global.MyPlayer = null;
 			Global.MyUser = null;
 			Global.PlayerId = 0;

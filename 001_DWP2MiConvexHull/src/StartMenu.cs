@@ -393,10 +393,9 @@ public class StartMenu : MonoBehaviour
 	{
 		Global.ShowMessage( "Getting DB Player list." );
 
-		if( Global.SimulationName == "Residential_3D" )
-			Global.SimulationName = "Residential 3D";
+		string simName = Global.SimulationName == "Residential_3D" ? "Residential 3D" : Global.SimulationName;
 
-		string sqlQuery = dbQueries.GetPlayers ( Global.SimulationName );
+		string sqlQuery = dbQueries.GetPlayers ( simName );
 		SFSObject data = new SFSObject();
 		data.PutUtfString ("command", SFSCommand.GET_DATA);
 		data.PutUtfString ("query", sqlQuery);

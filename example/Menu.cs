@@ -1,0 +1,39 @@
+// Scene 0's art as the editor's project would hold it: blank placeholders registered under each
+// path the scripts load (Resources/UI textures, Resources/Fonts), the GUI skin and avatar previews.
+using UnityEngine;
+using UnityEngine.StandIn;
+
+public static partial class Scenes
+{
+    // The inspector's StartMenu.FastLogin box (program argument "fastlogin").
+    public static bool FastLogin;
+
+    static readonly string[] UITextures =
+    {
+        "TitleConnect", "TitleLevel", "TitlePlayer", "TitleAvatar", "TitleStart", "TitleUserProfile",
+        "ButtonNormal", "ButtonOver", "Label", "LabelOver", "Background", "ErrorBackground",
+        "ScrollbarTrack", "ScrollbarThumb", "ArrowLeft", "ArrowLeftOver", "ArrowRight", "ArrowRightOver",
+        "TextArea", "ButtonGreen", "ButtonYellow", "ButtonRed", "ButtonBlack", "ButtonWhite",
+        "GreenIcon", "YellowIcon", "GrayIcon", "BlackIcon", "PlayerIcon", "PatientIcon", "FollowingIcon",
+        "vehicleIcon", "healthbar", "Crosshair", "guncrosshair", "guncrosshairselect", "DropArrow",
+        "PatientsCarried", "UnitBack", "Printer-icon", "Panel Select Cursor New",
+    };
+
+    static void RegisterMenuResources()
+    {
+        foreach (var name in UITextures)
+        {
+            Host.RegisterResource("UI/" + name, new Texture2D(200, 40, TextureFormat.ARGB32, false) { name = name });
+        }
+        Host.RegisterResource("Fonts/corbel", new Font { name = "corbel" });
+    }
+
+    // Avatar preview prefabs (SelectAvatarScreen lines them up; fast login picks 2 "Fireman3" and
+    // 3 "PoliceSWAT").
+    static GameObject[] MenuAvatars()
+    {
+        var avatars = new GameObject[4];
+        for (int i = 0; i < avatars.Length; i++) avatars[i] = Host.Prefab("Avatar" + i);
+        return avatars;
+    }
+}
