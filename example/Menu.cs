@@ -19,6 +19,10 @@ public static partial class Scenes
         "PatientsCarried", "UnitBack", "Printer-icon", "Panel Select Cursor New",
     };
 
+    // Avatar preview prefabs (SelectAvatarScreen lines them up; fast login picks 2 "Fireman3" and
+    // 3 "PoliceSWAT").
+    static GameObject[] menuAvatars;
+
     static void RegisterMenuResources()
     {
         foreach (var name in UITextures)
@@ -26,14 +30,7 @@ public static partial class Scenes
             Host.RegisterResource("UI/" + name, new Texture2D(200, 40, TextureFormat.ARGB32, false) { name = name });
         }
         Host.RegisterResource("Fonts/corbel", new Font { name = "corbel" });
-    }
-
-    // Avatar preview prefabs (SelectAvatarScreen lines them up; fast login picks 2 "Fireman3" and
-    // 3 "PoliceSWAT").
-    static GameObject[] MenuAvatars()
-    {
-        var avatars = new GameObject[4];
-        for (int i = 0; i < avatars.Length; i++) avatars[i] = Host.Prefab("Avatar" + i);
-        return avatars;
+        menuAvatars = new GameObject[4];
+        for (int i = 0; i < menuAvatars.Length; i++) menuAvatars[i] = Host.Prefab("Avatar" + i);
     }
 }

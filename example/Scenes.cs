@@ -40,7 +40,7 @@ public static partial class Scenes
         nims.ConfigTesting = Path.Combine(Root, "001_DWP2MiConvexHull", "config") + Path.DirectorySeparatorChar;
         nims.ConfigXML = "nimspro3.xml";
         nims.Skin = new GUISkin { name = "NIMSSkin" };
-        nims.avatars = MenuAvatars();
+        nims.avatars = menuAvatars;
         nims.Metra = true;
         nims.GetComponent<StartMenu>().FastLogin = FastLogin;
         new GameObject("TimerManager").AddComponent<TimerManager>();
