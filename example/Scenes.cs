@@ -17,6 +17,7 @@ public static partial class Scenes
     public static void Register()
     {
         Host.StreamingAssetsPath = Path.Combine(Root, "001_DWP2MiConvexHull", "StreamingAssets");
+        RegisterMenuResources();
         Host.RegisterScene(Menu, "Menu", BuildMenu);
         foreach (Global.LEVEL level in Enum.GetValues(typeof(Global.LEVEL)))
         {
@@ -38,12 +39,33 @@ public static partial class Scenes
         nims.Production = false;
         nims.ConfigTesting = Path.Combine(Root, "001_DWP2MiConvexHull", "config") + Path.DirectorySeparatorChar;
         nims.ConfigXML = "nimspro3.xml";
+        nims.Skin = new GUISkin { name = "NIMSSkin" };
+        nims.avatars = menuAvatars;
+        nims.Metra = true;
+        nims.GetComponent<StartMenu>().FastLogin = FastLogin;
+        new GameObject("TimerManager").AddComponent<TimerManager>();
     }
 
-    // A level scene of the triage client.
+    // A level scene of the triage client: each part adds what its jobs look up.
     static void BuildLevel()
     {
+        AddLevelPlayer();
+        AddLevelPatients();
+        AddLevelVehicles();
+        AddLevelProps();
+        AddLevelVR();
     }
+
+    // The player, start points, HUD and the prefabs the loader spawns (Level.cs).
+    static partial void AddLevelPlayer();
+    // Patient prefabs and panels (Patients.cs).
+    static partial void AddLevelPatients();
+    // Vehicles and hospitals (Vehicles.cs).
+    static partial void AddLevelVehicles();
+    // Doors, rooms, weapons, admin menu, IEDs, HUD helpers (Props.cs).
+    static partial void AddLevelProps();
+    // The VR rig and the gloves (VR.cs).
+    static partial void AddLevelVR();
 
     static string FindRoot()
     {
