@@ -39,7 +39,6 @@ public abstract class FireSimTest : GameTest
         File.Delete(Path.Combine(Root, "_preview.mp4"));
         Host.StreamingAssetsPath = Root;
         Scenes.VideoServerUrl = VideoServer.Url;
-        Global.SFS = new SmartFox(false);
         SceneManager.LoadScene(Scenes.FireSimMainMenu);
         Until(() => SFSManager.main != null, "main menu");
     }
@@ -56,7 +55,7 @@ public abstract class FireSimTest : GameTest
 
     // Behind the subscription check: the form left as OnLogin leaves it, then what a successful
     // check goes on to: SFSManager.Init and MainMenuManager.IValidateSFS (login, timeout check).
-    protected static void LogIn(string user)
+    protected static void LogInBehindCheck(string user)
     {
         var menu = Find<MainMenuManager>();
         menu.loginMenu.transform.Find("LoginContent").gameObject.SetActive(false);
@@ -68,7 +67,7 @@ public abstract class FireSimTest : GameTest
     // The simulation option's press, then the unit option's (their buttons' clicks).
     protected static void PickSimulation(string user)
     {
-        LogIn(user);
+        LogInBehindCheck(user);
         Until(() => Find<SimulationRoomOptionHandler>() != null, "simulation list");
         Find<SimulationRoomOptionHandler>().OnButtonClicked();
         Until(() => Find<UnitOptionHandler>() != null, "unit list");

@@ -36,7 +36,7 @@ public class FireSimTests : FireSimTest
     [Fact]
     public void J49_LoginListsTheSimulationsAndStays()
     {
-        LogIn("fs_j49");
+        LogInBehindCheck(Unique("fs_j49"));
         Until(() => Find<SimulationRoomOptionHandler>()?.text.text == "Faust" && Active("LoginMenu") == null, "simulation list");
         float listed = Time.time;
         Until(() => Time.time > listed + 11f, "11 s later");
@@ -46,8 +46,9 @@ public class FireSimTests : FireSimTest
     [Fact]
     public void J49_LoginErrorBringsBackTheForm()
     {
-        using var twin = new Peer("fs_j49_twin");
-        LogIn("fs_j49_twin");
+        string name = Unique("fs_j49_twin");
+        using var twin = new Peer(name);
+        LogInBehindCheck(name);
         Until(() => Active("LoginContent") != null && Active("LoadingContent") == null, "login form back");
         Assert.True(Time.time < 10f);
     }
@@ -55,7 +56,7 @@ public class FireSimTests : FireSimTest
     [Fact]
     public void J50_SimulationAndUnitChoiceStartsTheSimulation()
     {
-        StartAs("fs_j50", 1);
+        StartAs(Unique("fs_j50"), 1);
         Assert.True(Active("UnitSelectionScreen") == null && Active("_MenuAdminPivot_") == null && Shows("Engine 1"));
         Until(() => SFSManager.main.thisUser.GetVariable(SFSUserVariables.CALLSIGN)?.GetStringValue() == "E1", "callsign variable");
     }
@@ -63,8 +64,8 @@ public class FireSimTests : FireSimTest
     [Fact]
     public void J50_UnitTakenByAnotherUserIsRefused()
     {
-        PickSimulation("fs_j50_late");
-        using var first = new Peer("fs_j50_first").Join(2, "L1");
+        PickSimulation(Unique("fs_j50_late"));
+        using var first = new Peer(Unique("fs_j50_first")).Join(2, "L1");
         Take(2);
         Assert.False(Host.RunUntil(() => GameManager.main.isSimInProgress, 2f));
         Take(1);
@@ -74,7 +75,7 @@ public class FireSimTests : FireSimTest
     [Fact]
     public void J51_DirectionButtonsMoveAndFetchTheLocationVideos()
     {
-        StartAs("fs_j51", 1);
+        StartAs(Unique("fs_j51"), 1);
         MoveTo("Forward", 1);
         Assert.True(Shows("A") && Active("EquipmentMenu") != null && !Active("Button_Back").GetComponent<Button>().enabled);
         MoveTo("Forward", 2);
@@ -85,7 +86,7 @@ public class FireSimTests : FireSimTest
     [Fact]
     public void J52_TrainerMenus()
     {
-        StartAs("fs_j52", 3);
+        StartAs(Unique("fs_j52"), 3);
         var fire = FireMenuManager.main;
         Press("MenuButtonAdmin");
         Until(() => File.Exists(Path.Combine(Root, "_preview.mp4")) && Find<PlayerOptionHandler>() != null, "preview video, player rows");
@@ -127,7 +128,7 @@ public class FireSimTests : FireSimTest
     [Fact]
     public void J53_EquipmentScbaAndFireHose()
     {
-        StartAs("fs_j53", 1);
+        StartAs(Unique("fs_j53"), 1);
         MoveTo("Forward", 1);
         Press("Button_Ladder");
         Until(() => UI_ButtonHelper.main.cachedPlayerOverlay?.typeId == 1102, "ladder carried");
@@ -162,10 +163,10 @@ public class FireSimTests : FireSimTest
     [Fact]
     public void J54_CrewListAndEndOfSimulation()
     {
-        StartAs("fs_j54", 3);
+        StartAs(Unique("fs_j54"), 3);
         MoveTo("Forward", 1);
         var crew = SimulationManager.main.crewManager;
-        using (var peer = new Peer("fs_j54_peer").Join(1, "E1"))
+        using (var peer = new Peer(Unique("fs_j54_peer")).Join(1, "E1"))
         {
             peer.Fire("move", "moveTo", 1);
             Until(() => crew.crewInScene.Count == 2 && Shows("E1"), "crew: C1 and E1");
