@@ -1,5 +1,5 @@
 // The level scene's player part (jobs J6-J9) as the editor's scene would hold it: MyPlayer and the
-// objects it references, the start points, a floor, one networked object, the HUD's textures; and
+// objects it references, the start points, a floor and one networked object; and
 // (SetSimulationPrefabs) the blank prefabs scene 0's Simulation hands to the scene loader.
 using System.Reflection;
 using TMPro;
@@ -10,16 +10,8 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-    static readonly string[] HudTextures =
-    {
-        "Crosshair", "guncrosshair", "guncrosshairselect", "Panel Select Cursor New", "PatientsCarried",
-        "PatientIcon", "DropArrow", "UnitBack", "healthbar",
-    };
-
     static partial void AddLevelPlayer()
     {
-        foreach (string t in HudTextures) Host.RegisterResource("UI/" + t, new Texture2D(32, 32, TextureFormat.RGBA32, false));
-
         var floor = new GameObject("Floor").AddComponent<BoxCollider>();
         floor.size = new Vector3(200, 1, 200);
         floor.center = new Vector3(0, -0.5f, 0);
@@ -77,8 +69,11 @@ public static partial class Scenes
         sim.tarp.AddComponent<MeshRenderer>();
         sim.tarp.AddComponent<BoxCollider>().size = new Vector3(2, 0.05f, 2);
         sim.tarp.AddComponent<HelixColor>();
+        // The name over an avatar; Player writes its status line (the first child).
         sim.NamePlate = Host.Prefab("NamePlate");
         sim.NamePlate.AddComponent<TextMeshPro>();
+        sim.NamePlate.AddComponent<Nameplate>();
+        Child(sim.NamePlate, "Status", new Vector3(0, 0.3f, 0)).AddComponent<TextMeshPro>();
         sim.zoneIndicatorPrefab = Host.Prefab("ZoneIndicator");
         var zone = sim.zoneIndicatorPrefab.AddComponent<ZoneIndicatorHandler>();
         zone.indicator = Child(sim.zoneIndicatorPrefab, "Indicator", Vector3.zero);
@@ -89,14 +84,11 @@ public static partial class Scenes
         Set(context, "indicatorSpriteRenderer", sim.indicatorContextPrefab.AddComponent<SpriteRenderer>());
     }
 
-    // A blank avatar: its own nameplate holder (Player reads its first child) and an animator.
+    // A blank avatar (the menu's preview and the level's model): an animator the players drive.
     static GameObject AvatarPrefab(string name)
     {
         var avatar = Host.Prefab(name);
         avatar.AddComponent<Animator>();
-        var holder = Child(avatar, "Nameplate", new Vector3(0, 2.2f, 0));
-        holder.AddComponent<Nameplate>();
-        Child(holder, "Text", Vector3.zero).AddComponent<TextMeshPro>();
         return avatar;
     }
 

@@ -9,20 +9,14 @@ using UnityEngine.StandIn;
 // start point. Each test has its own user, so its own simulation room.
 public abstract class LevelTest : GameTest
 {
-    protected readonly string User = "lv" + Guid.NewGuid().ToString("N").Substring(0, 8);
+    protected readonly string User = Unique("lv");
     protected string Sim => User + " sim";
 
     // Up to the player list of the new simulation: its room exists from here on.
     protected void ToPlayerList()
     {
-        // TEMP until the menus land: scene 0's textures and the level switch.
-        foreach (var n in "ArrowLeft ArrowLeftOver ArrowRight ArrowRightOver Background ButtonBlack ButtonGreen ButtonNormal ButtonOver ButtonRed ButtonWhite ButtonYellow ErrorBackground Label LabelOver ScrollbarThumb ScrollbarTrack TextArea TitleAvatar TitleConnect TitleLevel TitlePlayer TitleStart TitleUserProfile".Split(' '))
-            Host.RegisterResource("UI/" + n, new Texture2D(64, 32, TextureFormat.RGBA32, false));
-        Host.Step();
-        Global.Metra = true;
-        Host.TypeGUI(0, User);
-        Click("Connect");
-        Click("new simulation");
+        LogIn(User);
+        Host.ClickGUI("new simulation");
         Click("Metra");
         Until(() => Host.ScreenText.Contains("Rescue 1"), "the player list");
     }
