@@ -178,8 +178,4 @@ public static partial class Scenes
         child.transform.localPosition = localPosition;
         return child;
     }
-
-    // An inspector value of a private serialized field.
-    static void Set(object target, string field, object value) =>
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 }

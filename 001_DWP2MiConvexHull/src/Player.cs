@@ -462,9 +462,8 @@ public class Player : PlayerBase
 
 
             #region vrik related updates
-            // Health below 2 kills, above 2 revives; at exactly 2 the state does not change. The
-            // dead flag stops repeat calls.
-            if (VRcharIK != null && CurrentHealth < 2 && !dead)
+            // Health at its floor of 2 kills, above 2 revives. The dead flag stops repeat calls.
+            if (VRcharIK != null && CurrentHealth <= 2 && !dead)
             {
                 UpdateErrorTracking.SetErrorTrackingIndex(106);
                 KillVRCharacter();

@@ -56,7 +56,7 @@ public class SFSObjSyncHandler : MonoBehaviour
 
             timeoutTick += Time.deltaTime;
 
-            if(tick > 60)
+            if(timeoutTick > 60)
             {
                 timeoutTick = 0;
                 isUpdating = false;

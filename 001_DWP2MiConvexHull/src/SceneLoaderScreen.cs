@@ -331,7 +331,7 @@ public class SceneLoaderScreen : IScreen
                     else
                     {
                         PatientBase _patient = null; ;
-                        if (sex.Trim() == "M" && age >= 16)
+                        if (sex.Trim() == "M" && age >= 16 && age < 60)
                         {
                             _patient = simpleMan;
                         }
@@ -343,7 +343,7 @@ public class SceneLoaderScreen : IScreen
                         {
                             _patient = dep_oldMan;
                         }
-                        else if (sex.Trim() == "F" && age >= 16)
+                        else if (sex.Trim() == "F" && age >= 16 && age < 60)
                         {
                             _patient = simpleWoman;
                         }
@@ -486,7 +486,6 @@ public class SceneLoaderScreen : IScreen
                     catch(Exception ex)
                     {
                         Debug.LogError(ex.Message);
-                        throw;
                     }
                 }
                 Global.ShowMessage("Task 24 - OnLoadPatientTagVars() is complete");
@@ -495,6 +494,7 @@ public class SceneLoaderScreen : IScreen
             else if (table_name == "error")
             {
                 Global.ShowError(incomingObject.GetUtfString("status").Trim());
+                LoadCompletedCheck("PatientTagVars");
             }
         }
         //--------------------------------------
@@ -568,6 +568,7 @@ public class SceneLoaderScreen : IScreen
             else if (table_name == "error")
             {
                 Global.ShowError(incomingObject.GetUtfString("status").Trim());
+                LoadCompletedCheck("PatientEvents");
             }
         }
         //--------------------------

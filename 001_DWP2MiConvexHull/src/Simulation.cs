@@ -261,6 +261,9 @@ public class Simulation : MonoBehaviour {
 			
 
 			Global.MyPlayer.Id = Global.PlayerId;
+			Global.MyPlayer.GuestName = Global.GuestName;
+			Global.MyPlayer.PlayerName = Global.PlayerName;
+			Global.MyPlayer.LastName = Global.StudentLastName;
 			
 			GameObject obj = avatars[Global.AvatarId];
 			Global.MyPlayer.SetAvatar(Global.AvatarId, obj, NamePlate);
@@ -283,9 +286,6 @@ public class Simulation : MonoBehaviour {
 			}
 			
 			
-			Global.MyPlayer.GuestName = Global.GuestName;
-			Global.MyPlayer.PlayerName = Global.PlayerName;
-			Global.MyPlayer.LastName = Global.StudentLastName;
 			Global.MyPlayer.IsPaused = false;
 			Global.MyPlayer.IsPauseData = false;
 			Global.MyPlayer.SetVisible(true);
@@ -362,16 +362,16 @@ public class Simulation : MonoBehaviour {
 					j++;
 					if (j == userCount)
 					{
-						return;
+						break;
 					}
 					user = (SFSUser)users[j];
 					in_sim_var = user.GetVariable("in_sim");
 				}
 				
 				
-				if (!in_sim_var.GetBoolValue())
+				if (in_sim_var == null || !in_sim_var.GetBoolValue())
 				{
-					return;
+					continue;
 				}
 
 				if(user.Name != Global.GuestName && GetPlayerByGuestName(user.Name) == null){
@@ -1877,7 +1877,7 @@ public class Simulation : MonoBehaviour {
         if(_sex == "WOMAN"){
             _sex = "F";
         }
-        if(_sex.Trim() == "M" && _age >= 16){
+        if(_sex.Trim() == "M" && _age >= 16 && _age < 60){
             patientBase = simpleMan;
         }
         else if(_sex.Trim() == "M" && _age >= 2 && _age < 16){
@@ -1886,7 +1886,7 @@ public class Simulation : MonoBehaviour {
         else if(_sex.Trim() == "M" && _age >= 60 ){
             patientBase = dep_oldMan;
         }
-        else if(_sex.Trim() == "F" && _age >= 16){ 
+        else if(_sex.Trim() == "F" && _age >= 16 && _age < 60){ 
             patientBase = simpleWoman;
         }
         else if(_sex.Trim() == "F" && _age >= 2  && _age < 16){
