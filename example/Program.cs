@@ -4,6 +4,8 @@
 //   click <label>        click the IMGUI button (or toggle) drawn with that text (\n: a line break)
 //   type <n> <text>      type into the n-th text field of the screen (as shown by [n: ...])
 //   key <KeyCode>        press a key for one frame (e.g. key Escape)
+//   mouse <n>            click mouse button n for one frame (0 left)
+//   axis <name> <value>  hold an input axis (e.g. axis Vertical 1, axis Mouse X 0.5; 0 lets go)
 //   press <name>         press the uGUI button (or toggle) of that object name
 //   fill <name> <text>   type the text into the uGUI input field of that object name
 //   quit
@@ -30,6 +32,13 @@ public static class Program
             return true;
         },
         ["key"] = key => { Host.PressKey(Enum.Parse<KeyCode>(key, true)); return true; },
+        ["mouse"] = button => { Host.ClickMouse(int.Parse(button)); return true; },
+        ["axis"] = rest =>
+        {
+            int at = rest.LastIndexOf(' ');
+            Host.SetAxis(rest.Substring(0, at), float.Parse(rest.Substring(at + 1), System.Globalization.CultureInfo.InvariantCulture));
+            return true;
+        },
         ["press"] = name => { if (!Scenes.Press(name)) Console.WriteLine("nothing to press: " + name); return true; },
         ["fill"] = rest =>
         {
