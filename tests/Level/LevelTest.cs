@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using MySqlConnector;
-using UnityEngine;
 using UnityEngine.StandIn;
 
 // Drives the triage client from scene 0 through the menus into the level as a user does: log in as
@@ -18,7 +17,7 @@ public abstract class LevelTest : GameTest
         LogIn(User);
         Host.ClickGUI("new simulation");
         Click("Metra");
-        Until(() => Host.ScreenText.Contains("Rescue 1"), "the player list");
+        Until(() => Drawn("Rescue 1"), "the player list");
     }
 
     // Player, avatar and start point; returns once the player is set up in the level.
@@ -32,7 +31,7 @@ public abstract class LevelTest : GameTest
 
     protected void Click(string label)
     {
-        Until(() => Host.ScreenText.Contains(label), "'" + label + "' on screen");
+        Until(() => Drawn(label), "'" + label + "' on screen");
         Host.ClickGUI(label);
     }
 
@@ -48,6 +47,9 @@ public abstract class LevelTest : GameTest
         cmd.ExecuteNonQuery();
         return (int)cmd.LastInsertedId;
     }
+
+    // Another player of this simulation, named after this test's user.
+    protected Peer Other(string prefix) => new Peer(OtherClient(prefix + User), Sim);
 
     protected static PatientBase Patient(string name) => Global.Patient.Patients.First(p => p.DialogName == name);
 }

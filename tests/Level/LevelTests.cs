@@ -25,7 +25,7 @@ public class LevelTests : LevelTest
     public void J6_the_level_loads_the_player_patients_tarp_and_placed_ied()
     {
         ToPlayerList();
-        using (var admin = new Peer("a" + User, Sim))
+        using (var admin = Other("a"))
         {
             // An instructor placed a box IED in the simulation: room variable TestIEDs.
             var box = new SFSObject();
@@ -57,7 +57,7 @@ public class LevelTests : LevelTest
     {
         ToPlayerList();
         IntoLevel("Start B");
-        var peer = new Peer("p" + User, Sim);
+        var peer = Other("p");
         peer.InSim("Rescue 2", 2, 2, 2);
         Until(() => Global.Players.Count == 1, "the other player shown");
         Player other = Global.Players[0];
@@ -81,7 +81,7 @@ public class LevelTests : LevelTest
     {
         ToPlayerList();
         IntoLevel();
-        using var peer = new Peer("p" + User, Sim);
+        using var peer = Other("p");
         peer.InSim("Rescue 2", 2, 0, 2);
         Until(() => Global.MyPlayer.playerSelected != null, "the player in the crosshair selected");
         Assert.True(Global.MyPlayer.playersPatientsDisplayScript.gameObject.activeSelf);
@@ -115,7 +115,7 @@ public class LevelTests : LevelTest
         Until(() => TimeSynch.ServerTime > 0, "the server's time");
         Assert.Equal(TimeSynch.ServerTime + TimeSynch.ServerTripTime / 2, TimeSynch.SynchedTime);
 
-        using var peer = new Peer("p" + User, Sim);
+        using var peer = Other("p");
         // Something pushes the crate (as an IED blast does) and starts its sync.
         var crate = GameObject.Find("Crate");
         var sync = crate.GetComponent<SFSObjSyncHandler>();
@@ -151,9 +151,7 @@ public class LevelTests : LevelTest
         {
             Sql("RENAME TABLE med_injuries_off TO med_injuries");
         }
-        Until(() => Host.ScreenText.Any(l => l.Contains("med_injuries")), "the server's error shown");
-        Host.ClickGUI("close");
-        Host.Step();
+        Until(() => Says("med_injuries"), "the server's error shown");
     }
 
     [Fact]
@@ -170,7 +168,7 @@ public class LevelTests : LevelTest
     {
         ToPlayerList();
         IntoLevel();
-        using var peer = new Peer("p" + User, Sim);
+        using var peer = Other("p");
         peer.InSim("Rescue 2", 2, 8, 0);
         int id = Sql("INSERT INTO patient (simulation, name, sex, age, pos_x, pos_z) VALUES (@p0, 'Walter Old', 'M', 70, 6, 6)", Sim);
         var message = new SFSObject();
@@ -185,9 +183,9 @@ public class LevelTests : LevelTest
     public void Users_listed_after_one_not_in_the_simulation_still_appear()
     {
         ToPlayerList();
-        using var menus = new Peer("a" + User, Sim);
+        using var menus = Other("a");
         menus.Set("in_sim", false, "name", "Rescue 2");
-        using var later = new Peer("b" + User, Sim);
+        using var later = Other("b");
         later.InSim("Rescue 3", 3, 2, 2);
         IntoLevel();
         Until(() => Global.Players.Count == 1, "the later user shown");

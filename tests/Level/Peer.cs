@@ -11,21 +11,19 @@ using Xunit;
 
 // Another player: a plain Sfs2X client on the same server that joins the simulation room and sets
 // user variables as a player's client would (the game's own statics allow one game per process).
-sealed class Peer : IDisposable
+public sealed class Peer : IDisposable
 {
-    public readonly SmartFox Sfs = new SmartFox(false);
+    public readonly SmartFox Sfs;
     public readonly List<BaseEvent> Events = new List<BaseEvent>();
 
-    public Peer(string name, string room)
+    // A logged-in client (GameTest.OtherClient) that joins the room.
+    public Peer(SmartFox sfs, string room)
     {
-        foreach (string t in new[] { SFSEvent.CONNECTION, SFSEvent.LOGIN, SFSEvent.ROOM_JOIN, SFSEvent.EXTENSION_RESPONSE, SFSEvent.OBJECT_MESSAGE })
+        Sfs = sfs;
+        foreach (string t in new[] { SFSEvent.ROOM_JOIN, SFSEvent.EXTENSION_RESPONSE })
         {
             Sfs.AddEventListener(t, e => Events.Add(e));
         }
-        Sfs.Connect("127.0.0.1", int.Parse(Environment.GetEnvironmentVariable("SFS_PORT") ?? "9933"));
-        Wait(SFSEvent.CONNECTION);
-        Sfs.Send(new LoginRequest(name, "", "NIMSPro3.2"));
-        Wait(SFSEvent.LOGIN);
         Sfs.Send(new JoinRoomRequest(room));
         Wait(SFSEvent.ROOM_JOIN);
     }
@@ -41,7 +39,7 @@ sealed class Peer : IDisposable
             return found != null;
         }, 15f), "peer waited for " + type + " " + cmd);
         Events.Remove(found);
-        return found.Params["params"] as ISFSObject ?? found.Params["message"] as ISFSObject;
+        return found.Params["params"] as ISFSObject;
     }
 
     // Sets user variables: name/value pairs.
