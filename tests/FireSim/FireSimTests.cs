@@ -77,7 +77,7 @@ public class FireSimTests : FireSimTest
     {
         StartAs(Unique("fs_j51"), 1);
         MoveTo("Forward", 1);
-        Assert.True(Shows("A") && Active("EquipmentMenu") != null && !Active("Button_Back").GetComponent<Button>().enabled);
+        Until(() => Shows("A") && Active("EquipmentMenu") != null && !Active("Button_Back").GetComponent<Button>().enabled, "at A with the equipment menu");
         MoveTo("Forward", 2);
         Until(() => Active("MovingScreen") == null && File.Exists(Path.Combine(Root, "_scene.mp4")), "video playing");
         Assert.True(Video("_scene.mp4") == "B" && Shows("B") && Active("EquipmentMenu") == null && Active("SCBAMask") != null);
