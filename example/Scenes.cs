@@ -55,6 +55,7 @@ public static partial class Scenes
         AddLevelVehicles();
         AddLevelProps();
         AddLevelVR();
+        AddLevelCarry();
     }
 
     // The player, start points, HUD and the prefabs the loader spawns (Level.cs).
@@ -67,6 +68,8 @@ public static partial class Scenes
     static partial void AddLevelProps();
     // The VR rig and the gloves (VR.cs).
     static partial void AddLevelVR();
+    // Carrying, crew commands, player menus, line-up and witness boards (Carry.cs).
+    static partial void AddLevelCarry();
 
     static string FindRoot()
     {

@@ -201,8 +201,7 @@ public class Core
 		    break;
 
 	    case Action.CLOSE_COMMAND_PANEL:
-		// This closes the patient panel, not the command panel its name refers to.
-		activePatientPanel.ClosePanel();
+		activeCommandPanel.ClosePanel();
 		break;
 	
 	    case Action.OPEN_PATIENT_PANEL_TREAT:
@@ -219,12 +218,12 @@ public class Core
 	    //Player Interactions
 	    case Action.PLAYER_JOIN:
 		MyPlayer.main.ActionJoinPlayer();
-		UnityEngine.Object.Destroy(actionMenuActive);
+		actionMenuActive?.Close();
 		break;
 
 	    case Action.PLAYER_RESCUE:
 		MyPlayer.main.ActionRescuePlayer();
-		UnityEngine.Object.Destroy(actionMenuActive);
+		actionMenuActive?.Close();
 		break;
 		
 	    /////////////////////////////////

@@ -162,7 +162,7 @@ public class FollowScript : MonoBehaviour
         if (sendingToDB)
         {
             //Send request to the server
-            string query = dbQueries.SendPatientPosition(attachedPatient.Id, Global.SimulationName, position);
+            string query = dbQueries.SendPatientPosition(attachedPatient.Id, Global.SimulationName, transform.position);
             Sfs2X.Entities.Data.ISFSObject data = new Sfs2X.Entities.Data.SFSObject();
             data.PutUtfString("command", SFSCommand.SEND_DATA);
             data.PutUtfString("query", query);

@@ -1617,15 +1617,15 @@ public class MyPlayer : PlayerBase {
         lastRefRay = Global.cam.ScreenPointToRay(center);
     }
     /// <summary>
-    /// The command runs only while a patient panel is open; the panel is destroyed first, and the
+    /// The command runs only while the command panel is open; the panel is destroyed first, and the
     /// coroutine waits for isCommandReady.
     /// </summary>
     public void ActionCommand(Core.Action action) {
-        if (Core.activePatientPanel != null) {
+        if (Core.activeCommandPanel != null) {
             StartCoroutine(IActionCommand(action));
 
-            Destroy(Core.activePatientPanel.gameObject);
-            Core.activePatientPanel = null;
+            Destroy(Core.activeCommandPanel.gameObject);
+            Core.activeCommandPanel = null;
             isCommandReady = true;
         }
     }
@@ -2097,6 +2097,8 @@ public class MyPlayer : PlayerBase {
                     return;
                 }
                 ActionRemoveFlag();
+            } else if (interactableSelected != null) {
+                interactableSelected.GetComponent<InteractableObject>().OnSelect();
             } else if (doorSelected != null) {
                 if (doorSelected.interactableScript.show) {
                     doorSelected.ToggleDoor();
@@ -2909,7 +2911,7 @@ public class MyPlayer : PlayerBase {
             //If the list is empty then no more rolling and just leave the damn func
             if (randomizedregion.Count != 0) {
                 //Use the above lists to get a random region and then remove it so we dont pick it again
-                int selectArrayPos = UnityEngine.Random.Range(0, randomizedregion.Count - 1); //random pos of a list
+                int selectArrayPos = UnityEngine.Random.Range(0, randomizedregion.Count); //random pos of a list
                 int tempRegion = randomizedregion[selectArrayPos]; //body region based on said pos
                 randomizedregion.RemoveAt(selectArrayPos);
 

@@ -91,6 +91,8 @@ public class UIActionMenu : MonoBehaviour
 
     public void AttemptClose()
     {
+        isAttemptingClose = true;
+        Invoke("Close", closeTime);
     }
 
     public void Close()
@@ -103,9 +105,18 @@ public class UIActionMenu : MonoBehaviour
 
     public void AddMenu(List<PlayerAction> actionList)
     {
+        // One button per action under the canvas root, each buttonSpace below the one before.
+        buttons = new List<UIActionButton>();
+        for (int i = 0; i < actionList.Count; i++)
+        {
+            UIActionButton button = Instantiate(ActionButtonPrefab, canvasRoot).GetComponent<UIActionButton>();
+            button.Setup(actionList[i], new Vector2(0f, -i * buttonSpace));
+            buttons.Add(button);
+        }
     }
     public void AddTagMenu()
     {
+        AddMenu(tagsActionList);
     }
     public void AddRibbonMenu()
     {
