@@ -166,8 +166,9 @@ public static partial class Scenes
         }
     }
 
-    // Line 1 of the line-up (slots in front of the start), its missing-persons board, a witness room
-    // (a trigger) and its board; the boards' displays hang under the player's UI layer.
+    // Line 1 of the line-up (slots 12 m ahead of start A), its missing-persons board (left of start
+    // A), a witness room (a trigger) and its board (right of start A); the boards' displays hang
+    // under the player's UI layer.
     static void LineUpAndBoards(GameObject ui)
     {
         var line = new GameObject("Line Up 1");
@@ -183,7 +184,7 @@ public static partial class Scenes
             "_lineName", Child(panel, "Line", Vector3.zero).AddComponent<TextMeshProUGUI>(),
             "_missingPersonAnchor", Child(panel, "Names", Vector3.zero).transform,
             "_missingPersonTemplateObj", Host.Prefab("MissingPerson").AddComponent<TextMeshProUGUI>());
-        Set(Board<LineUpInteractable>("Line Up Board", new Vector3(-2, 1, 12)), "_lineNumber", 0);
+        Set(Board<LineUpInteractable>("Line Up Board", new Vector3(-3, 1.6f, 0)), "_lineNumber", 0);
 
         var room = new GameObject("Witness Room");
         room.transform.position = new Vector3(-10, 1, 0);
@@ -197,7 +198,7 @@ public static partial class Scenes
             "_missingPersonAnchor", Child(display, "Names", Vector3.zero).transform,
             "_witnessNameTemplateObj", Host.Prefab("Witness").AddComponent<TextMeshProUGUI>());
         Child(display, "Title", Vector3.zero).AddComponent<TextMeshProUGUI>().text = "Witness Room";
-        Board<WitnessRoomInteractable>("Witness Room Board", new Vector3(-8, 1, 2));
+        Board<WitnessRoomInteractable>("Witness Room Board", new Vector3(3, 1.6f, 0));
     }
 
     static T Board<T>(string name, Vector3 position) where T : InteractableObject
@@ -206,6 +207,7 @@ public static partial class Scenes
         board.tag = "Interactable";
         board.layer = LayerMask.NameToLayer("Interactable");
         board.transform.position = position;
+        board.transform.rotation = Quaternion.Euler(0, 90, 0);
         board.AddComponent<BoxCollider>().size = new Vector3(1, 1, 0.1f);
         var interactable = board.AddComponent<T>();
         interactable._highlighers = new List<cakeslice.Outline>();

@@ -12,7 +12,8 @@ public class CarryTests : LevelTest
     // hour makes MedMath's triage GREEN (walking wounded), four days RED, none WHITE (uninjured).
     int Casualty(string name, float x, float z, int minutes = 0, int line = 0)
     {
-        int id = Sql("INSERT INTO patient (simulation, name, sex, age, weight, pos_x, pos_z, line) VALUES (@p0, @p1, 'M', 40, 80, @p2, @p3, @p4)", Sim, name, x, z, line);
+        string level = minutes == 0 ? "WHITE" : minutes < 1000 ? "GREEN" : "RED";
+        int id = Sql("INSERT INTO patient (simulation, name, triage_level, sex, age, weight, pos_x, pos_z, line) VALUES (@p0, @p1, @p2, 'M', 40, 80, @p3, @p4, @p5)", Sim, name, level, x, z, line);
         if (minutes > 0) Sql("INSERT INTO med_injuries (simulation, patient_id, inj_id, `timestamp`) VALUES (@p0, @p1, 1, NOW() - INTERVAL @p2 MINUTE)", Sim, id, minutes);
         return id;
     }
@@ -29,20 +30,19 @@ public class CarryTests : LevelTest
     static MyPlayer Me => Global.MyPlayer;
     static bool Carries(PatientBase p) => Me.PlayerPatientInventory.Contains(p);
 
-    // Turns the view with the mouse axes until the crosshair has rested on the target a few frames.
-    static void AimAt(Vector3 target, Func<bool> on)
+    // Turns the view with the mouse axes until the crosshair has rested on the target a while.
+    static void AimAt(Vector3 target, Func<bool> on = null)
     {
+        on ??= () => Vector3.Angle(Global.cam.transform.forward, target - Global.cam.transform.position) < 1f;
         int held = 0;
         Until(() =>
         {
             Vector3 l = Global.cam.transform.InverseTransformPoint(target);
-            Host.SetAxis("Mouse X", Mathf.Clamp(Mathf.Atan2(l.x, l.z) * Mathf.Rad2Deg / 30f, -0.3f, 0.3f));
-            Host.SetAxis("Mouse Y", Mathf.Clamp(Mathf.Atan2(l.y, l.z) * Mathf.Rad2Deg / 30f, -0.3f, 0.3f));
             held = on() ? held + 1 : 0;
-            return held > 10;
+            Host.SetAxis("Mouse X", held > 0 ? 0 : Mathf.Clamp(Mathf.Atan2(l.x, l.z) * Mathf.Rad2Deg / 30f, -0.5f, 0.5f));
+            Host.SetAxis("Mouse Y", held > 0 ? 0 : Mathf.Clamp(Mathf.Atan2(l.y, l.z) * Mathf.Rad2Deg / 30f, -0.5f, 0.5f));
+            return held > 20;
         }, "aimed at " + target);
-        Host.SetAxis("Mouse X", 0);
-        Host.SetAxis("Mouse Y", 0);
     }
 
     static void ClickAt(Vector3 target, Func<bool> on)
@@ -124,6 +124,32 @@ public class CarryTests : LevelTest
         Until(() => Me.dropMenu.activeSelf, "the drop menu again");
         Assert.True(Scenes.Press("DropAll"));
         Until(() => Me.PlayerPatientInventory.Count == 0 && !Me.IsPaused, "all dropped");
+    }
+
+    [Fact]
+    public void J22_crew_commands_ribbon_line_up_call_and_pick_up_the_walking()
+    {
+        int id = Casualty("Gil Green", 2, 6, 60, 1);
+        ToPlayerList();
+        IntoLevel();
+        var gil = Patient("Gil Green");
+        var whites = new[] { "John Walker", "Ruth Elder" }.Select(Patient).ToArray();
+        Until(() => gil.InstructorTriageLevel == "GREEN", "Gil's bleeding counted");
+
+        Command("Ribbon Walking Wounded");
+        Until(() => (string)Db("SELECT ribbon_color FROM patient WHERE id = @p0", id) == "GREEN", "the walking wounded ribboned");
+        Command("Line Up");
+        Until(() => gil.PlayerId == 0 && Vector3.Distance(gil.transform.position, GameObject.Find("Line [1] Slot [0]").transform.position) < 0.1f, "lined up", 20);
+        Command("Pick Up Walking Wounded");
+        Until(() => Carries(gil) && !whites.Any(Carries), "the walking wounded following");
+        Assert.Equal(Me.Id, Convert.ToInt32(Db("SELECT player_id FROM patient WHERE id = @p0", id)));
+
+        Vector3 spot = new Vector3(-3, 0, 2);
+        AimAt(spot);
+        Command("Shout");
+        Until(() => whites.All(p => p.PlayerId == 0 && Vector3.Distance(p.transform.position, spot) < 1.5f), "the uninjured came to the call", 20);
+        Command("Pick Up Uninjured");
+        Until(() => whites.All(Carries), "the uninjured following");
     }
 
     static void Frames(int n) { for (int i = 0; i < n; i++) Host.Step(); }

@@ -258,7 +258,7 @@ namespace UnityEngine.StandIn
             switch (co.wait)
             {
                 case WaitForSeconds: return Time.frameCount > co.waitFrame && Time.time >= co.until;
-                case CustomYieldInstruction c: return !c.keepWaiting;
+                case CustomYieldInstruction c: return Time.frameCount > co.waitFrame && !c.keepWaiting;
                 case Coroutine other: return other.done;
                 case AsyncOperation op: return op.isDone;
                 default: return Time.frameCount > co.waitFrame;
