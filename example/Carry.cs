@@ -191,6 +191,7 @@ public static partial class Scenes
         var trigger = room.AddComponent<BoxCollider>();
         trigger.size = new Vector3(4, 2, 4);
         trigger.isTrigger = true;
+        room.AddComponent<Rigidbody>().isKinematic = true;
         var witnesses = room.AddComponent<WitnessRoomManager>();
         var display = Child(ui, "Display - Witness Room", Vector3.zero);
         display.SetActive(false);

@@ -10,10 +10,10 @@ public class CarryTests : LevelTest
 {
     // A casualty of this test's simulation, bleeding (Scalp cut) for that many minutes: about an
     // hour makes MedMath's triage GREEN (walking wounded), four days RED, none WHITE (uninjured).
-    int Casualty(string name, float x, float z, int minutes = 0, int line = 0)
+    int Casualty(string name, float x, float z, int minutes = 0, int line = 0, int slot = 0)
     {
         string level = minutes == 0 ? "WHITE" : minutes < 1000 ? "GREEN" : "RED";
-        int id = Sql("INSERT INTO patient (simulation, name, triage_level, sex, age, weight, pos_x, pos_z, line) VALUES (@p0, @p1, @p2, 'M', 40, 80, @p3, @p4, @p5)", Sim, name, level, x, z, line);
+        int id = Sql("INSERT INTO patient (simulation, name, triage_level, sex, age, weight, pos_x, pos_z, line, slot) VALUES (@p0, @p1, @p2, 'M', 40, 80, @p3, @p4, @p5, @p6)", Sim, name, level, x, z, line, slot);
         if (minutes > 0) Sql("INSERT INTO med_injuries (simulation, patient_id, inj_id, `timestamp`) VALUES (@p0, @p1, 1, NOW() - INTERVAL @p2 MINUTE)", Sim, id, minutes);
         return id;
     }
@@ -48,6 +48,13 @@ public class CarryTests : LevelTest
     static void ClickAt(Vector3 target, Func<bool> on)
     {
         AimAt(target, on);
+        Click();
+    }
+
+    // A click a frame after any other (the button is let go in between).
+    static void Click()
+    {
+        Frames(2);
         Host.ClickMouse(0);
         Host.Step();
     }
@@ -57,6 +64,11 @@ public class CarryTests : LevelTest
     {
         Host.PressKey(KeyCode.M);
         Until(() => Core.activeCommandPanel != null, "the command panel");
+        PanelButton(label);
+    }
+
+    static void PanelButton(string label)
+    {
         var button = Core.activeCommandPanel.GetComponentsInChildren<UIActionButtonNew>().Single(b => b.boundAction.displayName == label);
         ClickAt(button.transform.position, () => Core.clickableHighlighted == (IClickable)button);
         Until(() => Core.activeCommandPanel == null, "the panel closed by " + label);
@@ -71,9 +83,7 @@ public class CarryTests : LevelTest
     // Looks down at the ground in drop range (2-4 m) and clicks.
     static void ClickGround()
     {
-        AimAt(Me.transform.position + Me.transform.forward * 3, () => Me.IsDroppableArea);
-        Host.ClickMouse(0);
-        Host.Step();
+        ClickAt(Me.transform.position + Me.transform.forward * 3, () => Me.IsDroppableArea);
     }
 
     [Fact]
@@ -150,6 +160,102 @@ public class CarryTests : LevelTest
         Until(() => whites.All(p => p.PlayerId == 0 && Vector3.Distance(p.transform.position, spot) < 1.5f), "the uninjured came to the call", 20);
         Command("Pick Up Uninjured");
         Until(() => whites.All(Carries), "the uninjured following");
+    }
+
+    [Fact]
+    public void J23_a_flag_thrown_from_the_command_panel_is_a_coloured_tarp_that_a_click_removes()
+    {
+        ToPlayerList();
+        IntoLevel();
+        AimAt(new Vector3(0, 0, 1.3f));
+        Command("Yellow Flag");
+        Until(() => Global.Tarps.Count == 2, "the tarp thrown");
+        GameObject tarp = Global.Tarps[1];
+        var color = tarp.GetComponent<HelixColor>();
+        Assert.Equal("YELLOW", color.TriageColor());
+        Assert.Equal(Color.yellow, tarp.GetComponent<Renderer>().material.color);
+        Assert.True(Vector3.Distance(new Vector3(0, 0, 1.3f), tarp.transform.position) < 0.1f);
+        Assert.Equal("YELLOW", Db("SELECT color FROM tarp WHERE id = @p0", color.GetTarpID()));
+
+        ClickAt(tarp.transform.position, () => Me.tarpSelected == tarp);
+        Until(() => tarp == null && Global.Tarps.Count == 1, "the tarp removed");
+        Assert.Null(Db("SELECT color FROM tarp WHERE id = @p0", color.GetTarpID()));
+    }
+
+    [Fact]
+    public void J24_the_menu_over_a_player_closes_for_the_command_panel_and_rescues_him()
+    {
+        ToPlayerList();
+        IntoLevel();
+        using var peer = Other("p");
+        peer.InSim("Rescue 2", 2, 0, 1.5f);
+        peer.Set("currenthealth", 3);
+        Until(() => Global.Players.Count == 1 && Global.Players[0].CurrentHealth == 3, "the injured player shown");
+        Player other = Global.Players[0];
+        Vector3 chest = other.transform.position + Vector3.up * 1.4f;
+
+        ClickAt(chest, () => Me.playerSelected == other);
+        Until(() => Core.actionMenuActive != null && Scenes.UIText().Contains("Rescue"), "the menu over the player");
+        Core.ExecuteAction(null, Core.Action.ADD_TAG, Patient("Ruth Elder"));
+        var tags = Core.actionMenuActive.canvasRoot.GetComponentsInChildren<UIActionButton>();
+        Assert.Equal(new[] { "Minor", "Delayed", "Immediate", "Expectant", "No Tag" }, tags.Select(t => t.displayText.text));
+        Assert.Equal(-0.355f * 4, tags[4].GetComponent<RectTransform>().anchoredPosition.y, 3);
+
+        Host.PressKey(KeyCode.M);
+        Until(() => Core.actionMenuActive == null, "the menu closed by M");
+        Assert.Null(Core.activeCommandPanel);
+        Host.PressKey(KeyCode.M);
+        Until(() => Core.activeCommandPanel != null, "the command panel on the next M");
+        PanelButton("Close");
+
+        ClickAt(chest, () => Me.playerSelected == other);
+        Until(() => Core.actionMenuActive != null, "the menu again");
+        var rescue = Core.actionMenuActive.GetComponentsInChildren<UIActionButtonNew>().Single(b => b.boundAction.displayName == "Rescue");
+        ClickAt(rescue.transform.position, () => Core.clickableHighlighted == (IClickable)rescue && Me.playerSelected == other);
+        Until(() => Global.Patient.Patients.Any(p => p.DialogName == "Rescue 2") && !other.gameObject.activeSelf, "the player made a patient");
+        Assert.Null(Core.actionMenuActive);
+    }
+
+    [Fact]
+    public void J25_J_joins_the_player_in_the_crosshair_and_follows_him_until_J_again()
+    {
+        ToPlayerList();
+        IntoLevel();
+        using var peer = Other("p");
+        peer.InSim("Rescue 2", 2, 0, 1.5f);
+        Until(() => Global.Players.Count == 1, "the other player shown");
+        AimAt(Global.Players[0].transform.position + Vector3.up * 1.4f, () => Me.playerSelected != null);
+        Host.PressKey(KeyCode.J);
+        Until(() => Me.isJoined && Scenes.UIText().Contains("Rescue 2"), "following, shown on the HUD");
+
+        peer.Set("px", 6.0, "pz", 8.0);
+        Until(() => Vector3.Distance(Me.transform.position, new Vector3(6, 0, 6.5f)) < 0.3f, "kept the offset behind him");
+        Host.PressKey(KeyCode.J);
+        Until(() => !Me.isJoined && !Me.GetComponent<PlayerFollow>().enabled, "left him");
+        peer.Set("px", 0.0, "pz", 8.0);
+        Frames(60);
+        Assert.True(Vector3.Distance(Me.transform.position, new Vector3(6, 0, 6.5f)) < 0.3f);
+    }
+
+    [Fact]
+    public void J25_the_boards_list_who_is_missing_from_the_line_and_who_is_in_the_witness_room()
+    {
+        Casualty("Gil Green", 2, 6, 60, 1, 0);
+        Casualty("Lena Lined", 1, 12.65f, 60, 1, 1);
+        Casualty("Will Witness", -10, 0);
+        ToPlayerList();
+        IntoLevel();
+        ClickAt(new Vector3(-3, 1.6f, 0), () => Me.interactableSelected?.name == "Line Up Board");
+        Until(() => Scenes.UIText().Contains("Missing From Line 1") && Me.IsPaused, "the missing persons");
+        Assert.Contains("Gil Green", Scenes.UIText());
+        Assert.DoesNotContain("Lena Lined", Scenes.UIText());
+        Click();
+        Until(() => !Scenes.UIText().Contains("Gil Green") && !Me.IsPaused, "the list hidden by a click");
+
+        ClickAt(new Vector3(3, 1.6f, 0), () => Me.interactableSelected?.name == "Witness Room Board");
+        Until(() => Scenes.UIText().Contains("Will Witness") && Me.IsPaused, "the witnesses");
+        Click();
+        Until(() => !Scenes.UIText().Contains("Will Witness") && !Me.IsPaused, "the witnesses hidden by a click");
     }
 
     static void Frames(int n) { for (int i = 0; i < n; i++) Host.Step(); }
