@@ -83,6 +83,16 @@ public static partial class Scenes
                 "followingText", following.AddComponent<Text>(), "vehicleText", vehicle.AddComponent<Text>());
         }
 
+        // The legacy medical module's panels and markers, which a click on a patient resets.
+        if (me.MedModule.Panel1 == null)
+        {
+            foreach (var f in typeof(MedicalModuleSync).GetFields())
+            {
+                if (f.FieldType == typeof(GameObject)) f.SetValue(me.MedModule, Child(ui, "MedModule " + f.Name, Vector3.zero));
+            }
+            me.MedModule.Ribbon.AddComponent<RawImage>();
+        }
+
         me.commandPanelPrefab = CommandPanelPrefab();
         PlayerMenuParts(me.actionMenuPlayerPrefab);
         LineUpAndBoards(ui);

@@ -258,5 +258,67 @@ public class CarryTests : LevelTest
         Until(() => !Scenes.UIText().Contains("Will Witness") && !Me.IsPaused, "the witnesses hidden by a click");
     }
 
+    [Fact]
+    public void A_second_stretcher_patient_or_one_over_the_limit_is_not_picked_up()
+    {
+        Casualty("Rita Red", 1, 3, 5760);
+        Casualty("Rob Red", -1, 3, 5760);
+        ToPlayerList();
+        IntoLevel();
+        var reds = new[] { "Rita Red", "Rob Red" }.Select(Patient).ToArray();
+        Until(() => reds.All(p => p.InstructorTriageLevel == "RED"), "their bleeding counted");
+        PickUp(reds[0]);
+        Core.ExecuteAction(null, Core.Action.PICK_UP, reds[1]);
+        Global.maxPatientsPickup = 1;
+        Core.ExecuteAction(null, Core.Action.PICK_UP, Patient("John Walker"));
+        Frames(60);
+        Assert.Equal(new[] { reds[0] }, Me.PlayerPatientInventory);
+        Assert.Equal(0, reds[1].PlayerId);
+    }
+
+    [Fact]
+    public void A_click_with_no_ground_in_drop_range_drops_nobody()
+    {
+        ToPlayerList();
+        IntoLevel();
+        var ruth = Patient("Ruth Elder");
+        PickUp(ruth);
+        Host.SetAxis("Vertical", 1);
+        Until(() => Me.transform.position.z > 8, "walked on");
+        Host.SetAxis("Vertical", 0);
+        Frames(60);
+        ClickAt(Me.transform.position + new Vector3(0, 1.6f, 10), () => !Me.IsDroppableArea);
+        Frames(60);
+        Assert.True(Carries(ruth) && ruth.PlayerId == Me.Id);
+    }
+
+    [Fact]
+    public void A_patient_another_player_carries_is_refused_with_his_name()
+    {
+        Casualty("Pat Taken", 0, 1.2f);
+        ToPlayerList();
+        IntoLevel();
+        using var peer = Other("p");
+        peer.InSim("Rescue 2", 77, 2, 0);
+        Until(() => Global.Players.Count == 1, "the other player shown");
+        var ruth = Patient("Pat Taken");
+        var pickup = new Sfs2X.Entities.Data.SFSObject();
+        pickup.PutUtfString("command", "pickup");
+        pickup.PutInt("player_id", 77);
+        pickup.PutInt("patient_id", ruth.Id);
+        peer.Sfs.Send(new Sfs2X.Requests.ExtensionRequest("patient", pickup));
+        var message = new Sfs2X.Entities.Data.SFSObject();
+        message.PutUtfString("msg", "patient_pickup");
+        message.PutInt("id", ruth.Id);
+        message.PutInt("player_id", 77);
+        peer.Sfs.Send(new Sfs2X.Requests.ObjectMessageRequest(message, peer.Sfs.LastJoinedRoom, peer.Sfs.UserManager.GetUserList()));
+        Until(() => ruth.PlayerId == 77 && Global.Players[0].PlayerPatientInventory.Contains(ruth), "she follows him");
+
+        ClickAt(ruth.transform.position + Vector3.up * 0.5f, () => Me.patientSelected == ruth);
+        Until(() => Me.errorMenu.activeSelf, "the refusal");
+        Assert.Contains("This patient is following Rescue 2 ", Scenes.UIText());
+        Assert.False(Carries(ruth));
+    }
+
     static void Frames(int n) { for (int i = 0; i < n; i++) Host.Step(); }
 }
