@@ -114,7 +114,8 @@ public static partial class Scenes
         if (p.lerpScript == null) p.lerpScript = g.GetComponent<LerpHandler>();
     }
 
-    // The M panel: a column of command and flag buttons on the UI layer, facing the player.
+    // The M panel: a column of command and flag buttons on the UI layer, facing the player, the
+    // first under the crosshair.
     static GameObject CommandPanelPrefab()
     {
         var panel = Host.Prefab("CommandPanel").AddComponent<UIPanelManager>();
@@ -131,7 +132,7 @@ public static partial class Scenes
         };
         for (int i = 0; i < commands.Length; i++)
         {
-            ActionButton(panel.commandPanel, commands[i].Item1, commands[i].Item2, new Vector3(0, 0.27f - i * 0.06f, 0));
+            ActionButton(panel.commandPanel, commands[i].Item1, commands[i].Item2, new Vector3(0, -i * 0.06f, 0));
         }
         return panel.gameObject;
     }
