@@ -115,7 +115,7 @@ public static partial class Scenes
     }
 
     // The M panel: a column of command and flag buttons on the UI layer, facing the player, the
-    // first under the crosshair.
+    // first under the crosshair, the last still on screen (the panel closes once off it).
     static GameObject CommandPanelPrefab()
     {
         var panel = Host.Prefab("CommandPanel").AddComponent<UIPanelManager>();
@@ -132,7 +132,7 @@ public static partial class Scenes
         };
         for (int i = 0; i < commands.Length; i++)
         {
-            ActionButton(panel.commandPanel, commands[i].Item1, commands[i].Item2, new Vector3(0, -i * 0.06f, 0));
+            ActionButton(panel.commandPanel, commands[i].Item1, commands[i].Item2, new Vector3(0, -i * 0.035f, 0));
         }
         return panel.gameObject;
     }
@@ -143,7 +143,7 @@ public static partial class Scenes
         var go = Child(parent, label, localPosition);
         go.tag = "Clickable";
         go.layer = LayerMask.NameToLayer("UI");
-        go.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.05f, 0.01f);
+        go.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.03f, 0.01f);
         var button = go.AddComponent<UIActionButtonNew>();
         button.boundAction.displayName = label;
         button.boundAction.action = action;

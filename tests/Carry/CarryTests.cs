@@ -80,6 +80,14 @@ public class CarryTests : LevelTest
         Until(() => Carries(p), p.DialogName + " carried");
     }
 
+    // Walks ahead (+z) past z.
+    static void WalkOn(float z)
+    {
+        Host.SetAxis("Vertical", 1);
+        Until(() => Me.transform.position.z > z, "walked on");
+        Host.SetAxis("Vertical", 0);
+    }
+
     // Looks down at the ground in drop range (2-4 m) and clicks.
     static void ClickGround()
     {
@@ -97,10 +105,9 @@ public class CarryTests : LevelTest
         Assert.Contains("is now following you", Scenes.UIText());
         Until(() => Convert.ToInt32(Db("SELECT player_id FROM patient WHERE id = @p0", id)) == Me.Id, "the pickup stored");
 
-        Host.SetAxis("Vertical", 1);
-        Until(() => Me.transform.position.z > 8, "walked on");
-        Host.SetAxis("Vertical", 0);
+        WalkOn(8);
         Until(() => Vector3.Distance(rita.transform.position, Me.transform.position) < 2.5f, "she followed");
+        Until(() => Math.Abs(Convert.ToDouble(Db("SELECT pos_z FROM patient WHERE id = @p0", id)) - rita.transform.position.z) < 0.5, "her place stored while carried");
         ClickGround();
         Until(() => !Carries(rita), "dropped");
         Assert.Contains("stopped following you", Scenes.UIText());
@@ -119,9 +126,7 @@ public class CarryTests : LevelTest
         IntoLevel();
         var carried = new[] { "Wanda White", "John Walker", "Ruth Elder" }.Select(Patient).ToArray();
         foreach (var p in carried) PickUp(p);
-        Host.SetAxis("Vertical", 1);
-        Until(() => Me.transform.position.z > 9, "walked on");
-        Host.SetAxis("Vertical", 0);
+        WalkOn(9);
         Frames(60);
 
         ClickGround();
@@ -217,24 +222,34 @@ public class CarryTests : LevelTest
     }
 
     [Fact]
-    public void J25_J_joins_the_player_in_the_crosshair_and_follows_him_until_J_again()
+    public void J25_J_or_the_menu_s_Join_follows_the_player_in_the_crosshair_until_J_again()
     {
         ToPlayerList();
         IntoLevel();
         using var peer = Other("p");
         peer.InSim("Rescue 2", 2, 0, 1.5f);
         Until(() => Global.Players.Count == 1, "the other player shown");
-        AimAt(Global.Players[0].transform.position + Vector3.up * 1.4f, () => Me.playerSelected != null);
+        Vector3 chest = Global.Players[0].transform.position + Vector3.up * 1.4f;
+        AimAt(chest, () => Me.playerSelected != null);
         Host.PressKey(KeyCode.J);
         Until(() => Me.isJoined && Scenes.UIText().Contains("Rescue 2"), "following, shown on the HUD");
 
         peer.Set("px", 6.0, "pz", 8.0);
         Until(() => Vector3.Distance(Me.transform.position, new Vector3(6, 0, 6.5f)) < 0.3f, "kept the offset behind him");
+        Frames(2);
         Host.PressKey(KeyCode.J);
         Until(() => !Me.isJoined && !Me.GetComponent<PlayerFollow>().enabled, "left him");
-        peer.Set("px", 0.0, "pz", 8.0);
+        peer.Set("px", 6.0, "pz", 10.0);
         Frames(60);
         Assert.True(Vector3.Distance(Me.transform.position, new Vector3(6, 0, 6.5f)) < 0.3f);
+
+        peer.Set("px", 6.0, "pz", 7.7);
+        Until(() => Global.Players[0].transform.position.z < 7.8f, "he came back");
+        ClickAt(Global.Players[0].transform.position + Vector3.up * 1.4f, () => Me.playerSelected != null);
+        Until(() => Core.actionMenuActive != null && Scenes.UIText().Contains("Join"), "his menu");
+        var join = Core.actionMenuActive.GetComponentsInChildren<UIActionButtonNew>().Single(b => b.boundAction.displayName == "Join");
+        ClickAt(join.transform.position, () => Core.clickableHighlighted == (IClickable)join && Me.playerSelected != null);
+        Until(() => Me.isJoined && Core.actionMenuActive == null && Me.GetComponent<PlayerFollow>().enabled, "following by the menu");
     }
 
     [Fact]
@@ -283,9 +298,7 @@ public class CarryTests : LevelTest
         IntoLevel();
         var ruth = Patient("Ruth Elder");
         PickUp(ruth);
-        Host.SetAxis("Vertical", 1);
-        Until(() => Me.transform.position.z > 8, "walked on");
-        Host.SetAxis("Vertical", 0);
+        WalkOn(8);
         Frames(60);
         ClickAt(Me.transform.position + new Vector3(0, 1.6f, 10), () => !Me.IsDroppableArea);
         Frames(60);
