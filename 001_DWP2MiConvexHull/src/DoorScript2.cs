@@ -43,7 +43,7 @@ public class DoorScript2 : MonoBehaviour, DoorInterface {
 	private Vector3 LDefaultPosition, LCurrentPosition;
 	private Vector3 RDefaultPosition, RCurrentPosition;
 
-	private float OpenDist;
+	public float OpenDist = 1.0f;
 
 	private bool opened = false;
 	private int objCount = 0;
@@ -519,16 +519,8 @@ public class DoorScript2 : MonoBehaviour, DoorInterface {
 		obj.transform.localPosition = new Vector3(x, y, z);
 	}
 
-	/// <summary>
-	/// Always uses the swing motion, whatever DoorType is.
-	/// </summary>
 	public void Open(bool open){
-		if(open){
-			SimpleDoorOpen();
-			opened = true;
-		} else { 
-			SimpleDoorClose();
-			opened = false;
-		}
+		SFSaction(open);
+		opened = open;
 	}
 }

@@ -113,14 +113,13 @@ public class FrameRateManager : MonoBehaviour
         if (increase)
         {
             QualitySettings.IncreaseLevel(false);
-            // Raising quality uses coolDownLowered and lowering uses coolDownRaised.
-            coolDown = val.coolDownLowered;
+            coolDown = val.coolDownRaised;
         }
         // Decrease Quality
         else
         {
             QualitySettings.DecreaseLevel(false);
-            coolDown = val.coolDownRaised;
+            coolDown = val.coolDownLowered;
         }
         // Update quality level
         currentQualityLevel = QualitySettings.GetQualityLevel();

@@ -137,6 +137,30 @@ public class HUDScreen : IScreen {
 
     public void Update()
     {
+        // The drop arrow sits at the bottom centre; Draw places the carried counts above it.
+        dropArrowRect.x = Screen.width * 0.5f - dropArrowRect.width * 0.5f;
+        dropArrowRect.y = Screen.height - dropArrowRect.height - 20;
+
+        // A change in the carried count blinks the counts totalBlinks times.
+        currentPatientCount = Global.MyPlayer.PlayerPatientInventory.Count;
+        if (currentPatientCount != previousPatientCount)
+        {
+            previousPatientCount = currentPatientCount;
+            blink = true;
+            blinks = 0;
+            blinkCounter = 0;
+        }
+        if (blink)
+        {
+            blinkCounter += Time.deltaTime;
+            if (blinkCounter >= 0.25f)
+            {
+                blinkCounter = 0;
+                blinks++;
+                blinkColor = blinks % 2 == 1 ? Color.clear : dropColor;
+                blink = blinks < totalBlinks;
+            }
+        }
     }
 
     public void OnScreenActivate()

@@ -56,13 +56,13 @@ public class IEDController: MonoBehaviour
     }
 
     /// <summary>
-    /// Returns -1 for an index out of range; an index equal to Count still throws.
+    /// Returns -1 for an index out of range.
     /// </summary>
     public int GetIDByIndex(int _IEDIndex)
     {
         int id = -1;
 
-        for (int i = 0; i < IEDsInScene.Count + 1; i++) {
+        for (int i = 0; i < IEDsInScene.Count; i++) {
             if( i == _IEDIndex) {
                 id = IEDsInScene[i].template.id;
             }

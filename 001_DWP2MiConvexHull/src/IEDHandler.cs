@@ -307,9 +307,7 @@ public class IEDHandler : MonoBehaviour
     private bool CheckForPatient(PatientBase patient)
     {
         isPatientDetected = false;
-        // The fourth argument fills the maxDistance slot, so the mask integer becomes a distance
-        // and no layer filter is applied.
-        if (Physics.Raycast(originPoint.position, patient.anchor.position - originPoint.position, out hit, affectedLayers))
+        if (Physics.Raycast(originPoint.position, patient.anchor.position - originPoint.position, out hit, Mathf.Infinity, affectedLayers))
         {
             // Counts only if the first thing hit is tagged Patient; anything in between blocks the
             // injury.

@@ -305,9 +305,8 @@ public class SimplifiedDoors : MonoBehaviour, DoorInterface
     
 	public void ToggleDoor()
 	{
-		// Called every frame by the interactor; the door sends a request only on the key's press
-		// frame and never for automatic doors.
-		if (Input.GetButtonDown(key) && (AutomaticDoor == false))
+		// Called on the interactor's click; automatic doors never send a request.
+		if (AutomaticDoor == false)
 		{
 			if (!opened)
 			{

@@ -289,12 +289,10 @@ public class UIActionButtonNew : MonoBehaviour, IClickable {
         }
     }
 
-    /// <summary>
-    /// The completion and inactive overlays are left as they were.
-    /// </summary>
     protected void SetStateClear() {
         progressOverlayObject.SetActive( false );
-        progressOverlayObject.SetActive( false );
+        completionOverlayObject.SetActive( false );
+        inactiveOverlayObject.SetActive( false );
     }
 
     protected void SetStateOngoing() {
