@@ -20,7 +20,7 @@ public static partial class Scenes
     };
 
     // Avatar preview prefabs (SelectAvatarScreen lines them up; fast login picks 2 "Fireman3" and
-    // 3 "PoliceSWAT").
+    // 3 "PoliceSWAT"; Props.cs arms 3 and makes 4 the spectator).
     static GameObject[] menuAvatars;
 
     static void RegisterMenuResources()
@@ -30,7 +30,8 @@ public static partial class Scenes
             Host.RegisterResource("UI/" + name, new Texture2D(200, 40, TextureFormat.ARGB32, false) { name = name });
         }
         Host.RegisterResource("Fonts/corbel", new Font { name = "corbel" });
-        menuAvatars = new GameObject[4];
+        menuAvatars = new GameObject[5];
         for (int i = 0; i < menuAvatars.Length; i++) menuAvatars[i] = AvatarPrefab("Avatar" + i);
+        PropsAvatars();
     }
 }

@@ -5,6 +5,7 @@
 //   type <n> <text>      type into the n-th text field of the screen (as shown by [n: ...])
 //   key <KeyCode>        press a key for one frame (e.g. key Escape)
 //   mouse <n>            click mouse button n for one frame (0 left)
+//   button <name>        press an input button for one frame (e.g. button Fire1, button Admin Menu Toggle)
 //   axis <name> <value>  hold an input axis (e.g. axis Vertical 1, axis Mouse X 0.5; 0 lets go)
 //   press <name>         press the uGUI button (or toggle) of that object name
 //   fill <name> <text>   type the text into the uGUI input field of that object name
@@ -33,6 +34,7 @@ public static class Program
         },
         ["key"] = key => { Host.PressKey(Enum.Parse<KeyCode>(key, true)); return true; },
         ["mouse"] = button => { Host.ClickMouse(int.Parse(button)); return true; },
+        ["button"] = name => { Host.PressButton(name); return true; },
         ["axis"] = rest =>
         {
             int at = rest.LastIndexOf(' ');

@@ -1318,6 +1318,10 @@ public class MyPlayer : PlayerBase {
 
         ray = Global.cam.ScreenPointToRay(center);
 
+        // A door stays hovered (highlighted, and clickable by HandleClick) while it is looked at.
+        if (doorSelected != null) doorSelected.interactableScript.OnUnHover();
+        if (railwayDoorSelected != null) railwayDoorSelected.interactableScript.OnUnHover();
+
         // Only interactable layers are tested here; this pass sets what is selected, and the
         // second pass decides dropping.
         if (Physics.Raycast(ray, out hit, RayDistance, interactableLayerMark)) {
@@ -1339,6 +1343,9 @@ public class MyPlayer : PlayerBase {
             } else {
                 railwayDoorSelected = null;
             }
+
+            if (doorSelected != null) doorSelected.interactableScript.OnHover();
+            if (railwayDoorSelected != null) railwayDoorSelected.interactableScript.OnHover();
 
 
             /* Prop Literacy: */

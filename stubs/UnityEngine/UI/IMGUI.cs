@@ -97,7 +97,9 @@ namespace UnityEngine
             return text;
         }
 
-        public static bool Button(Rect position, string text, GUIStyle style) => Click(text);
+        // A button without text is shown and clicked by its picture: "<texture name>".
+        public static bool Button(Rect position, string text, GUIStyle style) =>
+            Click(string.IsNullOrEmpty(text) && style?.normal.background != null ? "<" + style.normal.background.name + ">" : text);
         public static void Label(Rect position, string text) => Text(text);
         public static void Label(Rect position, string text, GUIStyle style) => Text(text);
         public static string TextField(Rect position, string text, int maxLength) => Field(text, maxLength);

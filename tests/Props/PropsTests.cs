@@ -1,0 +1,165 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Sfs2X.Entities.Data;
+using Sfs2X.Entities.Variables;
+using Sfs2X.Requests;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+// Jobs J32-J41 from the program's start (start point C, in front of the doors), and the rules they
+// rest on. The server's admin list is a setting (SFS_ADMINS); tests that need the instructor set
+// Global.Admin as an admin login would.
+public class PropsTests : LevelTest
+{
+    // Into the level with the n-th avatar (3 armed, 4 spectator), clicking the arrow as a user does.
+    void Into(int avatar = 0, bool admin = false)
+    {
+        ToPlayerList();
+        if (admin) Global.Admin = 1;
+        Click("Rescue 1");
+        Until(() => Drawn("<ArrowRight>"), "the avatar screen");
+        for (int i = 0; i < avatar; i++)
+        {
+            Host.ClickGUI("<ArrowRight>");
+            Host.Step();
+        }
+        Click("Select");
+        Click("Start C");
+        Until(() => Global.MyPlayer != null && Global.MyPlayer.InSimulation, "the player set up", 30f);
+    }
+
+    static ISFSObject RoomVar(string name) => Global.SimulationRoom.GetVariable(name)?.GetSFSObjectValue() ?? new SFSObject();
+    static T Field<T>(object o, string name) => (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
+    static GameObject Find(string name) => GameObject.Find(name);
+
+    // A VR hand touching the thing at that position (one physics step later).
+    static void Touch(Vector3 at)
+    {
+        var hand = new GameObject("Hand") { tag = "PlayerHand" };
+        hand.AddComponent<Rigidbody>().isKinematic = true;
+        hand.AddComponent<SphereCollider>().radius = 0.01f;
+        hand.transform.position = at;
+        for (int i = 0; i < 3; i++) Host.Step();
+        Object.Destroy(hand);
+        Host.Step();
+    }
+
+    static void Send(Peer peer, string cmd, params object[] pairs)
+    {
+        var o = new SFSObject();
+        for (int i = 0; i < pairs.Length; i += 2)
+        {
+            if (pairs[i + 1] is bool b) o.PutBool((string)pairs[i], b);
+            else if (pairs[i + 1] is int n) o.PutInt((string)pairs[i], n);
+            else if (pairs[i + 1] is string s) o.PutUtfString((string)pairs[i], s);
+            else o.PutSFSObject((string)pairs[i], (ISFSObject)pairs[i + 1]);
+        }
+        if (cmd == "message") peer.Sfs.Send(new ObjectMessageRequest(o, peer.Sfs.LastJoinedRoom, peer.Sfs.UserManager.GetUserList()));
+        else peer.Sfs.Send(new ExtensionRequest(cmd, o));
+    }
+
+    void FirearmsOn(Peer peer, bool on)
+    {
+        var admin = RoomVar("admin");
+        admin.PutBool("firearms", on);
+        peer.Sfs.Send(new SetRoomVariablesRequest(new List<RoomVariable> { new SFSRoomVariable("admin", admin) }, peer.Sfs.LastJoinedRoom));
+        Until(() => Global.firearmshot == (on ? 1 : 0), "firearms " + on);
+    }
+
+    static int Count(string sql, params object[] values)
+    {
+        using var conn = new MySqlConnector.MySqlConnection(System.Environment.GetEnvironmentVariable("NIMS_DB") ?? "Server=127.0.0.1;Port=3306;Database=nimspro3;User ID=nims;Password=nims");
+        conn.Open();
+        using var cmd = new MySqlConnector.MySqlCommand(sql, conn);
+        for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
+        return System.Convert.ToInt32(cmd.ExecuteScalar());
+    }
+
+    [Fact]
+    public void J32_a_clicked_door_and_a_touched_handle_open_through_the_doors_variable()
+    {
+        Into();
+        var office = Find("Door_Office").GetComponent<SimplifiedDoors>();
+        Until(() => Global.MyPlayer.doorSelected == office, "the door looked at");
+        Host.ClickMouse(0);
+        Until(() => RoomVar("doors").ContainsKey("Door_Office") && RoomVar("doors").GetBool("Door_Office"), "the door opened on the server");
+        Until(() => office.transform.localEulerAngles.y > 45, "the door swung");
+
+        Touch(Find("Handle").transform.position);
+        Until(() => RoomVar("doors").ContainsKey("VRDoorRoom_VR") && RoomVar("doors").GetBool("VRDoorRoom_VR"), "the VR door opened by its handle");
+    }
+
+    [Fact]
+    public void Doors_take_their_state_from_the_doors_room_variable()
+    {
+        Into();
+        using var peer = Other("p");
+        Send(peer, "doors", "d", "Door_Sliding", "o", true);
+        Send(peer, "doors", "d", "RailDoor_1", "o", true);
+        var panel = Find("Door_Sliding").transform.Find("Panel");
+        Until(() => panel.localPosition.x > 0.9f, "the sliding door slid open");
+        Assert.Equal(Quaternion.identity, Find("Door_Sliding").transform.rotation);
+        Until(() => !Find("RailDoor_1").transform.Find("OuterDoor").gameObject.activeSelf, "the railway door's leaves hidden");
+    }
+
+    [Fact]
+    public void J33_door_sets_room_moves_and_slot_styles_by_touch_and_from_the_slots_variable()
+    {
+        Into();
+        Touch(Find("Mode4").transform.position);
+        var group = Find("DoorGroup_1").GetComponent<DoorGroup>();
+        Assert.Equal(DoorGroup.DoorSetting.LeftSingleDoorIn, group.CurrentSetting);
+        Assert.True(Find("LeftDoorIn").activeSelf && Find("Wall2").activeSelf && Find("DoubleDoorIn") == null);
+
+        Host.SetKey(KeyCode.Z, true);
+        Host.PressKey(KeyCode.Alpha2);
+        Host.Step();
+        Host.SetKey(KeyCode.Z, false);
+        Until(() => Find("Room").transform.position == new Vector3(50, 0, 30), "the room moved to spot 2");
+
+        Until(() => Find("icon_door_glass(Clone)") != null, "the style icons");
+        Touch(Find("icon_door_glass(Clone)").transform.position);
+        var slot = Find("Slot_Door_1").GetComponent<DoorSlot>();
+        Assert.Equal("door_glass", slot.CurrentObject.ObjectID);
+        Until(() => RoomVar("slots").GetSFSObject("Slot_Door_1")?.GetUtfString("s") == "door_glass", "the style sent");
+        Touch(Find("OptionPanel_1").transform.Find("Viewport/Content").GetChild(1).position);
+        Assert.Equal(1, slot.CurrentObject.CurrentOption);
+
+        using var peer = Other("p");
+        var wood = new SFSObject();
+        wood.PutUtfString("s", "door_wood");
+        wood.PutInt("o", 1);
+        Send(peer, "slots", "n", "Slot_Door_1", "Slot_Door_1", wood);
+        Until(() => slot.CurrentObject.ObjectID == "door_wood" && slot.CurrentObject.CurrentOption == 1, "the other client's style loaded");
+    }
+
+    [Fact]
+    public void J34_a_shot_hits_a_player_and_is_recorded_with_its_sound_direction()
+    {
+        Into(3);
+        using var peer = Other("p");
+        peer.InSim("Rescue 2", 2, 30, 1.2f);
+        FirearmsOn(peer, true);
+        Until(() => Global.MyPlayer.playerSelected != null, "the other player in the sights");
+        Host.PressButton("Fire1");
+        Until(() => Global.Players[0].CurrentHealth == 3, "the other player hurt");
+        Until(() => Find("FrontSound").activeSelf, "the compass's front arrow");
+        Until(() => Count("SELECT COUNT(*) FROM gunshots WHERE SimulationName = @p0 AND Victim_type = 'Player' AND Victim_id = 2", Sim) == 1, "the gunshot recorded");
+    }
+
+    [Fact]
+    public void With_firearms_off_fire_only_raises_the_gun()
+    {
+        Into(3);
+        using var peer = Other("p");
+        peer.InSim("Rescue 2", 2, 30, 1.2f);
+        Until(() => Global.MyPlayer.isArmed, "armed");
+        Host.PressButton("Fire1");
+        for (int i = 0; i < 60; i++) Host.Step();
+        Assert.True(Global.MyPlayer.isAiming);
+        Assert.Equal(30, Field<int>(Global.MyPlayer, "ammo"));
+        Assert.Equal(0, Count("SELECT COUNT(*) FROM gunshots WHERE SimulationName = @p0", Sim));
+    }
+}
