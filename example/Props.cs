@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using RootMotion.FinalIK;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Events;
+using UnityEngine.AI;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 
@@ -36,12 +36,27 @@ public static partial class Scenes
         me.reloading = new AudioClip { name = "Reloading" };
         me.selfhit = new AudioClip { name = "SelfHit" };
         me.frameRateManager.isActive = true;
+        // The player action menu also offers Rescue (below Join): an injured player becomes a patient.
+        var rescue = Child(me.actionMenuPlayerPrefab, "Rescue", new Vector3(0, -1.5f, 0));
+        rescue.tag = "Clickable";
+        rescue.layer = LayerMask.NameToLayer("UI");
+        rescue.AddComponent<BoxCollider>().size = new Vector3(2, 1, 0.2f);
+        var button = rescue.AddComponent<UIActionButtonNew>();
+        button.boundAction.displayName = "Rescue";
+        button.boundAction.action = Core.Action.PLAYER_RESCUE;
+        button.highlightGlowObject = Node("Glow", rescue.transform, false);
 
         var sim = NIMSPro3.simulation;
         foreach (var f in typeof(Simulation).GetFields())
         {
             if (f.Name.StartsWith("IED_")) IEDParts((GameObject)f.GetValue(sim));
-            if (f.GetValue(sim) is PatientBase p && p.anchor == null) p.anchor = Child(p.gameObject, "Anchor", new Vector3(0, 0.5f, 0)).transform;
+            if (f.GetValue(sim) is PatientBase p)
+            {
+                // The blast's line of sight ends at the anchor; a recovered patient's move turns
+                // its obstacle on.
+                if (p.anchor == null) p.anchor = Child(p.gameObject, "Anchor", new Vector3(0, 0.5f, 0)).transform;
+                if (p.GetComponent<NavMeshObstacle>() == null) p.gameObject.AddComponent<NavMeshObstacle>();
+            }
         }
     }
 

@@ -224,7 +224,7 @@ public class Core
 
 	    case Action.PLAYER_RESCUE:
 		MyPlayer.main.ActionRescuePlayer();
-		UnityEngine.Object.Destroy(actionMenuActive);
+		actionMenuActive.Close();
 		break;
 		
 	    /////////////////////////////////

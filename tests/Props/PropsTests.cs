@@ -54,6 +54,7 @@ public class PropsTests : LevelTest
             if (pairs[i + 1] is bool b) o.PutBool((string)pairs[i], b);
             else if (pairs[i + 1] is int n) o.PutInt((string)pairs[i], n);
             else if (pairs[i + 1] is string s) o.PutUtfString((string)pairs[i], s);
+            else if (pairs[i + 1] is ISFSArray a) o.PutSFSArray((string)pairs[i], a);
             else o.PutSFSObject((string)pairs[i], (ISFSObject)pairs[i + 1]);
         }
         if (cmd == "message") peer.Sfs.Send(new ObjectMessageRequest(o, peer.Sfs.LastJoinedRoom, peer.Sfs.UserManager.GetUserList()));
@@ -161,5 +162,74 @@ public class PropsTests : LevelTest
         Assert.True(Global.MyPlayer.isAiming);
         Assert.Equal(30, Field<int>(Global.MyPlayer, "ammo"));
         Assert.Equal(0, Count("SELECT COUNT(*) FROM gunshots WHERE SimulationName = @p0", Sim));
+    }
+
+    [Fact]
+    public void J35_an_injured_player_is_rescued_as_a_patient_and_a_player_shot_down_and_converted_sees_the_end()
+    {
+        Into();
+        using var peer = Other("p");
+        peer.InSim("Rescue 2", 2, 30, 1.2f);
+        peer.Set("currenthealth", 3);
+        Until(() => Global.Players.Count == 1 && Global.Players[0].CurrentHealth == 3 && Global.MyPlayer.playerSelected != null, "the injured player in the sights");
+        Host.ClickMouse(0);
+        Until(() => Core.actionMenuActive != null, "the player's action menu");
+        var menu = Core.actionMenuActive.gameObject;
+        var rescue = menu.transform.Find("Rescue").GetComponent<UIActionButtonNew>();
+        Host.SetAxis("Mouse Y", -0.3f);
+        Until(() => Core.clickableHighlighted == rescue, "Rescue highlighted");
+        Host.SetAxis("Mouse Y", 0);
+        Host.ClickMouse(0);
+        Until(() => Global.Patient.Patients.Any(p => p.DialogName == "Rescue 2"), "the rescued player made a patient");
+        Assert.False(Global.Players[0].gameObject.activeSelf);
+        Assert.True(menu == null);
+
+        for (int i = 0; i < 2; i++) Send(peer, "message", "msg", "ShotFired", "shooterName", "p" + User, "hittype", "success", "playershotid", Global.MyPlayer.Id, "patientshotid", 0);
+        Until(() => Global.CurHealth == 2 && Global.MyPlayer.playerInjuredDisplay.activeSelf, "this player shot down");
+        var at = new SFSArray();
+        for (int i = 0; i < 3; i++) at.AddFloat(0);
+        Send(peer, "action_patient_panel", "command", "convert_player", "unit_name", "Rescue 1", "player_id", Global.MyPlayer.Id, "avatar_id", 0, "position", at, "rotation", at);
+        Until(() => Says("Your wounds have become too severe"), "the end screen");
+    }
+
+    [Fact]
+    public void J36_the_paint_gun_colour_cycles_in_the_paint_room_and_reaches_the_other_players()
+    {
+        Into(3);
+        var selector = Global.MyPlayer.Avatar.GetComponentInChildren<PaintSelector>();
+        Until(() => selector.enabled, "the paint room switched the selector on");
+        using var peer = Other("p");
+        Host.PressKey(KeyCode.RightControl);
+        var me = peer.Sfs.UserManager.GetUserByName(User);
+        Until(() => { peer.Sfs.ProcessEvents(); return me.GetVariable("gclr")?.GetSFSArrayValue().GetSFSArray(0).GetFloat(1) == 0f; }, "red sent");
+
+        var blue = new SFSArray();
+        var rgb = new SFSArray();
+        foreach (float c in new[] { 0f, 0f, 1f }) rgb.AddFloat(c);
+        blue.AddSFSArray(rgb);
+        peer.Set("in_sim", true, "id", 2, "name", "Rescue 2", "last", "", "avatar", 3, "currenthealth", 4, "px", 20.0, "pz", 0.0);
+        Until(() => Global.Players.Count == 1, "the other player shown");
+        peer.Set("gclr", blue);
+        Until(() => Global.Players[0].GetComponentInChildren<P3D_Painter>()?.Brush.Color == Color.blue, "the other player's paint gun blue");
+    }
+
+    [Fact]
+    public void J37_the_admin_menu_sets_firearms_speed_invulnerability_god_view_and_recovers_a_lost_patient()
+    {
+        Into(0, true);
+        Host.PressButton("Admin Menu Toggle");
+        Until(() => Global.MyPlayer.adminMenu.activeSelf, "the admin menu");
+        foreach (string b in new[] { "AdminFirearms", "AdminSpeed", "AdminInvulnerability", "AdminGodView" }) Assert.True(Scenes.Press(b), b);
+        Until(() => Global.firearmshot == 1 && Global.invulnerability == 1, "firearms and invulnerability on in the room");
+        Assert.True(RoomVar("admin").GetBool("firearms"));
+        Assert.True(Global.GodMode == 1 && Find("FirearmsOff") == null);
+        Assert.True(Global.AdminSpeed == 0 && Find("SpeedOff") != null); // speed starts on: pressed, it goes off
+
+        var lost = Patient("John Walker");
+        lost.transform.position = new Vector3(0, -150, 0);
+        Assert.True(Scenes.Press("AdminRecoverPatients"));
+        Assert.Equal(Object.FindObjectOfType<PatientStartPoint>().transform.position, lost.transform.position);
+        Assert.True(Scenes.Press("AdminClose"));
+        Assert.False(Global.MyPlayer.adminMenu.activeSelf);
     }
 }
