@@ -52,9 +52,10 @@ public static partial class Scenes
             if (f.Name.StartsWith("IED_")) IEDParts((GameObject)f.GetValue(sim));
             if (f.GetValue(sim) is PatientBase p)
             {
-                // The blast's line of sight ends at the anchor; a recovered patient's move turns
-                // its obstacle on.
+                // The blast's line of sight ends at the anchor, its injuries read the patient's
+                // health (MedMath); a recovered patient's move turns its obstacle on.
                 if (p.anchor == null) p.anchor = Child(p.gameObject, "Anchor", new Vector3(0, 0.5f, 0)).transform;
+                if (p.GetComponent<MedMath>() == null) p.gameObject.AddComponent<MedMath>();
                 if (p.GetComponent<NavMeshObstacle>() == null) p.gameObject.AddComponent<NavMeshObstacle>();
             }
         }

@@ -14,7 +14,7 @@ using Xunit;
 public class PropsTests : LevelTest
 {
     // Into the level with the n-th avatar (3 armed, 4 spectator), clicking the arrow as a user does.
-    void Into(int avatar = 0, bool admin = false)
+    void Into(int avatar = 0, bool admin = false, string start = "Start C")
     {
         ToPlayerList();
         if (admin) Global.Admin = 1;
@@ -26,7 +26,7 @@ public class PropsTests : LevelTest
             Host.Step();
         }
         Click("Select");
-        Click("Start C");
+        Click(start);
         Until(() => Global.MyPlayer != null && Global.MyPlayer.InSimulation, "the player set up", 30f);
     }
 
@@ -231,5 +231,72 @@ public class PropsTests : LevelTest
         Assert.Equal(Object.FindObjectOfType<PatientStartPoint>().transform.position, lost.transform.position);
         Assert.True(Scenes.Press("AdminClose"));
         Assert.False(Global.MyPlayer.adminMenu.activeSelf);
+    }
+
+    static int Injuries(string patient)
+    {
+        var status = RoomVar("patientsStatus").GetSFSObject(Patient(patient).Id.ToString());
+        return status?.GetSFSObject("injuries")?.GetKeys().Length ?? 0;
+    }
+
+    [Fact]
+    public void J38_an_admin_places_a_box_and_detonates_it_injuring_the_patients_in_sight()
+    {
+        Into(0, true, "Start A");
+        Host.SetAxis("Mouse Y", -1);
+        Until(() => Global.cam.transform.forward.y < -0.4f, "looking down");
+        Host.SetAxis("Mouse Y", 0);
+        Host.PressButton("Admin Menu Toggle");
+        Until(() => Scenes.Press("AdminPlaceAsset"), "the admin menu");
+        Assert.True(Scenes.Press("Asset2"));
+        Until(() => Global.MyPlayer.iedController.IEDsInScene.Count == 1, "the box placed");
+        var box = Global.MyPlayer.iedController.IEDsInScene[0].gameObject;
+        Assert.True(box.transform.position.z > 1 && box.transform.position.z < 5);
+
+        Host.PressButton("Admin Menu Toggle");
+        Until(() => Scenes.Press("AdminManageIEDs"), "the admin menu");
+        Assert.Equal("Box", Find("IED0").GetComponentInChildren<UnityEngine.UI.Text>().text);
+        Assert.True(Scenes.Press("IED0"));
+        Assert.Equal("Box", Find("IED name").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.True(Scenes.Press("ArmDetonate"));
+        Until(() => !box.transform.Find("Mesh").gameObject.activeSelf && Find("Blast_Frag(Clone)") != null, "the blast");
+        Assert.True(Find("DeathClone").activeSelf && Find("ScorchClone").activeSelf);
+        Until(() => Injuries("John Walker") > 0 && Injuries("Ruth Elder") > 0, "the patients in sight injured");
+    }
+
+    [Fact]
+    public void An_IED_armed_as_a_trigger_detonates_when_a_player_walks_into_it()
+    {
+        Into();
+        using var peer = Other("p");
+        var assets = new SFSObject();
+        var box = new SFSObject();
+        box.PutUtfString("name", "Asset_1");
+        box.PutInt("assetIndex", 2);
+        box.PutFloat("px", 30);
+        box.PutFloat("pz", -3);
+        assets.PutSFSObject("Asset_0", box);
+        var arm = new SFSObject();
+        arm.PutBool("isIED", true);
+        var ied = new SFSObject();
+        ied.PutInt("armType", (int)IED.ArmType.TRIGGER);
+        foreach (string f in new[] { "sootScale", "particleScale", "radius", "force" }) ied.PutFloat(f, 1);
+        arm.PutSFSObject("IEDObject", ied);
+        // A loaded client expects the next asset as Asset_<assets + 1> (the loader counts one missing).
+        foreach (var (key, value) in new[] { ("Asset_1", box), ("Asset_2", arm) })
+        {
+            assets.PutSFSObject(key, value);
+            peer.Sfs.Send(new SetRoomVariablesRequest(new List<RoomVariable> { new SFSRoomVariable("TestIEDs", assets) }, peer.Sfs.LastJoinedRoom));
+            Until(() => RoomVar("TestIEDs").ContainsKey(key), key);
+        }
+        var mesh = Find("Asset_1").transform.Find("Mesh").gameObject;
+        Until(() => Global.MyPlayer.iedController.IEDsInScene[0].isTriggerIED, "the trigger armed");
+        for (int i = 0; i < 10; i++) Host.Step();
+        Assert.True(mesh.activeSelf);
+
+        Host.SetAxis("Vertical", -1);
+        Until(() => !mesh.activeSelf, "the IED set off by the player walking into it");
+        Host.SetAxis("Vertical", 0);
+        Assert.Empty(Global.MyPlayer.iedController.IEDsInScene);
     }
 }
