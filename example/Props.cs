@@ -1,9 +1,9 @@
 // The level scene's props part (jobs J32-J41) as the editor's scene would hold it: a door of each
 // networked kind, a room with its door group, door panel, room switcher, door slot and style and
 // option panels (asset bundle "nimsprobundle": blank style prefabs and icons), a paint room, the
-// HUD display, compass and north marker, the admin menu, and MyPlayer's impact prefabs with the
-// frame-rate manager switched on. Scene 0's prefabs get what these jobs look up on them: the IEDs'
-// parts, the patients' anchor, the armed avatar (3) and the spectator avatar (4).
+// HUD display, compass and north marker, the admin menu, and MyPlayer's impact prefabs. Scene 0's
+// prefabs get what these jobs look up on them: the IEDs' parts, the patients' anchor, MedMath and
+// obstacle, the armed avatar (3) and the spectator avatar (4).
 using System.Collections.Generic;
 using RootMotion.FinalIK;
 using TMPro;
@@ -35,7 +35,6 @@ public static partial class Scenes
         me.outofammo = new AudioClip { name = "OutOfAmmo" };
         me.reloading = new AudioClip { name = "Reloading" };
         me.selfhit = new AudioClip { name = "SelfHit" };
-        me.frameRateManager.isActive = true;
         // The player action menu also offers Rescue (below Join): an injured player becomes a patient.
         var rescue = Child(me.actionMenuPlayerPrefab, "Rescue", new Vector3(0, -1.5f, 0));
         rescue.tag = "Clickable";

@@ -299,4 +299,57 @@ public class PropsTests : LevelTest
         Host.SetAxis("Vertical", 0);
         Assert.Empty(Global.MyPlayer.iedController.IEDsInScene);
     }
+
+    static SFSArray Vector(float x, float y, float z)
+    {
+        var v = new SFSArray();
+        foreach (float c in new[] { x, y, z }) v.AddFloat(c);
+        var a = new SFSArray();
+        a.AddSFSArray(v);
+        return a;
+    }
+
+    [Fact]
+    public void J39_the_hud_shows_the_unit_turns_the_compass_and_blinks_the_carried_counts_on_a_change()
+    {
+        Into(0, false, "Start A");
+        var hud = Global.MyPlayer.hudScreen;
+        Until(() => Find("UnitText").GetComponent<UnityEngine.UI.Text>().text == "Rescue 1", "the unit name");
+        var heading = Find("Heading").transform;
+        Host.SetAxis("Mouse X", 1);
+        Until(() => heading.rotation != Quaternion.identity, "the compass turned with the player");
+        Host.SetAxis("Mouse X", 0);
+
+        Global.MyPlayer.PlayerPatientInventory.Add(Patient("John Walker")); // as a pickup (J21) adds it
+        Until(() => Field<Color>(hud, "blinkColor") == Color.clear, "the counts blink");
+        Until(() => Field<Color>(hud, "blinkColor") == Color.white && !Field<bool>(hud, "blink"), "the blink over");
+        var arrow = Field<Rect>(hud, "dropArrowRect");
+        Assert.True(arrow.y - 40 > 0 && arrow.yMax <= Screen.height);
+        Assert.Contains("0", Host.ScreenText); // the per-colour counts
+    }
+
+    [Fact]
+    public void J40_a_spectator_views_through_another_players_camera()
+    {
+        Into(4);
+        Until(() => Global.MyPlayer.CameraSlave, "the spectator camera");
+        using var peer = Other("p");
+        peer.InSim("Rescue 2", 2, 20, 5);
+        Until(() => Global.Players.Count == 1, "the other player shown");
+        peer.Set("cmp", Vector(20, 1.6f, 5), "cmr", Vector(0, 90, 0));
+        Until(() => Scenes.Press("ViewPlayer(Clone)"), "the other player's button");
+        Until(() => Vector3.Distance(Camera.main.transform.position, new Vector3(20, 1.6f, 5)) < 0.1f, "the view from the other player's camera");
+        Assert.Equal("Viewing: p" + User, Find("Viewing").GetComponent<UnityEngine.UI.Text>().text);
+    }
+
+    [Fact]
+    public void J41_a_low_frame_rate_lowers_the_quality_and_waits_its_lowered_cool_down()
+    {
+        Into();
+        Assert.Equal(5, QualitySettings.GetQualityLevel());
+        for (int i = 0; i < 50; i++) Host.Step(0.05f); // 20 fps, under the data file's 30
+        Assert.Equal(4, QualitySettings.GetQualityLevel());
+        for (int i = 0; i < 200; i++) Host.Step(0.05f); // past coolDownRaised (120), within coolDownLowered (300)
+        Assert.Equal(4, QualitySettings.GetQualityLevel());
+    }
 }
