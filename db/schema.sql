@@ -155,13 +155,18 @@ CREATE TABLE med_treatments (
     `timestamp` TIMESTAMP NOT NULL DEFAULT CURRENT_TIMESTAMP
 );
 
--- Tag sheets (room variable admin.tagtype: 0 Florida, 1 Smart). Besides triage_level, only the
--- fields the scripts name are here; the rest are named in the Unity scenes. No simulation column
--- (the patient LEFT JOIN tag queries name simulation unqualified).
+-- Tag sheets (room variable admin.tagtype: 0 Florida, 1 Smart). Besides triage_level, a column
+-- per field of the tag sheet (the scripts name the tear-offs and the smart tag's fold; the example's
+-- sheets add patient_name, notes, breathing, walking). No simulation column (the patient LEFT JOIN
+-- tag queries name simulation unqualified).
 CREATE TABLE florida_tag (
     id INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
     patient_id INT NOT NULL DEFAULT 0,
     triage_level VARCHAR(255) NOT NULL DEFAULT '',
+    patient_name VARCHAR(255) NOT NULL DEFAULT '',
+    notes VARCHAR(255) NOT NULL DEFAULT '',
+    breathing VARCHAR(255) NOT NULL DEFAULT '',
+    walking VARCHAR(255) NOT NULL DEFAULT '',
     tearoff_greenL VARCHAR(255) NOT NULL DEFAULT '',
     tearoff_greenR VARCHAR(255) NOT NULL DEFAULT '',
     tearoff_yellowL VARCHAR(255) NOT NULL DEFAULT '',
@@ -176,6 +181,7 @@ CREATE TABLE smart_tag (
     id INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
     patient_id INT NOT NULL DEFAULT 0,
     triage_level VARCHAR(255) NOT NULL DEFAULT '',
+    patient_name VARCHAR(255) NOT NULL DEFAULT '',
     fold VARCHAR(255) NOT NULL DEFAULT '',
     AgentTagFold VARCHAR(255) NOT NULL DEFAULT '',
     black_tag VARCHAR(255) NOT NULL DEFAULT ''

@@ -332,18 +332,26 @@ public static partial class Scenes
             else if (b is Button button && button.interactable) lines.Add("(" + button.name + ")");
             else if (b is Toggle toggle) lines.Add((toggle.isOn ? "[x] " : "[ ] ") + toggle.name);
             else if (b is TMP_Text t && !string.IsNullOrEmpty(t.text)) lines.Add(t.text);
+            else if (b is Text x && !string.IsNullOrEmpty(x.text)) lines.Add(x.text);
+            else if (b is UILabel l && !string.IsNullOrEmpty(l.text)) lines.Add(l.text);
+            else if (b is UIInput i) lines.Add("[" + i.name + ": " + i.text + "]");
+            else if (b is UICheckbox c) lines.Add((c.isChecked ? "[x] " : "[ ] ") + c.name);
         }
         return lines;
     }
 
-    // A press on the active uGUI button (or toggle) of that name; false if there is none to press.
+    // A press on the active uGUI button (or toggle) of that name, or on an NGUI checkbox or other
+    // NGUI clickable (an object with a collider: it gets OnClick); false if there is none to press.
     public static bool Press(string name)
     {
         var g = GameObject.Find(name);
         var button = g == null ? null : g.GetComponent<Button>();
         var toggle = g == null ? null : g.GetComponent<Toggle>();
+        var checkbox = g == null ? null : g.GetComponent<UICheckbox>();
         if (button != null && button.enabled && button.interactable) button.onClick.Invoke();
         else if (toggle != null && toggle.enabled && toggle.interactable) toggle.isOn = !toggle.isOn;
+        else if (checkbox != null) checkbox.isChecked = !checkbox.isChecked;
+        else if (g != null && g.GetComponent<Collider>() != null) g.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
         else return false;
         return true;
     }

@@ -104,7 +104,7 @@ public static partial class Scenes
         var cross = Child(p, "BloodCross", new Vector3(0, 1.5f, 0)).AddComponent<UIGlanceBloodCross>();
         cross.bloodCrossRoot = Child(cross.gameObject, "Root", Vector3.zero);
         cross.bloodCrossFill = cross.bloodCrossRoot.AddComponent<Image>();
-        return p.AddComponent<SimplePatient>();
+        return PatientParts(p);
     }
 
     // The treatment option button and injury panel the loader makes one of per bank row.

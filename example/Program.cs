@@ -6,8 +6,8 @@
 //   key <KeyCode>        press a key for one frame (e.g. key Escape)
 //   mouse <n>            click mouse button n for one frame (0 left)
 //   axis <name> <value>  hold an input axis (e.g. axis Vertical 1, axis Mouse X 0.5; 0 lets go)
-//   press <name>         press the uGUI button (or toggle) of that object name
-//   fill <name> <text>   type the text into the uGUI input field of that object name
+//   press <name>         press the uGUI button (or toggle, or NGUI widget) of that object name
+//   fill <name> <text>   type the text into the uGUI (or NGUI) input field of that object name
 //   quit
 // Argument "firesim" starts in the fire-sim MainMenu scene instead of scene 0; "fastlogin" starts
 // scene 0 with StartMenu's FastLogin box ticked (log in from the registration roster).
@@ -44,7 +44,14 @@ public static class Program
         {
             var parts = rest.Split(' ', 2);
             var field = GameObject.Find(parts[0])?.GetComponent<TMPro.TMP_InputField>();
+            var input = GameObject.Find(parts[0])?.GetComponent<UIInput>();
             if (field != null) field.text = parts.Length > 1 ? parts[1] : "";
+            else if (input != null)
+            {
+                // An NGUI input: typed, then left (deselected).
+                input.text = parts.Length > 1 ? parts[1] : "";
+                input.SendMessage("OnSelect", false);
+            }
             else Console.WriteLine("no input field: " + parts[0]);
             return true;
         },

@@ -150,7 +150,6 @@ public class LerpHandler : MonoBehaviour
             // affect it.
             if (Vector3.Distance(lerpVectors[0], transform.position) > 50)
             {
-                lerpVectors[0] = transform.position;
                 if (type == ObjectType.PLAYER)
                 {
                     lerpObj.transform.position = lerpVectors[0];

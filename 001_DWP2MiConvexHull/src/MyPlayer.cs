@@ -2111,7 +2111,7 @@ public class MyPlayer : PlayerBase {
                     PlayerPatientInventory[0].IsPickUp = false;
                     PickupStatusMonitor.MonitorPickup(PlayerPatientInventory[0]);
                     dropPoint = sfsMyPlayer.DropPatientCalculated(Id, PlayerPatientInventory[0], dropPoint, true);
-                    main.sfsMyPlayer.PatientInUse("Closed", Global.currentpid, 0);
+                    main.sfsMyPlayer.PatientInUse("Closed", PlayerPatientInventory[0].Id, 0);
                     main.UpdatePatientFollowDisplay(PlayerPatientInventory[0], "drop");
                     PatDropMarker.SetActive(false);
                 } else if (PlayerPatientInventory.Count > 1) {
@@ -2128,7 +2128,7 @@ public class MyPlayer : PlayerBase {
                     PlayerPatientInventory[0].IsPickUp = false;
                     PickupStatusMonitor.MonitorPickup(PlayerPatientInventory[0]);
                     sfsMyPlayer.DropPatient(Id, PlayerPatientInventory[0], PatDropMarker.transform.position, PlayerPatientInventory[0].CalculateHealth());
-                    main.sfsMyPlayer.PatientInUse("Closed", Global.currentpid, 0);
+                    main.sfsMyPlayer.PatientInUse("Closed", PlayerPatientInventory[0].Id, 0);
                     main.UpdatePatientFollowDisplay(PlayerPatientInventory[0], "drop");
                     PatDropMarker.SetActive(false);
                 } else if (PlayerPatientInventory.Count > 1) {
@@ -2187,7 +2187,7 @@ public class MyPlayer : PlayerBase {
     }
 
     private void OnPatientClick(PatientBase p) {
-
+        sfsMyPlayer.SFSRequest_TogglePatientPanel(p.Id, Id, true, p.CalculateHealth());
     }
 
     private void OnInjuryClick() {
@@ -2310,6 +2310,9 @@ public class MyPlayer : PlayerBase {
     }
 
     public void OpenTagScreen(PatientBase p) {
+        Global.currentpid = p.Id;
+        Global.currenttagid = p.TagId;
+        GetComponent<SFSTagData>().GetFLTAGData();
     }
     #endregion
 
@@ -2356,6 +2359,7 @@ public class MyPlayer : PlayerBase {
     private void loadtagnow() {
         Global.tagcolor = "green";
         Global.responseReady = false;
+        GetComponent<LoadTag>().loadthetag();
     }
 
     void OnCloseTagRibbon(string cmd) {
@@ -2363,7 +2367,9 @@ public class MyPlayer : PlayerBase {
     }
 
     public void PrintTearAways(string tearawayname) {
-       
+        if (Global.printing == 1) {
+            Global.ShowMessage("Printing tear-away: " + tearawayname);
+        }
     }
 
     #endregion

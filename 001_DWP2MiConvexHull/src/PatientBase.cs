@@ -370,6 +370,8 @@ public class PatientBase : MonoBehaviour, IPatient, IGlanceable
     /// </summary>
     public void ActionOpenPatientPanel()
     {
+        Core.activePatient = this;
+        Core.glanceableActive = this;
         if (activePatientPanel == null)
         {
             SetUpPatientPanel();
@@ -400,7 +402,6 @@ public class PatientBase : MonoBehaviour, IPatient, IGlanceable
         activePatientPanel.transform.localEulerAngles = new Vector3(0f, 270f, 0f);
         activePatientPanel.AssignBasicInfo();
         activePatientPanel.AssignWitnessStatement();
-        activePatientPanel.OpenPanel(UIPanelManager.ActivePanel.TREAT);
     }
 
     /// <summary>
@@ -560,7 +561,7 @@ public class PatientBase : MonoBehaviour, IPatient, IGlanceable
         // Only the player recorded as using this patient sends the "Closed" in-use release.
         if(MyPlayer.main.Id == PlayerIdusing)
         {
-            MyPlayer.main.sfsMyPlayer.PatientInUse("Closed", Global.currentpid, 0);
+            MyPlayer.main.sfsMyPlayer.PatientInUse("Closed", Id, 0);
         }
     }
 

@@ -35,6 +35,7 @@ public class SFSExtentionRespones
         // Re-read here because the player object may not exist yet when Initialize runs.
         sfsmyplayer = Global.MyPlayer.sfsMyPlayer;  //*MAIN*
         sfsSyncManager = GameObject.FindObjectOfType<SFSObjSyncManager>();
+        sfstagdata = GameObject.FindObjectOfType<SFSTagData>();
     }
 
     /// <summary>
@@ -61,8 +62,8 @@ public class SFSExtentionRespones
             string[] result = tempresult.Split(' ');
             if (result[0] == "1")
             { 
-                // sfstagdata and addpatienttoamb are never assigned in this class, so routes 1 and
-                // 2 depend on them being set elsewhere.
+                // addpatienttoamb is never assigned in this class, so route 2 depends on it being
+                // set elsewhere.
                 sfstagdata.SendMessage(result[1], e); 
             }
             else if (result[0] == "2")

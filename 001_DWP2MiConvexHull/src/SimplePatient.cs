@@ -1150,9 +1150,7 @@ public class SimplePatient : PatientBase
     /// </summary>
     public void CheckForWitness(string statement)
     {
-        statement = statement.ToUpper();
-
-        if (statement.Contains("STATEMENT"))
+        if (statement.Contains("STATEMENT:"))
         {
             data.isWitness = true;
         }

@@ -1029,6 +1029,10 @@ public class Simulation : MonoBehaviour {
                 {
                     p.AddEventToPatient(0, play_id, meddy_id, datapoint_type, datapoint_time, datapoint_descrip, datapoint_bodyregion, rate, eff, anim, verb, eyes, motor);
                 }
+                if (play_id == Global.PlayerId && datapoint_type == "Treat")
+                {
+                    MyPlayer.main.MedModule.ShutDownModule();
+                }
             }
             if (msg == "convert_player_to_shot_patient")
             {

@@ -121,7 +121,7 @@ public class UIActionMenu : MonoBehaviour
 
     public void OnTakePatientFromPlayer()
     {
-
+        MyPlayer.main.ActionTakePatient();
     }
 
     private void FacePlayer()

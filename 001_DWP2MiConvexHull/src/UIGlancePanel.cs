@@ -207,6 +207,7 @@ public class UIGlancePanel : MonoBehaviour, IClickable
 
     public void Select()
     {
+        ((PatientBase)target).OpenTagMenu();
     }
 
     public void SetTarget(IGlanceable target)

@@ -218,8 +218,14 @@ namespace SmartFoxServer
 
             int tid = p.GetInt("treatment_id");
             double length = command == "add_treatment" ? Convert.ToDouble(db.Scalar("SELECT length FROM med_treat_bank WHERE id = @p0", tid) ?? 0.0) : 0;
-            HashSet<string> region = command == "reveal_injury"
-                ? db.RawRows("SELECT id FROM med_inj_bank WHERE body_id = @p0", p.GetInt("body_region_id")).Select(r => Convert.ToString(r["id"], CultureInfo.InvariantCulture)).ToHashSet()
+            // The patient's injuries are its med_injuries rows (loaded with the scene or added since).
+            if (command == "add_injury")
+            {
+                db.Execute("INSERT INTO med_injuries (simulation, patient_id, player_id, inj_id) VALUES " + InList(0, 4), room.Name, pid, player, p.GetInt("injury_id"));
+            }
+            List<int> region = command == "reveal_injury"
+                ? db.RawRows("SELECT DISTINCT mi.inj_id FROM med_injuries mi INNER JOIN med_inj_bank b ON b.id = mi.inj_id WHERE mi.simulation = @p0 AND mi.patient_id = @p1 AND b.body_id = @p2",
+                    room.Name, pid, p.GetInt("body_region_id")).Select(r => Convert.ToInt32(r["inj_id"], CultureInfo.InvariantCulture)).ToList()
                 : null;
 
             lock (Zone.Gate)
@@ -252,7 +258,7 @@ namespace SmartFoxServer
                         SFSObject treatment = new SFSObject();
                         treatment.PutInt("player_id", player);
                         treatment.PutInt("treatment_state", 0);
-                        treatment.PutUtfString("treat_starttime", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture));
+                        treatment.PutUtfString("treat_starttime", DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture));
                         treatments.PutSFSObject(tkey, treatment);
                         push.PutInt("treatment_id", tid);
                         push.PutUtfString("treat_starttime", treatment.GetUtfString("treat_starttime"));
@@ -265,14 +271,14 @@ namespace SmartFoxServer
                         push.PutSFSObject("treatments", treatments);
                         break;
                     case "reveal_injury":
-                        List<int> revealed = new List<int>();
-                        foreach (string key in injuries.GetKeys().Where(region.Contains))
+                        foreach (int id in region)
                         {
-                            ((SFSObject)injuries.GetSFSObject(key)).PutBool("is_visible", true);
-                            revealed.Add(int.Parse(key, CultureInfo.InvariantCulture));
+                            SFSObject visible = new SFSObject();
+                            visible.PutBool("is_visible", true);
+                            injuries.PutSFSObject(id.ToString(CultureInfo.InvariantCulture), visible);
                         }
                         push.PutInt("body_region_id", p.GetInt("body_region_id"));
-                        push.PutIntArray("revealed_Injuries_Ids", revealed.ToArray());
+                        push.PutIntArray("revealed_Injuries_Ids", region.ToArray());
                         break;
                     default:
                         throw new InvalidOperationException("Unknown action_patient_panel command '" + command + "'");
@@ -282,7 +288,8 @@ namespace SmartFoxServer
             }
         }
 
-        // After the treatment's length: done (state 1), unless it was aborted or started again.
+        // After the treatment's length: done (state 1) and kept in med_treatments, unless it was
+        // aborted or started again.
         private void CompleteTreatment(Room room, int pid, int player, int tid, SFSObject treatment)
         {
             lock (Zone.Gate)
@@ -299,6 +306,7 @@ namespace SmartFoxServer
                 push.PutSFSObject("treatments", treatments);
                 Push(room, "update_treatment", push);
             }
+            db.Execute("INSERT INTO med_treatments (simulation, patient_id, player_id, treat_id) VALUES " + InList(0, 4), room.Name, pid, player, tid);
         }
 
         private static SFSObject TransformOf(ISFSObject t)

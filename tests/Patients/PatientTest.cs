@@ -1,0 +1,99 @@
+using System;
+using MySqlConnector;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+// A user at the patients: turns the view with the mouse axes, walks with the Vertical axis, clicks
+// with the left mouse button (on what the crosshair is on) and presses the HUD's buttons.
+public abstract class PatientTest : LevelTest
+{
+    protected static MyPlayer Me => Global.MyPlayer;
+
+    // Turns the view at the point: the mouse moved for half a second, then held still.
+    protected static void Aim(Vector3 point)
+    {
+        for (int pass = 0; pass < 2; pass++)
+        {
+            Transform cam = Global.cam.transform;
+            Vector3 d = point - cam.position;
+            float yaw = Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg;
+            float pitch = -Mathf.Atan2(d.y, new Vector2(d.x, d.z).magnitude) * Mathf.Rad2Deg;
+            Host.SetAxis("Mouse X", Delta(Me.transform.eulerAngles.y, yaw) / 50f);
+            Host.SetAxis("Mouse Y", -Delta(cam.localEulerAngles.x, pitch) / 50f);
+            for (int i = 0; i < 30; i++) Host.Step();
+            Host.SetAxis("Mouse X", 0);
+            Host.SetAxis("Mouse Y", 0);
+            for (int i = 0; i < 60; i++) Host.Step();
+        }
+    }
+
+    static float Delta(float from, float to) => ((to - from) % 360 + 540) % 360 - 180;
+
+    protected static void WalkTo(Vector3 point)
+    {
+        Aim(new Vector3(point.x, Global.cam.transform.position.y, point.z));
+        Host.SetAxis("Vertical", 1);
+        Until(() => Flat(Me.transform.position - point) < 0.06f, "walked to " + point);
+        Host.SetAxis("Vertical", 0);
+    }
+
+    static float Flat(Vector3 v) => new Vector2(v.x, v.z).magnitude;
+
+    // Beside the patient, where its panel faces the player.
+    protected static void StandBy(PatientBase p) => WalkTo(p.transform.TransformPoint(new Vector3(1.2f, 0, 0)));
+
+    protected static void ClickOn(Vector3 point)
+    {
+        Aim(point);
+        Host.ClickMouse(0);
+        Host.Step();
+        Host.Step();
+    }
+
+    protected static void ClickPatient(PatientBase p) => ClickOn(p.transform.position + new Vector3(0, 0.3f, 0));
+
+    // A panel button: the crosshair on it highlights it, the click selects it.
+    protected static void Press(UIActionButtonNew button)
+    {
+        Aim(button.transform.position);
+        Until(() => ReferenceEquals(Core.clickableHighlighted, button), "crosshair on " + button.name);
+        Host.ClickMouse(0);
+        Host.Step();
+        Host.Step();
+    }
+
+    protected static void OpenPanel(PatientBase p)
+    {
+        StandBy(p);
+        ClickPatient(p);
+        Until(() => p.activePatientPanel != null && p.activePatientPanel.gameObject.activeSelf, p.DialogName + "'s panel open");
+    }
+
+    // The assessment (BATH) until the injuries of the region show.
+    protected static UIPanelHandler Assess(PatientBase p, int region)
+    {
+        Press(Button(p, "Treatment/BATH"));
+        UIPanelHandler shown = null;
+        Until(() => (shown = p.activePatientPanel.injSubpanels.Find(i => i.isVisible && i.template.bdID == region)) != null, "region " + region + " assessed", 20);
+        return shown;
+    }
+
+    protected static UIActionButtonNew Button(PatientBase p, string name) => p.activePatientPanel.transform.Find(name).GetComponent<UIActionButtonNew>();
+
+    protected static void PressUI(string name) => Xunit.Assert.True(Scenes.Press(name), "pressed " + name);
+
+    // One value from the game's database.
+    protected static object Scalar(string sql, params object[] values)
+    {
+        using var conn = new MySqlConnection(Environment.GetEnvironmentVariable("NIMS_DB") ?? "Server=127.0.0.1;Port=3306;Database=nimspro3;User ID=nims;Password=nims");
+        conn.Open();
+        using var cmd = new MySqlCommand(sql, conn);
+        for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
+        return cmd.ExecuteScalar();
+    }
+
+    // An injury (from the bank) the patient has had for the given minutes, as an instructor sets it.
+    protected void Injure(string patient, int injury, int minutes) =>
+        Sql("INSERT INTO med_injuries (simulation, patient_id, inj_id, `timestamp`) SELECT simulation, id, @p1, NOW() - INTERVAL @p2 MINUTE FROM patient WHERE simulation = @p0 AND name = @p3",
+            Sim, injury, minutes, patient);
+}
