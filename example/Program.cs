@@ -8,6 +8,8 @@
 //   axis <name> <value>  hold an input axis (e.g. axis Vertical 1, axis Mouse X 0.5; 0 lets go)
 //   press <name>         press the uGUI button (or toggle, or NGUI widget) of that object name
 //   fill <name> <text>   type the text into the uGUI (or NGUI) input field of that object name
+//   aim <name>           move the mouse until the crosshair is on that object (a name it holds will do)
+//   walk <name> <m>      turn to that object and walk until m metres from it
 //   quit
 // Argument "firesim" starts in the fire-sim MainMenu scene instead of scene 0; "fastlogin" starts
 // scene 0 with StartMenu's FastLogin box ticked (log in from the registration roster).
@@ -53,6 +55,15 @@ public static class Program
                 input.SendMessage("OnSelect", false);
             }
             else Console.WriteLine("no input field: " + parts[0]);
+            return true;
+        },
+        ["aim"] = name => { var g = Scenes.Named(name); if (g != null) Scenes.Aim(g.transform.position); else Console.WriteLine("nothing named " + name); return true; },
+        ["walk"] = rest =>
+        {
+            int at = rest.LastIndexOf(' ');
+            var g = Scenes.Named(rest.Substring(0, at));
+            if (g != null) Scenes.WalkTo(g.transform.position, float.Parse(rest.Substring(at + 1), System.Globalization.CultureInfo.InvariantCulture));
+            else Console.WriteLine("nothing named " + rest.Substring(0, at));
             return true;
         },
         ["quit"] = _ => false,

@@ -3,44 +3,18 @@ using MySqlConnector;
 using UnityEngine;
 using UnityEngine.StandIn;
 
-// A user at the patients: turns the view with the mouse axes, walks with the Vertical axis, clicks
-// with the left mouse button (on what the crosshair is on) and presses the HUD's buttons.
+// A user at the patients: turns the view and walks (the example's aim and walk), clicks with the
+// left mouse button (on what the crosshair is on) and presses the HUD's buttons.
 public abstract class PatientTest : LevelTest
 {
     protected static MyPlayer Me => Global.MyPlayer;
 
-    // Turns the view at the point: the mouse moved for half a second, then held still.
-    protected static void Aim(Vector3 point)
-    {
-        for (int pass = 0; pass < 2; pass++)
-        {
-            Transform cam = Global.cam.transform;
-            Vector3 d = point - cam.position;
-            float yaw = Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg;
-            float pitch = -Mathf.Atan2(d.y, new Vector2(d.x, d.z).magnitude) * Mathf.Rad2Deg;
-            Host.SetAxis("Mouse X", Delta(Me.transform.eulerAngles.y, yaw) / 50f);
-            Host.SetAxis("Mouse Y", -Delta(cam.localEulerAngles.x, pitch) / 50f);
-            for (int i = 0; i < 30; i++) Host.Step();
-            Host.SetAxis("Mouse X", 0);
-            Host.SetAxis("Mouse Y", 0);
-            for (int i = 0; i < 60; i++) Host.Step();
-        }
-    }
-
-    static float Delta(float from, float to) => ((to - from) % 360 + 540) % 360 - 180;
-
-    protected static void WalkTo(Vector3 point)
-    {
-        Aim(new Vector3(point.x, Global.cam.transform.position.y, point.z));
-        Host.SetAxis("Vertical", 1);
-        Until(() => Flat(Me.transform.position - point) < 0.06f, "walked to " + point);
-        Host.SetAxis("Vertical", 0);
-    }
-
-    static float Flat(Vector3 v) => new Vector2(v.x, v.z).magnitude;
-
     // Beside the patient, where its panel faces the player.
     protected static void StandBy(PatientBase p) => WalkTo(p.transform.TransformPoint(new Vector3(1.2f, 0, 0)));
+
+    protected static void Aim(Vector3 point) => Scenes.Aim(point);
+
+    protected static void WalkTo(Vector3 point) => Scenes.WalkTo(point);
 
     protected static void ClickOn(Vector3 point)
     {
