@@ -32,5 +32,6 @@ public static partial class Scenes
         Host.RegisterResource("Fonts/corbel", new Font { name = "corbel" });
         menuAvatars = new GameObject[4];
         for (int i = 0; i < menuAvatars.Length; i++) menuAvatars[i] = AvatarPrefab("Avatar" + i);
+        if (VR) foreach (var avatar in menuAvatars) AddVRRig(avatar);
     }
 }

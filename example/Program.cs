@@ -8,9 +8,13 @@
 //   axis <name> <value>  hold an input axis (e.g. axis Vertical 1, axis Mouse X 0.5; 0 lets go)
 //   press <name>         press the uGUI button (or toggle) of that object name
 //   fill <name> <text>   type the text into the uGUI input field of that object name
+//   track <n> <x> <y> <z> [yaw]  a tracked VR device's pose in the rig (0 headset, 1/2 left/right
+//                        controller, 3/4 left/right arm tracker, 5/6 left/right foot tracker, 7 gun tracker)
 //   quit
 // Argument "firesim" starts in the fire-sim MainMenu scene instead of scene 0; "fastlogin" starts
 // scene 0 with StartMenu's FastLogin box ticked (log in from the registration roster).
+// Argument "vr" (also after "fastlogin") makes the VR build: the avatars are VR bodies, so the
+// player takes the SteamVR rig (Global.SteamVR); the gloves' readings come from SOLVOMEX_SENSORS.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -48,12 +52,19 @@ public static class Program
             else Console.WriteLine("no input field: " + parts[0]);
             return true;
         },
+        ["track"] = rest =>
+        {
+            var v = rest.Split(' ').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+            Valve.VR.SteamVR_TrackedObject.devicePoses[(Valve.VR.SteamVR_TrackedObject.EIndex)(int)v[0]] = (new Vector3(v[1], v[2], v[3]), Quaternion.Euler(0, v.Length > 4 ? v[4] : 0, 0));
+            return true;
+        },
         ["quit"] = _ => false,
     };
 
     public static int Main(string[] args)
     {
         Scenes.FastLogin = args.Length > 0 && args[0] == "fastlogin";
+        Scenes.VR = args.Contains("vr");
         Scenes.Register();
         if (args.Length > 0 && args[0] == "firesim")
         {

@@ -59,5 +59,6 @@ public class FloorDistanceAdjuster : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        CheckHeight();
     }
 }

@@ -191,6 +191,7 @@ public class GloveData : MonoBehaviour {
     /// Event called when object is about to be disabled
     /// </summary>
     private void OnDisable() {
+        Stop();
     }
 
     // Stops the engine (for unit testing)
@@ -208,6 +209,7 @@ public class GloveData : MonoBehaviour {
     }
 
     private void OnDestroy() {
+        Stop();
     }
 
     // Shows the data compared against the debug option
@@ -250,6 +252,7 @@ public class GloveData : MonoBehaviour {
                     displayText.text = s;
                 }
 
+                outputCount++;
                 if (outputCount >= 10) {
                     output += s;
                     Debug.Log(output);

@@ -210,15 +210,14 @@ public class GrabbableTrackedObject : MonoBehaviour
             return;
         }
 
-        // A right-hand hold measures the gun against the left arm tracker, and a left-hand hold
-        // against the right one; the gap is between the gun and the other hand.
+        // The gun is measured against the tracker of the arm holding it.
         if (currentHandType == Hand.Right)
         {
-            distanceToTracker = Mathf.Abs(Vector3.Distance(VRIKHandlerManager.Instance.GunTarget.parent.position, VRIKHandlerManager.Instance.LeftArmTrackerTarget.parent.position));
+            distanceToTracker = Mathf.Abs(Vector3.Distance(VRIKHandlerManager.Instance.GunTarget.parent.position, VRIKHandlerManager.Instance.RightArmTrackerTarget.parent.position));
         }
         else
         {
-            distanceToTracker = Mathf.Abs(Vector3.Distance(VRIKHandlerManager.Instance.GunTarget.parent.position, VRIKHandlerManager.Instance.RightArmTrackerTarget.parent.position));
+            distanceToTracker = Mathf.Abs(Vector3.Distance(VRIKHandlerManager.Instance.GunTarget.parent.position, VRIKHandlerManager.Instance.LeftArmTrackerTarget.parent.position));
         }
 
         // MAX_DISTANCE is in world units; a 0.3 gap between gun and tracker exceeds 0.23 and drops

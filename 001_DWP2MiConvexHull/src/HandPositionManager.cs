@@ -155,6 +155,8 @@ public class HandPositionManager : MonoBehaviour
             {
                 foreach (FingerIKTargetSelector f in ikHandles)
                 {
+                    GrabbableTrackedObject grabbed = other.gameObject.GetComponent<GrabbableTrackedObject>();
+                    f.SetNewTarget(grabbed.DetectObjectPosition(handCenter, handCenter, grabbed.CurrentHandType));
                 }
             }
         }
@@ -168,6 +170,8 @@ public class HandPositionManager : MonoBehaviour
             {
                 foreach (FingerIKTargetSelector f in ikHandles)
                 {
+                    GrabbableTrackedObject grabbed = other.gameObject.GetComponent<GrabbableTrackedObject>();
+                    f.SetNewTarget(grabbed.DetectObjectPosition(handCenter, handCenter, grabbed.CurrentHandType));
                 }
             }
         }

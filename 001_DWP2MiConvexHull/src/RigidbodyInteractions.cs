@@ -30,5 +30,8 @@ public class RigidbodyInteractions : MonoBehaviour
         // We dont want to push objects below us
         if (hit.moveDirection.y < -0.3f)
             return;
+
+        // Push sideways only, along the move
+        body.velocity = new Vector3(hit.moveDirection.x, 0, hit.moveDirection.z) * pushPower;
     }
 }

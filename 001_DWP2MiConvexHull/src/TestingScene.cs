@@ -35,18 +35,21 @@ public class TestingScene : MonoBehaviour
         {
             // Tab: head plus both arm trackers, with no leg targets.
             vrControls.SwitchControls(VRIKHandlerManager.Instance.HeadTarget, VRIKHandlerManager.Instance.LeftArmTrackerTarget, VRIKHandlerManager.Instance.RightArmTrackerTarget, null, null);
+            Global.vrState = VRControlState.TwoGlovesOneGun;
         }
         
         if(Input.GetKeyDown(KeyCode.O))
         {
             // O: the right hand follows the gun-hand target.
             vrControls.SwitchControls(VRIKHandlerManager.Instance.HeadTarget, VRIKHandlerManager.Instance.LeftArmTrackerTarget, VRIKHandlerManager.Instance.GunHandTarget, null, null);
+            Global.vrState = VRControlState.OneGloveOneGun;
         }
         
         if(Input.GetKeyDown(KeyCode.Backspace))
         {
             // Backspace: full body, legs included.
             vrControls.SwitchControls(VRIKHandlerManager.Instance.HeadTarget, VRIKHandlerManager.Instance.LeftArmTrackerTarget, VRIKHandlerManager.Instance.RightArmTrackerTarget, VRIKHandlerManager.Instance.LeftLegTarget, VRIKHandlerManager.Instance.RightLegTarget);
+            Global.vrState = VRControlState.FourTrackersOneGun;
         }
 
         if(Input.GetKeyDown(KeyCode.V))

@@ -1,4 +1,4 @@
-// Stand-in for RootMotion.FinalIK (Final IK package): VRIK, AimIK and FingerRig with the solver settings the scripts set; no IK is solved.
+// Stand-in for RootMotion.FinalIK (Final IK package): VRIK, AimIK and FingerRig with the solver settings the scripts set; the only solving is VRIK putting the hands on their arm targets.
 using System;
 using UnityEngine;
 
@@ -7,6 +7,22 @@ namespace RootMotion.FinalIK
     public class VRIK : MonoBehaviour
     {
         public IKSolverVR solver = new IKSolverVR();
+        public References references = new References();
+
+        [Serializable] public class References { public Transform leftHand; public Transform rightHand; }
+
+        private void LateUpdate()
+        {
+            Place(references.leftHand, solver.leftArm.target);
+            Place(references.rightHand, solver.rightArm.target);
+        }
+
+        private static void Place(Transform hand, Transform target)
+        {
+            if (hand == null || target == null) return;
+            hand.position = target.position;
+            hand.rotation = target.rotation;
+        }
     }
 
     [Serializable]

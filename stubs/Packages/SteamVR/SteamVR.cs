@@ -1,4 +1,4 @@
-// Stand-in for Valve.VR (SteamVR Unity plugin and OpenVR API): the chaperone, compositor, fade and input calls the scripts make; the device side (calibration state, standing zero pose, action states) is plain state the host sets.
+// Stand-in for Valve.VR (SteamVR Unity plugin and OpenVR API): the chaperone, compositor, fade and input calls the scripts make, and the tracked objects of a camera rig; the device side (calibration state, standing zero pose, action states, device poses) is plain state the host sets.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -75,6 +75,28 @@ namespace Valve.VR
                 HmdMatrix34_t m = matrix;
                 m.m3 = pos.x; m.m7 = pos.y; m.m11 = -pos.z;
                 return m;
+            }
+        }
+    }
+
+    // A camera rig's object for one tracked device (headset, controller, tracker): it takes the
+    // device's pose, relative to the rig, every frame.
+    public class SteamVR_TrackedObject : MonoBehaviour
+    {
+        public enum EIndex { None = -1, Hmd, Device1, Device2, Device3, Device4, Device5, Device6, Device7 }
+
+        // The poses the devices report, set by the host as the devices would; a device with none
+        // leaves its object where it is.
+        public static readonly Dictionary<EIndex, (Vector3 position, Quaternion rotation)> devicePoses = new Dictionary<EIndex, (Vector3, Quaternion)>();
+
+        public EIndex index;
+
+        private void Update()
+        {
+            if (devicePoses.TryGetValue(index, out var pose))
+            {
+                transform.localPosition = pose.position;
+                transform.localRotation = pose.rotation;
             }
         }
     }

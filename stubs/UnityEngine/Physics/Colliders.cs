@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine's collider components (Collider, BoxCollider, SphereCollider, CapsuleCollider, CharacterController, WheelCollider) and Rigidbody: state plus world-space shapes for the queries.
 using System;
+using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
@@ -63,6 +64,7 @@ namespace UnityEngine
     public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
 
     // Moves by the motion as asked; a downward motion stops on the first solid collider below.
+    // What it touches after the move is reported to its scripts (OnControllerColliderHit).
     public partial class CharacterController : Collider
     {
         public Vector3 center { get; set; }
@@ -85,6 +87,10 @@ namespace UnityEngine
                 }
             }
             transform.position += motion;
+            if (motion != Vector3.zero && GetShape(out var moved))
+                foreach (var c in Physics.Overlap(moved, ~0, QueryTriggerInteraction.Ignore))
+                    if (c.gameObject != gameObject)
+                        foreach (var b in GetComponents<MonoBehaviour>()) Host.CallMessage(b, "OnControllerColliderHit", new ControllerColliderHit { collider = c, moveDirection = motion.normalized });
             return isGrounded ? CollisionFlags.Below : CollisionFlags.None;
         }
     }

@@ -67,7 +67,7 @@ namespace UnityEngine
             => Overlap(Shape.Box(center, orientation, halfExtents), layerMask, queryTriggerInteraction);
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = ~0, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
             => Overlap(Shape.Capsule(position, position, radius), layerMask, queryTriggerInteraction);
-        static Collider[] Overlap(Shape q, int layerMask, QueryTriggerInteraction qti)
+        internal static Collider[] Overlap(Shape q, int layerMask, QueryTriggerInteraction qti)
             => Colliders(layerMask, qti).Where(x => q.Overlaps(x.s)).Select(x => x.col).ToArray();
 
         // Triggers: pairs touching now versus at the last physics step; Unity's rule: one side a trigger, one side with a Rigidbody or CharacterController.

@@ -1,0 +1,72 @@
+using System.Linq;
+using System.Runtime.InteropServices;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Valve.VR;
+using Device = Valve.VR.SteamVR_TrackedObject.EIndex;
+
+// The VR build of the example (program argument "vr"): into the level as a VR player, whose rig
+// the tests pose like the headset and trackers would, with the gloves' readings set for the
+// native board stand-in (it reads SOLVOMEX_* with getenv, hence libc's setenv).
+public abstract class VRTest : LevelTest
+{
+    [DllImport("libc.so.6")] static extern int setenv(string name, string value, int overwrite);
+    [DllImport("libc.so.6")] static extern int unsetenv(string name);
+
+    protected VRTest()
+    {
+        Scenes.VR = true;
+        Scenes.Register();
+    }
+
+    public override void Dispose()
+    {
+        // The scene's end, so the gloves stop and the static hooks are let go.
+        foreach (var t in Object.FindObjectsOfType<Transform>().Where(t => t.parent == null)) Object.Destroy(t.gameObject);
+        Host.Step();
+        SteamVR_TrackedObject.devicePoses.Clear();
+        unsetenv("SOLVOMEX_SENSORS");
+        unsetenv("SOLVOMEX_BOARDS");
+        Scenes.VR = false;
+        base.Dispose();
+    }
+
+    // The gloves' readings (index, middle, ring, pinky, thumb) and how many boards are found.
+    protected static void Gloves(string sensors, int boards = 1)
+    {
+        setenv("SOLVOMEX_SENSORS", sensors, 1);
+        setenv("SOLVOMEX_BOARDS", boards.ToString(), 1);
+    }
+
+    // Into the level until the VR setup has run (the body-fit menu shown, the hands' triggers made).
+    protected void IntoVR()
+    {
+        if (!Drawn("Rescue 1")) ToPlayerList();
+        IntoLevel();
+        Until(() => GameObject.Find("VR Menu") != null && Hand(true).GetComponent<BoxCollider>() != null, "the VR rig set up");
+    }
+
+    protected static FingerComponentManager Fingers => Global.MyPlayer.Avatar.GetComponent<FingerComponentManager>();
+    protected static Transform Hand(bool right) => (right ? Fingers.RightHand : Fingers.LeftHand).transform;
+    protected static VRIKHandlerManager Rig => VRIKHandlerManager.Instance;
+
+    protected static void Pose(Device device, float x, float y, float z) =>
+        SteamVR_TrackedObject.devicePoses[device] = (new Vector3(x, y, z), Quaternion.identity);
+
+    protected static void Wait(float seconds)
+    {
+        for (float t = 0; t < seconds; t += 1f / 60f) Host.Step();
+    }
+
+    protected static bool Near(Vector3 a, Vector3 b, float by = 0.01f) => Vector3.Distance(a, b) < by;
+
+    // The right controller's hand on a thing of the body-fit menu (the rig at its start), then off.
+    protected static void Touch(string name, float hold = 0.1f)
+    {
+        Vector3 at = GameObject.Find(name).transform.position;
+        Pose(Device.Device2, at.x, at.y, at.z);
+        Wait(hold);
+        Pose(Device.Device2, 0.3f, 1, 0.3f);
+        Wait(0.1f);
+    }
+}
