@@ -33,5 +33,6 @@ public static partial class Scenes
         menuAvatars = new GameObject[5];
         for (int i = 0; i < menuAvatars.Length; i++) menuAvatars[i] = AvatarPrefab("Avatar" + i);
         PropsAvatars();
+        if (VR) foreach (var avatar in menuAvatars) AddVRRig(avatar);
     }
 }
