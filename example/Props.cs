@@ -2,13 +2,12 @@
 // networked kind, a room with its door group, door panel, room switcher, door slot and style and
 // option panels (asset bundle "nimsprobundle": blank style prefabs and icons), a paint room, the
 // HUD display, compass and north marker, the admin menu, and MyPlayer's impact prefabs. Scene 0's
-// prefabs get what these jobs look up on them: the IEDs' parts, the patients' anchor, MedMath and
-// obstacle, the armed avatar (3) and the spectator avatar (4).
+// prefabs get what these jobs look up on them: the IEDs' parts, the patients' blast body, the
+// armed avatar (3) and the spectator avatar (4).
 using System.Collections.Generic;
 using RootMotion.FinalIK;
 using TMPro;
 using UnityEngine;
-using UnityEngine.AI;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 
@@ -49,13 +48,17 @@ public static partial class Scenes
         foreach (var f in typeof(Simulation).GetFields())
         {
             if (f.Name.StartsWith("IED_")) IEDParts((GameObject)f.GetValue(sim));
-            if (f.GetValue(sim) is PatientBase p)
+            if (f.GetValue(sim) is PatientBase p && p.transform.Find("BlastBody") == null)
             {
-                // The blast's line of sight ends at the anchor, its injuries read the patient's
-                // health (MedMath); a recovered patient's move turns its obstacle on.
-                if (p.anchor == null) p.anchor = Child(p.gameObject, "Anchor", new Vector3(0, 0.5f, 0)).transform;
-                if (p.GetComponent<MedMath>() == null) p.gameObject.AddComponent<MedMath>();
-                if (p.GetComponent<NavMeshObstacle>() == null) p.gameObject.AddComponent<NavMeshObstacle>();
+                // The standing body a blast's line of sight meets on its way to the anchor, on the
+                // layer blasts affect.
+                var body = Child(p.gameObject, "BlastBody", Vector3.zero);
+                body.tag = "Patient";
+                body.layer = LayerMask.NameToLayer("AffectedByForce");
+                var capsule = body.AddComponent<CapsuleCollider>();
+                capsule.height = p.anchor.localPosition.y + 0.1f;
+                capsule.center = new Vector3(0, capsule.height / 2, 0);
+                capsule.radius = 0.3f;
             }
         }
     }
@@ -330,7 +333,7 @@ public static partial class Scenes
         Set(sync, "tickRate", 0.2f);
         Set(handler, "mesh", mesh, "deathClone", Node("DeathClone", ied.transform, false), "scorchClone", Node("ScorchClone", ied.transform, false),
             "physicsObjs", debris, "originPoint", Child(ied, "Origin", new Vector3(0, 0.5f, 0)).transform,
-            "affectedLayers", (LayerMask)LayerMask.GetMask("Default"));
+            "affectedLayers", (LayerMask)LayerMask.GetMask("AffectedByForce"));
         var effects = ied.AddComponent<IEDExplosionManager>();
         foreach (string effect in new[] { "Buried", "Chemical", "Frag", "Incendiary" })
         {
