@@ -1,8 +1,7 @@
 // The level scene's carrying and crew-command part (jobs J21-J25) as the editor's scene would hold
-// it: what MyPlayer's carry, drop, command and follow paths reference (follow notice, drop menu,
-// error menu, command panel, HUD, follow agent), the parts the carry path finds on a patient, the
-// player menu's buttons, and a line-up with its missing-persons board and a witness room with its
-// board. Parts another area may add first are added only where missing.
+// it: the patient panel's Pick Up button, what MyPlayer's drop, command and follow paths reference
+// (drop menu, command panel, follow agent), the player menu's labels and tag menu, and a line-up
+// with its missing-persons board and a witness room with its board.
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
@@ -18,30 +17,19 @@ public static partial class Scenes
         var go = GameObject.Find("Actor_MyPlayer");
         var me = go.GetComponent<MyPlayer>();
         var ui = go.transform.Find("UI Layer").gameObject;
-        foreach (var f in typeof(Simulation).GetFields())
-        {
-            if (f.FieldType == typeof(PatientBase)) CarriedPatient((PatientBase)f.GetValue(NIMSPro3.simulation));
-        }
-
         // Following another player: the agent and PlayerFollow are switched on by joining.
         go.AddComponent<NavMeshObstacle>();
         go.AddComponent<NavMeshAgent>().enabled = false;
         go.AddComponent<PlayerFollow>().enabled = false;
 
-        // "<patient> is now following you" / "stopped following you".
-        me.patientFollowingStatusDisplay = Child(ui, "Display - Patient Following", Vector3.zero);
-        me.patientFollowingStatusDisplay.SetActive(false);
-        me.patientFollowingPatientNameText = Child(me.patientFollowingStatusDisplay, "Name", Vector3.zero).AddComponent<Text>();
-        me.patientFollowStatementText = Child(me.patientFollowingStatusDisplay, "Statement", Vector3.zero).AddComponent<Text>();
-        me.patientFollowingTimer = 3;
-
-        // The drop menu: a pooled button per patient that can be carried, drop all, close.
+        // The drop menu: a pooled button per patient one can carry (up to 12 walking wounded), drop
+        // all, close.
         me.dropMenu = Child(ui, "Display - Drop Menu", Vector3.zero);
         me.dropMenu.SetActive(false);
         var drop = me.dropMenu.AddComponent<DropMenuManager>();
         var bank = Child(me.dropMenu, "Bank", Vector3.zero);
         var buttons = new List<GameObject>();
-        for (int i = 1; i <= Global.maxPatientsPickup; i++)
+        for (int i = 1; i <= 12; i++)
         {
             var b = Child(bank, "DropPatient" + i, Vector3.zero);
             b.SetActive(false);
@@ -56,62 +44,13 @@ public static partial class Scenes
         Child(me.dropMenu, "DropAll", Vector3.zero).AddComponent<Button>().onClick.AddListener(drop.OnDropAll);
         Child(me.dropMenu, "DropClose", Vector3.zero).AddComponent<Button>().onClick.AddListener(drop.OnClose);
 
-        // The notice of a refused action (e.g. a patient another player has).
-        if (me.errorMenu == null)
-        {
-            me.errorMenu = Child(ui, "Display - Unavailable", Vector3.zero);
-            me.errorMenu.SetActive(false);
-            me.errorMenuScript = Set(me.errorMenu.AddComponent<UnavailbleMenuManager>(),
-                "displayText", Child(me.errorMenu, "Text", Vector3.zero).AddComponent<Text>(),
-                "patientPickupAlreadyFollowing", "This patient is following", "patientPickupDuringTreatment", "Stop treating first",
-                "vehicleIsFull", "Vehicle full", "vehicleInUse", "Vehicle in use", "vehicleEnteringWithPatients", "Drop your patients first",
-                "vehicleNoUse", "Nothing to load", "vehicleNotQualified", "Not qualified to drive");
-            Child(me.errorMenu, "ErrorClose", Vector3.zero).AddComponent<Button>().onClick.AddListener(me.errorMenuScript.OnClose);
-        }
-
-        // The HUD's unit and "following" line.
-        if (me.hudDisplayScript == null)
-        {
-            var hud = Child(ui, "Display - HUD", Vector3.zero);
-            var unit = Child(hud, "Unit", Vector3.zero);
-            var following = Child(hud, "Following", Vector3.zero);
-            var vehicle = Child(hud, "Vehicle", Vector3.zero);
-            following.SetActive(false);
-            vehicle.SetActive(false);
-            me.hudDisplayScript = Set(hud.AddComponent<HUDDisplayManager>(), "tickRate", 30f,
-                "unitIcon", unit, "followingIcon", following, "vehicleIcon", vehicle, "unitText", unit.AddComponent<Text>(),
-                "followingText", following.AddComponent<Text>(), "vehicleText", vehicle.AddComponent<Text>());
-        }
-
-        // The legacy medical module's panels and markers, which a click on a patient resets.
-        if (me.MedModule.Panel1 == null)
-        {
-            foreach (var f in typeof(MedicalModuleSync).GetFields())
-            {
-                if (f.FieldType == typeof(GameObject)) f.SetValue(me.MedModule, Child(ui, "MedModule " + f.Name, Vector3.zero));
-            }
-            me.MedModule.Ribbon.AddComponent<RawImage>();
-        }
+        // The patient panel's (Patients.cs) Pick Up button.
+        var treatment = panelPrefab.transform.Find("Treatment").gameObject;
+        if (treatment.transform.Find("PickUp") == null) PanelButton(treatment, "PickUp", Core.Action.PICK_UP, 0, -0.22f).button = UIActionButtonNew.Button.PICKUP;
 
         me.commandPanelPrefab = CommandPanelPrefab();
         PlayerMenuParts(me.actionMenuPlayerPrefab);
         LineUpAndBoards(ui);
-    }
-
-    // What the carry path finds on a patient: its obstacle (switched with the agent), skinned mesh
-    // (drop bounds), sync handler (final sync), lerp (remote moves) and MedMath (health sent along).
-    static void CarriedPatient(PatientBase p)
-    {
-        var g = p.gameObject;
-        if (g.GetComponent<NavMeshObstacle>() == null) g.AddComponent<NavMeshObstacle>();
-        if (g.GetComponent<MedMath>() == null) g.AddComponent<MedMath>();
-        if (g.GetComponentInChildren<SkinnedMeshRenderer>() == null)
-        {
-            Child(g, "Body", Vector3.zero).AddComponent<SkinnedMeshRenderer>().localBounds = new Bounds(new Vector3(0, 0.5f, 0), new Vector3(0.6f, 1f, 0.6f));
-        }
-        if (g.GetComponent<SFSObjSyncHandler>() == null) g.AddComponent<SFSObjSyncHandler>().objType = SFSObjSyncManager.ObjType.PATIENT;
-        if (g.GetComponent<LerpHandler>() == null) g.AddComponent<LerpHandler>();
-        if (p.lerpScript == null) p.lerpScript = g.GetComponent<LerpHandler>();
     }
 
     // The M panel: a column of command and flag buttons on the UI layer, facing the player, the
@@ -138,7 +77,7 @@ public static partial class Scenes
     }
 
     // A clickable UIActionButtonNew with its label.
-    static UIActionButtonNew ActionButton(GameObject parent, string label, Core.Action action, Vector3 localPosition)
+    static void ActionButton(GameObject parent, string label, Core.Action action, Vector3 localPosition)
     {
         var go = Child(parent, label, localPosition);
         go.tag = "Clickable";
@@ -150,16 +89,16 @@ public static partial class Scenes
         button.displayTextTMP = go.AddComponent<TextMeshProUGUI>();
         button.highlightGlowObject = Child(go, "Glow", Vector3.zero);
         button.highlightGlowObject.SetActive(false);
-        return button;
     }
 
-    // The player menu (Level.cs has its Join button): Rescue, labels, and the tag menu's parts.
+    // The player menu (Join in Level.cs, Rescue in Props.cs): the buttons' labels, and the tag
+    // menu's parts.
     static void PlayerMenuParts(GameObject menuPrefab)
     {
-        var join = menuPrefab.transform.Find("Join").GetComponent<UIActionButtonNew>();
-        join.displayTextTMP = join.gameObject.AddComponent<TextMeshProUGUI>();
-        var rescue = ActionButton(menuPrefab, "Rescue", Core.Action.PLAYER_RESCUE, new Vector3(0, -1.2f, 0));
-        rescue.GetComponent<BoxCollider>().size = new Vector3(2, 1, 0.2f);
+        foreach (var button in menuPrefab.GetComponentsInChildren<UIActionButtonNew>(true))
+        {
+            if (button.displayTextTMP == null) button.displayTextTMP = button.gameObject.AddComponent<TextMeshProUGUI>();
+        }
         var menu = menuPrefab.GetComponent<UIActionMenu>();
         menu.canvasRoot = Child(menuPrefab, "Canvas", Vector3.zero).transform;
         var tagButton = Host.Prefab("TagButton");

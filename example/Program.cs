@@ -5,12 +5,19 @@
 //   type <n> <text>      type into the n-th text field of the screen (as shown by [n: ...])
 //   key <KeyCode>        press a key for one frame (e.g. key Escape)
 //   mouse <n>            click mouse button n for one frame (0 left)
+//   button <name>        press an input button for one frame (e.g. button Fire1, button Admin Menu Toggle)
 //   axis <name> <value>  hold an input axis (e.g. axis Vertical 1, axis Mouse X 0.5; 0 lets go)
-//   press <name>         press the uGUI button (or toggle) of that object name
-//   fill <name> <text>   type the text into the uGUI input field of that object name
+//   press <name>         press the uGUI button (or toggle, or NGUI widget) of that object name
+//   fill <name> <text>   type the text into the uGUI (or NGUI) input field of that object name
+//   aim <name>           move the mouse until the crosshair is on that object (a name it holds will do)
+//   walk <name> <m>      turn to that object and walk until m metres from it
+//   track <n> <x> <y> <z> [yaw]  a tracked VR device's pose in the rig (0 headset, 1/2 left/right
+//                        controller, 3/4 left/right arm tracker, 5/6 left/right foot tracker, 7 gun tracker)
 //   quit
 // Argument "firesim" starts in the fire-sim MainMenu scene instead of scene 0; "fastlogin" starts
 // scene 0 with StartMenu's FastLogin box ticked (log in from the registration roster).
+// Argument "vr" (also after "fastlogin") makes the VR build: the avatars are VR bodies, so the
+// player takes the SteamVR rig (Global.SteamVR); the gloves' readings come from SOLVOMEX_SENSORS.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -33,6 +40,7 @@ public static class Program
         },
         ["key"] = key => { Host.PressKey(Enum.Parse<KeyCode>(key, true)); return true; },
         ["mouse"] = button => { Host.ClickMouse(int.Parse(button)); return true; },
+        ["button"] = name => { Host.PressButton(name); return true; },
         ["axis"] = rest =>
         {
             int at = rest.LastIndexOf(' ');
@@ -44,8 +52,30 @@ public static class Program
         {
             var parts = rest.Split(' ', 2);
             var field = GameObject.Find(parts[0])?.GetComponent<TMPro.TMP_InputField>();
+            var input = GameObject.Find(parts[0])?.GetComponent<UIInput>();
             if (field != null) field.text = parts.Length > 1 ? parts[1] : "";
+            else if (input != null)
+            {
+                // An NGUI input: typed, then left (deselected).
+                input.text = parts.Length > 1 ? parts[1] : "";
+                input.SendMessage("OnSelect", false);
+            }
             else Console.WriteLine("no input field: " + parts[0]);
+            return true;
+        },
+        ["aim"] = name => { var g = Scenes.Named(name); if (g != null) Scenes.Aim(g.transform.position); else Console.WriteLine("nothing named " + name); return true; },
+        ["walk"] = rest =>
+        {
+            int at = rest.LastIndexOf(' ');
+            var g = Scenes.Named(rest.Substring(0, at));
+            if (g != null) Scenes.WalkTo(g.transform.position, float.Parse(rest.Substring(at + 1), System.Globalization.CultureInfo.InvariantCulture));
+            else Console.WriteLine("nothing named " + rest.Substring(0, at));
+            return true;
+        },
+        ["track"] = rest =>
+        {
+            var v = rest.Split(' ').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+            Valve.VR.SteamVR_TrackedObject.devicePoses[(Valve.VR.SteamVR_TrackedObject.EIndex)(int)v[0]] = (new Vector3(v[1], v[2], v[3]), Quaternion.Euler(0, v.Length > 4 ? v[4] : 0, 0));
             return true;
         },
         ["quit"] = _ => false,
@@ -54,6 +84,7 @@ public static class Program
     public static int Main(string[] args)
     {
         Scenes.FastLogin = args.Length > 0 && args[0] == "fastlogin";
+        Scenes.VR = args.Contains("vr");
         Scenes.Register();
         if (args.Length > 0 && args[0] == "firesim")
         {

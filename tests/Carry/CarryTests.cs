@@ -74,19 +74,27 @@ public class CarryTests : LevelTest
         Until(() => Core.activeCommandPanel == null, "the panel closed by " + label);
     }
 
+    // Walks up to the patient, clicks her (her panel opens), steps before the panel and clicks its
+    // Pick Up.
+    static void ClickPickUp(PatientBase p)
+    {
+        Scenes.WalkTo(p.transform.position, 1.2f);
+        ClickAt(p.transform.position + Vector3.up * 0.5f, () => Me.patientSelected == p);
+        Until(() => p.activePatientPanel != null && p.activePatientPanel.gameObject.activeInHierarchy, p.DialogName + "'s panel");
+        Transform panel = p.activePatientPanel.transform;
+        Scenes.WalkTo(panel.position - panel.forward * 0.9f, 0.2f);
+        var button = panel.Find("Treatment/PickUp").GetComponent<UIActionButtonNew>();
+        ClickAt(button.transform.position, () => Core.clickableHighlighted == (IClickable)button);
+    }
+
     static void PickUp(PatientBase p)
     {
-        Core.ExecuteAction(null, Core.Action.PICK_UP, p);
+        ClickPickUp(p);
         Until(() => Carries(p), p.DialogName + " carried");
     }
 
-    // Walks ahead (+z) past z.
-    static void WalkOn(float z)
-    {
-        Host.SetAxis("Vertical", 1);
-        Until(() => Me.transform.position.z > z, "walked on");
-        Host.SetAxis("Vertical", 0);
-    }
+    // Walks to (0, 0, z), facing +z.
+    static void WalkOn(float z) => Scenes.WalkTo(new Vector3(0, 0, z), 0.3f);
 
     // Looks down at the ground in drop range (2-4 m) and clicks.
     static void ClickGround()
@@ -113,7 +121,7 @@ public class CarryTests : LevelTest
         Assert.Contains("stopped following you", Scenes.UIText());
         Until(() => rita.PlayerId == 0, "she walked to the drop point", 20);
         Vector3 at = rita.transform.position;
-        Assert.True(at.z > Me.transform.position.z + 1.5f && Vector3.Distance(at, Me.transform.position) < 4, "dropped in front: " + at);
+        Assert.True(Vector3.Dot(at - Me.transform.position, Me.transform.forward) > 1.5f && Vector3.Distance(at, Me.transform.position) < 4, "dropped in front: " + at);
         Until(() => Convert.ToInt32(Db("SELECT player_id FROM patient WHERE id = @p0", id)) == 0, "the drop stored");
         Assert.Equal(at.z, Convert.ToDouble(Db("SELECT pos_z FROM patient WHERE id = @p0", id)), 1);
     }
@@ -283,16 +291,16 @@ public class CarryTests : LevelTest
         var reds = new[] { "Rita Red", "Rob Red" }.Select(Patient).ToArray();
         Until(() => reds.All(p => p.InstructorTriageLevel == "RED"), "their bleeding counted");
         PickUp(reds[0]);
-        Core.ExecuteAction(null, Core.Action.PICK_UP, reds[1]);
+        ClickPickUp(reds[1]);
         Global.maxPatientsPickup = 1;
-        Core.ExecuteAction(null, Core.Action.PICK_UP, Patient("John Walker"));
+        ClickPickUp(Patient("John Walker"));
         Frames(60);
         Assert.Equal(new[] { reds[0] }, Me.PlayerPatientInventory);
         Assert.Equal(0, reds[1].PlayerId);
     }
 
     [Fact]
-    public void A_click_with_no_ground_in_drop_range_drops_nobody()
+    public void A_click_with_no_ground_in_drop_range_drops_at_the_last_ground_marked()
     {
         ToPlayerList();
         IntoLevel();
@@ -300,9 +308,11 @@ public class CarryTests : LevelTest
         PickUp(ruth);
         WalkOn(8);
         Frames(60);
+        Vector3 marked = new Vector3(3, 0, 8);
+        AimAt(marked, () => Me.IsDroppableArea);
         ClickAt(Me.transform.position + new Vector3(0, 1.6f, 10), () => !Me.IsDroppableArea);
-        Frames(60);
-        Assert.True(Carries(ruth) && ruth.PlayerId == Me.Id);
+        // The marker is the last ground in range the crosshair crossed on its way up.
+        Until(() => !Carries(ruth) && ruth.PlayerId == 0 && Vector3.Distance(ruth.transform.position, marked) < 1.2f, "dropped at the marker", 20);
     }
 
     [Fact]

@@ -1,0 +1,355 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Sfs2X.Entities.Data;
+using Sfs2X.Entities.Variables;
+using Sfs2X.Requests;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+// Jobs J32-J41 from the program's start (start point C, in front of the doors), and the rules they
+// rest on. The server's admin list is a setting (SFS_ADMINS); tests that need the instructor set
+// Global.Admin as an admin login would.
+public class PropsTests : LevelTest
+{
+    // Into the level with the n-th avatar (3 armed, 4 spectator), clicking the arrow as a user does.
+    void Into(int avatar = 0, bool admin = false, string start = "Start C")
+    {
+        ToPlayerList();
+        if (admin) Global.Admin = 1;
+        Click("Rescue 1");
+        Until(() => Drawn("<ArrowRight>"), "the avatar screen");
+        for (int i = 0; i < avatar; i++)
+        {
+            Host.ClickGUI("<ArrowRight>");
+            Host.Step();
+        }
+        Click("Select");
+        Click(start);
+        Until(() => Global.MyPlayer != null && Global.MyPlayer.InSimulation, "the player set up", 30f);
+    }
+
+    static ISFSObject RoomVar(string name) => Global.SimulationRoom.GetVariable(name)?.GetSFSObjectValue() ?? new SFSObject();
+    static T Field<T>(object o, string name) => (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
+    static GameObject Find(string name) => GameObject.Find(name);
+
+    // A VR hand touching the thing at that position (one physics step later).
+    static void Touch(Vector3 at)
+    {
+        var hand = new GameObject("Hand") { tag = "PlayerHand" };
+        hand.AddComponent<Rigidbody>().isKinematic = true;
+        hand.AddComponent<SphereCollider>().radius = 0.01f;
+        hand.transform.position = at;
+        for (int i = 0; i < 3; i++) Host.Step();
+        Object.Destroy(hand);
+        Host.Step();
+    }
+
+    static void Send(Peer peer, string cmd, params object[] pairs)
+    {
+        var o = new SFSObject();
+        for (int i = 0; i < pairs.Length; i += 2)
+        {
+            if (pairs[i + 1] is bool b) o.PutBool((string)pairs[i], b);
+            else if (pairs[i + 1] is int n) o.PutInt((string)pairs[i], n);
+            else if (pairs[i + 1] is string s) o.PutUtfString((string)pairs[i], s);
+            else if (pairs[i + 1] is ISFSArray a) o.PutSFSArray((string)pairs[i], a);
+            else o.PutSFSObject((string)pairs[i], (ISFSObject)pairs[i + 1]);
+        }
+        if (cmd == "message") peer.Sfs.Send(new ObjectMessageRequest(o, peer.Sfs.LastJoinedRoom, peer.Sfs.UserManager.GetUserList()));
+        else peer.Sfs.Send(new ExtensionRequest(cmd, o));
+    }
+
+    void FirearmsOn(Peer peer, bool on)
+    {
+        var admin = RoomVar("admin");
+        admin.PutBool("firearms", on);
+        peer.Sfs.Send(new SetRoomVariablesRequest(new List<RoomVariable> { new SFSRoomVariable("admin", admin) }, peer.Sfs.LastJoinedRoom));
+        Until(() => Global.firearmshot == (on ? 1 : 0), "firearms " + on);
+    }
+
+    static int Count(string sql, params object[] values)
+    {
+        using var conn = new MySqlConnector.MySqlConnection(System.Environment.GetEnvironmentVariable("NIMS_DB") ?? "Server=127.0.0.1;Port=3306;Database=nimspro3;User ID=nims;Password=nims");
+        conn.Open();
+        using var cmd = new MySqlConnector.MySqlCommand(sql, conn);
+        for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
+        return System.Convert.ToInt32(cmd.ExecuteScalar());
+    }
+
+    [Fact]
+    public void J32_a_clicked_door_and_a_touched_handle_open_through_the_doors_variable()
+    {
+        Into();
+        var office = Find("Door_Office").GetComponent<SimplifiedDoors>();
+        Until(() => Global.MyPlayer.doorSelected == office, "the door looked at");
+        Host.ClickMouse(0);
+        Until(() => RoomVar("doors").ContainsKey("Door_Office") && RoomVar("doors").GetBool("Door_Office"), "the door opened on the server");
+        Until(() => office.transform.localEulerAngles.y > 45, "the door swung");
+
+        Touch(Find("Handle").transform.position);
+        Until(() => RoomVar("doors").ContainsKey("VRDoorRoom_VR") && RoomVar("doors").GetBool("VRDoorRoom_VR"), "the VR door opened by its handle");
+    }
+
+    [Fact]
+    public void Doors_take_their_state_from_the_doors_room_variable()
+    {
+        Into();
+        using var peer = Other("p");
+        Send(peer, "doors", "d", "Door_Sliding", "o", true);
+        Send(peer, "doors", "d", "RailDoor_1", "o", true);
+        var panel = Find("Door_Sliding").transform.Find("Panel");
+        Until(() => panel.localPosition.x > 0.9f, "the sliding door slid open");
+        Assert.Equal(Quaternion.identity, Find("Door_Sliding").transform.rotation);
+        Until(() => !Find("RailDoor_1").transform.Find("OuterDoor").gameObject.activeSelf, "the railway door's leaves hidden");
+    }
+
+    [Fact]
+    public void J33_door_sets_room_moves_and_slot_styles_by_touch_and_from_the_slots_variable()
+    {
+        Into();
+        Touch(Find("Mode4").transform.position);
+        var group = Find("DoorGroup_1").GetComponent<DoorGroup>();
+        Assert.Equal(DoorGroup.DoorSetting.LeftSingleDoorIn, group.CurrentSetting);
+        Assert.True(Find("LeftDoorIn").activeSelf && Find("Wall2").activeSelf && Find("DoubleDoorIn") == null);
+
+        Host.SetKey(KeyCode.Z, true);
+        Host.PressKey(KeyCode.Alpha2);
+        Host.Step();
+        Host.SetKey(KeyCode.Z, false);
+        Until(() => Find("Room").transform.position == new Vector3(50, 0, 30), "the room moved to spot 2");
+
+        Until(() => Find("icon_door_glass(Clone)") != null, "the style icons");
+        Touch(Find("icon_door_glass(Clone)").transform.position);
+        var slot = Find("Slot_Door_1").GetComponent<DoorSlot>();
+        Assert.Equal("door_glass", slot.CurrentObject.ObjectID);
+        Until(() => RoomVar("slots").GetSFSObject("Slot_Door_1")?.GetUtfString("s") == "door_glass", "the style sent");
+        Touch(Find("OptionPanel_1").transform.Find("Viewport/Content").GetChild(1).position);
+        Assert.Equal(1, slot.CurrentObject.CurrentOption);
+
+        using var peer = Other("p");
+        var wood = new SFSObject();
+        wood.PutUtfString("s", "door_wood");
+        wood.PutInt("o", 1);
+        Send(peer, "slots", "n", "Slot_Door_1", "Slot_Door_1", wood);
+        Until(() => slot.CurrentObject.ObjectID == "door_wood" && slot.CurrentObject.CurrentOption == 1, "the other client's style loaded");
+    }
+
+    [Fact]
+    public void J34_a_shot_hits_a_player_and_is_recorded_with_its_sound_direction()
+    {
+        Into(3);
+        using var peer = Other("p");
+        peer.InSim("Rescue 2", 2, 30, 1.2f);
+        FirearmsOn(peer, true);
+        Until(() => Global.MyPlayer.playerSelected != null, "the other player in the sights");
+        Host.PressButton("Fire1");
+        Until(() => Global.Players[0].CurrentHealth == 3, "the other player hurt");
+        Until(() => Find("FrontSound").activeSelf, "the compass's front arrow");
+        Until(() => Count("SELECT COUNT(*) FROM gunshots WHERE SimulationName = @p0 AND Victim_type = 'Player' AND Victim_id = 2", Sim) == 1, "the gunshot recorded");
+    }
+
+    [Fact]
+    public void With_firearms_off_fire_only_raises_the_gun()
+    {
+        Into(3);
+        using var peer = Other("p");
+        peer.InSim("Rescue 2", 2, 30, 1.2f);
+        Until(() => Global.MyPlayer.isArmed, "armed");
+        Host.PressButton("Fire1");
+        for (int i = 0; i < 60; i++) Host.Step();
+        Assert.True(Global.MyPlayer.isAiming);
+        Assert.Equal(30, Field<int>(Global.MyPlayer, "ammo"));
+        Assert.Equal(0, Count("SELECT COUNT(*) FROM gunshots WHERE SimulationName = @p0", Sim));
+    }
+
+    [Fact]
+    public void J35_an_injured_player_is_rescued_as_a_patient_and_a_player_shot_down_and_converted_sees_the_end()
+    {
+        Into();
+        using var peer = Other("p");
+        peer.InSim("Rescue 2", 2, 30, 1.2f);
+        peer.Set("currenthealth", 3);
+        Until(() => Global.Players.Count == 1 && Global.Players[0].CurrentHealth == 3 && Global.MyPlayer.playerSelected != null, "the injured player in the sights");
+        Host.ClickMouse(0);
+        Until(() => Core.actionMenuActive != null, "the player's action menu");
+        var menu = Core.actionMenuActive.gameObject;
+        var rescue = menu.transform.Find("Rescue").GetComponent<UIActionButtonNew>();
+        Host.SetAxis("Mouse Y", -0.3f);
+        Until(() => Core.clickableHighlighted == rescue, "Rescue highlighted");
+        Host.SetAxis("Mouse Y", 0);
+        Host.ClickMouse(0);
+        Until(() => Global.Patient.Patients.Any(p => p.DialogName == "Rescue 2"), "the rescued player made a patient");
+        Assert.False(Global.Players[0].gameObject.activeSelf);
+        Assert.True(menu == null);
+
+        for (int i = 0; i < 2; i++) Send(peer, "message", "msg", "ShotFired", "shooterName", "p" + User, "hittype", "success", "playershotid", Global.MyPlayer.Id, "patientshotid", 0);
+        Until(() => Global.CurHealth == 2 && Global.MyPlayer.playerInjuredDisplay.activeSelf, "this player shot down");
+        var at = new SFSArray();
+        for (int i = 0; i < 3; i++) at.AddFloat(0);
+        Send(peer, "action_patient_panel", "command", "convert_player", "unit_name", "Rescue 1", "player_id", Global.MyPlayer.Id, "avatar_id", 0, "position", at, "rotation", at);
+        Until(() => Says("Your wounds have become too severe"), "the end screen");
+    }
+
+    [Fact]
+    public void J36_the_paint_gun_colour_cycles_in_the_paint_room_and_reaches_the_other_players()
+    {
+        Into(3);
+        var selector = Global.MyPlayer.Avatar.GetComponentInChildren<PaintSelector>();
+        Until(() => selector.enabled, "the paint room switched the selector on");
+        using var peer = Other("p");
+        Host.PressKey(KeyCode.RightControl);
+        var me = peer.Sfs.UserManager.GetUserByName(User);
+        Until(() => { peer.Sfs.ProcessEvents(); return me.GetVariable("gclr")?.GetSFSArrayValue().GetSFSArray(0).GetFloat(1) == 0f; }, "red sent");
+
+        var blue = new SFSArray();
+        var rgb = new SFSArray();
+        foreach (float c in new[] { 0f, 0f, 1f }) rgb.AddFloat(c);
+        blue.AddSFSArray(rgb);
+        peer.Set("in_sim", true, "id", 2, "name", "Rescue 2", "last", "", "avatar", 3, "currenthealth", 4, "px", 20.0, "pz", 0.0);
+        Until(() => Global.Players.Count == 1, "the other player shown");
+        peer.Set("gclr", blue);
+        Until(() => Global.Players[0].GetComponentInChildren<P3D_Painter>()?.Brush.Color == Color.blue, "the other player's paint gun blue");
+    }
+
+    [Fact]
+    public void J37_the_admin_menu_sets_firearms_speed_invulnerability_god_view_and_recovers_a_lost_patient()
+    {
+        Into(0, true);
+        Host.PressButton("Admin Menu Toggle");
+        Until(() => Global.MyPlayer.adminMenu.activeSelf, "the admin menu");
+        foreach (string b in new[] { "AdminFirearms", "AdminSpeed", "AdminInvulnerability", "AdminGodView" }) Assert.True(Scenes.Press(b), b);
+        Until(() => Global.firearmshot == 1 && Global.invulnerability == 1, "firearms and invulnerability on in the room");
+        Assert.True(RoomVar("admin").GetBool("firearms"));
+        Assert.True(Global.GodMode == 1 && Find("FirearmsOff") == null);
+        Assert.True(Global.AdminSpeed == 0 && Find("SpeedOff") != null); // speed starts on: pressed, it goes off
+
+        var lost = Patient("John Walker");
+        lost.transform.position = new Vector3(0, -150, 0);
+        Assert.True(Scenes.Press("AdminRecoverPatients"));
+        Assert.Equal(Object.FindObjectOfType<PatientStartPoint>().transform.position, lost.transform.position);
+        Assert.True(Scenes.Press("AdminClose"));
+        Assert.False(Global.MyPlayer.adminMenu.activeSelf);
+    }
+
+    static int Injuries(string patient)
+    {
+        var status = RoomVar("patientsStatus").GetSFSObject(Patient(patient).Id.ToString());
+        return status?.GetSFSObject("injuries")?.GetKeys().Length ?? 0;
+    }
+
+    [Fact]
+    public void J38_an_admin_places_a_box_and_detonates_it_injuring_the_patients_in_sight()
+    {
+        Into(0, true, "Start A");
+        Host.SetAxis("Mouse Y", -1);
+        Until(() => Global.cam.transform.forward.y < -0.4f, "looking down");
+        Host.SetAxis("Mouse Y", 0);
+        Host.PressButton("Admin Menu Toggle");
+        Until(() => Scenes.Press("AdminPlaceAsset"), "the admin menu");
+        Assert.True(Scenes.Press("Asset2"));
+        Until(() => Global.MyPlayer.iedController.IEDsInScene.Count == 1, "the box placed");
+        var box = Global.MyPlayer.iedController.IEDsInScene[0].gameObject;
+        Assert.True(box.transform.position.z > 1 && box.transform.position.z < 5);
+
+        Host.PressButton("Admin Menu Toggle");
+        Until(() => Scenes.Press("AdminManageIEDs"), "the admin menu");
+        Assert.Equal("Box", Find("IED0").GetComponentInChildren<UnityEngine.UI.Text>().text);
+        Assert.True(Scenes.Press("IED0"));
+        Assert.Equal("Box", Find("IED name").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.True(Scenes.Press("ArmDetonate"));
+        Until(() => !box.transform.Find("Mesh").gameObject.activeSelf && Find("Blast_Frag(Clone)") != null, "the blast");
+        Assert.True(Find("DeathClone").activeSelf && Find("ScorchClone").activeSelf);
+        Until(() => Injuries("John Walker") > 0 && Injuries("Ruth Elder") > 0, "the patients in sight injured");
+    }
+
+    [Fact]
+    public void An_IED_armed_as_a_trigger_detonates_when_a_player_walks_into_it()
+    {
+        Into();
+        using var peer = Other("p");
+        var assets = new SFSObject();
+        var box = new SFSObject();
+        box.PutUtfString("name", "Asset_1");
+        box.PutInt("assetIndex", 2);
+        box.PutFloat("px", 30);
+        box.PutFloat("pz", -3);
+        assets.PutSFSObject("Asset_0", box);
+        var arm = new SFSObject();
+        arm.PutBool("isIED", true);
+        var ied = new SFSObject();
+        ied.PutInt("armType", (int)IED.ArmType.TRIGGER);
+        foreach (string f in new[] { "sootScale", "particleScale", "radius", "force" }) ied.PutFloat(f, 1);
+        arm.PutSFSObject("IEDObject", ied);
+        // A loaded client expects the next asset as Asset_<assets + 1> (the loader counts one missing).
+        foreach (var (key, value) in new[] { ("Asset_1", box), ("Asset_2", arm) })
+        {
+            assets.PutSFSObject(key, value);
+            peer.Sfs.Send(new SetRoomVariablesRequest(new List<RoomVariable> { new SFSRoomVariable("TestIEDs", assets) }, peer.Sfs.LastJoinedRoom));
+            Until(() => RoomVar("TestIEDs").ContainsKey(key), key);
+        }
+        var mesh = Find("Asset_1").transform.Find("Mesh").gameObject;
+        Until(() => Global.MyPlayer.iedController.IEDsInScene[0].isTriggerIED, "the trigger armed");
+        for (int i = 0; i < 10; i++) Host.Step();
+        Assert.True(mesh.activeSelf);
+
+        Host.SetAxis("Vertical", -1);
+        Until(() => !mesh.activeSelf, "the IED set off by the player walking into it");
+        Host.SetAxis("Vertical", 0);
+        Assert.Empty(Global.MyPlayer.iedController.IEDsInScene);
+    }
+
+    static SFSArray Vector(float x, float y, float z)
+    {
+        var v = new SFSArray();
+        foreach (float c in new[] { x, y, z }) v.AddFloat(c);
+        var a = new SFSArray();
+        a.AddSFSArray(v);
+        return a;
+    }
+
+    [Fact]
+    public void J39_the_hud_shows_the_unit_turns_the_compass_and_blinks_the_carried_counts_on_a_change()
+    {
+        Into(0, false, "Start A");
+        var hud = Global.MyPlayer.hudScreen;
+        Until(() => Find("UnitText").GetComponent<UnityEngine.UI.Text>().text == "Rescue 1", "the unit name");
+        var heading = Find("Heading").transform;
+        Host.SetAxis("Mouse X", 1);
+        Until(() => heading.rotation != Quaternion.identity, "the compass turned with the player");
+        Host.SetAxis("Mouse X", 0);
+
+        Global.MyPlayer.PlayerPatientInventory.Add(Patient("John Walker")); // as a pickup (J21) adds it
+        Until(() => Field<Color>(hud, "blinkColor") == Color.clear, "the counts blink");
+        Until(() => Field<Color>(hud, "blinkColor") == Color.white && !Field<bool>(hud, "blink"), "the blink over");
+        var arrow = Field<Rect>(hud, "dropArrowRect");
+        Assert.True(arrow.y - 40 > 0 && arrow.yMax <= Screen.height);
+        Assert.Contains("0", Host.ScreenText); // the per-colour counts
+    }
+
+    [Fact]
+    public void J40_a_spectator_views_through_another_players_camera()
+    {
+        Into(4);
+        Until(() => Global.MyPlayer.CameraSlave, "the spectator camera");
+        using var peer = Other("p");
+        peer.InSim("Rescue 2", 2, 20, 5);
+        Until(() => Global.Players.Count == 1, "the other player shown");
+        peer.Set("cmp", Vector(20, 1.6f, 5), "cmr", Vector(0, 90, 0));
+        Until(() => Scenes.Press("ViewPlayer(Clone)"), "the other player's button");
+        Until(() => Vector3.Distance(Camera.main.transform.position, new Vector3(20, 1.6f, 5)) < 0.1f, "the view from the other player's camera");
+        Assert.Equal("Viewing: p" + User, Find("Viewing").GetComponent<UnityEngine.UI.Text>().text);
+    }
+
+    [Fact]
+    public void J41_a_low_frame_rate_lowers_the_quality_and_waits_its_lowered_cool_down()
+    {
+        Into();
+        Assert.Equal(5, QualitySettings.GetQualityLevel());
+        for (int i = 0; i < 50; i++) Host.Step(0.05f); // 20 fps, under the data file's 30
+        Assert.Equal(4, QualitySettings.GetQualityLevel());
+        for (int i = 0; i < 200; i++) Host.Step(0.05f); // past coolDownRaised (120), within coolDownLowered (300)
+        Assert.Equal(4, QualitySettings.GetQualityLevel());
+    }
+}
