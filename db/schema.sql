@@ -76,6 +76,16 @@ CREATE TABLE assets (
     ArrivalTime VARCHAR(64) NOT NULL DEFAULT '00:00:00'
 );
 
+-- The server stand-in's: the vehicles a level's scene holds, each a room variable of every new
+-- simulation room (its name, the scene vehicle's index, its passenger seats and patient places).
+DROP TABLE IF EXISTS vehicle;
+CREATE TABLE vehicle (
+    name VARCHAR(255) NOT NULL PRIMARY KEY,
+    idx INT NOT NULL,
+    passengers INT NOT NULL DEFAULT 0,
+    patients INT NOT NULL DEFAULT 0
+);
+
 CREATE TABLE hospital (
     id INT NOT NULL PRIMARY KEY,
     jurisdiction_id INT NOT NULL DEFAULT 0,

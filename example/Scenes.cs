@@ -17,6 +17,8 @@ public static partial class Scenes
     public static void Register()
     {
         Host.StreamingAssetsPath = Path.Combine(Root, "001_DWP2MiConvexHull", "StreamingAssets");
+        // The player runs in its folder, where the flight-stick calibration FlightControls/ is.
+        Directory.SetCurrentDirectory(Path.Combine(Root, "001_DWP2MiConvexHull"));
         RegisterMenuResources();
         Host.RegisterScene(Menu, "Menu", BuildMenu);
         foreach (Global.LEVEL level in Enum.GetValues(typeof(Global.LEVEL)))

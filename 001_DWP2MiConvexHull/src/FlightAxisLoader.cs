@@ -11,7 +11,7 @@ public class FlightAxisLoader
     /// Relative path, so it resolves against the process working directory rather than the Assets
     /// folder.
     /// </summary>
-    string pathToLoad = "FlightControls\\AxisSettings.txt";
+    string pathToLoad = Path.Combine("FlightControls", "AxisSettings.txt");
 
     List<string> fileLines = new List<string>();
     /// <summary>

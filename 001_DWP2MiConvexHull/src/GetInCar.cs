@@ -329,6 +329,7 @@ public class GetInCar : MonoBehaviour {
                 // off, so nothing moves it back.
                 Character.transform.position = new Vector3(-150, -150, -150);
                 Global.MyPlayer.vehicleName = this.transform.name;
+                Global.MyPlayer.isDriving = true;
             }
             //Start as passenger
             else if (playerinvehicle == false && passengers < passengerMAX)

@@ -99,8 +99,7 @@ public class InOutBoat : MonoBehaviour,VehicleInOutInterface
             // The first send comes one interval after entering; one more can follow after exit.
             yield return new WaitForSeconds(timer1); // update position
             ISFSVehicle myV = Global.vehicles.getSFSVehicle(transform.name);
-            // Torque fills the slot the aircraft uses for engine pitch.
-            myV.putPosition(this.transform, carControl.tireXRot, carControl.currentSteering, carControl.currenttorque);
+            myV.putPosition(this.transform, carControl.tireXRot, carControl.currentSteering, carControl.EngineSound.pitch);
             Global.vehicles.sendPosition(myV);
         }
     }

@@ -134,7 +134,7 @@ public class LerpManager
             float p = 1.0f;
             if (Interval > 0.0f || Time.time + Interval < fixes[1].FixTime + Interval)
             {
-                p = ((fixes[1].FixTime + Interval) - (Time.time + Interval)) / Interval;
+                p = (Time.time - fixes[0].FixTime) / Interval;
             }
 
             return p;

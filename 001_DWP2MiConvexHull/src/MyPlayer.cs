@@ -1843,7 +1843,7 @@ public class MyPlayer : PlayerBase {
     }
 
     public void OnVehicleAddOrRemoveAllPatients(string _depost_OR_remove ) {
-        Global.vehicles.getSFSVehicle(Global.MyPlayer.currentlySelectedVehicle);
+        vehicleSelected = Global.vehicles.GetVehicle(Global.MyPlayer.currentlySelectedVehicle);
 
         /* CLEAR PATIENTS TO LOAD LIST */
         patientsToLoad.Clear();

@@ -345,6 +345,10 @@ public class OperateAircraftSilantro : MonoBehaviour, IVehicleOperate {
 	public void FixedUpdate(){
 	}
 
-    public void updateWheelVisuals() { }
+    public void updateWheelVisuals() {
+        foreach (WheelCollider wc in wheels) {
+            ApplyLocalPositionToVisuals(wc);
+        }
+    }
     #endregion
 }

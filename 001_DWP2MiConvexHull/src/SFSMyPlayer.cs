@@ -1375,6 +1375,26 @@ public class SFSMyPlayer : MonoBehaviour
         Global.SendExtensionRequest(SFSCommand.QUERY, obj);
     }
 
+    public void OnMoveAmbulanceToHos(BaseEvent e)
+    {
+        SFSObject dataObj = (SFSObject)e.Params["params"];
+        if (dataObj.GetUtfString("command").Trim() == "error")
+        {
+            Global.ShowError(dataObj.GetUtfString("status").Trim());
+            return;
+        }
+        // The arrived ambulance's patients go to the hospital and the ambulance leaves, so it is
+        // asked for only once.
+        ISFSArray rows = dataObj.GetSFSArray("results");
+        for (int i = 0; i < rows.Size(); i++)
+        {
+            ISFSObject row = rows.GetSFSObject(i);
+            MovePatient(row.GetInt("p1"), row.GetInt("p2"), row.GetInt("p3"), Global.Locations.HospitalPoint);
+            RemoveAsset(row.GetUtfString("name"));
+            Global.Assets.Remove(row.GetUtfString("name"));
+        }
+    }
+
     public void MovePatient(int p1,int p2, int p3, Vector3 position)
     {
 

@@ -264,6 +264,7 @@ namespace SmartFoxServer
             room.Vars.PutSFSObject("TestIEDs", new SFSObject());
             room.Vars.PutSFSObject("Vehicles", new SFSObject());
             room.Vars.PutSFSObject("patientsStatus", new SFSObject());
+            extension.AddVehicles(room.Vars);
             Copy(room.Vars, p.GetSFSObject("v"));
             rooms.Add(room);
             Console.WriteLine("room created: " + name + " (" + room.Id + ") by " + s.Name);

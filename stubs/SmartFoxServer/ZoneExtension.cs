@@ -357,6 +357,44 @@ namespace SmartFoxServer
             SetOccupants(vehicle, key, ids);
         }
 
+        private static SFSObject Seats(int max)
+        {
+            SFSObject seats = new SFSObject();
+            seats.PutInt("m", max);
+            seats.PutIntArray("o", new int[0]);
+            return seats;
+        }
+
+        // The scene vehicles' room variables (table vehicle) a new simulation room starts with: no one
+        // aboard, not evacuating, away from home (so the first client to register one sends its pose).
+        public void AddVehicles(SFSObject vars)
+        {
+            foreach (Dictionary<string, object> row in db.RawRows("SELECT name, idx, passengers, patients FROM vehicle"))
+            {
+                SFSObject vehicle = new SFSObject();
+                vehicle.PutUtfString("n", (string)row["name"]);
+                vehicle.PutInt("i", Convert.ToInt32(row["idx"]));
+                foreach (string key in new[] { "p", "r", "t" })
+                {
+                    SFSArray zero = new SFSArray();
+                    for (int i = 0; i < 3; i++) zero.AddFloat(0);
+                    vehicle.PutSFSArray(key, zero);
+                }
+                vehicle.PutFloat("w", 0);
+                vehicle.PutFloat("rp", 0);
+                vehicle.PutBool("v", true);
+                vehicle.PutBool("h", false);
+                vehicle.PutBool("tx", false);
+                vehicle.PutSFSObject("d", Seats(1));
+                vehicle.PutSFSObject("pa", Seats(Convert.ToInt32(row["passengers"])));
+                vehicle.PutSFSObject("pt", Seats(Convert.ToInt32(row["patients"])));
+                SFSObject custom = new SFSObject();
+                custom.PutBool("isEvac", false);
+                vehicle.PutSFSObject("cu", custom);
+                vars.PutSFSObject((string)row["name"], vehicle);
+            }
+        }
+
         // Keeps the per-vehicle room variable named n (key c is the command).
         private void Vehicle(Session s, ISFSObject p)
         {
@@ -374,30 +412,35 @@ namespace SmartFoxServer
             }
             lock (Zone.Gate)
             {
-                if (c == "u")
-                {
-                    ISFSObject update = p.GetSFSObject("vehicle");
-                    SetRoomVar(room, update.GetUtfString("n"), update);
-                    return;
-                }
-                ISFSObject vehicle = room.Vars.GetSFSObject(name) ?? throw new InvalidOperationException("No vehicle room variable '" + name + "'");
+                ISFSObject update = p.GetSFSObject("vehicle");
+                if (c == "u") name = update.GetUtfString("n");
+                SFSObject vehicle = (SFSObject)room.Vars.GetSFSObject(name) ?? throw new InvalidOperationException("No vehicle room variable '" + name + "'");
                 SFSObject push = new SFSObject();
                 push.PutInt("player_id", player);
                 SFSArray pts = new SFSArray();
                 switch (c)
                 {
+                    // The pose only: who is aboard stays as kept here.
+                    case "u": foreach (string key in new[] { "p", "r", "t", "w", "rp" }) vehicle.Put(key, update.GetData(key)); break;
                     case "ad": AddOccupant(vehicle, "d", p.GetInt("o")); break;
                     case "ap": AddOccupant(vehicle, "pa", p.GetInt("o")); break;
                     case "rd": RemoveOccupant(vehicle, "d", p.GetInt("o")); break;
                     case "rp": RemoveOccupant(vehicle, "pa", p.GetInt("o")); break;
                     case "custom": vehicle.PutSFSObject("cu", p.GetSFSObject("cu")); break;
                     case "apts":
-                        foreach (int id in Ints(p.GetSFSArray("pts"))) AddOccupant(vehicle, "pt", id);
-                        push.PutSFSArray("pts", p.GetSFSArray("pts"));
+                        // The patients taken aboard (not those beyond the places left).
+                        foreach (int id in Ints(p.GetSFSArray("pts")))
+                        {
+                            AddOccupant(vehicle, "pt", id);
+                            if (Occupants(vehicle, "pt").Contains(id)) pts.AddInt(id);
+                        }
+                        push.PutSFSArray("pts", pts);
                         break;
                     case "rpts":
-                        foreach (int id in Occupants(vehicle, "pt")) pts.AddInt(id);
-                        SetOccupants(vehicle, "pt", new List<int>());
+                        // At most cpts patients leave, the first aboard first.
+                        List<int> aboard = Occupants(vehicle, "pt");
+                        foreach (int id in aboard.Take(p.GetInt("cpts"))) pts.AddInt(id);
+                        SetOccupants(vehicle, "pt", aboard.Skip(pts.Size()).ToList());
                         push.PutSFSArray("pts", pts);
                         break;
                     case "th":

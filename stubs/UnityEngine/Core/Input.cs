@@ -13,7 +13,9 @@ namespace UnityEngine
         Delete = 127, Keypad7 = 263, Keypad8, Keypad9,
         KeypadDivide = 267, KeypadMultiply, KeypadMinus, KeypadPlus, KeypadEnter,
         F7 = 288, RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
-        Mouse0 = 323, Mouse1
+        Mouse0 = 323, Mouse1,
+        Joystick1Button4 = 354, Joystick1Button5, Joystick1Button6, Joystick1Button7, Joystick1Button8, Joystick1Button9,
+        Joystick2Button4 = 374, Joystick2Button5, Joystick2Button6, Joystick2Button7, Joystick2Button8, Joystick2Button9
     }
 
     public static partial class Input
@@ -23,6 +25,7 @@ namespace UnityEngine
         internal static readonly HashSet<string> hostButtons = new(), pressedButtons = new();
         internal static readonly Dictionary<string, float> axes = new();
         internal static Vector3 hostMouse;
+        internal static string[] joysticks = Array.Empty<string>();
         // Frame side: what the scripts read during a frame.
         static readonly HashSet<KeyCode> held = new(), down = new(), up = new();
         static readonly HashSet<string> bHeld = new(), bDown = new(), bUp = new();
@@ -48,6 +51,7 @@ namespace UnityEngine
             hostKeys.Clear(); pressed.Clear(); hostButtons.Clear(); pressedButtons.Clear(); axes.Clear();
             held.Clear(); down.Clear(); up.Clear(); bHeld.Clear(); bDown.Clear(); bUp.Clear();
             hostMouse = mousePosition = Vector3.zero;
+            joysticks = Array.Empty<string>();
         }
 
         public static bool GetKey(KeyCode key) => held.Contains(key);
@@ -64,6 +68,6 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
         public static Vector3 mousePosition { get; private set; }
         public static Vector2 mouseScrollDelta => new Vector2(0f, GetAxis("Mouse ScrollWheel"));
-        public static string[] GetJoystickNames() => Array.Empty<string>();
+        public static string[] GetJoystickNames() => joysticks;
     }
 }

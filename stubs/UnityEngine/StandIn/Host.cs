@@ -53,6 +53,7 @@ namespace UnityEngine.StandIn
         public static void SetMousePosition(Vector3 position) => Input.hostMouse = position;
         public static void SetMouseButton(int button, bool down) => SetKey(KeyCode.Mouse0 + button, down);
         public static void ClickMouse(int button) => PressKey(KeyCode.Mouse0 + button);
+        public static void SetJoysticks(params string[] names) => Input.joysticks = names;
 
         // IMGUI: clicks and typing apply to the next OnGUI pass only
         static readonly List<string> clicks = new();

@@ -1,0 +1,340 @@
+// The level's vehicles (jobs J26-J31) as the editor's scene would hold them: an ambulance and one
+// vehicle of each operated kind (car, boat, helicopter, aircraft), blank bodies carrying the
+// components the scripts use; the flight instrument panel and MFD objects the aircraft look up; the
+// hospital drop-off trigger; the ambulance, hospital and refusal menus and the HUD MyPlayer opens.
+// Each vehicle's room variable (example/vehicles.sql) is matched by its index. A vehicle faces +z;
+// its doors are on its rear face: the left one (tag VehicleDoor) to get in, the right one (tag
+// PatientDoor, ambulance) to load patients.
+using System.Collections.Generic;
+using DWP2.DemoContent;
+using DWP2.ShipController;
+using HeliSimPack.HelicopterSimulation;
+using HeliSimPack.MFD;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+    // Where each vehicle stands (its origin on the floor).
+    public static readonly Vector3 AmbulanceSpot = new Vector3(-30, 0, -30), CarSpot = new Vector3(-15, 0, -30),
+        BoatSpot = new Vector3(0, 0, -30), HelicopterSpot = new Vector3(15, 0, -30), AircraftSpot = new Vector3(35, 0, -30);
+    // The drop-off at the hospital road: driving into it opens the hospital menu.
+    public static readonly Vector3 VehicleExitSpot = new Vector3(-30, 0, -60);
+
+    static partial void AddLevelVehicles()
+    {
+        var me = GameObject.Find("Actor_MyPlayer").GetComponent<MyPlayer>();
+        if (me.GetComponentInChildren<Compass>() == null)
+        {
+            // The compass over the player (the vehicles move it to theirs): heading, anchor and
+            // the four gunshot-direction marks.
+            var compass = Child(me.gameObject, "Compass", new Vector3(0, 2.2f, 0)).AddComponent<Compass>();
+            Set(compass, "Heading", Child(compass.gameObject, "Heading", Vector3.zero), "anchor", compass.transform,
+                "Frontsound", Child(compass.gameObject, "Front", Vector3.zero), "Backsound", Child(compass.gameObject, "Back", Vector3.zero),
+                "Leftsound", Child(compass.gameObject, "Left", Vector3.zero), "Rightsound", Child(compass.gameObject, "Right", Vector3.zero));
+        }
+        new GameObject("MapNorth").AddComponent<MapNorth>();
+        FlightPanels();
+        VehicleMenus(me);
+
+        var exit = new GameObject("VehicleExit");
+        exit.transform.position = VehicleExitSpot;
+        var trigger = exit.AddComponent<BoxCollider>();
+        trigger.isTrigger = true;
+        trigger.center = new Vector3(0, 1, 0);
+        trigger.size = new Vector3(8, 2, 4);
+
+        var ambulance = Car("Ambulance", 1, AmbulanceSpot);
+        var patientDoor = Door(ambulance, "BackDoor", 0.6f, 5);
+        patientDoor.tag = "PatientDoor";
+        var label = Child(ambulance, "BackNumbers", new Vector3(0, 2, -2.6f)).AddComponent<TextMeshPro>();
+        ambulance.GetComponent<Vehicle>().backNumbers = label;
+        Car("PatrolCar", 2, CarSpot);
+        Boat();
+        Helicopter();
+        Aircraft();
+    }
+
+    // A blank body: tagged, a rigidbody and a box, the lerp the remote poses ease through, the exit
+    // points, the cameras and the door to get in by. Its length is along z.
+    static GameObject VehicleBody(string name, string tag, Vector3 position, Vector3 size)
+    {
+        var body = new GameObject(name);
+        body.tag = tag;
+        body.transform.position = position;
+        body.AddComponent<Rigidbody>();
+        var box = body.AddComponent<BoxCollider>();
+        box.center = new Vector3(0, size.y / 2, 0);
+        box.size = size;
+        body.AddComponent<LerpHandler>().type = LerpHandler.ObjectType.VEHICLE;
+        Child(body, "Exit", new Vector3(-size.x / 2 - 1, 0, 0));
+        Child(body, "PatientExit", new Vector3(0, 0, -size.z / 2 - 1));
+        var axes = Child(body, "CameraAxes", Vector3.zero);
+        Child(axes, "VehicleCamera", new Vector3(-0.5f, 1.5f, 0)).AddComponent<Camera>();
+        Child(axes, "PassengerCamera", new Vector3(0.5f, 1.5f, 0)).AddComponent<Camera>();
+        Child(body, "DriveCamSpot", new Vector3(-0.5f, 1.5f, 0));
+        Child(body, "PassCamSpot", new Vector3(0.5f, 1.5f, 0));
+        Child(body, "Engine", Vector3.zero).AddComponent<AudioSource>();
+        Door(body, "Door", -0.6f, size.z);
+        return body;
+    }
+
+    // A door on the rear face, x to the side of the middle: a player standing 1.2 behind it and
+    // looking ahead clicks it.
+    static GameObject Door(GameObject body, string name, float x, float length)
+    {
+        var door = Child(body, name, new Vector3(x, 0.5f, -length / 2 - 0.1f));
+        door.tag = "VehicleDoor";
+        var box = door.AddComponent<BoxCollider>();
+        box.center = new Vector3(0, 1.1f, 0);
+        box.size = new Vector3(1, 1.4f, 0.2f);
+        return door;
+    }
+
+    // Where a player stands to click a vehicle's door (Door or BackDoor), facing +z.
+    public static Vector3 InFrontOf(Transform door) => door.position + new Vector3(0, -0.5f, -1.1f);
+
+    // Four wheel colliders (frontLeft ... backRight), each with its visual wheel; the front axle
+    // steers, the back one drives.
+    static List<AxleInfo> Axles(GameObject body, float length)
+    {
+        WheelCollider Wheel(string name, float x, float z)
+        {
+            var wheel = Child(body, name, new Vector3(x, 0.4f, z)).AddComponent<WheelCollider>();
+            Child(wheel.gameObject, "Wheel", Vector3.zero);
+            return wheel;
+        }
+        float z = length / 2 - 1;
+        return new List<AxleInfo>
+        {
+            new AxleInfo { leftWheel = Wheel("frontLeft", -1, z), rightWheel = Wheel("frontRight", 1, z), steering = true },
+            new AxleInfo { leftWheel = Wheel("backLeft", -1, -z), rightWheel = Wheel("backRight", 1, -z), motor = true },
+        };
+    }
+
+    // A car: SimplisticCar driven through GetInCar2, synced by Vehicle.
+    static GameObject Car(string name, int index, Vector3 position)
+    {
+        var car = VehicleBody(name, "Vehicle", position, new Vector3(2.4f, 2.4f, 5));
+        var drive = car.AddComponent<SimplisticCar>();
+        drive.axleInfos = Axles(car, 5);
+        drive.maxMotorTorque = 400;
+        drive.maxSteeringAngle = 30;
+        var inOut = car.AddComponent<GetInCar2>();
+        inOut.DriveCamSpot = car.transform.Find("DriveCamSpot").gameObject;
+        inOut.PassCamSpot = car.transform.Find("PassCamSpot").gameObject;
+        car.AddComponent<Vehicle>().index = index;
+        return car;
+    }
+
+    // The cameras and spots InOutBoat, InOutHelicopter and InOutAircraftSilantro take from the inspector.
+    static void Cameras(GameObject body, out GameObject driver, out GameObject passenger, out GameObject driveSpot, out GameObject passSpot)
+    {
+        driver = body.transform.Find("CameraAxes/VehicleCamera").gameObject;
+        passenger = body.transform.Find("CameraAxes/PassengerCamera").gameObject;
+        driveSpot = body.transform.Find("DriveCamSpot").gameObject;
+        passSpot = body.transform.Find("PassCamSpot").gameObject;
+    }
+
+    // A fire boat: DWP2's ship controller (one engine, one rudder) operated by OperateBoat.
+    static void Boat()
+    {
+        var boat = VehicleBody("FireBoat", "Ship", BoatSpot, new Vector3(3, 2, 8));
+        var ship = boat.AddComponent<AdvancedShipController>();
+        ship.engines.Add(new DWP2.ShipController.Engine { runningSource = boat.transform.Find("Engine").GetComponent<AudioSource>() });
+        ship.rudders.Add(new Rudder());
+        boat.AddComponent<OperateBoat>().shipController = ship;
+        var inOut = boat.AddComponent<InOutBoat>();
+        Cameras(boat, out inOut.cameraV, out inOut.cameraPassenger, out inOut.DriveCamSpot, out inOut.PassCamSpot);
+        var ui = Child(boat, "BoatUI", Vector3.zero);
+        ui.AddComponent<GUIHandler>();
+        inOut.BoatUI = ui.AddComponent<Canvas>();
+        inOut.BoatUI.enabled = false;
+        boat.AddComponent<VehicleBoat>().index = 3;
+    }
+
+    // A helicopter: HeliSimPack's engine, operated by OperateHelicopter on its wheels and the MFD
+    // dials.
+    static void Helicopter()
+    {
+        var heli = VehicleBody("Helicopter", "Vehicle", HelicopterSpot, new Vector3(3, 3, 10));
+        heli.AddComponent<EngineController>();
+        heli.AddComponent<OperateHelicopter>().axleInfos = Axles(heli, 6);
+        var inOut = heli.AddComponent<InOutHelicopter>();
+        Cameras(heli, out inOut.cameraV, out inOut.cameraPassenger, out inOut.DriveCamSpot, out inOut.PassCamSpot);
+        heli.AddComponent<VehicleHelicopter>().index = 4;
+    }
+
+    // An airliner: Silantro engines, gear and wings operated by OperateAircraftSilantro, and six
+    // evacuation slides (one handler each).
+    static void Aircraft()
+    {
+        var plane = VehicleBody("Airliner", "Vehicle", AircraftSpot, new Vector3(4, 4, 16));
+        var drive = plane.AddComponent<OperateAircraftSilantro>();
+        drive.eng1 = Child(plane, "Engine1", new Vector3(-4, 2, 0)).AddComponent<SilantroTurboFan>();
+        drive.eng2 = Child(plane, "Engine2", new Vector3(4, 2, 0)).AddComponent<SilantroTurboFan>();
+        drive.eng1.EngineRun = drive.eng1.gameObject.AddComponent<AudioSource>();
+        drive.eng2.EngineRun = drive.eng2.gameObject.AddComponent<AudioSource>();
+        drive.gear = Child(plane, "Gear", Vector3.zero).AddComponent<SilantroGearSystem>();
+        Axles(drive.gear.gameObject, 10);
+        foreach (var surface in new[] { SilantroAerofoil.SurfaceType.Aileron, SilantroAerofoil.SurfaceType.Elevator, SilantroAerofoil.SurfaceType.Rudder })
+        {
+            var wing = Child(plane, surface.ToString(), Vector3.zero).AddComponent<SilantroAerofoil>();
+            wing.surfaceType = surface;
+            wing.activeControlSurface = true;
+        }
+        var inOut = plane.AddComponent<InOutAircraftSilantro>();
+        Cameras(plane, out inOut.cameraV, out inOut.cameraPassenger, out inOut.DriveCamSpot, out inOut.PassCamSpot);
+        var craft = plane.AddComponent<VehicleAircraftSilantro>();
+        craft.index = 5;
+
+        var handlers = new List<AircraftEvacHandler>();
+        for (int i = 0; i < 6; i++)
+        {
+            // Doors along both sides; each slide reaches down to the floor beside the door.
+            float side = i % 2 == 0 ? -1 : 1, z = 5 - (i / 2) * 5;
+            var door = Child(plane, "EvacDoor" + i, new Vector3(side * 2, 3, z));
+            var slide = Child(door, "Slide", Vector3.zero);
+            slide.SetActive(false);
+            var deploy = slide.AddComponent<EvacSlideHandler>();
+            Set(deploy, "startRot", new Vector3(0, 0, 0), "endRot", new Vector3(0, 0, side * 60), "lerpSpeed", 0.5f);
+            var foot = Child(slide, "Foot", new Vector3(side * 3, -3, 0));
+            var touch = foot.AddComponent<BoxCollider>();
+            touch.isTrigger = true;
+            Set(foot.AddComponent<EvacSlideGroundDetection>(), "handler", deploy);
+            var handler = door.AddComponent<AircraftEvacHandler>();
+            Set(handler, "evacSlideObj", slide, "startPos", door.transform,
+                "endPos", Child(plane, "SlideEnd" + i, new Vector3(side * 5, 0, z)).transform,
+                "safeZone", Child(plane, "SafeZone" + i, new Vector3(side * 20, 0, z)).transform);
+            handlers.Add(handler);
+        }
+        Set(plane.AddComponent<AircraftEvacController>(), "aircraftController", craft, "aircraftOperate", inOut, "handlers", handlers);
+    }
+
+    // The cockpit objects the helicopter and aircraft look up by name: the flight instrument panel
+    // (UIFlightControls: horizon, speed and altitude tapes, vertical speed, heading), the MFD dials
+    // HeliSimPack fills, the primary flight display and the heading sprite.
+    static void FlightPanels()
+    {
+        var canvas = Node("CANVAS_FlightControls", null);
+        canvas.AddComponent<Canvas>();
+        var panel = Node("FlightControls", canvas.transform);
+        GameObject View(string name) => Node(name, panel.transform);
+        UIIncrementNumbered Mark(string name) => Host.Prefab(name).AddComponent<UIIncrementNumbered>();
+        Set(panel.AddComponent<UIFlightControls>(),
+            "_verticalVelocityText", Text("VerticalVelocity", panel.transform),
+            "_horizonViewPitch", View("HorizonPitch"), "_horizonViewRoll", View("HorizonRoll"),
+            "_pitchView", View("Pitch"), "_rollView", View("Roll"), "_pitchIncrementsView", View("PitchIncrements"),
+            "_pitchTenDegreeIncrement", 40f, "_pitchIncrementsOffset", 10f,
+            "_airSpeedIncrement", Mark("AirSpeedMark"), "_airSpeedIncrementsParent", View("AirSpeedTape").transform,
+            "_airSpeedYOffset", 30f, "_airSpeedText", Text("AirSpeed", panel.transform),
+            "_altitudeIncrement", Mark("AltitudeMark"), "_altitudeIncrementsParent", View("AltitudeTape").transform,
+            "_altitudeOffset", 30f, "_altitudeText", Text("Altitude", panel.transform),
+            "_headingPanel", View("Heading").transform);
+
+        var mfd = Node("MFDs", null);
+        mfd.AddComponent<MfdRendererController>();
+        mfd.AddComponent<SpeedDialBehavior>();
+        mfd.AddComponent<RollBehavior>();
+        mfd.AddComponent<PitchBehavior>();
+        mfd.AddComponent<AltitudeDialBehavior>();
+        mfd.AddComponent<VertSpeedBehavior>();
+        Node<RawImage>("Helicopter_PFD", null);
+        Node<Image>("SPRITE_TempHeading", null);
+    }
+
+    static Text Label(string name, Transform parent, string text = "")
+    {
+        var t = Node<Text>(name, parent);
+        t.text = text;
+        return t;
+    }
+
+    static Button MenuButton(string name, Transform parent, string label, UnityAction click)
+    {
+        var b = Node<Button>(name, parent);
+        b.targetGraphic = b.gameObject.AddComponent<Image>();
+        Label("Label", b.transform, label);
+        b.onClick.AddListener(click);
+        return b;
+    }
+
+    // The popups MyPlayer opens: the ambulance menu (load or unload patients), the hospital menu
+    // (one button per hospital, then the confirmation report), the refusal message; and the HUD.
+    static void VehicleMenus(MyPlayer me)
+    {
+        var canvas = Node("VehicleMenus", null);
+        canvas.AddComponent<Canvas>();
+
+        var amb = Node("AmbulanceMenu", canvas.transform, false);
+        var ambMenu = amb.AddComponent<AmbulanceMenuManager>();
+        ambMenu.capNum = Label("InVehicle", amb.transform);
+        ambMenu.carryNum = Label("Carried", amb.transform);
+        ambMenu.vehicleNum = Label("Capacity", amb.transform);
+        ambMenu.addButton = MenuButton("AmbulanceAdd", amb.transform, "Load patients", ambMenu.OnAddPatient);
+        ambMenu.removeButton = MenuButton("AmbulanceRemove", amb.transform, "Unload patients", ambMenu.OnRemovePatient);
+        ambMenu.addText = ambMenu.addButton.GetComponentInChildren<Text>();
+        ambMenu.removeText = ambMenu.removeButton.GetComponentInChildren<Text>();
+        MenuButton("AmbulanceClose", amb.transform, "Close", ambMenu.OnClose);
+        me.ambulanceMenu = amb;
+
+        var hos = Node("HospitalMenu", canvas.transform, false);
+        var hosMenu = hos.AddComponent<HospitalMenuManager>();
+        var list = Node("Hospitals", hos.transform);
+        var confirm = Node("HospitalReport", hos.transform, false);
+        var buttons = new List<GameObject>();
+        for (int i = 0; i < 3; i++)
+        {
+            var hospital = Node("Hospital" + (i + 1), list.transform, false).AddComponent<HospitalID>();
+            Set(hospital, "manager", hosMenu);
+            hospital.text = Label("Name", hospital.transform);
+            int index = i;
+            hospital.gameObject.AddComponent<Button>().onClick.AddListener(() => hospital.OnSelectHospital(index));
+            buttons.Add(hospital.gameObject);
+        }
+        var names = new List<Text>();
+        for (int i = 0; i < 3; i++) names.Add(Label("Patient" + (i + 1), confirm.transform));
+        Set(hosMenu, "hospitalButtonPrefab", buttons[0], "hospitalButtons", buttons, "confirmationMenu", confirm,
+            "hospitalMenu", list, "container", list.AddComponent<VerticalLayoutGroup>(),
+            "hospitalName", Label("Hospital", confirm.transform), "names", names);
+        MenuButton("HospitalConfirm", confirm.transform, "Confirm", hosMenu.OnConfirmation);
+        me.hospitalMenu = hos;
+
+        if (me.errorMenuScript == null)
+        {
+            var error = Node("ErrorMenu", canvas.transform, false);
+            me.errorMenuScript = Set(error.AddComponent<UnavailbleMenuManager>(), "displayText", Label("Message", error.transform),
+                "vehicleIsFull", "The vehicle is full.", "vehicleInUse", "Someone else is driving.",
+                "vehicleEnteringWithPatients", "Put the patients down before you get in.",
+                "vehicleNoUse", "There is nothing to load.", "vehicleNotQualified", "A flight stick is needed to fly.");
+            MenuButton("ErrorClose", error.transform, "OK", me.errorMenuScript.OnClose);
+            me.errorMenu = error;
+        }
+        if (me.hudDisplayScript == null)
+        {
+            var hud = Node("HUDDisplay", canvas.transform);
+            var icons = new List<GameObject>();
+            var texts = new List<Text>();
+            var borders = new List<Image>();
+            var backs = new List<Image>();
+            for (int i = 0; i < 3; i++)
+            {
+                var icon = Node("PatientIcon" + (i + 1), hud.transform, false);
+                icons.Add(icon);
+                texts.Add(Label("Name", icon.transform));
+                borders.Add(Node<Image>("Border", icon.transform));
+                backs.Add(Node<Image>("Back", icon.transform));
+            }
+            var unit = Node("UnitIcon", hud.transform);
+            var following = Node("FollowingIcon", hud.transform, false);
+            var vehicle = Node("VehicleIcon", hud.transform, false);
+            me.hudDisplayScript = Set(hud.AddComponent<HUDDisplayManager>(), "unitIcon", unit, "followingIcon", following,
+                "vehicleIcon", vehicle, "unitText", Label("Unit", unit.transform), "followingText", Label("Following", following.transform),
+                "vehicleText", Label("Vehicle", vehicle.transform), "patientIcons", icons, "patientNames", texts,
+                "patientColorBorder", borders, "patientColorBG", backs, "tickRate", 30f);
+        }
+    }
+}

@@ -1,0 +1,138 @@
+using System.Linq;
+using Sfs2X.Entities.Data;
+using Sfs2X.Requests;
+using TMPro;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+// Jobs J26-J31 from the program's start, and the rules they rest on.
+public class VehicleTests : LevelTest
+{
+    static bool Near(Vector3 a, Vector3 b) => Vector3.Distance(a, b) < 0.05f;
+
+    static ISFSVehicle Kept(string vehicle) => Global.vehicles.getSFSVehicle(vehicle);
+
+    // Walks up to the vehicle's door (Door: get in; BackDoor: patients) and clicks it.
+    static void ClickDoor(string vehicle, string door = "Door")
+    {
+        Global.MyPlayer.transform.position = Scenes.InFrontOf(GameObject.Find(vehicle).transform.Find(door));
+        Host.Step();
+        Host.ClickMouse(0);
+        Host.Step();
+    }
+
+    // What another player's client asks of the "vehicle" extension: c, n, then key/value pairs.
+    static void Send(Peer peer, string c, string vehicle, params object[] pairs)
+    {
+        var o = new SFSObject();
+        o.PutUtfString("c", c);
+        o.PutUtfString("n", vehicle);
+        for (int i = 0; i < pairs.Length; i += 2)
+        {
+            if (pairs[i + 1] is int n) o.PutInt((string)pairs[i], n);
+            else o.PutSFSObject((string)pairs[i], (ISFSObject)pairs[i + 1]);
+        }
+        peer.Sfs.Send(new ExtensionRequest("vehicle", o));
+    }
+
+    [Fact]
+    public void J26_scene_vehicles_register_against_their_room_variables()
+    {
+        ToPlayerList();
+        IntoLevel();
+        foreach (string name in new[] { "Amb_12", "Ptrl_5", "Eng_31", "XH_4", "X_5" })
+        {
+            Until(() => GameObject.Find(name) != null && Global.vehicles.GetVehicle(name) != null, name + " registered");
+        }
+        Assert.Equal("12", GameObject.Find("Amb_12").transform.Find("BackNumbers").GetComponent<TextMeshPro>().text);
+        // The server's copies were away from home: they now hold the scene's poses.
+        Until(() => Near(Kept("X_5").Position, Scenes.AircraftSpot) && Near(Kept("Amb_12").Position, Scenes.AmbulanceSpot), "the poses sent");
+    }
+
+    [Fact]
+    public void J27_get_in_and_out_of_a_car_as_driver()
+    {
+        ToPlayerList();
+        IntoLevel();
+        var car = GameObject.Find("Ptrl_5");
+        ClickDoor("Ptrl_5");
+        Until(() => Global.MyPlayer.isDriving, "driving");
+        Assert.Equal(Global.MyUser.Id, Kept("Ptrl_5").getDriver());
+        Assert.Equal("Ptrl_5", Global.MyPlayer.vehicleName);
+        Assert.True(car.transform.Find("CameraAxes/VehicleCamera").gameObject.activeSelf);
+        Assert.False(Global.MyPlayer.transform.Find("Main Camera").gameObject.activeSelf);
+        Assert.True(Near(new Vector3(-150, -150, -150), Global.MyPlayer.transform.position));
+
+        Host.ClickMouse(0);
+        Until(() => !Global.MyPlayer.isDriving, "out of the car");
+        Assert.False(Kept("Ptrl_5").hasDriver());
+        Assert.True(Near(car.transform.Find("Exit").position, Global.MyPlayer.transform.position));
+        Assert.True(Global.MyPlayer.transform.Find("Main Camera").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void A_passenger_rides_while_another_drives_and_a_full_vehicle_refuses_one_more()
+    {
+        ToPlayerList();
+        IntoLevel();
+        using var peer = Other("p");
+        Send(peer, "ad", "Amb_12", "o", peer.Sfs.MySelf.Id);
+        Until(() => Kept("Amb_12").hasDriver(), "the other driving");
+        ClickDoor("Amb_12");
+        Until(() => Global.MyPlayer.isPassenger, "riding along");
+        Assert.False(Global.MyPlayer.isDriving);
+        Host.ClickMouse(0);
+        Until(() => !Global.MyPlayer.isPassenger && Kept("Amb_12").CountAvailPassengerSeats() == 1, "out again");
+
+        // Another crew member takes the one seat: the vehicle is full.
+        Send(peer, "ap", "Amb_12", "o", 4242);
+        Until(() => Kept("Amb_12").CountAvailPassengerSeats() == 0, "the seat taken");
+        ClickDoor("Amb_12");
+        Until(() => Global.vehicleFullPlayers, "refused");
+        Send(peer, "ap", "Amb_12", "o", 4343);
+        for (int i = 0; i < 30; i++) Host.Step();
+        Assert.False(Global.MyPlayer.isPassenger);
+        Assert.False(Kept("Amb_12").containsPassenger(4343));
+        Assert.True(Kept("Amb_12").containsPassenger(4242));
+    }
+
+    [Fact]
+    public void J28_drive_and_stream_the_pose_and_see_another_players_vehicle_move()
+    {
+        ToPlayerList();
+        IntoLevel();
+        using var peer = Other("p");
+        var car = GameObject.Find("Ptrl_5");
+        var drive = car.GetComponent<SimplisticCar>();
+        ClickDoor("Ptrl_5");
+        Until(() => Global.MyPlayer.isDriving, "driving");
+        Host.SetAxis("Vertical", 1);
+        Host.SetAxis("Steering", 5);
+        Until(() => drive.axleInfos[1].leftWheel.motorTorque == 400 && drive.currentSteering > 10, "gas and steering");
+        Host.SetAxis("Steering", 0);
+        // The wheels' torque moves the car (as the physics engine would).
+        car.transform.position += new Vector3(0, 0, 8);
+        var streamed = new Vector3(Scenes.CarSpot.x, 0, Scenes.CarSpot.z + 8);
+        Until(() =>
+        {
+            peer.Sfs.ProcessEvents();
+            var seen = new SFSVehicle(peer.Sfs.LastJoinedRoom.GetVariable("Ptrl_5").GetSFSObjectValue());
+            return Near(seen.Position, streamed) && seen.getWheel() == drive.currentSteering;
+        }, "the pose streamed to the other player");
+
+        // The other player drives the ambulance away and steers.
+        Send(peer, "ad", "Amb_12", "o", peer.Sfs.MySelf.Id);
+        Until(() => Kept("Amb_12").hasDriver(), "the other driving");
+        var moved = new SFSVehicle(peer.Sfs.LastJoinedRoom.GetVariable("Amb_12").GetSFSObjectValue());
+        var target = Scenes.AmbulanceSpot + new Vector3(0, 0, 10);
+        moved.putPosition(new SFSVector3(target), new SFSVector3(0, 90, 0), new SFSVector3(0, 0, 0), 15, 1.2f);
+        var update = new SFSObject();
+        update.PutUtfString("c", "u");
+        update.PutSFSObject("vehicle", (ISFSObject)moved);
+        peer.Sfs.Send(new ExtensionRequest("vehicle", update));
+        var amb = GameObject.Find("Amb_12");
+        Until(() => Near(amb.transform.position, target) && Mathf.Abs(amb.transform.eulerAngles.y - 90) < 1, "the ambulance moved");
+        Assert.Equal(15, amb.GetComponent<SimplisticCar>().axleInfos[0].leftWheel.steerAngle);
+    }
+}
