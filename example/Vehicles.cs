@@ -27,7 +27,7 @@ public static partial class Scenes
     static partial void AddLevelVehicles()
     {
         var me = GameObject.Find("Actor_MyPlayer").GetComponent<MyPlayer>();
-        if (me.GetComponentInChildren<Compass>() == null)
+        if (me.compass == null)
         {
             // The compass over the player (the vehicles move it to theirs): heading, anchor and
             // the four gunshot-direction marks.
@@ -35,6 +35,7 @@ public static partial class Scenes
             Set(compass, "Heading", Child(compass.gameObject, "Heading", Vector3.zero), "anchor", compass.transform,
                 "Frontsound", Child(compass.gameObject, "Front", Vector3.zero), "Backsound", Child(compass.gameObject, "Back", Vector3.zero),
                 "Leftsound", Child(compass.gameObject, "Left", Vector3.zero), "Rightsound", Child(compass.gameObject, "Right", Vector3.zero));
+            me.compass = compass.gameObject;
         }
         new GameObject("MapNorth").AddComponent<MapNorth>();
         FlightPanels();
@@ -73,8 +74,13 @@ public static partial class Scenes
         Child(body, "Exit", new Vector3(-size.x / 2 - 1, 0, 0));
         Child(body, "PatientExit", new Vector3(0, 0, -size.z / 2 - 1));
         var axes = Child(body, "CameraAxes", Vector3.zero);
-        Child(axes, "VehicleCamera", new Vector3(-0.5f, 1.5f, 0)).AddComponent<Camera>();
-        Child(axes, "PassengerCamera", new Vector3(0.5f, 1.5f, 0)).AddComponent<Camera>();
+        // Tagged as the main camera: while one is on, it is the view the player looks through.
+        foreach (string cam in new[] { "VehicleCamera", "PassengerCamera" })
+        {
+            var view = Child(axes, cam, new Vector3(cam == "VehicleCamera" ? -0.5f : 0.5f, 1.5f, 0));
+            view.tag = "MainCamera";
+            view.AddComponent<Camera>();
+        }
         Child(body, "DriveCamSpot", new Vector3(-0.5f, 1.5f, 0));
         Child(body, "PassCamSpot", new Vector3(0.5f, 1.5f, 0));
         Child(body, "Engine", Vector3.zero).AddComponent<AudioSource>();

@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using MySqlConnector;
 using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
 using TMPro;
@@ -134,5 +136,96 @@ public class VehicleTests : LevelTest
         var amb = GameObject.Find("Amb_12");
         Until(() => Near(amb.transform.position, target) && Mathf.Abs(amb.transform.eulerAngles.y - 90) < 1, "the ambulance moved");
         Assert.Equal(15, amb.GetComponent<SimplisticCar>().axleInfos[0].leftWheel.steerAngle);
+    }
+
+    [Fact]
+    public void A_driven_boat_streams_its_engine_sounds_pitch_not_its_rpm()
+    {
+        ToPlayerList();
+        IntoLevel();
+        var ship = GameObject.Find("Eng_31").GetComponent<DWP2.ShipController.AdvancedShipController>();
+        ClickDoor("Eng_31");
+        Until(() => Global.MyPlayer.isDriving, "at the helm");
+        ship.engines[0].RPM = 1800;
+        ship.engines[0].runningSource.pitch = 1.4f;
+        Until(() => Kept("Eng_31").getRpm() == 1.4f, "the pitch streamed");
+    }
+
+    static long Count(string sql, params object[] values)
+    {
+        using var conn = new MySqlConnection(Environment.GetEnvironmentVariable("NIMS_DB") ?? "Server=127.0.0.1;Port=3306;Database=nimspro3;User ID=nims;Password=nims");
+        conn.Open();
+        using var cmd = new MySqlCommand(sql, conn);
+        for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
+        return Convert.ToInt64(cmd.ExecuteScalar());
+    }
+
+    [Fact]
+    public void An_ambulance_past_its_arrival_time_leaves_its_patients_at_the_hospital()
+    {
+        ToPlayerList();
+        long pid = Count("SELECT MIN(id) FROM patient WHERE simulation = @p0", Sim);
+        Sql("INSERT INTO assets (name, simulation, p1, destination, ArrivalTime) VALUES ('Amb_12', @p0, @p1, 1, @p2)",
+            Sim, pid, DateTime.Now.AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss"));
+        IntoLevel();
+        Until(() => Count("SELECT COUNT(*) FROM assets WHERE simulation = @p0", Sim) == 0, "the ambulance arrived");
+        Assert.Equal(1, Count("SELECT COUNT(*) FROM patient WHERE id = @p0 AND moved = 1 AND pos_x = -150", pid));
+        Assert.Empty(Global.Assets);
+    }
+
+    [Fact]
+    public void J30_the_aircraft_driver_evacuates_the_patients_aboard_down_the_slides()
+    {
+        Host.SetJoysticks("Pro-Flight Stick");
+        ToPlayerList();
+        IntoLevel();
+        using var peer = Other("p");
+        int[] ids = Global.Patient.Patients.Select(p => p.Id).ToArray();
+        var pts = new SFSArray();
+        foreach (int id in ids) pts.AddInt(id);
+        var load = new SFSObject();
+        load.PutUtfString("c", "apts");
+        load.PutUtfString("n", "X_5");
+        load.PutInt("player_id", 77);
+        load.PutSFSArray("pts", pts);
+        peer.Sfs.Send(new ExtensionRequest("vehicle", load));
+        Until(() => Kept("X_5").getPatientCount() == ids.Length, "the patients aboard");
+        ClickDoor("X_5");
+        Until(() => Global.MyPlayer.isDriving, "in the pilot's seat");
+
+        Host.PressButton("Aircraft Evac");
+        var slides = GameObject.Find("X_5").GetComponentsInChildren<AircraftEvacHandler>().Select(h => h.transform.Find("Slide")).ToArray();
+        Until(() => slides.All(s => s.gameObject.activeSelf), "the slides out");
+        Assert.True(Global.SimulationRoom.GetVariable("X_5").GetSFSObjectValue().GetSFSObject("cu").GetBool("isEvac"));
+        Until(() => slides.All(s => !s.GetComponent<EvacSlideHandler>().isDeploying), "the slides on the ground");
+        Until(() => Kept("X_5").getPatientCount() == 0, "the patients off the aircraft", 60);
+        var safe = GameObject.Find("X_5").GetComponentsInChildren<Transform>().Where(t => t.name.StartsWith("SafeZone")).ToArray();
+        Until(() => Global.Patient.Patients.All(p => safe.Any(z => Vector3.Distance(p.transform.position, z.position) < 6)), "the patients led to safety", 30);
+    }
+
+    [Fact]
+    public void J31_flight_stick_calibration_and_the_flight_instrument_panel()
+    {
+        Host.SetJoysticks("Pro-Flight Stick");
+        ToPlayerList();
+        IntoLevel();
+        Assert.True(Global.FSpresent);
+        Assert.True(Global.FlightControlsLoader.FileLoaded);
+        Host.SetAxis("Joystick1Cyclic X", 0.5f);
+        Assert.Equal(0.5f, Global.FlightControls.CyclicX.CalibratedValue);
+
+        ClickDoor("XH_4");
+        Until(() => Global.MyPlayer.isDriving, "in the pilot's seat");
+        // The helicopter's MFD dials (as HeliSimPack fills them) feed the panel.
+        var mfd = GameObject.Find("MFDs");
+        mfd.GetComponent<HeliSimPack.MFD.SpeedDialBehavior>().Ias = 120;
+        mfd.GetComponent<HeliSimPack.MFD.AltitudeDialBehavior>().Alt = 1500;
+        mfd.GetComponent<HeliSimPack.MFD.VertSpeedBehavior>().readoutSpeed = -5;
+        GameObject.Find("XH_4").transform.rotation = Quaternion.Euler(0, 90, 0);
+        var panel = GameObject.Find("FlightControls").transform;
+        Until(() => panel.Find("AirSpeed").GetComponent<TextMeshProUGUI>().text == "120"
+            && panel.Find("Altitude").GetComponent<TextMeshProUGUI>().text == "1500"
+            && panel.Find("VerticalVelocity").GetComponent<TextMeshProUGUI>().text == "-5", "the panel's readouts");
+        Assert.Equal(90, panel.Find("Heading").localEulerAngles.z, 1);
     }
 }
