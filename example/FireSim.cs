@@ -332,7 +332,7 @@ public static partial class Scenes
             else if (b is Button button && button.interactable) lines.Add("(" + button.name + ")");
             else if (b is Toggle toggle) lines.Add((toggle.isOn ? "[x] " : "[ ] ") + toggle.name);
             else if (b is TMP_Text t && !string.IsNullOrEmpty(t.text)) lines.Add(t.text);
-            else if (b is Text label && !string.IsNullOrEmpty(label.text)) lines.Add(label.text);
+            else if (b is Text u && !string.IsNullOrEmpty(u.text)) lines.Add(u.text);
         }
         return lines;
     }

@@ -71,7 +71,9 @@ public static partial class Scenes
         box.center = new Vector3(0, size.y / 2, 0);
         box.size = size;
         body.AddComponent<LerpHandler>().type = LerpHandler.ObjectType.VEHICLE;
-        Child(body, "Exit", new Vector3(-size.x / 2 - 1, 0, 0));
+        // Behind the door: a player let out here (or placed here on load, facing 15 degrees right
+        // of the vehicle's heading) has the door in reach.
+        Child(body, "Exit", new Vector3(-0.85f, 0, -size.z / 2 - 1.1f));
         Child(body, "PatientExit", new Vector3(0, 0, -size.z / 2 - 1));
         var axes = Child(body, "CameraAxes", Vector3.zero);
         // Tagged as the main camera: while one is on, it is the view the player looks through.
