@@ -3,8 +3,7 @@
 // components the scripts use; the flight instrument panel and MFD objects the aircraft look up; the
 // hospital drop-off trigger; the ambulance, hospital and refusal menus and the HUD MyPlayer opens.
 // Each vehicle's room variable (example/vehicles.sql) is matched by its index. A vehicle faces +z;
-// its doors are on its rear face: the left one (tag VehicleDoor) to get in, the right one (tag
-// PatientDoor, ambulance) to load patients.
+// the door to get in (tag VehicleDoor) is on the left of its rear face.
 using System.Collections.Generic;
 using DWP2.DemoContent;
 using DWP2.ShipController;
@@ -48,12 +47,16 @@ public static partial class Scenes
         trigger.center = new Vector3(0, 1, 0);
         trigger.size = new Vector3(8, 2, 4);
 
-        var ambulance = Car("Ambulance", 1, AmbulanceSpot);
-        var patientDoor = Door(ambulance, "BackDoor", 0.6f, 5);
-        patientDoor.tag = "PatientDoor";
+        // The ambulance is a door as a whole (a click on it gets in); stepping into the space at its
+        // back doors opens the ambulance menu.
+        var ambulance = Car("Ambulance", "VehicleDoorIgnoreDist", 1, AmbulanceSpot);
+        var backDoors = Child(ambulance, "AmbBackdoors", new Vector3(1, 0, -3.5f)).AddComponent<BoxCollider>();
+        backDoors.isTrigger = true;
+        backDoors.center = new Vector3(0, 1, 0);
+        backDoors.size = new Vector3(1.2f, 2, 1.6f);
         var label = Child(ambulance, "BackNumbers", new Vector3(0, 2, -2.6f)).AddComponent<TextMeshPro>();
         ambulance.GetComponent<Vehicle>().backNumbers = label;
-        Car("PatrolCar", 2, CarSpot);
+        Car("PatrolCar", "Vehicle", 2, CarSpot);
         Boat();
         Helicopter();
         Aircraft();
@@ -102,7 +105,7 @@ public static partial class Scenes
         return door;
     }
 
-    // Where a player stands to click a vehicle's door (Door or BackDoor), facing +z.
+    // Where a player stands to click a vehicle's door, facing +z.
     public static Vector3 InFrontOf(Transform door) => door.position + new Vector3(0, -0.5f, -1.1f);
 
     // Four wheel colliders (frontLeft ... backRight), each with its visual wheel; the front axle
@@ -124,9 +127,9 @@ public static partial class Scenes
     }
 
     // A car: SimplisticCar driven through GetInCar2, synced by Vehicle.
-    static GameObject Car(string name, int index, Vector3 position)
+    static GameObject Car(string name, string tag, int index, Vector3 position)
     {
-        var car = VehicleBody(name, "Vehicle", position, new Vector3(2.4f, 2.4f, 5));
+        var car = VehicleBody(name, tag, position, new Vector3(2.4f, 2.4f, 5));
         var drive = car.AddComponent<SimplisticCar>();
         drive.axleInfos = Axles(car, 5);
         drive.maxMotorTorque = 400;
@@ -284,8 +287,8 @@ public static partial class Scenes
         ambMenu.vehicleNum = Label("Capacity", amb.transform);
         ambMenu.addButton = MenuButton("AmbulanceAdd", amb.transform, "Load patients", ambMenu.OnAddPatient);
         ambMenu.removeButton = MenuButton("AmbulanceRemove", amb.transform, "Unload patients", ambMenu.OnRemovePatient);
-        ambMenu.addText = ambMenu.addButton.GetComponentInChildren<Text>();
-        ambMenu.removeText = ambMenu.removeButton.GetComponentInChildren<Text>();
+        ambMenu.addText = ambMenu.addButton.GetComponentInChildren<Text>(true);
+        ambMenu.removeText = ambMenu.removeButton.GetComponentInChildren<Text>(true);
         MenuButton("AmbulanceClose", amb.transform, "Close", ambMenu.OnClose);
         me.ambulanceMenu = amb;
 

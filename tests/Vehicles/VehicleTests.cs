@@ -33,6 +33,7 @@ public class VehicleTests : LevelTest
         for (int i = 0; i < pairs.Length; i += 2)
         {
             if (pairs[i + 1] is int n) o.PutInt((string)pairs[i], n);
+            else if (pairs[i + 1] is ISFSArray a) o.PutSFSArray((string)pairs[i], a);
             else o.PutSFSObject((string)pairs[i], (ISFSObject)pairs[i + 1]);
         }
         peer.Sfs.Send(new ExtensionRequest("vehicle", o));
@@ -151,6 +152,64 @@ public class VehicleTests : LevelTest
         Until(() => Kept("Eng_31").getRpm() == 1.4f, "the pitch streamed");
     }
 
+    [Fact]
+    public void J29_load_patients_into_the_ambulance_and_deliver_them_to_a_hospital()
+    {
+        ToPlayerList();
+        IntoLevel();
+        var patients = Global.Patient.Patients.ToArray();
+        foreach (var p in patients)
+        {
+            Core.ExecuteAction(null, Core.Action.PICK_UP, p);
+            Until(() => Global.MyPlayer.PlayerPatientInventory.Contains(p), p.DialogName + " carried");
+        }
+        // Step up to the ambulance's back doors: its menu opens.
+        var amb = GameObject.Find("Amb_12");
+        Global.MyPlayer.transform.position = amb.transform.Find("AmbBackdoors").position;
+        Until(() => Scenes.Press("AmbulanceAdd"), "the ambulance menu's load button");
+        Until(() => Kept("Amb_12").getPatientCount() == 2 && Global.MyPlayer.PlayerPatientInventory.Count == 0, "the patients aboard");
+
+        ClickDoor("Amb_12");
+        Until(() => Global.MyPlayer.isDriving, "driving");
+        // Driven down the hospital road into the drop-off.
+        amb.transform.position = Scenes.VehicleExitSpot;
+        Until(() => GameObject.Find("Hospital1") != null, "the hospital menu");
+        Assert.Equal("General Hospital", GameObject.Find("Hospital1").GetComponentInChildren<UnityEngine.UI.Text>().text);
+        Assert.True(Scenes.Press("Hospital1"));
+        Until(() => patients.All(p => p.IsInHospital) && Kept("Amb_12").getPatientCount() == 0, "the patients in the hospital");
+        Assert.Equal(2, Count("SELECT COUNT(*) FROM patient WHERE simulation = @p0 AND hospital_id = 1", Sim));
+        Assert.True(Scenes.Press("HospitalConfirm"));
+        Assert.True(Near(amb.transform.position, Scenes.AmbulanceSpot));
+        Assert.False(Global.MyPlayer.isDeliveringToHospital);
+    }
+
+    static SFSArray Ids(params PatientBase[] patients)
+    {
+        var ids = new SFSArray();
+        foreach (var p in patients) ids.AddInt(p.Id);
+        return ids;
+    }
+
+    [Fact]
+    public void Patients_another_crew_delivers_to_a_hospital_leave_the_scene_here_too()
+    {
+        ToPlayerList();
+        IntoLevel();
+        using var peer = Other("p");
+        var p = Patient("Ruth Elder");
+        Send(peer, "apts", "Eng_31", "player_id", 77, "pts", Ids(p));
+        Until(() => Kept("Eng_31").containsPatient(p.Id), "the patient aboard the boat");
+        var delivered = new SFSObject();
+        delivered.PutInt("pID", p.Id);
+        delivered.PutSFSObject("health", new SFSObject());
+        var list = new SFSArray();
+        list.AddSFSObject(delivered);
+        Send(peer, "th", "Eng_31", "player_id", 77, "h", 1, "patientsArray", list);
+        Until(() => p.IsInHospital && Kept("Eng_31").getPatientCount() == 0, "the patient in the hospital");
+        Assert.Equal(1, Count("SELECT hospital_id FROM patient WHERE id = @p0", p.Id));
+        Assert.False(Patient("John Walker").IsInHospital);
+    }
+
     static long Count(string sql, params object[] values)
     {
         using var conn = new MySqlConnection(Environment.GetEnvironmentVariable("NIMS_DB") ?? "Server=127.0.0.1;Port=3306;Database=nimspro3;User ID=nims;Password=nims");
@@ -180,16 +239,9 @@ public class VehicleTests : LevelTest
         ToPlayerList();
         IntoLevel();
         using var peer = Other("p");
-        int[] ids = Global.Patient.Patients.Select(p => p.Id).ToArray();
-        var pts = new SFSArray();
-        foreach (int id in ids) pts.AddInt(id);
-        var load = new SFSObject();
-        load.PutUtfString("c", "apts");
-        load.PutUtfString("n", "X_5");
-        load.PutInt("player_id", 77);
-        load.PutSFSArray("pts", pts);
-        peer.Sfs.Send(new ExtensionRequest("vehicle", load));
-        Until(() => Kept("X_5").getPatientCount() == ids.Length, "the patients aboard");
+        // Another crew brought the patients aboard.
+        Send(peer, "apts", "X_5", "player_id", 77, "pts", Ids(Global.Patient.Patients.ToArray()));
+        Until(() => Kept("X_5").getPatientCount() == 2, "the patients aboard");
         ClickDoor("X_5");
         Until(() => Global.MyPlayer.isDriving, "in the pilot's seat");
 
