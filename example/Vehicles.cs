@@ -63,7 +63,7 @@ public static partial class Scenes
     }
 
     // A blank body: tagged, a rigidbody and a box, the lerp the remote poses ease through, the exit
-    // points, the cameras and the door to get in by. Its length is along z.
+    // points, the cameras, the engine's sound and the door to get in by. Its length is along z.
     static GameObject VehicleBody(string name, string tag, Vector3 position, Vector3 size)
     {
         var body = new GameObject(name);
@@ -89,20 +89,13 @@ public static partial class Scenes
         Child(body, "DriveCamSpot", new Vector3(-0.5f, 1.5f, 0));
         Child(body, "PassCamSpot", new Vector3(0.5f, 1.5f, 0));
         Child(body, "Engine", Vector3.zero).AddComponent<AudioSource>();
-        Door(body, "Door", -0.6f, size.z);
-        return body;
-    }
-
-    // A door on the rear face, x to the side of the middle: a player standing 1.2 behind it and
-    // looking ahead clicks it.
-    static GameObject Door(GameObject body, string name, float x, float length)
-    {
-        var door = Child(body, name, new Vector3(x, 0.5f, -length / 2 - 0.1f));
+        // The door on the left of the rear face: a player 1.1 behind it looking ahead clicks it.
+        var door = Child(body, "Door", new Vector3(-0.6f, 0.5f, -size.z / 2 - 0.1f));
         door.tag = "VehicleDoor";
-        var box = door.AddComponent<BoxCollider>();
-        box.center = new Vector3(0, 1.1f, 0);
-        box.size = new Vector3(1, 1.4f, 0.2f);
-        return door;
+        var doorBox = door.AddComponent<BoxCollider>();
+        doorBox.center = new Vector3(0, 1.1f, 0);
+        doorBox.size = new Vector3(1, 1.4f, 0.2f);
+        return body;
     }
 
     // Where a player stands to click a vehicle's door, facing +z.

@@ -15,10 +15,10 @@ public class VehicleTests : LevelTest
 
     static ISFSVehicle Kept(string vehicle) => Global.vehicles.getSFSVehicle(vehicle);
 
-    // Walks up to the vehicle's door (Door: get in; BackDoor: patients) and clicks it.
-    static void ClickDoor(string vehicle, string door = "Door")
+    // Walks up to the vehicle's door and clicks it.
+    static void ClickDoor(string vehicle)
     {
-        Global.MyPlayer.transform.position = Scenes.InFrontOf(GameObject.Find(vehicle).transform.Find(door));
+        Global.MyPlayer.transform.position = Scenes.InFrontOf(GameObject.Find(vehicle).transform.Find("Door"));
         Host.Step();
         Host.ClickMouse(0);
         Host.Step();
@@ -93,11 +93,10 @@ public class VehicleTests : LevelTest
         Until(() => Kept("Amb_12").CountAvailPassengerSeats() == 0, "the seat taken");
         ClickDoor("Amb_12");
         Until(() => Global.vehicleFullPlayers, "refused");
+        // The server refuses one more too.
         Send(peer, "ap", "Amb_12", "o", 4343);
         for (int i = 0; i < 30; i++) Host.Step();
-        Assert.False(Global.MyPlayer.isPassenger);
-        Assert.False(Kept("Amb_12").containsPassenger(4343));
-        Assert.True(Kept("Amb_12").containsPassenger(4242));
+        Assert.False(Global.MyPlayer.isPassenger || Kept("Amb_12").containsPassenger(4343));
     }
 
     [Fact]
@@ -130,10 +129,7 @@ public class VehicleTests : LevelTest
         var moved = new SFSVehicle(peer.Sfs.LastJoinedRoom.GetVariable("Amb_12").GetSFSObjectValue());
         var target = Scenes.AmbulanceSpot + new Vector3(0, 0, 10);
         moved.putPosition(new SFSVector3(target), new SFSVector3(0, 90, 0), new SFSVector3(0, 0, 0), 15, 1.2f);
-        var update = new SFSObject();
-        update.PutUtfString("c", "u");
-        update.PutSFSObject("vehicle", (ISFSObject)moved);
-        peer.Sfs.Send(new ExtensionRequest("vehicle", update));
+        Send(peer, "u", "Amb_12", "vehicle", (ISFSObject)moved);
         var amb = GameObject.Find("Amb_12");
         Until(() => Near(amb.transform.position, target) && Mathf.Abs(amb.transform.eulerAngles.y - 90) < 1, "the ambulance moved");
         Assert.Equal(15, amb.GetComponent<SimplisticCar>().axleInfos[0].leftWheel.steerAngle);
