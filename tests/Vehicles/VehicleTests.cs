@@ -136,7 +136,7 @@ public class VehicleTests : LevelTest
     }
 
     [Fact]
-    public void A_driven_boat_streams_its_engine_sounds_pitch_not_its_rpm()
+    public void A_driven_boat_streams_its_engine_sounds_pitch_not_its_rpm_and_its_driver_leaves()
     {
         ToPlayerList();
         IntoLevel();
@@ -146,6 +146,11 @@ public class VehicleTests : LevelTest
         ship.engines[0].RPM = 1800;
         ship.engines[0].runningSource.pitch = 1.4f;
         Until(() => Kept("Eng_31").getRpm() == 1.4f, "the pitch streamed");
+        // The helm holds the cursor (the player is paused): Escape frees it, then a click leaves.
+        Host.PressKey(KeyCode.Escape);
+        Host.Step();
+        Host.ClickMouse(0);
+        Until(() => !Global.MyPlayer.isDriving && !Global.MyPlayer.IsPaused, "ashore");
     }
 
     [Fact]
