@@ -124,7 +124,6 @@ public class InOutAircraftSilantro : MonoBehaviour,VehicleInOutInterface
             // entering, and one more update can be sent after sendPosition turns false.
             yield return new WaitForSeconds(timer1); // update position
             ISFSVehicle myV = Global.vehicles.getSFSVehicle(transform.name);
-            // The aircraft sends engine sound pitch in the slot where the boat sends torque.
             myV.putPosition(this.transform, carControl.tireXRot, carControl.currentSteering, carControl.EngineSound.pitch);
             Global.vehicles.sendPosition(myV);
             // Evacuation state is sent with every position update, so a change to isEvacuating
