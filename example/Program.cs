@@ -8,8 +8,10 @@
 //   axis <name> <value>  hold an input axis (e.g. axis Vertical 1, axis Mouse X 0.5; 0 lets go)
 //   button <name>        press an input button for one frame (e.g. button Aircraft Evac)
 //   joystick <name>      connect a joystick (e.g. joystick Pro-Flight Stick; a level looks at load)
-//   press <name>         press the uGUI button (or toggle) of that object name
-//   fill <name> <text>   type the text into the uGUI input field of that object name
+//   press <name>         press the uGUI button (or toggle, or NGUI widget) of that object name
+//   fill <name> <text>   type the text into the uGUI (or NGUI) input field of that object name
+//   aim <name>           move the mouse until the crosshair is on that object (a name it holds will do)
+//   walk <name> <m>      turn to that object and walk until m metres from it
 //   track <n> <x> <y> <z> [yaw]  a tracked VR device's pose in the rig (0 headset, 1/2 left/right
 //                        controller, 3/4 left/right arm tracker, 5/6 left/right foot tracker, 7 gun tracker)
 //   quit
@@ -52,8 +54,24 @@ public static class Program
         {
             var parts = rest.Split(' ', 2);
             var field = GameObject.Find(parts[0])?.GetComponent<TMPro.TMP_InputField>();
+            var input = GameObject.Find(parts[0])?.GetComponent<UIInput>();
             if (field != null) field.text = parts.Length > 1 ? parts[1] : "";
+            else if (input != null)
+            {
+                // An NGUI input: typed, then left (deselected).
+                input.text = parts.Length > 1 ? parts[1] : "";
+                input.SendMessage("OnSelect", false);
+            }
             else Console.WriteLine("no input field: " + parts[0]);
+            return true;
+        },
+        ["aim"] = name => { var g = Scenes.Named(name); if (g != null) Scenes.Aim(g.transform.position); else Console.WriteLine("nothing named " + name); return true; },
+        ["walk"] = rest =>
+        {
+            int at = rest.LastIndexOf(' ');
+            var g = Scenes.Named(rest.Substring(0, at));
+            if (g != null) Scenes.WalkTo(g.transform.position, float.Parse(rest.Substring(at + 1), System.Globalization.CultureInfo.InvariantCulture));
+            else Console.WriteLine("nothing named " + rest.Substring(0, at));
             return true;
         },
         ["track"] = rest =>

@@ -132,7 +132,7 @@ public class UIActionMenu : MonoBehaviour
 
     public void OnTakePatientFromPlayer()
     {
-
+        MyPlayer.main.ActionTakePatient();
     }
 
     private void FacePlayer()
