@@ -5,6 +5,7 @@
 //   type <n> <text>      type into the n-th text field of the screen (as shown by [n: ...])
 //   key <KeyCode>        press a key for one frame (e.g. key Escape)
 //   mouse <n>            click mouse button n for one frame (0 left)
+//   button <name>        press an input button for one frame (e.g. button Fire1, button Admin Menu Toggle)
 //   axis <name> <value>  hold an input axis (e.g. axis Vertical 1, axis Mouse X 0.5; 0 lets go)
 //   button <name>        press an input button for one frame (e.g. button Aircraft Evac)
 //   joystick <name>      connect a joystick (e.g. joystick Pro-Flight Stick; a level looks at load)
@@ -41,6 +42,7 @@ public static class Program
         },
         ["key"] = key => { Host.PressKey(Enum.Parse<KeyCode>(key, true)); return true; },
         ["mouse"] = button => { Host.ClickMouse(int.Parse(button)); return true; },
+        ["button"] = name => { Host.PressButton(name); return true; },
         ["axis"] = rest =>
         {
             int at = rest.LastIndexOf(' ');
