@@ -226,7 +226,8 @@ public static partial class Scenes
                 "vehicleText", Node<Text>("VehicleText", hud.transform), "patientIcons", icons, "patientNames", names,
                 "patientColorBorder", borders, "patientColorBG", backs, "tickRate", 30f);
         }
-        var compass = new GameObject("[UI_Compass]").AddComponent<Compass>();
+        // Over the player, where the vehicles take it from and put it back.
+        var compass = Child(me.gameObject, "[UI_Compass]", new Vector3(0, 2.2f, 0)).AddComponent<Compass>();
         foreach (string arrow in new[] { "Front", "Back", "Left", "Right" })
         {
             typeof(Compass).GetField(arrow + "sound").SetValue(compass, Child(compass.gameObject, arrow + "Sound", Vector3.zero));

@@ -1,7 +1,7 @@
 // The level's vehicles (jobs J26-J31) as the editor's scene would hold them: an ambulance and one
 // vehicle of each operated kind (car, boat, helicopter, aircraft), blank bodies carrying the
 // components the scripts use; the flight instrument panel and MFD objects the aircraft look up; the
-// hospital drop-off trigger; the ambulance, hospital and refusal menus and the HUD MyPlayer opens.
+// hospital drop-off trigger; the ambulance and hospital menus and the refusals MyPlayer shows.
 // Each vehicle's room variable (example/vehicles.sql) is matched by its index. A vehicle faces +z;
 // the door to get in (tag VehicleDoor) is on the left of its rear face.
 using System.Collections.Generic;
@@ -26,17 +26,6 @@ public static partial class Scenes
     static partial void AddLevelVehicles()
     {
         var me = GameObject.Find("Actor_MyPlayer").GetComponent<MyPlayer>();
-        if (me.compass == null)
-        {
-            // The compass over the player (the vehicles move it to theirs): heading, anchor and
-            // the four gunshot-direction marks.
-            var compass = Child(me.gameObject, "Compass", new Vector3(0, 2.2f, 0)).AddComponent<Compass>();
-            Set(compass, "Heading", Child(compass.gameObject, "Heading", Vector3.zero), "anchor", compass.transform,
-                "Frontsound", Child(compass.gameObject, "Front", Vector3.zero), "Backsound", Child(compass.gameObject, "Back", Vector3.zero),
-                "Leftsound", Child(compass.gameObject, "Left", Vector3.zero), "Rightsound", Child(compass.gameObject, "Right", Vector3.zero));
-            me.compass = compass.gameObject;
-        }
-        new GameObject("MapNorth").AddComponent<MapNorth>();
         FlightPanels();
         VehicleMenus(me);
 
@@ -237,7 +226,7 @@ public static partial class Scenes
             "_airSpeedYOffset", 30f, "_airSpeedText", Text("AirSpeed", panel.transform),
             "_altitudeIncrement", Mark("AltitudeMark"), "_altitudeIncrementsParent", View("AltitudeTape").transform,
             "_altitudeOffset", 30f, "_altitudeText", Text("Altitude", panel.transform),
-            "_headingPanel", View("Heading").transform);
+            "_headingPanel", View("HeadingPanel").transform);
 
         var mfd = Node("MFDs", null);
         mfd.AddComponent<MfdRendererController>();
@@ -267,7 +256,7 @@ public static partial class Scenes
     }
 
     // The popups MyPlayer opens: the ambulance menu (load or unload patients), the hospital menu
-    // (one button per hospital, then the confirmation report), the refusal message; and the HUD.
+    // (one button per hospital, then the confirmation report), the refusal message.
     static void VehicleMenus(MyPlayer me)
     {
         var canvas = Node("VehicleMenus", null);
@@ -307,38 +296,15 @@ public static partial class Scenes
         MenuButton("HospitalConfirm", confirm.transform, "Confirm", hosMenu.OnConfirmation);
         me.hospitalMenu = hos;
 
+        // The refusals a vehicle gives (on the one refusal message, made here if no part has).
         if (me.errorMenuScript == null)
         {
-            var error = Node("ErrorMenu", canvas.transform, false);
-            me.errorMenuScript = Set(error.AddComponent<UnavailbleMenuManager>(), "displayText", Label("Message", error.transform),
-                "vehicleIsFull", "The vehicle is full.", "vehicleInUse", "Someone else is driving.",
-                "vehicleEnteringWithPatients", "Put the patients down before you get in.",
-                "vehicleNoUse", "There is nothing to load.", "vehicleNotQualified", "A flight stick is needed to fly.");
-            MenuButton("ErrorClose", error.transform, "OK", me.errorMenuScript.OnClose);
-            me.errorMenu = error;
+            me.errorMenu = Node("ErrorMenu", canvas.transform, false);
+            me.errorMenuScript = Set(me.errorMenu.AddComponent<UnavailbleMenuManager>(), "displayText", Label("Message", me.errorMenu.transform));
+            MenuButton("ErrorClose", me.errorMenu.transform, "OK", me.errorMenuScript.OnClose);
         }
-        if (me.hudDisplayScript == null)
-        {
-            var hud = Node("HUDDisplay", canvas.transform);
-            var icons = new List<GameObject>();
-            var texts = new List<Text>();
-            var borders = new List<Image>();
-            var backs = new List<Image>();
-            for (int i = 0; i < 3; i++)
-            {
-                var icon = Node("PatientIcon" + (i + 1), hud.transform, false);
-                icons.Add(icon);
-                texts.Add(Label("Name", icon.transform));
-                borders.Add(Node<Image>("Border", icon.transform));
-                backs.Add(Node<Image>("Back", icon.transform));
-            }
-            var unit = Node("UnitIcon", hud.transform);
-            var following = Node("FollowingIcon", hud.transform, false);
-            var vehicle = Node("VehicleIcon", hud.transform, false);
-            me.hudDisplayScript = Set(hud.AddComponent<HUDDisplayManager>(), "unitIcon", unit, "followingIcon", following,
-                "vehicleIcon", vehicle, "unitText", Label("Unit", unit.transform), "followingText", Label("Following", following.transform),
-                "vehicleText", Label("Vehicle", vehicle.transform), "patientIcons", icons, "patientNames", texts,
-                "patientColorBorder", borders, "patientColorBG", backs, "tickRate", 30f);
-        }
+        Set(me.errorMenuScript, "vehicleIsFull", "The vehicle is full.", "vehicleInUse", "Someone else is driving.",
+            "vehicleEnteringWithPatients", "Put the patients down before you get in.",
+            "vehicleNoUse", "There is nothing to load.", "vehicleNotQualified", "A flight stick is needed to fly.");
     }
 }

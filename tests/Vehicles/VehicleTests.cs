@@ -279,6 +279,6 @@ public class VehicleTests : LevelTest
         Until(() => panel.Find("AirSpeed").GetComponent<TextMeshProUGUI>().text == "120"
             && panel.Find("Altitude").GetComponent<TextMeshProUGUI>().text == "1500"
             && panel.Find("VerticalVelocity").GetComponent<TextMeshProUGUI>().text == "-5", "the panel's readouts");
-        Assert.Equal(90, panel.Find("Heading").localEulerAngles.z, 1);
+        Assert.Equal(90, panel.Find("HeadingPanel").localEulerAngles.z, 1);
     }
 }
