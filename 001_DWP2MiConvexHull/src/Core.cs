@@ -223,7 +223,7 @@ public class Core
 
 	    case Action.PLAYER_RESCUE:
 		MyPlayer.main.ActionRescuePlayer();
-		actionMenuActive.Close();
+		actionMenuActive?.Close();
 		break;
 		
 	    /////////////////////////////////

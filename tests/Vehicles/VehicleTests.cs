@@ -1,0 +1,284 @@
+using System;
+using System.Linq;
+using MySqlConnector;
+using Sfs2X.Entities.Data;
+using Sfs2X.Requests;
+using TMPro;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+// Jobs J26-J31 from the program's start, and the rules they rest on.
+public class VehicleTests : LevelTest
+{
+    static bool Near(Vector3 a, Vector3 b) => Vector3.Distance(a, b) < 0.05f;
+
+    static ISFSVehicle Kept(string vehicle) => Global.vehicles.getSFSVehicle(vehicle);
+
+    // Walks up to the vehicle's door and clicks it.
+    static void ClickDoor(string vehicle)
+    {
+        Global.MyPlayer.transform.position = Scenes.InFrontOf(GameObject.Find(vehicle).transform.Find("Door"));
+        Host.Step();
+        Host.ClickMouse(0);
+        Host.Step();
+    }
+
+    // What another player's client asks of the "vehicle" extension: c, n, then key/value pairs.
+    static void Send(Peer peer, string c, string vehicle, params object[] pairs)
+    {
+        var o = new SFSObject();
+        o.PutUtfString("c", c);
+        o.PutUtfString("n", vehicle);
+        for (int i = 0; i < pairs.Length; i += 2)
+        {
+            if (pairs[i + 1] is int n) o.PutInt((string)pairs[i], n);
+            else if (pairs[i + 1] is ISFSArray a) o.PutSFSArray((string)pairs[i], a);
+            else o.PutSFSObject((string)pairs[i], (ISFSObject)pairs[i + 1]);
+        }
+        peer.Sfs.Send(new ExtensionRequest("vehicle", o));
+    }
+
+    [Fact]
+    public void J26_scene_vehicles_register_against_their_room_variables()
+    {
+        ToPlayerList();
+        IntoLevel();
+        foreach (string name in new[] { "Amb_12", "Ptrl_5", "Eng_31", "XH_4", "X_5" })
+        {
+            Until(() => GameObject.Find(name) != null && Global.vehicles.GetVehicle(name) != null, name + " registered");
+        }
+        Assert.Equal("12", GameObject.Find("Amb_12").transform.Find("BackNumbers").GetComponent<TextMeshPro>().text);
+        // The server's copies were away from home: they now hold the scene's poses.
+        Until(() => Near(Kept("X_5").Position, Scenes.AircraftSpot) && Near(Kept("Amb_12").Position, Scenes.AmbulanceSpot), "the poses sent");
+    }
+
+    [Fact]
+    public void J27_get_in_and_out_of_a_car_as_driver()
+    {
+        ToPlayerList();
+        IntoLevel();
+        var car = GameObject.Find("Ptrl_5");
+        ClickDoor("Ptrl_5");
+        Until(() => Global.MyPlayer.isDriving, "driving");
+        Assert.Equal(Global.MyUser.Id, Kept("Ptrl_5").getDriver());
+        Assert.Equal("Ptrl_5", Global.MyPlayer.vehicleName);
+        Assert.True(car.transform.Find("CameraAxes/VehicleCamera").gameObject.activeSelf);
+        Assert.False(Global.MyPlayer.transform.Find("Main Camera").gameObject.activeSelf);
+        Assert.True(Near(new Vector3(-150, -150, -150), Global.MyPlayer.transform.position));
+
+        Host.ClickMouse(0);
+        Until(() => !Global.MyPlayer.isDriving, "out of the car");
+        Assert.False(Kept("Ptrl_5").hasDriver());
+        Assert.True(Near(car.transform.Find("Exit").position, Global.MyPlayer.transform.position));
+        Assert.True(Global.MyPlayer.transform.Find("Main Camera").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void A_passenger_rides_while_another_drives_and_a_full_vehicle_refuses_one_more()
+    {
+        ToPlayerList();
+        IntoLevel();
+        using var peer = Other("p");
+        Send(peer, "ad", "Amb_12", "o", peer.Sfs.MySelf.Id);
+        Until(() => Kept("Amb_12").hasDriver(), "the other driving");
+        ClickDoor("Amb_12");
+        Until(() => Global.MyPlayer.isPassenger, "riding along");
+        Assert.False(Global.MyPlayer.isDriving);
+        Host.ClickMouse(0);
+        Until(() => !Global.MyPlayer.isPassenger && Kept("Amb_12").CountAvailPassengerSeats() == 1, "out again");
+
+        // Another crew member takes the one seat: the vehicle is full.
+        Send(peer, "ap", "Amb_12", "o", 4242);
+        Until(() => Kept("Amb_12").CountAvailPassengerSeats() == 0, "the seat taken");
+        ClickDoor("Amb_12");
+        Until(() => Global.vehicleFullPlayers, "refused");
+        // The server refuses one more too.
+        Send(peer, "ap", "Amb_12", "o", 4343);
+        for (int i = 0; i < 30; i++) Host.Step();
+        Assert.False(Global.MyPlayer.isPassenger || Kept("Amb_12").containsPassenger(4343));
+    }
+
+    [Fact]
+    public void J28_drive_and_stream_the_pose_and_see_another_players_vehicle_move()
+    {
+        ToPlayerList();
+        IntoLevel();
+        using var peer = Other("p");
+        var car = GameObject.Find("Ptrl_5");
+        var drive = car.GetComponent<SimplisticCar>();
+        ClickDoor("Ptrl_5");
+        Until(() => Global.MyPlayer.isDriving, "driving");
+        Host.SetAxis("Vertical", 1);
+        Host.SetAxis("Steering", 5);
+        Until(() => drive.axleInfos[1].leftWheel.motorTorque == 400 && drive.currentSteering > 10, "gas and steering");
+        Host.SetAxis("Steering", 0);
+        // The wheels' torque moves the car (as the physics engine would).
+        car.transform.position += new Vector3(0, 0, 8);
+        var streamed = new Vector3(Scenes.CarSpot.x, 0, Scenes.CarSpot.z + 8);
+        Until(() =>
+        {
+            peer.Sfs.ProcessEvents();
+            var seen = new SFSVehicle(peer.Sfs.LastJoinedRoom.GetVariable("Ptrl_5").GetSFSObjectValue());
+            return Near(seen.Position, streamed) && seen.getWheel() == drive.currentSteering;
+        }, "the pose streamed to the other player");
+
+        // The other player drives the ambulance away and steers.
+        Send(peer, "ad", "Amb_12", "o", peer.Sfs.MySelf.Id);
+        Until(() => Kept("Amb_12").hasDriver(), "the other driving");
+        var moved = new SFSVehicle(peer.Sfs.LastJoinedRoom.GetVariable("Amb_12").GetSFSObjectValue());
+        var target = Scenes.AmbulanceSpot + new Vector3(0, 0, 10);
+        moved.putPosition(new SFSVector3(target), new SFSVector3(0, 90, 0), new SFSVector3(0, 0, 0), 15, 1.2f);
+        Send(peer, "u", "Amb_12", "vehicle", (ISFSObject)moved);
+        var amb = GameObject.Find("Amb_12");
+        Until(() => Near(amb.transform.position, target) && Mathf.Abs(amb.transform.eulerAngles.y - 90) < 1, "the ambulance moved");
+        Assert.Equal(15, amb.GetComponent<SimplisticCar>().axleInfos[0].leftWheel.steerAngle);
+    }
+
+    [Fact]
+    public void A_driven_boat_streams_its_engine_sounds_pitch_not_its_rpm_and_its_driver_leaves()
+    {
+        ToPlayerList();
+        IntoLevel();
+        var ship = GameObject.Find("Eng_31").GetComponent<DWP2.ShipController.AdvancedShipController>();
+        ClickDoor("Eng_31");
+        Until(() => Global.MyPlayer.isDriving, "at the helm");
+        ship.engines[0].RPM = 1800;
+        ship.engines[0].runningSource.pitch = 1.4f;
+        Until(() => Kept("Eng_31").getRpm() == 1.4f, "the pitch streamed");
+        // The helm holds the cursor (the player is paused): Escape frees it, then a click leaves.
+        Host.PressKey(KeyCode.Escape);
+        Host.Step();
+        Host.ClickMouse(0);
+        Until(() => !Global.MyPlayer.isDriving && !Global.MyPlayer.IsPaused, "ashore");
+    }
+
+    [Fact]
+    public void J29_load_patients_into_the_ambulance_and_deliver_them_to_a_hospital()
+    {
+        ToPlayerList();
+        IntoLevel();
+        var patients = Global.Patient.Patients.ToArray();
+        foreach (var p in patients)
+        {
+            Core.ExecuteAction(null, Core.Action.PICK_UP, p);
+            Until(() => Global.MyPlayer.PlayerPatientInventory.Contains(p), p.DialogName + " carried");
+        }
+        // Step up to the ambulance's back doors: its menu opens.
+        var amb = GameObject.Find("Amb_12");
+        Global.MyPlayer.transform.position = amb.transform.Find("AmbBackdoors").position;
+        Until(() => Scenes.Press("AmbulanceAdd"), "the ambulance menu's load button");
+        Until(() => Kept("Amb_12").getPatientCount() == 2 && Global.MyPlayer.PlayerPatientInventory.Count == 0, "the patients aboard");
+
+        ClickDoor("Amb_12");
+        Until(() => Global.MyPlayer.isDriving, "driving");
+        // Driven down the hospital road into the drop-off.
+        amb.transform.position = Scenes.VehicleExitSpot;
+        Until(() => GameObject.Find("Hospital1") != null, "the hospital menu");
+        Assert.Equal("General Hospital", GameObject.Find("Hospital1").GetComponentInChildren<UnityEngine.UI.Text>().text);
+        Assert.True(Scenes.Press("Hospital1"));
+        Until(() => patients.All(p => p.IsInHospital) && Kept("Amb_12").getPatientCount() == 0, "the patients in the hospital");
+        Assert.Equal(2, Count("SELECT COUNT(*) FROM patient WHERE simulation = @p0 AND hospital_id = 1", Sim));
+        Assert.True(Scenes.Press("HospitalConfirm"));
+        Assert.True(Near(amb.transform.position, Scenes.AmbulanceSpot));
+        Assert.False(Global.MyPlayer.isDeliveringToHospital);
+    }
+
+    static SFSArray Ids(params PatientBase[] patients)
+    {
+        var ids = new SFSArray();
+        foreach (var p in patients) ids.AddInt(p.Id);
+        return ids;
+    }
+
+    [Fact]
+    public void Patients_another_crew_delivers_to_a_hospital_leave_the_scene_here_too()
+    {
+        ToPlayerList();
+        IntoLevel();
+        using var peer = Other("p");
+        var p = Patient("Ruth Elder");
+        Send(peer, "apts", "Eng_31", "player_id", 77, "pts", Ids(p));
+        Until(() => Kept("Eng_31").containsPatient(p.Id), "the patient aboard the boat");
+        var delivered = new SFSObject();
+        delivered.PutInt("pID", p.Id);
+        delivered.PutSFSObject("health", new SFSObject());
+        var list = new SFSArray();
+        list.AddSFSObject(delivered);
+        Send(peer, "th", "Eng_31", "player_id", 77, "h", 1, "patientsArray", list);
+        Until(() => p.IsInHospital && Kept("Eng_31").getPatientCount() == 0, "the patient in the hospital");
+        Assert.Equal(1, Count("SELECT hospital_id FROM patient WHERE id = @p0", p.Id));
+        Assert.False(Patient("John Walker").IsInHospital);
+    }
+
+    static long Count(string sql, params object[] values)
+    {
+        using var conn = new MySqlConnection(Environment.GetEnvironmentVariable("NIMS_DB") ?? "Server=127.0.0.1;Port=3306;Database=nimspro3;User ID=nims;Password=nims");
+        conn.Open();
+        using var cmd = new MySqlCommand(sql, conn);
+        for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
+        return Convert.ToInt64(cmd.ExecuteScalar());
+    }
+
+    [Fact]
+    public void An_ambulance_past_its_arrival_time_leaves_its_patients_at_the_hospital()
+    {
+        ToPlayerList();
+        long pid = Count("SELECT MIN(id) FROM patient WHERE simulation = @p0", Sim);
+        Sql("INSERT INTO assets (name, simulation, p1, destination, ArrivalTime) VALUES ('Amb_12', @p0, @p1, 1, @p2)",
+            Sim, pid, DateTime.Now.AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss"));
+        IntoLevel();
+        Until(() => Count("SELECT COUNT(*) FROM assets WHERE simulation = @p0", Sim) == 0, "the ambulance arrived");
+        Assert.Equal(1, Count("SELECT COUNT(*) FROM patient WHERE id = @p0 AND moved = 1 AND pos_x = -150", pid));
+        Assert.Empty(Global.Assets);
+    }
+
+    [Fact]
+    public void J30_the_aircraft_driver_evacuates_the_patients_aboard_down_the_slides()
+    {
+        Host.SetJoysticks("Pro-Flight Stick");
+        ToPlayerList();
+        IntoLevel();
+        using var peer = Other("p");
+        // Another crew brought the patients aboard.
+        Send(peer, "apts", "X_5", "player_id", 77, "pts", Ids(Global.Patient.Patients.ToArray()));
+        Until(() => Kept("X_5").getPatientCount() == 2, "the patients aboard");
+        ClickDoor("X_5");
+        Until(() => Global.MyPlayer.isDriving, "in the pilot's seat");
+
+        Host.PressButton("Aircraft Evac");
+        var slides = GameObject.Find("X_5").GetComponentsInChildren<AircraftEvacHandler>().Select(h => h.transform.Find("Slide")).ToArray();
+        Until(() => slides.All(s => s.gameObject.activeSelf), "the slides out");
+        Assert.True(Global.SimulationRoom.GetVariable("X_5").GetSFSObjectValue().GetSFSObject("cu").GetBool("isEvac"));
+        Until(() => slides.All(s => !s.GetComponent<EvacSlideHandler>().isDeploying), "the slides on the ground");
+        Until(() => Kept("X_5").getPatientCount() == 0, "the patients off the aircraft", 60);
+        var safe = GameObject.Find("X_5").GetComponentsInChildren<Transform>().Where(t => t.name.StartsWith("SafeZone")).ToArray();
+        Until(() => Global.Patient.Patients.All(p => safe.Any(z => Vector3.Distance(p.transform.position, z.position) < 6)), "the patients led to safety", 30);
+    }
+
+    [Fact]
+    public void J31_flight_stick_calibration_and_the_flight_instrument_panel()
+    {
+        Host.SetJoysticks("Pro-Flight Stick");
+        ToPlayerList();
+        IntoLevel();
+        Assert.True(Global.FSpresent);
+        Assert.True(Global.FlightControlsLoader.FileLoaded);
+        Host.SetAxis("Joystick1Cyclic X", 0.5f);
+        Assert.Equal(0.5f, Global.FlightControls.CyclicX.CalibratedValue);
+
+        ClickDoor("XH_4");
+        Until(() => Global.MyPlayer.isDriving, "in the pilot's seat");
+        // The helicopter's MFD dials (as HeliSimPack fills them) feed the panel.
+        var mfd = GameObject.Find("MFDs");
+        mfd.GetComponent<HeliSimPack.MFD.SpeedDialBehavior>().Ias = 120;
+        mfd.GetComponent<HeliSimPack.MFD.AltitudeDialBehavior>().Alt = 1500;
+        mfd.GetComponent<HeliSimPack.MFD.VertSpeedBehavior>().readoutSpeed = -5;
+        GameObject.Find("XH_4").transform.rotation = Quaternion.Euler(0, 90, 0);
+        var panel = GameObject.Find("FlightControls").transform;
+        Until(() => panel.Find("AirSpeed").GetComponent<TextMeshProUGUI>().text == "120"
+            && panel.Find("Altitude").GetComponent<TextMeshProUGUI>().text == "1500"
+            && panel.Find("VerticalVelocity").GetComponent<TextMeshProUGUI>().text == "-5", "the panel's readouts");
+        Assert.Equal(90, panel.Find("HeadingPanel").localEulerAngles.z, 1);
+    }
+}
