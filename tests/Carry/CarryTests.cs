@@ -18,15 +18,6 @@ public class CarryTests : LevelTest
         return id;
     }
 
-    static object Db(string sql, params object[] values)
-    {
-        using var conn = new MySqlConnection(Environment.GetEnvironmentVariable("NIMS_DB"));
-        conn.Open();
-        using var cmd = new MySqlCommand(sql, conn);
-        for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
-        return cmd.ExecuteScalar();
-    }
-
     static MyPlayer Me => Global.MyPlayer;
     static bool Carries(PatientBase p) => Me.PlayerPatientInventory.Contains(p);
 
@@ -111,19 +102,19 @@ public class CarryTests : LevelTest
         var rita = Patient("Rita Red");
         PickUp(rita);
         Assert.Contains("is now following you", Scenes.UIText());
-        Until(() => Convert.ToInt32(Db("SELECT player_id FROM patient WHERE id = @p0", id)) == Me.Id, "the pickup stored");
+        Until(() => Convert.ToInt32(Scalar("SELECT player_id FROM patient WHERE id = @p0", id)) == Me.Id, "the pickup stored");
 
         WalkOn(8);
         Until(() => Vector3.Distance(rita.transform.position, Me.transform.position) < 2.5f, "she followed");
-        Until(() => Math.Abs(Convert.ToDouble(Db("SELECT pos_z FROM patient WHERE id = @p0", id)) - rita.transform.position.z) < 0.5, "her place stored while carried");
+        Until(() => Math.Abs(Convert.ToDouble(Scalar("SELECT pos_z FROM patient WHERE id = @p0", id)) - rita.transform.position.z) < 0.5, "her place stored while carried");
         ClickGround();
         Until(() => !Carries(rita), "dropped");
         Assert.Contains("stopped following you", Scenes.UIText());
         Until(() => rita.PlayerId == 0, "she walked to the drop point", 20);
         Vector3 at = rita.transform.position;
         Assert.True(Vector3.Dot(at - Me.transform.position, Me.transform.forward) > 1.5f && Vector3.Distance(at, Me.transform.position) < 4, "dropped in front: " + at);
-        Until(() => Convert.ToInt32(Db("SELECT player_id FROM patient WHERE id = @p0", id)) == 0, "the drop stored");
-        Assert.Equal(at.z, Convert.ToDouble(Db("SELECT pos_z FROM patient WHERE id = @p0", id)), 1);
+        Until(() => Convert.ToInt32(Scalar("SELECT player_id FROM patient WHERE id = @p0", id)) == 0, "the drop stored");
+        Assert.Equal(at.z, Convert.ToDouble(Scalar("SELECT pos_z FROM patient WHERE id = @p0", id)), 1);
     }
 
     [Fact]
@@ -160,12 +151,12 @@ public class CarryTests : LevelTest
         Until(() => gil.InstructorTriageLevel == "GREEN", "Gil's bleeding counted");
 
         Command("Ribbon Walking Wounded");
-        Until(() => (string)Db("SELECT ribbon_color FROM patient WHERE id = @p0", id) == "GREEN", "the walking wounded ribboned");
+        Until(() => (string)Scalar("SELECT ribbon_color FROM patient WHERE id = @p0", id) == "GREEN", "the walking wounded ribboned");
         Command("Line Up");
         Until(() => gil.PlayerId == 0 && Vector3.Distance(gil.transform.position, GameObject.Find("Line [1] Slot [0]").transform.position) < 0.1f, "lined up", 20);
         Command("Pick Up Walking Wounded");
         Until(() => Carries(gil) && !whites.Any(Carries), "the walking wounded following");
-        Assert.Equal(Me.Id, Convert.ToInt32(Db("SELECT player_id FROM patient WHERE id = @p0", id)));
+        Assert.Equal(Me.Id, Convert.ToInt32(Scalar("SELECT player_id FROM patient WHERE id = @p0", id)));
 
         Vector3 spot = new Vector3(-3, 0, 2);
         AimAt(spot);
@@ -188,11 +179,11 @@ public class CarryTests : LevelTest
         Assert.Equal("YELLOW", color.TriageColor());
         Assert.Equal(Color.yellow, tarp.GetComponent<Renderer>().material.color);
         Assert.True(Vector3.Distance(new Vector3(0, 0, 1.3f), tarp.transform.position) < 0.1f);
-        Assert.Equal("YELLOW", Db("SELECT color FROM tarp WHERE id = @p0", color.GetTarpID()));
+        Assert.Equal("YELLOW", Scalar("SELECT color FROM tarp WHERE id = @p0", color.GetTarpID()));
 
         ClickAt(tarp.transform.position, () => Me.tarpSelected == tarp);
         Until(() => tarp == null && Global.Tarps.Count == 1, "the tarp removed");
-        Assert.Null(Db("SELECT color FROM tarp WHERE id = @p0", color.GetTarpID()));
+        Assert.Null(Scalar("SELECT color FROM tarp WHERE id = @p0", color.GetTarpID()));
     }
 
     [Fact]

@@ -37,15 +37,20 @@ public abstract class LevelTest : GameTest
 
     // Runs SQL on the game's database (as the instructor's tools would), values as @p0, @p1 ...;
     // returns the inserted id.
-    protected static int Sql(string sql, params object[] values)
+    protected static int Sql(string sql, params object[] values) =>
+        Db(sql, values, cmd => { cmd.ExecuteNonQuery(); return (int)cmd.LastInsertedId; });
+
+    // One value from the game's database.
+    protected static object Scalar(string sql, params object[] values) => Db(sql, values, cmd => cmd.ExecuteScalar());
+
+    // The database the server stand-in runs on (its setting NIMS_DB).
+    static T Db<T>(string sql, object[] values, Func<MySqlCommand, T> run)
     {
-        string cs = Environment.GetEnvironmentVariable("NIMS_DB") ?? "Server=127.0.0.1;Port=3306;Database=nimspro3;User ID=nims;Password=nims";
-        using var conn = new MySqlConnection(cs);
+        using var conn = new MySqlConnection(Environment.GetEnvironmentVariable("NIMS_DB") ?? "Server=127.0.0.1;Port=3306;Database=nimspro3;User ID=nims;Password=nims");
         conn.Open();
         using var cmd = new MySqlCommand(sql, conn);
         for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
-        cmd.ExecuteNonQuery();
-        return (int)cmd.LastInsertedId;
+        return run(cmd);
     }
 
     // Another player of this simulation, named after this test's user.

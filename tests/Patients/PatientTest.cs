@@ -56,16 +56,6 @@ public abstract class PatientTest : LevelTest
 
     protected static void PressUI(string name) => Xunit.Assert.True(Scenes.Press(name), "pressed " + name);
 
-    // One value from the game's database.
-    protected static object Scalar(string sql, params object[] values)
-    {
-        using var conn = new MySqlConnection(Environment.GetEnvironmentVariable("NIMS_DB") ?? "Server=127.0.0.1;Port=3306;Database=nimspro3;User ID=nims;Password=nims");
-        conn.Open();
-        using var cmd = new MySqlCommand(sql, conn);
-        for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
-        return cmd.ExecuteScalar();
-    }
-
     // An injury (from the bank) the patient has had for the given minutes, as an instructor sets it.
     protected void Injure(string patient, int injury, int minutes) =>
         Sql("INSERT INTO med_injuries (simulation, patient_id, inj_id, `timestamp`) SELECT simulation, id, @p1, NOW() - INTERVAL @p2 MINUTE FROM patient WHERE simulation = @p0 AND name = @p3",

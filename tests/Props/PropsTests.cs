@@ -69,14 +69,7 @@ public class PropsTests : LevelTest
         Until(() => Global.firearmshot == (on ? 1 : 0), "firearms " + on);
     }
 
-    static int Count(string sql, params object[] values)
-    {
-        using var conn = new MySqlConnector.MySqlConnection(System.Environment.GetEnvironmentVariable("NIMS_DB") ?? "Server=127.0.0.1;Port=3306;Database=nimspro3;User ID=nims;Password=nims");
-        conn.Open();
-        using var cmd = new MySqlConnector.MySqlCommand(sql, conn);
-        for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
-        return System.Convert.ToInt32(cmd.ExecuteScalar());
-    }
+    static int Count(string sql, params object[] values) => System.Convert.ToInt32(Scalar(sql, values));
 
     [Fact]
     public void J32_a_clicked_door_and_a_touched_handle_open_through_the_doors_variable()

@@ -211,14 +211,7 @@ public class VehicleTests : LevelTest
         Assert.False(Patient("John Walker").IsInHospital);
     }
 
-    static long Count(string sql, params object[] values)
-    {
-        using var conn = new MySqlConnection(Environment.GetEnvironmentVariable("NIMS_DB") ?? "Server=127.0.0.1;Port=3306;Database=nimspro3;User ID=nims;Password=nims");
-        conn.Open();
-        using var cmd = new MySqlCommand(sql, conn);
-        for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
-        return Convert.ToInt64(cmd.ExecuteScalar());
-    }
+    static long Count(string sql, params object[] values) => Convert.ToInt64(Scalar(sql, values));
 
     [Fact]
     public void An_ambulance_past_its_arrival_time_leaves_its_patients_at_the_hospital()
