@@ -7,7 +7,6 @@
 //   mouse <n>            click mouse button n for one frame (0 left)
 //   button <name>        press an input button for one frame (e.g. button Fire1, button Admin Menu Toggle)
 //   axis <name> <value>  hold an input axis (e.g. axis Vertical 1, axis Mouse X 0.5; 0 lets go)
-//   button <name>        press an input button for one frame (e.g. button Aircraft Evac)
 //   joystick <name>      connect a joystick (e.g. joystick Pro-Flight Stick; a level looks at load)
 //   press <name>         press the uGUI button (or toggle, or NGUI widget) of that object name
 //   fill <name> <text>   type the text into the uGUI (or NGUI) input field of that object name
@@ -49,7 +48,6 @@ public static class Program
             Host.SetAxis(rest.Substring(0, at), float.Parse(rest.Substring(at + 1), System.Globalization.CultureInfo.InvariantCulture));
             return true;
         },
-        ["button"] = name => { Host.PressButton(name); return true; },
         ["joystick"] = name => { Host.SetJoysticks(Input.GetJoystickNames().Append(name).ToArray()); return true; },
         ["press"] = name => { if (!Scenes.Press(name)) Console.WriteLine("nothing to press: " + name); return true; },
         ["fill"] = rest =>
