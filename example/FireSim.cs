@@ -6,14 +6,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using RenderHeads.Media.AVProVideo;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
-using Object = UnityEngine.Object;
 
 public static partial class Scenes
 {
@@ -262,97 +259,11 @@ public static partial class Scenes
             "iconImages", Enumerable.Range(0, 7).Select(i => Node("Icon (" + i + ")", p.transform, false)).ToList()).gameObject;
     }
 
-    // Scene-building helpers: an object (with a component), a text, a button, a group holding a text,
-    // a placed point, and inspector values of private serialized fields.
-    static GameObject Node(string name, Transform parent, bool active = true)
-    {
-        var g = new GameObject(name);
-        if (parent != null) g.transform.SetParent(parent, false);
-        g.SetActive(active);
-        return g;
-    }
-
-    static T Node<T>(string name, Transform parent, bool active = true) where T : Component => Node(name, parent, active).AddComponent<T>();
-
-    static TextMeshProUGUI Text(string name, Transform parent, string text = "")
-    {
-        var t = Node<TextMeshProUGUI>(name, parent);
-        t.text = text;
-        return t;
-    }
-
-    static Button Btn(string name, Transform parent, string label, UnityAction click = null)
-    {
-        var b = Node<Button>(name, parent);
-        b.targetGraphic = b.gameObject.AddComponent<Image>();
-        if (label != null) Text("Label", b.transform, label);
-        if (click != null) b.onClick.AddListener(click);
-        return b;
-    }
-
-    static GameObject Group(string name, Transform parent, bool active, string text)
-    {
-        var g = Node(name, parent, active);
-        Text("Text", g.transform, text);
-        return g;
-    }
-
+    // A point placed on the screen.
     static Transform Spot(string name, Transform parent, float x, float y)
     {
         var t = Node(name, parent).transform;
         t.position = new Vector3(x, y, 0f);
         return t;
-    }
-
-    static T Set<T>(T target, params object[] fieldsAndValues)
-    {
-        for (int i = 0; i < fieldsAndValues.Length; i += 2)
-        {
-            string name = (string)fieldsAndValues[i];
-            FieldInfo field = null;
-            for (var t = target.GetType(); field == null && t != null; t = t.BaseType)
-            {
-                field = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                    ?? t.GetField("<" + name + ">k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            }
-            (field ?? throw new MissingFieldException(target.GetType().Name, name)).SetValue(target, fieldsAndValues[i + 1]);
-        }
-        return target;
-    }
-
-    // What the uGUI screen shows: the texts of active text components, "[name: text]" for input
-    // fields, "(name)" for buttons that take a press, "[x] name" for toggles.
-    public static List<string> UIText()
-    {
-        var lines = new List<string>();
-        foreach (var b in Object.FindObjectsOfType<Behaviour>())
-        {
-            if (!b.enabled) continue;
-            if (b is TMP_InputField f) lines.Add("[" + f.name + ": " + f.text + "]");
-            else if (b is Button button && button.interactable) lines.Add("(" + button.name + ")");
-            else if (b is Toggle toggle) lines.Add((toggle.isOn ? "[x] " : "[ ] ") + toggle.name);
-            else if (b is TMP_Text t && !string.IsNullOrEmpty(t.text)) lines.Add(t.text);
-            else if (b is Text x && !string.IsNullOrEmpty(x.text)) lines.Add(x.text);
-            else if (b is UILabel l && !string.IsNullOrEmpty(l.text)) lines.Add(l.text);
-            else if (b is UIInput i) lines.Add("[" + i.name + ": " + i.text + "]");
-            else if (b is UICheckbox c) lines.Add((c.isChecked ? "[x] " : "[ ] ") + c.name);
-        }
-        return lines;
-    }
-
-    // A press on the active uGUI button (or toggle) of that name, or on an NGUI checkbox or other
-    // NGUI clickable (an object with a collider: it gets OnClick); false if there is none to press.
-    public static bool Press(string name)
-    {
-        var g = GameObject.Find(name);
-        var button = g == null ? null : g.GetComponent<Button>();
-        var toggle = g == null ? null : g.GetComponent<Toggle>();
-        var checkbox = g == null ? null : g.GetComponent<UICheckbox>();
-        if (button != null && button.enabled && button.interactable) button.onClick.Invoke();
-        else if (toggle != null && toggle.enabled && toggle.interactable) toggle.isOn = !toggle.isOn;
-        else if (checkbox != null) checkbox.isChecked = !checkbox.isChecked;
-        else if (g != null && g.GetComponent<Collider>() != null) g.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-        else return false;
-        return true;
     }
 }

@@ -170,12 +170,4 @@ public static partial class Scenes
         point.Name = name;
         point.transform.position = position;
     }
-
-    static GameObject Child(GameObject parent, string name, Vector3 localPosition)
-    {
-        var child = new GameObject(name);
-        child.transform.SetParent(parent.transform, false);
-        child.transform.localPosition = localPosition;
-        return child;
-    }
 }

@@ -55,39 +55,6 @@ public static partial class Scenes
         me.panelLoaderScript.injuryPanelPrefab.GetComponent<UIPanelHandler>().descriptionHandler = me.panelLoaderScript.injuryPanelPrefab.AddComponent<DescriptionHandler>();
     }
 
-    // The user's mouse and keys for the commands aim and walk: the mouse moved for half a second
-    // until the crosshair is on the point, then held still; forward held until that far from it.
-    public static void Aim(Vector3 point)
-    {
-        for (int pass = 0; pass < 2; pass++)
-        {
-            Transform cam = Global.cam.transform;
-            Vector3 d = point - cam.position;
-            float yaw = Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg, pitch = -Mathf.Atan2(d.y, new Vector2(d.x, d.z).magnitude) * Mathf.Rad2Deg;
-            Host.SetAxis("Mouse X", Delta(Global.MyPlayer.transform.eulerAngles.y, yaw) / 50f);
-            Host.SetAxis("Mouse Y", -Delta(cam.localEulerAngles.x, pitch) / 50f);
-            for (int i = 0; i < 90; i++)
-            {
-                if (i == 30) { Host.SetAxis("Mouse X", 0); Host.SetAxis("Mouse Y", 0); }
-                Host.Step();
-            }
-        }
-    }
-
-    static float Delta(float from, float to) => ((to - from) % 360 + 540) % 360 - 180;
-
-    public static void WalkTo(Vector3 point, float distance = 0.06f)
-    {
-        Aim(new Vector3(point.x, Global.cam.transform.position.y, point.z));
-        Host.SetAxis("Vertical", 1);
-        Host.RunUntil(() => Vector3.Distance(Global.MyPlayer.transform.position, new Vector3(point.x, Global.MyPlayer.transform.position.y, point.z)) < distance, 30);
-        Host.SetAxis("Vertical", 0);
-    }
-
-    // The active object of that name, or else the first whose name holds it (a patient's is
-    // "simpleMan(Clone)[John Walker]").
-    public static GameObject Named(string name) => GameObject.Find(name) ?? Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name.Contains(name))?.gameObject;
-
     // The parts of a patient its scripts look up, on the blank body of Level.cs's PatientPrefab.
     static SimplePatient PatientParts(GameObject p)
     {

@@ -215,14 +215,4 @@ public static partial class Scenes
         button.AddComponent<Rigidbody>().isKinematic = true;
         return button.AddComponent<T>();
     }
-
-    static GameObject Trigger(string name, Vector3 position, Vector3 size)
-    {
-        var g = new GameObject(name);
-        g.transform.position = position;
-        var box = g.AddComponent<BoxCollider>();
-        box.size = size;
-        box.isTrigger = true;
-        return g;
-    }
 }
