@@ -136,11 +136,7 @@ public static partial class Scenes
             "_missingPersonTemplateObj", Host.Prefab("MissingPerson").AddComponent<TextMeshProUGUI>());
         Set(Board<LineUpInteractable>("Line Up Board", new Vector3(-3, 1.6f, 0)), "_lineNumber", 0);
 
-        var room = new GameObject("Witness Room");
-        room.transform.position = new Vector3(-10, 1, 0);
-        var trigger = room.AddComponent<BoxCollider>();
-        trigger.size = new Vector3(4, 2, 4);
-        trigger.isTrigger = true;
+        var room = Trigger("Witness Room", new Vector3(-10, 1, 0), new Vector3(4, 2, 4));
         room.AddComponent<Rigidbody>().isKinematic = true;
         var witnesses = room.AddComponent<WitnessRoomManager>();
         var display = Child(ui, "Display - Witness Room", Vector3.zero);

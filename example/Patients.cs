@@ -129,8 +129,7 @@ public static partial class Scenes
         panel.vitalReadings = Enumerable.Range(0, 8).Select(i => Text("Vital" + i, treat.transform)).ToList();
         panel.selectedDescription = Text("Selected", treat.transform);
         panel.contentScroll = Node<ScrollRect>("Scroll", treat.transform);
-        var grid = Node<GridLayoutGroup>("Grid", treat.transform);
-        grid.transform.localPosition = new Vector3(0, 0.15f, 0);
+        var grid = Child(treat, "Grid", new Vector3(0, 0.15f, 0)).AddComponent<GridLayoutGroup>();
         Set(panel, "witnessText", Text("Witness", treat.transform), "grid", grid);
         var bath = PanelButton(treat, "BATH", Core.Action.EXECUTE_TREATMENT_OPTION, -0.25f, 0.15f);
         bath.template.name = "BATH";
@@ -174,8 +173,7 @@ public static partial class Scenes
 
     static UIActionButtonNew PanelButton(GameObject parent, string name, Core.Action action, float x, float y)
     {
-        var b = Node<UIActionButtonNew>(name, parent.transform);
-        b.transform.localPosition = new Vector3(x, y, 0);
+        var b = Child(parent, name, new Vector3(x, y, 0)).AddComponent<UIActionButtonNew>();
         Clickable(b.gameObject, action, true);
         b.displayTextTMP = b.gameObject.AddComponent<TextMeshProUGUI>();
         return b;

@@ -20,11 +20,7 @@ public static partial class Scenes
         AddDoors();
         AddRoom();
         // The paint room around start point C: inside it the paint gun's colour can be changed.
-        var paint = new GameObject("PaintRoom").AddComponent<BoxCollider>();
-        paint.transform.position = new Vector3(30, 1.5f, 0);
-        paint.size = new Vector3(6, 3, 3);
-        paint.isTrigger = true;
-        paint.gameObject.AddComponent<PaintZone>();
+        Trigger("PaintRoom", new Vector3(30, 1.5f, 0), new Vector3(6, 3, 3)).AddComponent<PaintZone>();
         AddHud(me);
         AddAdminMenu(me);
         foreach (string impact in new[] { "dirt", "concrete", "wood", "water", "spark", "blood" })
@@ -97,12 +93,9 @@ public static partial class Scenes
         handle.gameObject.AddComponent<DoorhandleTriggers>();
         vrDoor.AddComponent<VRDoors>();
 
-        var openAll = new GameObject("OpenAllDoors").AddComponent<BoxCollider>();
-        openAll.transform.position = new Vector3(60, 1, -18);
-        openAll.size = new Vector3(0.1f, 0.1f, 0.1f);
-        openAll.isTrigger = true;
-        openAll.gameObject.AddComponent<Image>();
-        Set(openAll.gameObject.AddComponent<ToggleDoorsOpen>(), "open", true);
+        var openAll = Trigger("OpenAllDoors", new Vector3(60, 1, -18), new Vector3(0.1f, 0.1f, 0.1f));
+        openAll.AddComponent<Image>();
+        Set(openAll.AddComponent<ToggleDoorsOpen>(), "open", true);
     }
 
     // A door's leaf: what rays and clicks hit.

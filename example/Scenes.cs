@@ -103,8 +103,7 @@ public static partial class Scenes
 
     static GameObject Child(GameObject parent, string name, Vector3 localPosition)
     {
-        var child = new GameObject(name);
-        child.transform.SetParent(parent.transform, false);
+        var child = Node(name, parent.transform);
         child.transform.localPosition = localPosition;
         return child;
     }

@@ -29,12 +29,7 @@ public static partial class Scenes
         FlightPanels();
         VehicleMenus(me);
 
-        var exit = new GameObject("VehicleExit");
-        exit.transform.position = VehicleExitSpot;
-        var trigger = exit.AddComponent<BoxCollider>();
-        trigger.isTrigger = true;
-        trigger.center = new Vector3(0, 1, 0);
-        trigger.size = new Vector3(8, 2, 4);
+        Trigger("VehicleExit", VehicleExitSpot + new Vector3(0, 1, 0), new Vector3(8, 2, 4));
 
         // The ambulance is a door as a whole (a click on it gets in); stepping into the space at its
         // back doors opens the ambulance menu.
