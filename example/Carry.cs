@@ -71,34 +71,14 @@ public static partial class Scenes
         };
         for (int i = 0; i < commands.Length; i++)
         {
-            ActionButton(panel.commandPanel, commands[i].Item1, commands[i].Item2, new Vector3(0, -i * 0.035f, 0));
+            ActionButton(panel.commandPanel, commands[i].Item1, commands[i].Item2, new Vector3(0, -i * 0.035f, 0), new Vector3(0.3f, 0.03f, 0.01f));
         }
         return panel.gameObject;
     }
 
-    // A clickable UIActionButtonNew with its label.
-    static void ActionButton(GameObject parent, string label, Core.Action action, Vector3 localPosition)
-    {
-        var go = Child(parent, label, localPosition);
-        go.tag = "Clickable";
-        go.layer = LayerMask.NameToLayer("UI");
-        go.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.03f, 0.01f);
-        var button = go.AddComponent<UIActionButtonNew>();
-        button.boundAction.displayName = label;
-        button.boundAction.action = action;
-        button.displayTextTMP = go.AddComponent<TextMeshProUGUI>();
-        button.highlightGlowObject = Child(go, "Glow", Vector3.zero);
-        button.highlightGlowObject.SetActive(false);
-    }
-
-    // The player menu (Join in Level.cs, Rescue in Props.cs): the buttons' labels, and the tag
-    // menu's parts.
+    // The player menu's (Join in Level.cs, Rescue in Props.cs) tag menu parts.
     static void PlayerMenuParts(GameObject menuPrefab)
     {
-        foreach (var button in menuPrefab.GetComponentsInChildren<UIActionButtonNew>(true))
-        {
-            if (button.displayTextTMP == null) button.displayTextTMP = button.gameObject.AddComponent<TextMeshProUGUI>();
-        }
         var menu = menuPrefab.GetComponent<UIActionMenu>();
         menu.canvasRoot = Child(menuPrefab, "Canvas", Vector3.zero).transform;
         var tagButton = Host.Prefab("TagButton");

@@ -136,16 +136,32 @@ public static partial class Scenes
     {
         var menu = Host.Prefab("PlayerActionMenu");
         menu.AddComponent<UIActionMenu>();
-        var join = Child(menu, "Join", Vector3.zero);
-        join.tag = "Clickable";
-        join.layer = LayerMask.NameToLayer("UI");
-        join.AddComponent<BoxCollider>().size = new Vector3(2, 1, 0.2f);
-        var button = join.AddComponent<UIActionButtonNew>();
-        button.boundAction.displayName = "Join";
-        button.boundAction.action = Core.Action.PLAYER_JOIN;
-        button.highlightGlowObject = Child(join, "Glow", Vector3.zero);
-        button.highlightGlowObject.SetActive(false);
+        ActionButton(menu, "Join", Core.Action.PLAYER_JOIN, Vector3.zero, new Vector3(2, 1, 0.2f));
         return menu;
+    }
+
+    // A clickable UIActionButtonNew (the menus' and panels' buttons) with its label and its glow.
+    static UIActionButtonNew ActionButton(GameObject parent, string label, Core.Action action, Vector3 localPosition, Vector3 size)
+    {
+        var go = Child(parent, label, localPosition);
+        Clickable(go, size);
+        var button = go.AddComponent<UIActionButtonNew>();
+        button.boundAction.displayName = label;
+        button.boundAction.action = action;
+        button.displayTextTMP = go.AddComponent<TextMeshProUGUI>();
+        button.highlightGlowObject = Child(go, "Glow", Vector3.zero);
+        button.highlightGlowObject.SetActive(false);
+        return button;
+    }
+
+    // A world clickable: tag Clickable, layer UI, a box the crosshair's ray hits.
+    static BoxCollider Clickable(GameObject g, Vector3 size)
+    {
+        g.tag = "Clickable";
+        g.layer = LayerMask.NameToLayer("UI");
+        var box = g.AddComponent<BoxCollider>();
+        box.size = size;
+        return box;
     }
 
     // The counts of the player looked at (shown by MyPlayer's raycast).

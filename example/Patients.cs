@@ -51,7 +51,10 @@ public static partial class Scenes
 
         // The loader's treatment option and injury panel prefabs (Level.cs) as the panels use them.
         var option = me.panelLoaderScript.treatmentOptionPrefab.GetComponent<UIActionButtonNew>();
-        Clickable(option.gameObject, Core.Action.EXECUTE_TREATMENT_OPTION, true);
+        Clickable(option.gameObject, new Vector3(0.1f, 0.08f, 0.01f));
+        option.boundAction.displayName = option.name;
+        option.boundAction.action = Core.Action.EXECUTE_TREATMENT_OPTION;
+        ButtonParts(option);
         me.panelLoaderScript.injuryPanelPrefab.GetComponent<UIPanelHandler>().descriptionHandler = me.panelLoaderScript.injuryPanelPrefab.AddComponent<DescriptionHandler>();
     }
 
@@ -92,7 +95,7 @@ public static partial class Scenes
         var root = Host.Prefab("GlancePanel");
         var card = Node<UIGlancePanel>("Card", root.transform);
         card.glancePanelHandler = root.AddComponent<UIGlancePanelHandler>();
-        Clickable(card.gameObject, Core.Action.UNDEFINED, false).size = new Vector3(0.4f, 0.2f, 0.01f);
+        Clickable(card.gameObject, new Vector3(0.4f, 0.2f, 0.01f));
         var window = Node("Window", card.transform);
         card.elements = new UIGlancePanel.UIGlancePanelElementReferences
         {
@@ -173,32 +176,20 @@ public static partial class Scenes
 
     static UIActionButtonNew PanelButton(GameObject parent, string name, Core.Action action, float x, float y)
     {
-        var b = Child(parent, name, new Vector3(x, y, 0)).AddComponent<UIActionButtonNew>();
-        Clickable(b.gameObject, action, true);
-        b.displayTextTMP = b.gameObject.AddComponent<TextMeshProUGUI>();
-        return b;
+        return ButtonParts(ActionButton(parent, name, action, new Vector3(x, y, 0), new Vector3(0.1f, 0.08f, 0.01f)));
     }
 
-    // A world clickable (tag Clickable, layer UI); for an action button its overlays, description
-    // and progress bar.
-    static BoxCollider Clickable(GameObject g, Core.Action action, bool button)
+    // A patient panel's button: its overlays, description and progress bar.
+    static UIActionButtonNew ButtonParts(UIActionButtonNew b)
     {
-        g.tag = "Clickable";
-        g.layer = LayerMask.NameToLayer("UI");
-        var box = g.AddComponent<BoxCollider>();
-        box.size = new Vector3(0.1f, 0.08f, 0.01f);
-        var b = g.GetComponent<UIActionButtonNew>();
-        if (!button) return box;
-        b.boundAction.displayName = g.name;
-        b.boundAction.action = action;
-        Set(b, "isTreatmentOptionButton", action == Core.Action.EXECUTE_TREATMENT_OPTION);
-        foreach (string o in new[] { "highlightGlowObject", "progressOverlayObject", "completionOverlayObject", "inactiveOverlayObject" })
+        Set(b, "isTreatmentOptionButton", b.boundAction.action == Core.Action.EXECUTE_TREATMENT_OPTION);
+        foreach (string o in new[] { "progressOverlayObject", "completionOverlayObject", "inactiveOverlayObject" })
         {
-            if (typeof(UIActionButtonNew).GetField(o).GetValue(b) == null) typeof(UIActionButtonNew).GetField(o).SetValue(b, Node(o, g.transform, false));
+            if (typeof(UIActionButtonNew).GetField(o).GetValue(b) == null) Set(b, o, Node(o, b.transform, false));
         }
-        b.descriptionHandler = g.AddComponent<DescriptionHandler>();
-        b.loadBarScript = Bar(g);
-        return box;
+        b.descriptionHandler = b.gameObject.AddComponent<DescriptionHandler>();
+        b.loadBarScript = Bar(b.gameObject);
+        return b;
     }
 
     static LoadBar Bar(GameObject g)

@@ -31,14 +31,7 @@ public static partial class Scenes
         me.reloading = new AudioClip { name = "Reloading" };
         me.selfhit = new AudioClip { name = "SelfHit" };
         // The player action menu also offers Rescue (below Join): an injured player becomes a patient.
-        var rescue = Child(me.actionMenuPlayerPrefab, "Rescue", new Vector3(0, -1.5f, 0));
-        rescue.tag = "Clickable";
-        rescue.layer = LayerMask.NameToLayer("UI");
-        rescue.AddComponent<BoxCollider>().size = new Vector3(2, 1, 0.2f);
-        var button = rescue.AddComponent<UIActionButtonNew>();
-        button.boundAction.displayName = "Rescue";
-        button.boundAction.action = Core.Action.PLAYER_RESCUE;
-        button.highlightGlowObject = Node("Glow", rescue.transform, false);
+        ActionButton(me.actionMenuPlayerPrefab, "Rescue", Core.Action.PLAYER_RESCUE, new Vector3(0, -1.5f, 0), new Vector3(2, 1, 0.2f));
 
         var sim = NIMSPro3.simulation;
         foreach (var f in typeof(Simulation).GetFields())
