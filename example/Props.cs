@@ -191,27 +191,24 @@ public static partial class Scenes
     static void AddHud(MyPlayer me)
     {
         var hud = new GameObject("HUD");
-        if (me.playerInjuredDisplay == null) me.playerInjuredDisplay = Node("InjuredDisplay", hud.transform, false);
-        if (me.hudDisplayScript == null)
+        me.playerInjuredDisplay = Node("InjuredDisplay", hud.transform, false);
+        var icons = new List<GameObject>();
+        var names = new List<Text>();
+        var borders = new List<Image>();
+        var backs = new List<Image>();
+        for (int i = 0; i < 4; i++)
         {
-            var icons = new List<GameObject>();
-            var names = new List<Text>();
-            var borders = new List<Image>();
-            var backs = new List<Image>();
-            for (int i = 0; i < 4; i++)
-            {
-                var icon = Node("PatientIcon" + i, hud.transform, false);
-                icons.Add(icon);
-                names.Add(Node<Text>("Name", icon.transform));
-                borders.Add(Node<Image>("Border", icon.transform));
-                backs.Add(Node<Image>("Back", icon.transform));
-            }
-            me.hudDisplayScript = Set(hud.AddComponent<HUDDisplayManager>(), "unitIcon", Node("UnitIcon", hud.transform),
-                "followingIcon", Node("FollowingIcon", hud.transform), "vehicleIcon", Node("VehicleIcon", hud.transform),
-                "unitText", Node<Text>("UnitText", hud.transform), "followingText", Node<Text>("FollowingText", hud.transform),
-                "vehicleText", Node<Text>("VehicleText", hud.transform), "patientIcons", icons, "patientNames", names,
-                "patientColorBorder", borders, "patientColorBG", backs, "tickRate", 30f);
+            var icon = Node("PatientIcon" + i, hud.transform, false);
+            icons.Add(icon);
+            names.Add(Node<Text>("Name", icon.transform));
+            borders.Add(Node<Image>("Border", icon.transform));
+            backs.Add(Node<Image>("Back", icon.transform));
         }
+        me.hudDisplayScript = Set(hud.AddComponent<HUDDisplayManager>(), "unitIcon", Node("UnitIcon", hud.transform),
+            "followingIcon", Node("FollowingIcon", hud.transform), "vehicleIcon", Node("VehicleIcon", hud.transform),
+            "unitText", Node<Text>("UnitText", hud.transform), "followingText", Node<Text>("FollowingText", hud.transform),
+            "vehicleText", Node<Text>("VehicleText", hud.transform), "patientIcons", icons, "patientNames", names,
+            "patientColorBorder", borders, "patientColorBG", backs, "tickRate", 30f);
         // Over the player, where the vehicles take it from and put it back.
         var compass = Child(me.gameObject, "[UI_Compass]", new Vector3(0, 2.2f, 0)).AddComponent<Compass>();
         foreach (string arrow in new[] { "Front", "Back", "Left", "Right" })
@@ -221,12 +218,9 @@ public static partial class Scenes
         compass.Heading = Child(compass.gameObject, "Heading", Vector3.zero);
         compass.anchor = Child(compass.gameObject, "Anchor", Vector3.zero).transform;
         new GameObject("MapNorth").AddComponent<MapNorth>();
-        if (me.compass == null)
-        {
-            me.compass = Child(me.gameObject, "CompassCamera", new Vector3(0, 1.6f, 0));
-            me.compass.AddComponent<Camera>();
-            me.compass.AddComponent<FlareLayer>();
-        }
+        me.compass = Child(me.gameObject, "CompassCamera", new Vector3(0, 1.6f, 0));
+        me.compass.AddComponent<Camera>();
+        me.compass.AddComponent<FlareLayer>();
     }
 
     // The admin ("wrench") menu MyPlayer opens on "Admin Menu Toggle": main options, the asset

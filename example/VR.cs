@@ -40,7 +40,7 @@ public static partial class Scenes
         Trigger("Fade Pad", new Vector3(30, 0.5f, -12), new Vector3(2, 1, 1)).AddComponent<TeleportScript>().exit = padExit;
         if (!VR) return;
 
-        if (GameObject.Find("Compass") == null) new GameObject("Compass");
+        new GameObject("Compass"); // SteamVRActivator hides it
         var rig = new GameObject("[CameraRig]");
         var head = Tracked(rig, "Camera (head)", Device.Hmd, new Vector3(0, 1.6f, 0));
         head.tag = "MainCamera";

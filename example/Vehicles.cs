@@ -291,13 +291,7 @@ public static partial class Scenes
         MenuButton("HospitalConfirm", confirm.transform, "Confirm", hosMenu.OnConfirmation);
         me.hospitalMenu = hos;
 
-        // The refusals a vehicle gives (on the one refusal message, made here if no part has).
-        if (me.errorMenuScript == null)
-        {
-            me.errorMenu = Node("ErrorMenu", canvas.transform, false);
-            me.errorMenuScript = Set(me.errorMenu.AddComponent<UnavailbleMenuManager>(), "displayText", Label("Message", me.errorMenu.transform));
-            MenuButton("ErrorClose", me.errorMenu.transform, "OK", me.errorMenuScript.OnClose);
-        }
+        // The refusals a vehicle gives, on the one refusal message (Patients.cs).
         Set(me.errorMenuScript, "vehicleIsFull", "The vehicle is full.", "vehicleInUse", "Someone else is driving.",
             "vehicleEnteringWithPatients", "Put the patients down before you get in.",
             "vehicleNoUse", "There is nothing to load.", "vehicleNotQualified", "A flight stick is needed to fly.");
