@@ -241,12 +241,11 @@ public static partial class Scenes
         return t;
     }
 
+    // A button (Btn) with a uGUI Text label.
     static Button MenuButton(string name, Transform parent, string label, UnityAction click)
     {
-        var b = Node<Button>(name, parent);
-        b.targetGraphic = b.gameObject.AddComponent<Image>();
+        var b = Btn(name, parent, null, click);
         Label("Label", b.transform, label);
-        b.onClick.AddListener(click);
         return b;
     }
 
