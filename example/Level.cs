@@ -115,7 +115,7 @@ public static partial class Scenes
         b.imageTransform = b.renderer.transform;
         foreach (string o in new[] { "highlightGlowObject", "progressOverlayObject", "completionOverlayObject", "inactiveOverlayObject" })
         {
-            typeof(UIActionButtonNew).GetField(o).SetValue(b, Child(b.gameObject, o, Vector3.zero));
+            Set(b, o, Child(b.gameObject, o, Vector3.zero));
         }
         return b.gameObject;
     }

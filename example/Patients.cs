@@ -71,8 +71,7 @@ public static partial class Scenes
         var markers = p.AddComponent<InjuryMarkerHandler>();
         foreach (string m in new[] { "head", "torso", "armLeft", "armRight", "legLeft", "legRight" })
         {
-            typeof(InjuryMarkerHandler).GetField("marker_" + m).SetValue(markers, Node("marker_" + m, p.transform, false));
-            typeof(InjuryMarkerHandler).GetField("marker_treat_" + m).SetValue(markers, Node("marker_treat_" + m, p.transform, false));
+            Set(markers, "marker_" + m, Node("marker_" + m, p.transform, false), "marker_treat_" + m, Node("marker_treat_" + m, p.transform, false));
         }
         var patient = p.AddComponent<SimplePatient>();
         patient.lerpScript = lerp;
@@ -214,7 +213,7 @@ public static partial class Scenes
         for (int n = 1; n <= 6; n++)
         {
             var panel = Node("Panel" + n, ui, false);
-            typeof(MedicalModuleSync).GetField("Panel" + n).SetValue(module, panel);
+            Set(module, "Panel" + n, panel);
             Node<Text>("Title", panel.transform);
             Node<Text>("Description", panel.transform);
             for (int b = 1; b <= 3; b++)

@@ -25,7 +25,7 @@ public static partial class Scenes
         AddAdminMenu(me);
         foreach (string impact in new[] { "dirt", "concrete", "wood", "water", "spark", "blood" })
         {
-            typeof(MyPlayer).GetField(impact + "Prefab").SetValue(me, Host.Prefab("Impact_" + impact));
+            Set(me, impact + "Prefab", Host.Prefab("Impact_" + impact));
         }
         me.outofammo = new AudioClip { name = "OutOfAmmo" };
         me.reloading = new AudioClip { name = "Reloading" };
@@ -213,7 +213,7 @@ public static partial class Scenes
         var compass = Child(me.gameObject, "[UI_Compass]", new Vector3(0, 2.2f, 0)).AddComponent<Compass>();
         foreach (string arrow in new[] { "Front", "Back", "Left", "Right" })
         {
-            typeof(Compass).GetField(arrow + "sound").SetValue(compass, Child(compass.gameObject, arrow + "Sound", Vector3.zero));
+            Set(compass, arrow + "sound", Child(compass.gameObject, arrow + "Sound", Vector3.zero));
         }
         compass.Heading = Child(compass.gameObject, "Heading", Vector3.zero);
         compass.anchor = Child(compass.gameObject, "Anchor", Vector3.zero).transform;
