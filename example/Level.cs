@@ -61,8 +61,8 @@ public static partial class Scenes
     {
         foreach (FieldInfo f in typeof(Simulation).GetFields())
         {
-            if (f.FieldType == typeof(PatientBase)) f.SetValue(sim, PatientPrefab(f.Name));
-            if (f.Name.StartsWith("IED_")) f.SetValue(sim, Host.Prefab(f.Name).AddComponent<IEDHandler>().gameObject);
+            if (f.FieldType == typeof(PatientBase)) f.SetValue(sim, BlastBody(PatientPrefab(f.Name)));
+            if (f.Name.StartsWith("IED_")) f.SetValue(sim, IEDPrefab(f.Name));
         }
         sim.tarp = Host.Prefab("Tarp");
         sim.tarp.tag = "Tarp";

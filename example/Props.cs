@@ -2,8 +2,8 @@
 // networked kind, a room with its door group, door panel, room switcher, door slot and style and
 // option panels (asset bundle "nimsprobundle": blank style prefabs and icons), a paint room, the
 // HUD display, compass and north marker, the admin menu, and MyPlayer's impact prefabs. Scene 0's
-// prefabs get what these jobs look up on them: the IEDs' parts, the patients' blast body, the
-// armed avatar (3) and the spectator avatar (4).
+// prefabs get what these jobs look up on them: the IEDs, the patients' blast body, the armed
+// avatar (3) and the spectator avatar (4).
 using System.Collections.Generic;
 using RootMotion.FinalIK;
 using TMPro;
@@ -32,24 +32,20 @@ public static partial class Scenes
         me.selfhit = new AudioClip { name = "SelfHit" };
         // The player action menu also offers Rescue (below Join): an injured player becomes a patient.
         ActionButton(me.actionMenuPlayerPrefab, "Rescue", Core.Action.PLAYER_RESCUE, new Vector3(0, -1.5f, 0), new Vector3(2, 1, 0.2f));
+    }
 
-        var sim = NIMSPro3.simulation;
-        foreach (var f in typeof(Simulation).GetFields())
-        {
-            if (f.Name.StartsWith("IED_")) IEDParts((GameObject)f.GetValue(sim));
-            if (f.GetValue(sim) is PatientBase p && p.transform.Find("BlastBody") == null)
-            {
-                // The standing body a blast's line of sight meets on its way to the anchor, on the
-                // layer blasts affect.
-                var body = Child(p.gameObject, "BlastBody", Vector3.zero);
-                body.tag = "Patient";
-                body.layer = LayerMask.NameToLayer("AffectedByForce");
-                var capsule = body.AddComponent<CapsuleCollider>();
-                capsule.height = p.anchor.localPosition.y + 0.1f;
-                capsule.center = new Vector3(0, capsule.height / 2, 0);
-                capsule.radius = 0.3f;
-            }
-        }
+    // A patient prefab's (Level.cs) standing body a blast's line of sight meets on its way to the
+    // anchor, on the layer blasts affect.
+    static PatientBase BlastBody(PatientBase p)
+    {
+        var body = Child(p.gameObject, "BlastBody", Vector3.zero);
+        body.tag = "Patient";
+        body.layer = LayerMask.NameToLayer("AffectedByForce");
+        var capsule = body.AddComponent<CapsuleCollider>();
+        capsule.height = p.anchor.localPosition.y + 0.1f;
+        capsule.center = new Vector3(0, capsule.height / 2, 0);
+        capsule.radius = 0.3f;
+        return p;
     }
 
     // Doors in front of start point C: a swinging door, a railway car door and a sliding door; a VR
@@ -287,18 +283,18 @@ public static partial class Scenes
             "iedDetailsMenu", details, "offOverlays", overlays);
     }
 
-    // An IED prefab's parts: its mesh, the trigger bounds (off until armed), death and scorch
-    // clones, a piece of debris the blast syncs, the blast origin, the four effects and the scorch.
-    static void IEDParts(GameObject ied)
+    // An IED prefab (Level.cs): its handler, its mesh, the trigger bounds (off until armed), death and
+    // scorch clones, a piece of debris the blast syncs, the blast origin, the four effects and the scorch.
+    static GameObject IEDPrefab(string name)
     {
-        if (ied.GetComponent<IEDExplosionManager>() != null) return;
+        var ied = Host.Prefab(name);
+        var handler = ied.AddComponent<IEDHandler>();
         ied.tag = "IED";
         var mesh = Child(ied, "Mesh", Vector3.zero);
         mesh.tag = "IED";
         var box = mesh.AddComponent<BoxCollider>();
         box.center = new Vector3(0, 0.15f, 0);
         box.size = new Vector3(0.3f, 0.3f, 0.3f);
-        var handler = ied.GetComponent<IEDHandler>();
         var bounds = ied.AddComponent<BoxCollider>();
         bounds.isTrigger = true;
         bounds.enabled = false;
@@ -325,6 +321,7 @@ public static partial class Scenes
             effects.explosionEffectObjs.Add(blast.gameObject);
         }
         Child(ied, "ScorchMark", Vector3.zero).AddComponent<IEDScorchHandler>().projector = new[] { ied.AddComponent<Projector>() };
+        return ied;
     }
 
     // Scene 0's avatar prefabs 3 (armed: a rifle, the camera mount with aiming IK, and a paint gun
