@@ -1,7 +1,7 @@
 // The level scene's carrying and crew-command part (jobs J21-J25) as the editor's scene would hold
-// it: the patient panel's Pick Up button, what MyPlayer's drop, command and follow paths reference
-// (drop menu, command panel, follow agent), the player menu's labels and tag menu, and a line-up
-// with its missing-persons board and a witness room with its board.
+// it: what MyPlayer's drop, command and follow paths reference (drop menu, command panel, follow
+// agent), the player menu's tag menu, and a line-up with its missing-persons board and a witness
+// room with its board. The patient panel's Pick Up button is in Patients.cs.
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
@@ -43,10 +43,6 @@ public static partial class Scenes
             "container", Child(me.dropMenu, "List", Vector3.zero).AddComponent<VerticalLayoutGroup>());
         Child(me.dropMenu, "DropAll", Vector3.zero).AddComponent<Button>().onClick.AddListener(drop.OnDropAll);
         Child(me.dropMenu, "DropClose", Vector3.zero).AddComponent<Button>().onClick.AddListener(drop.OnClose);
-
-        // The patient panel's (Patients.cs) Pick Up button.
-        var treatment = panelPrefab.transform.Find("Treatment").gameObject;
-        if (treatment.transform.Find("PickUp") == null) PanelButton(treatment, "PickUp", Core.Action.PICK_UP, 0, -0.22f).button = UIActionButtonNew.Button.PICKUP;
 
         me.commandPanelPrefab = CommandPanelPrefab();
         PlayerMenuParts(me.actionMenuPlayerPrefab);

@@ -141,6 +141,7 @@ public static partial class Scenes
         var tags = new[] { Core.Action.SET_TAG_P0, Core.Action.SET_TAG_P1, Core.Action.SET_TAG_P2, Core.Action.SET_TAG_P3 };
         for (int i = 0; i < 4; i++) panel.tagButtons.Add(PanelButton(treat, "P" + i, tags[i], -0.3f + 0.15f * i, -0.15f));
         PanelButton(treat, "NoTag", Core.Action.SET_TAG_NONE, 0.3f, -0.15f);
+        PanelButton(treat, "PickUp", Core.Action.PICK_UP, 0, -0.22f).button = UIActionButtonNew.Button.PICKUP; // carrying (J21)
         PanelButton(panel.abortPanel, "ConfirmAbort", Core.Action.ABORT_CONFIRM, -0.1f, 0).transform.localPosition += new Vector3(0, 0, -0.01f);
         PanelButton(panel.abortPanel, "CancelAbort", Core.Action.ABORT_CANCEL, 0.1f, 0).transform.localPosition += new Vector3(0, 0, -0.01f);
 
