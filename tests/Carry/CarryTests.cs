@@ -131,12 +131,12 @@ public class CarryTests : LevelTest
         ClickGround();
         Until(() => Me.dropMenu.activeSelf && Me.IsPaused, "the drop menu");
         Assert.Equal(carried.Select(p => p.DialogName), Me.dropMenu.GetComponentsInChildren<DropID>().Select(d => d.text.text));
-        Assert.True(Scenes.Press("DropPatient2"));
+        Press("DropPatient2");
         Until(() => !Carries(carried[1]) && !Me.dropMenu.activeSelf && !Me.IsPaused, "John dropped from the list");
 
         ClickGround();
         Until(() => Me.dropMenu.activeSelf, "the drop menu again");
-        Assert.True(Scenes.Press("DropAll"));
+        Press("DropAll");
         Until(() => Me.PlayerPatientInventory.Count == 0 && !Me.IsPaused, "all dropped");
     }
 
@@ -199,7 +199,7 @@ public class CarryTests : LevelTest
         Vector3 chest = other.transform.position + Vector3.up * 1.4f;
 
         ClickAt(chest, () => Me.playerSelected == other);
-        Until(() => Core.actionMenuActive != null && Scenes.UIText().Contains("Rescue"), "the menu over the player");
+        Until(() => Core.actionMenuActive != null && Shows("Rescue"), "the menu over the player");
         Core.ExecuteAction(null, Core.Action.ADD_TAG, Patient("Ruth Elder"));
         var tags = Core.actionMenuActive.canvasRoot.GetComponentsInChildren<UIActionButton>();
         Assert.Equal(new[] { "Minor", "Delayed", "Immediate", "Expectant", "No Tag" }, tags.Select(t => t.displayText.text));
@@ -231,7 +231,7 @@ public class CarryTests : LevelTest
         Vector3 chest = Global.Players[0].transform.position + Vector3.up * 1.4f;
         AimAt(chest, () => Me.playerSelected != null);
         Host.PressKey(KeyCode.J);
-        Until(() => Me.isJoined && Scenes.UIText().Contains("Rescue 2"), "following, shown on the HUD");
+        Until(() => Me.isJoined && Shows("Rescue 2"), "following, shown on the HUD");
 
         peer.Set("px", 6.0, "pz", 8.0);
         Until(() => Vector3.Distance(Me.transform.position, new Vector3(6, 0, 6.5f)) < 0.3f, "kept the offset behind him");
@@ -245,7 +245,7 @@ public class CarryTests : LevelTest
         peer.Set("px", 6.0, "pz", 7.7);
         Until(() => Global.Players[0].transform.position.z < 7.8f, "he came back");
         ClickAt(Global.Players[0].transform.position + Vector3.up * 1.4f, () => Me.playerSelected != null);
-        Until(() => Core.actionMenuActive != null && Scenes.UIText().Contains("Join"), "his menu");
+        Until(() => Core.actionMenuActive != null && Shows("Join"), "his menu");
         var join = Core.actionMenuActive.GetComponentsInChildren<UIActionButtonNew>().Single(b => b.boundAction.displayName == "Join");
         ClickAt(join.transform.position, () => Core.clickableHighlighted == (IClickable)join && Me.playerSelected != null);
         Until(() => Me.isJoined && Core.actionMenuActive == null && Me.GetComponent<PlayerFollow>().enabled, "following by the menu");
@@ -260,16 +260,16 @@ public class CarryTests : LevelTest
         ToPlayerList();
         IntoLevel();
         ClickAt(new Vector3(-3, 1.6f, 0), () => Me.interactableSelected?.name == "Line Up Board");
-        Until(() => Scenes.UIText().Contains("Missing From Line 1") && Me.IsPaused, "the missing persons");
+        Until(() => Shows("Missing From Line 1") && Me.IsPaused, "the missing persons");
         Assert.Contains("Gil Green", Scenes.UIText());
         Assert.DoesNotContain("Lena Lined", Scenes.UIText());
         Click();
-        Until(() => !Scenes.UIText().Contains("Gil Green") && !Me.IsPaused, "the list hidden by a click");
+        Until(() => !Shows("Gil Green") && !Me.IsPaused, "the list hidden by a click");
 
         ClickAt(new Vector3(3, 1.6f, 0), () => Me.interactableSelected?.name == "Witness Room Board");
-        Until(() => Scenes.UIText().Contains("Will Witness") && Me.IsPaused, "the witnesses");
+        Until(() => Shows("Will Witness") && Me.IsPaused, "the witnesses");
         Click();
-        Until(() => !Scenes.UIText().Contains("Will Witness") && !Me.IsPaused, "the witnesses hidden by a click");
+        Until(() => !Shows("Will Witness") && !Me.IsPaused, "the witnesses hidden by a click");
     }
 
     [Fact]
@@ -333,6 +333,4 @@ public class CarryTests : LevelTest
         Assert.Contains("This patient is following Rescue 2 ", Scenes.UIText());
         Assert.False(Carries(ruth));
     }
-
-    static void Frames(int n) { for (int i = 0; i < n; i++) Host.Step(); }
 }

@@ -49,10 +49,6 @@ public abstract class FireSimTest : GameTest
 
     protected static string Video(string name) => File.ReadAllText(Path.Combine(Root, name));
 
-    protected static void Press(string name) => Xunit.Assert.True(Scenes.Press(name), "pressed " + name);
-
-    protected static bool Shows(string text) => Scenes.UIText().Contains(text);
-
     // Behind the subscription check: the form left as OnLogin leaves it, then what a successful
     // check goes on to: SFSManager.Init and MainMenuManager.IValidateSFS (login, timeout check).
     protected static void LogInBehindCheck(string user)

@@ -47,6 +47,15 @@ public abstract class GameTest : IDisposable
     protected static bool Drawn(string label) => Host.ScreenText.Contains(label);
     protected static bool Says(string text) => Host.ScreenText.Any(l => l.Contains(text));
 
+    // The uGUI (and NGUI) screen: a line with exactly this text; a press on a button of that name.
+    protected static bool Shows(string text) => Scenes.UIText().Contains(text);
+    protected static void Press(string name) => Assert.True(Scenes.Press(name), "pressed " + name);
+
+    protected static void Frames(int n)
+    {
+        for (int i = 0; i < n; i++) Host.Step();
+    }
+
     // A name no earlier run has used on the (long-lived) server.
     protected static string Unique(string name) => name + "-" + Guid.NewGuid().ToString("N").Substring(0, 6);
 

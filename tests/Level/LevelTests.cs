@@ -99,7 +99,7 @@ public class LevelTests : LevelTest
 
         Host.SetAxis("Vertical", -1);
         Host.SetAxis("Mouse X", 1);
-        for (int i = 0; i < 30; i++) Host.Step();
+        Frames(30);
         Host.SetAxis("Vertical", 0);
         Host.SetAxis("Mouse X", 0);
         Assert.True(Global.MyPlayer.transform.position.z < -0.5f);

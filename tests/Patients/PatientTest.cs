@@ -20,8 +20,7 @@ public abstract class PatientTest : LevelTest
     {
         Aim(point);
         Host.ClickMouse(0);
-        Host.Step();
-        Host.Step();
+        Frames(2);
     }
 
     protected static void ClickPatient(PatientBase p) => ClickOn(p.transform.position + new Vector3(0, 0.3f, 0));
@@ -32,8 +31,7 @@ public abstract class PatientTest : LevelTest
         Aim(button.transform.position);
         Until(() => ReferenceEquals(Core.clickableHighlighted, button), "crosshair on " + button.name);
         Host.ClickMouse(0);
-        Host.Step();
-        Host.Step();
+        Frames(2);
     }
 
     protected static void OpenPanel(PatientBase p)
@@ -53,8 +51,6 @@ public abstract class PatientTest : LevelTest
     }
 
     protected static UIActionButtonNew Button(PatientBase p, string name) => p.activePatientPanel.transform.Find(name).GetComponent<UIActionButtonNew>();
-
-    protected static void PressUI(string name) => Xunit.Assert.True(Scenes.Press(name), "pressed " + name);
 
     // An injury (from the bank) the patient has had for the given minutes, as an instructor sets it.
     protected void Injure(string patient, int injury, int minutes) =>

@@ -184,12 +184,12 @@ public class PatientTests : PatientTest
         StandBy(john);
         ClickPatient(john);
         Assert.Equal("Right Leg", module.Panel1.transform.Find("Title").GetComponent<Text>().text);
-        PressUI("MedModule/BATH");
+        Press("MedModule/BATH");
         Until(() => john.CheckTreatmentsExist(), "assessed");
         ClickPatient(john);
         Until(() => module.Panel1.activeSelf, "the injury panel shown");
         Assert.Equal("Tourniquet", module.Panel1.transform.Find("Button3/Text").GetComponent<Text>().text);
-        PressUI("MedModule/Panel1/Button3");
+        Press("MedModule/Panel1/Button3");
         Assert.True(module.TreatmentActive);
         Until(() => john.CheckTreatments(6, "Tourniquet") && !module.TreatmentActive, "treated, the module free");
         Assert.True(module.RLT.activeSelf);
@@ -210,9 +210,9 @@ public class PatientTests : PatientTest
         Host.ClickMouse(0);
         Until(() => GameObject.Find("TagID")?.GetComponent<UILabel>().text == tag.ToString("D8"), "the tag sheet");
         Assert.Equal("J. Walker", GameObject.Find("patient_name").GetComponent<UIInput>().text);
-        PressUI("breathing");
+        Press("breathing");
         Program.Commands["fill"]("notes Cut, walking.");
-        PressUI("tearoff_yellowL");
+        Press("tearoff_yellowL");
         Until(() => (string)Scalar("SELECT CONCAT(breathing, '|', notes, '|', tearoff_yellowL) FROM florida_tag WHERE id = @p0", tag) == "True|Cut, walking.|removed", "the sheet saved");
         Assert.False(GameObject.Find("tearoff_yellowL").transform.Find("Strip").gameObject.activeSelf);
         Assert.Equal("yellow", Global.tagcolor);
@@ -234,10 +234,10 @@ public class PatientTests : PatientTest
         Until(() => Me.errorMenu.activeSelf, "the patient refused");
         Assert.Equal("This patient is following Rescue 2 ", Me.errorMenu.GetComponentInChildren<Text>().text);
         Assert.Null(john.activePatientPanel);
-        PressUI("TakePatient");
+        Press("TakePatient");
         Until(() => Me.patientFollowingButtons.activeSelf, "the take-over offered");
         Assert.Equal("p" + User, Me.patientFollowingMenuPlayerText.text);
-        PressUI("ConfirmTake");
+        Press("ConfirmTake");
         Until(() => john.PlayerId == Me.Id && john.IsPickUp, "John following me");
         Assert.False(Me.errorMenu.activeSelf);
     }

@@ -41,7 +41,7 @@ public class PropsTests : LevelTest
         hand.AddComponent<Rigidbody>().isKinematic = true;
         hand.AddComponent<SphereCollider>().radius = 0.01f;
         hand.transform.position = at;
-        for (int i = 0; i < 3; i++) Host.Step();
+        Frames(3);
         Object.Destroy(hand);
         Host.Step();
     }
@@ -151,7 +151,7 @@ public class PropsTests : LevelTest
         peer.InSim("Rescue 2", 2, 30, 1.2f);
         Until(() => Global.MyPlayer.isArmed, "armed");
         Host.PressButton("Fire1");
-        for (int i = 0; i < 60; i++) Host.Step();
+        Frames(60);
         Assert.True(Global.MyPlayer.isAiming);
         Assert.Equal(30, Field<int>(Global.MyPlayer, "ammo"));
         Assert.Equal(0, Count("SELECT COUNT(*) FROM gunshots WHERE SimulationName = @p0", Sim));
@@ -212,7 +212,7 @@ public class PropsTests : LevelTest
         Into(0, true);
         Host.PressButton("Admin Menu Toggle");
         Until(() => Global.MyPlayer.adminMenu.activeSelf, "the admin menu");
-        foreach (string b in new[] { "AdminFirearms", "AdminSpeed", "AdminInvulnerability", "AdminGodView" }) Assert.True(Scenes.Press(b), b);
+        foreach (string b in new[] { "AdminFirearms", "AdminSpeed", "AdminInvulnerability", "AdminGodView" }) Press(b);
         Until(() => Global.firearmshot == 1 && Global.invulnerability == 1, "firearms and invulnerability on in the room");
         Assert.True(RoomVar("admin").GetBool("firearms"));
         Assert.True(Global.GodMode == 1 && Find("FirearmsOff") == null);
@@ -220,9 +220,9 @@ public class PropsTests : LevelTest
 
         var lost = Patient("John Walker");
         lost.transform.position = new Vector3(0, -150, 0);
-        Assert.True(Scenes.Press("AdminRecoverPatients"));
+        Press("AdminRecoverPatients");
         Assert.Equal(Object.FindObjectOfType<PatientStartPoint>().transform.position, lost.transform.position);
-        Assert.True(Scenes.Press("AdminClose"));
+        Press("AdminClose");
         Assert.False(Global.MyPlayer.adminMenu.activeSelf);
     }
 
@@ -241,7 +241,7 @@ public class PropsTests : LevelTest
         Host.SetAxis("Mouse Y", 0);
         Host.PressButton("Admin Menu Toggle");
         Until(() => Scenes.Press("AdminPlaceAsset"), "the admin menu");
-        Assert.True(Scenes.Press("Asset2"));
+        Press("Asset2");
         Until(() => Global.MyPlayer.iedController.IEDsInScene.Count == 1, "the box placed");
         var box = Global.MyPlayer.iedController.IEDsInScene[0].gameObject;
         Assert.True(box.transform.position.z > 1 && box.transform.position.z < 5);
@@ -249,9 +249,9 @@ public class PropsTests : LevelTest
         Host.PressButton("Admin Menu Toggle");
         Until(() => Scenes.Press("AdminManageIEDs"), "the admin menu");
         Assert.Equal("Box", Find("IED0").GetComponentInChildren<UnityEngine.UI.Text>().text);
-        Assert.True(Scenes.Press("IED0"));
+        Press("IED0");
         Assert.Equal("Box", Find("IED name").GetComponent<TMPro.TextMeshProUGUI>().text);
-        Assert.True(Scenes.Press("ArmDetonate"));
+        Press("ArmDetonate");
         Until(() => !box.transform.Find("Mesh").gameObject.activeSelf && Find("Blast_Frag(Clone)") != null, "the blast");
         Assert.True(Find("DeathClone").activeSelf && Find("ScorchClone").activeSelf);
         Until(() => Injuries("John Walker") > 0 && Injuries("Ruth Elder") > 0, "the patients in sight injured");
@@ -284,7 +284,7 @@ public class PropsTests : LevelTest
         }
         var mesh = Find("Asset_1").transform.Find("Mesh").gameObject;
         Until(() => Global.MyPlayer.iedController.IEDsInScene[0].isTriggerIED, "the trigger armed");
-        for (int i = 0; i < 10; i++) Host.Step();
+        Frames(10);
         Assert.True(mesh.activeSelf);
 
         Host.SetAxis("Vertical", -1);

@@ -95,7 +95,7 @@ public class VehicleTests : LevelTest
         Until(() => Global.vehicleFullPlayers, "refused");
         // The server refuses one more too.
         Send(peer, "ap", "Amb_12", "o", 4343);
-        for (int i = 0; i < 30; i++) Host.Step();
+        Frames(30);
         Assert.False(Global.MyPlayer.isPassenger || Kept("Amb_12").containsPassenger(4343));
     }
 
@@ -176,10 +176,10 @@ public class VehicleTests : LevelTest
         amb.transform.position = Scenes.VehicleExitSpot;
         Until(() => GameObject.Find("Hospital1") != null, "the hospital menu");
         Assert.Equal("General Hospital", GameObject.Find("Hospital1").GetComponentInChildren<UnityEngine.UI.Text>().text);
-        Assert.True(Scenes.Press("Hospital1"));
+        Press("Hospital1");
         Until(() => patients.All(p => p.IsInHospital) && Kept("Amb_12").getPatientCount() == 0, "the patients in the hospital");
         Assert.Equal(2, Count("SELECT COUNT(*) FROM patient WHERE simulation = @p0 AND hospital_id = 1", Sim));
-        Assert.True(Scenes.Press("HospitalConfirm"));
+        Press("HospitalConfirm");
         Assert.True(Near(amb.transform.position, Scenes.AmbulanceSpot));
         Assert.False(Global.MyPlayer.isDeliveringToHospital);
     }
