@@ -18,7 +18,6 @@ public class CarryTests : LevelTest
         return id;
     }
 
-    static MyPlayer Me => Global.MyPlayer;
     static bool Carries(PatientBase p) => Me.PlayerPatientInventory.Contains(p);
 
     // Turns the view with the mouse axes until the crosshair has rested on the target a while.
@@ -102,7 +101,7 @@ public class CarryTests : LevelTest
         var rita = Patient("Rita Red");
         PickUp(rita);
         Assert.Contains("is now following you", Scenes.UIText());
-        Until(() => Convert.ToInt32(Scalar("SELECT player_id FROM patient WHERE id = @p0", id)) == Me.Id, "the pickup stored");
+        Until(() => Int("SELECT player_id FROM patient WHERE id = @p0", id) == Me.Id, "the pickup stored");
 
         WalkOn(8);
         Until(() => Vector3.Distance(rita.transform.position, Me.transform.position) < 2.5f, "she followed");
@@ -113,7 +112,7 @@ public class CarryTests : LevelTest
         Until(() => rita.PlayerId == 0, "she walked to the drop point", 20);
         Vector3 at = rita.transform.position;
         Assert.True(Vector3.Dot(at - Me.transform.position, Me.transform.forward) > 1.5f && Vector3.Distance(at, Me.transform.position) < 4, "dropped in front: " + at);
-        Until(() => Convert.ToInt32(Scalar("SELECT player_id FROM patient WHERE id = @p0", id)) == 0, "the drop stored");
+        Until(() => Int("SELECT player_id FROM patient WHERE id = @p0", id) == 0, "the drop stored");
         Assert.Equal(at.z, Convert.ToDouble(Scalar("SELECT pos_z FROM patient WHERE id = @p0", id)), 1);
     }
 
@@ -156,7 +155,7 @@ public class CarryTests : LevelTest
         Until(() => gil.PlayerId == 0 && Vector3.Distance(gil.transform.position, GameObject.Find("Line [1] Slot [0]").transform.position) < 0.1f, "lined up", 20);
         Command("Pick Up Walking Wounded");
         Until(() => Carries(gil) && !whites.Any(Carries), "the walking wounded following");
-        Assert.Equal(Me.Id, Convert.ToInt32(Scalar("SELECT player_id FROM patient WHERE id = @p0", id)));
+        Assert.Equal(Me.Id, Int("SELECT player_id FROM patient WHERE id = @p0", id));
 
         Vector3 spot = new Vector3(-3, 0, 2);
         AimAt(spot);

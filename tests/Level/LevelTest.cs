@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using MySqlConnector;
+using UnityEngine;
 using UnityEngine.StandIn;
 
 // Drives the triage client from scene 0 through the menus into the level as a user does: log in as
@@ -20,10 +21,16 @@ public abstract class LevelTest : GameTest
         Until(() => Drawn("Rescue 1"), "the player list");
     }
 
-    // Player, avatar and start point; returns once the player is set up in the level.
-    protected void IntoLevel(string startPoint = "Start A")
+    // Player, avatar (the n-th: the arrow clicked as a user does) and start point; returns once the
+    // player is set up in the level.
+    protected void IntoLevel(string startPoint = "Start A", int avatar = 0)
     {
         Click("Rescue 1");
+        for (int i = 0; i < avatar; i++)
+        {
+            Click("<ArrowRight>");
+            Host.Step();
+        }
         Click("Select");
         Click(startPoint);
         Until(() => Global.MyPlayer != null && Global.MyPlayer.InSimulation, "the player set up", 30f);
@@ -40,8 +47,9 @@ public abstract class LevelTest : GameTest
     protected static int Sql(string sql, params object[] values) =>
         Db(sql, values, cmd => { cmd.ExecuteNonQuery(); return (int)cmd.LastInsertedId; });
 
-    // One value from the game's database.
+    // One value from the game's database; as a number.
     protected static object Scalar(string sql, params object[] values) => Db(sql, values, cmd => cmd.ExecuteScalar());
+    protected static int Int(string sql, params object[] values) => Convert.ToInt32(Scalar(sql, values));
 
     // The database the server stand-in runs on (its setting NIMS_DB).
     static T Db<T>(string sql, object[] values, Func<MySqlCommand, T> run)
@@ -57,4 +65,8 @@ public abstract class LevelTest : GameTest
     protected Peer Other(string prefix) => new Peer(OtherClient(prefix + User), Sim);
 
     protected static PatientBase Patient(string name) => Global.Patient.Patients.First(p => p.DialogName == name);
+
+    protected static MyPlayer Me => Global.MyPlayer;
+
+    protected static bool Near(Vector3 a, Vector3 b, float by = 0.01f) => Vector3.Distance(a, b) < by;
 }

@@ -12,8 +12,6 @@ using Xunit;
 // Jobs J6-J9 from the program's start, and the rules they rest on.
 public class LevelTests : LevelTest
 {
-    static bool Near(Vector3 a, Vector3 b) => Vector3.Distance(a, b) < 0.01f;
-
     static SFSArray Floats(params float[] values)
     {
         var a = new SFSArray();

@@ -7,8 +7,6 @@ using UnityEngine.StandIn;
 // left mouse button (on what the crosshair is on) and presses the HUD's buttons.
 public abstract class PatientTest : LevelTest
 {
-    protected static MyPlayer Me => Global.MyPlayer;
-
     // Beside the patient, where its panel faces the player.
     protected static void StandBy(PatientBase p) => WalkTo(p.transform.TransformPoint(new Vector3(1.2f, 0, 0)));
 

@@ -222,7 +222,7 @@ public class PatientTests : PatientTest
     public void J20_a_patient_following_another_player_is_refused_then_taken_over()
     {
         ToPlayerList();
-        int other = Convert.ToInt32(Scalar("SELECT id FROM player WHERE simulation = @p0 AND name = 'Rescue 2'", Sim));
+        int other = Int("SELECT id FROM player WHERE simulation = @p0 AND name = 'Rescue 2'", Sim);
         Sql("UPDATE patient SET player_id = @p0 WHERE simulation = @p1 AND name = 'John Walker'", other, Sim);
         IntoLevel();
         using var peer = Other("p");

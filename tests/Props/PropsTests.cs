@@ -13,21 +13,12 @@ using Xunit;
 // Global.Admin as an admin login would.
 public class PropsTests : LevelTest
 {
-    // Into the level with the n-th avatar (3 armed, 4 spectator), clicking the arrow as a user does.
+    // Into the level with the n-th avatar (3 armed, 4 spectator).
     void Into(int avatar = 0, bool admin = false, string start = "Start C")
     {
         ToPlayerList();
         if (admin) Global.Admin = 1;
-        Click("Rescue 1");
-        Until(() => Drawn("<ArrowRight>"), "the avatar screen");
-        for (int i = 0; i < avatar; i++)
-        {
-            Host.ClickGUI("<ArrowRight>");
-            Host.Step();
-        }
-        Click("Select");
-        Click(start);
-        Until(() => Global.MyPlayer != null && Global.MyPlayer.InSimulation, "the player set up", 30f);
+        IntoLevel(start, avatar);
     }
 
     static ISFSObject RoomVar(string name) => Global.SimulationRoom.GetVariable(name)?.GetSFSObjectValue() ?? new SFSObject();
@@ -68,8 +59,6 @@ public class PropsTests : LevelTest
         peer.Sfs.Send(new SetRoomVariablesRequest(new List<RoomVariable> { new SFSRoomVariable("admin", admin) }, peer.Sfs.LastJoinedRoom));
         Until(() => Global.firearmshot == (on ? 1 : 0), "firearms " + on);
     }
-
-    static int Count(string sql, params object[] values) => System.Convert.ToInt32(Scalar(sql, values));
 
     [Fact]
     public void J32_a_clicked_door_and_a_touched_handle_open_through_the_doors_variable()
@@ -140,7 +129,7 @@ public class PropsTests : LevelTest
         Host.PressButton("Fire1");
         Until(() => Global.Players[0].CurrentHealth == 3, "the other player hurt");
         Until(() => Find("FrontSound").activeSelf, "the compass's front arrow");
-        Until(() => Count("SELECT COUNT(*) FROM gunshots WHERE SimulationName = @p0 AND Victim_type = 'Player' AND Victim_id = 2", Sim) == 1, "the gunshot recorded");
+        Until(() => Int("SELECT COUNT(*) FROM gunshots WHERE SimulationName = @p0 AND Victim_type = 'Player' AND Victim_id = 2", Sim) == 1, "the gunshot recorded");
     }
 
     [Fact]
@@ -154,7 +143,7 @@ public class PropsTests : LevelTest
         Frames(60);
         Assert.True(Global.MyPlayer.isAiming);
         Assert.Equal(30, Field<int>(Global.MyPlayer, "ammo"));
-        Assert.Equal(0, Count("SELECT COUNT(*) FROM gunshots WHERE SimulationName = @p0", Sim));
+        Assert.Equal(0, Int("SELECT COUNT(*) FROM gunshots WHERE SimulationName = @p0", Sim));
     }
 
     [Fact]

@@ -58,8 +58,6 @@ public abstract class VRTest : LevelTest
         for (float t = 0; t < seconds; t += 1f / 60f) Host.Step();
     }
 
-    protected static bool Near(Vector3 a, Vector3 b, float by = 0.01f) => Vector3.Distance(a, b) < by;
-
     // The right controller's hand on a thing of the body-fit menu (the rig at its start), then off.
     protected static void Touch(string name, float hold = 0.1f)
     {

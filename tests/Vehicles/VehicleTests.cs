@@ -11,8 +11,6 @@ using Xunit;
 // Jobs J26-J31 from the program's start, and the rules they rest on.
 public class VehicleTests : LevelTest
 {
-    static bool Near(Vector3 a, Vector3 b) => Vector3.Distance(a, b) < 0.05f;
-
     static ISFSVehicle Kept(string vehicle) => Global.vehicles.getSFSVehicle(vehicle);
 
     // Walks up to the vehicle's door and clicks it.
@@ -50,7 +48,7 @@ public class VehicleTests : LevelTest
         }
         Assert.Equal("12", GameObject.Find("Amb_12").transform.Find("BackNumbers").GetComponent<TextMeshPro>().text);
         // The server's copies were away from home: they now hold the scene's poses.
-        Until(() => Near(Kept("X_5").Position, Scenes.AircraftSpot) && Near(Kept("Amb_12").Position, Scenes.AmbulanceSpot), "the poses sent");
+        Until(() => Near(Kept("X_5").Position, Scenes.AircraftSpot, 0.05f) && Near(Kept("Amb_12").Position, Scenes.AmbulanceSpot, 0.05f), "the poses sent");
     }
 
     [Fact]
@@ -65,12 +63,12 @@ public class VehicleTests : LevelTest
         Assert.Equal("Ptrl_5", Global.MyPlayer.vehicleName);
         Assert.True(car.transform.Find("CameraAxes/VehicleCamera").gameObject.activeSelf);
         Assert.False(Global.MyPlayer.transform.Find("Main Camera").gameObject.activeSelf);
-        Assert.True(Near(new Vector3(-150, -150, -150), Global.MyPlayer.transform.position));
+        Assert.True(Near(new Vector3(-150, -150, -150), Global.MyPlayer.transform.position, 0.05f));
 
         Host.ClickMouse(0);
         Until(() => !Global.MyPlayer.isDriving, "out of the car");
         Assert.False(Kept("Ptrl_5").hasDriver());
-        Assert.True(Near(car.transform.Find("Exit").position, Global.MyPlayer.transform.position));
+        Assert.True(Near(car.transform.Find("Exit").position, Global.MyPlayer.transform.position, 0.05f));
         Assert.True(Global.MyPlayer.transform.Find("Main Camera").gameObject.activeSelf);
     }
 
@@ -120,7 +118,7 @@ public class VehicleTests : LevelTest
         {
             peer.Sfs.ProcessEvents();
             var seen = new SFSVehicle(peer.Sfs.LastJoinedRoom.GetVariable("Ptrl_5").GetSFSObjectValue());
-            return Near(seen.Position, streamed) && seen.getWheel() == drive.currentSteering;
+            return Near(seen.Position, streamed, 0.05f) && seen.getWheel() == drive.currentSteering;
         }, "the pose streamed to the other player");
 
         // The other player drives the ambulance away and steers.
@@ -131,7 +129,7 @@ public class VehicleTests : LevelTest
         moved.putPosition(new SFSVector3(target), new SFSVector3(0, 90, 0), new SFSVector3(0, 0, 0), 15, 1.2f);
         Send(peer, "u", "Amb_12", "vehicle", (ISFSObject)moved);
         var amb = GameObject.Find("Amb_12");
-        Until(() => Near(amb.transform.position, target) && Mathf.Abs(amb.transform.eulerAngles.y - 90) < 1, "the ambulance moved");
+        Until(() => Near(amb.transform.position, target, 0.05f) && Mathf.Abs(amb.transform.eulerAngles.y - 90) < 1, "the ambulance moved");
         Assert.Equal(15, amb.GetComponent<SimplisticCar>().axleInfos[0].leftWheel.steerAngle);
     }
 
@@ -178,9 +176,9 @@ public class VehicleTests : LevelTest
         Assert.Equal("General Hospital", GameObject.Find("Hospital1").GetComponentInChildren<UnityEngine.UI.Text>().text);
         Press("Hospital1");
         Until(() => patients.All(p => p.IsInHospital) && Kept("Amb_12").getPatientCount() == 0, "the patients in the hospital");
-        Assert.Equal(2, Count("SELECT COUNT(*) FROM patient WHERE simulation = @p0 AND hospital_id = 1", Sim));
+        Assert.Equal(2, Int("SELECT COUNT(*) FROM patient WHERE simulation = @p0 AND hospital_id = 1", Sim));
         Press("HospitalConfirm");
-        Assert.True(Near(amb.transform.position, Scenes.AmbulanceSpot));
+        Assert.True(Near(amb.transform.position, Scenes.AmbulanceSpot, 0.05f));
         Assert.False(Global.MyPlayer.isDeliveringToHospital);
     }
 
@@ -207,22 +205,20 @@ public class VehicleTests : LevelTest
         list.AddSFSObject(delivered);
         Send(peer, "th", "Eng_31", "player_id", 77, "h", 1, "patientsArray", list);
         Until(() => p.IsInHospital && Kept("Eng_31").getPatientCount() == 0, "the patient in the hospital");
-        Assert.Equal(1, Count("SELECT hospital_id FROM patient WHERE id = @p0", p.Id));
+        Assert.Equal(1, Int("SELECT hospital_id FROM patient WHERE id = @p0", p.Id));
         Assert.False(Patient("John Walker").IsInHospital);
     }
-
-    static long Count(string sql, params object[] values) => Convert.ToInt64(Scalar(sql, values));
 
     [Fact]
     public void An_ambulance_past_its_arrival_time_leaves_its_patients_at_the_hospital()
     {
         ToPlayerList();
-        long pid = Count("SELECT MIN(id) FROM patient WHERE simulation = @p0", Sim);
+        int pid = Int("SELECT MIN(id) FROM patient WHERE simulation = @p0", Sim);
         Sql("INSERT INTO assets (name, simulation, p1, destination, ArrivalTime) VALUES ('Amb_12', @p0, @p1, 1, @p2)",
             Sim, pid, DateTime.Now.AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss"));
         IntoLevel();
-        Until(() => Count("SELECT COUNT(*) FROM assets WHERE simulation = @p0", Sim) == 0, "the ambulance arrived");
-        Assert.Equal(1, Count("SELECT COUNT(*) FROM patient WHERE id = @p0 AND moved = 1 AND pos_x = -150", pid));
+        Until(() => Int("SELECT COUNT(*) FROM assets WHERE simulation = @p0", Sim) == 0, "the ambulance arrived");
+        Assert.Equal(1, Int("SELECT COUNT(*) FROM patient WHERE id = @p0 AND moved = 1 AND pos_x = -150", pid));
         Assert.Empty(Global.Assets);
     }
 
