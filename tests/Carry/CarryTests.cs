@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using MySqlConnector;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;

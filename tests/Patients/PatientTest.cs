@@ -1,5 +1,4 @@
 using System;
-using MySqlConnector;
 using UnityEngine;
 using UnityEngine.StandIn;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using MySqlConnector;
 using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
 using TMPro;
