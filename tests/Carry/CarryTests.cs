@@ -314,16 +314,8 @@ public class CarryTests : LevelTest
         peer.InSim("Rescue 2", 77, 2, 0);
         Until(() => Global.Players.Count == 1, "the other player shown");
         var ruth = Patient("Pat Taken");
-        var pickup = new Sfs2X.Entities.Data.SFSObject();
-        pickup.PutUtfString("command", "pickup");
-        pickup.PutInt("player_id", 77);
-        pickup.PutInt("patient_id", ruth.Id);
-        peer.Sfs.Send(new Sfs2X.Requests.ExtensionRequest("patient", pickup));
-        var message = new Sfs2X.Entities.Data.SFSObject();
-        message.PutUtfString("msg", "patient_pickup");
-        message.PutInt("id", ruth.Id);
-        message.PutInt("player_id", 77);
-        peer.Sfs.Send(new Sfs2X.Requests.ObjectMessageRequest(message, peer.Sfs.LastJoinedRoom, peer.Sfs.UserManager.GetUserList()));
+        peer.Send("patient", "command", "pickup", "player_id", 77, "patient_id", ruth.Id);
+        peer.Send("message", "msg", "patient_pickup", "id", ruth.Id, "player_id", 77);
         Until(() => ruth.PlayerId == 77 && Global.Players[0].PlayerPatientInventory.Contains(ruth), "she follows him");
 
         ClickAt(ruth.transform.position + Vector3.up * 0.5f, () => Me.patientSelected == ruth);

@@ -1,9 +1,6 @@
-using System.Collections.Generic;
 using System.Linq;
 using Sfs2X.Core;
 using Sfs2X.Entities.Data;
-using Sfs2X.Entities.Variables;
-using Sfs2X.Requests;
 using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -12,13 +9,6 @@ using Xunit;
 // Jobs J6-J9 from the program's start, and the rules they rest on.
 public class LevelTests : LevelTest
 {
-    static SFSArray Floats(params float[] values)
-    {
-        var a = new SFSArray();
-        foreach (float v in values) a.AddFloat(v);
-        return a;
-    }
-
     [Fact]
     public void J6_the_level_loads_the_player_patients_tarp_and_placed_ied()
     {
@@ -26,14 +16,7 @@ public class LevelTests : LevelTest
         using (var admin = Other("a"))
         {
             // An instructor placed a box IED in the simulation: room variable TestIEDs.
-            var box = new SFSObject();
-            box.PutUtfString("name", "Box 1");
-            box.PutInt("assetIndex", 2);
-            box.PutFloat("px", 5);
-            box.PutFloat("pz", 8);
-            var assets = new SFSObject();
-            assets.PutSFSObject("Asset_0", box);
-            admin.Sfs.Send(new SetRoomVariablesRequest(new List<RoomVariable> { new SFSRoomVariable("TestIEDs", assets) }, admin.Sfs.LastJoinedRoom));
+            admin.SetRoom("TestIEDs", Peer.Obj("Asset_0", Peer.Obj("name", "Box 1", "assetIndex", 2, "px", 5f, "pz", 8f)));
             Until(() => Global.SimulationRoom.GetVariable("TestIEDs").GetSFSObjectValue().ContainsKey("Asset_0"), "the IED placed");
         }
         IntoLevel("Start B");
@@ -124,15 +107,8 @@ public class LevelTests : LevelTest
         Assert.Equal(1f, move.GetSFSArray("position").GetFloat(0));
         Until(() => !sync.isUpdating, "the crate's sync stopped once it rests");
 
-        var t = new SFSObject();
-        t.PutInt("id", 1);
-        t.PutUtfString("type", "obj");
-        t.PutSFSArray("position", Floats(3, 0.5f, 6));
-        t.PutSFSArray("rotation", Floats(0, 90, 0));
-        var request = new SFSObject();
-        request.PutUtfString("command", "move");
-        request.PutSFSObject("transform", t);
-        peer.Sfs.Send(new ExtensionRequest("transform", request));
+        var t = Peer.Obj("id", 1, "type", "obj", "position", Peer.Floats(3, 0.5f, 6), "rotation", Peer.Floats(0, 90, 0));
+        peer.Send("transform", "command", "move", "transform", t);
         Until(() => Near(crate.transform.position, new Vector3(3, 0.5f, 6)), "the other client's move applied");
     }
 
@@ -169,10 +145,7 @@ public class LevelTests : LevelTest
         using var peer = Other("p");
         peer.InSim("Rescue 2", 2, 8, 0);
         int id = Sql("INSERT INTO patient (simulation, name, sex, age, pos_x, pos_z) VALUES (@p0, 'Walter Old', 'M', 70, 6, 6)", Sim);
-        var message = new SFSObject();
-        message.PutUtfString("msg", "new_patient");
-        message.PutInt("id", id);
-        peer.Sfs.Send(new ObjectMessageRequest(message, peer.Sfs.LastJoinedRoom, peer.Sfs.UserManager.GetUserList()));
+        peer.Send("message", "msg", "new_patient", "id", id);
         Until(() => Global.Patient.GetPatientById(id) != null, "the new patient spawned");
         Assert.StartsWith("dep_oldMan", Global.Patient.GetPatientById(id).name);
     }

@@ -50,6 +50,42 @@ public sealed class Peer : IDisposable
         Sfs.Send(new SetUserVariablesRequest(vars));
     }
 
+    // Sends name/value pairs (Obj) to the server's extension cmd or, for cmd "message", as an object
+    // message to the room's users.
+    public void Send(string cmd, params object[] pairs)
+    {
+        if (cmd == "message") Sfs.Send(new ObjectMessageRequest(Obj(pairs), Sfs.LastJoinedRoom, Sfs.UserManager.GetUserList()));
+        else Sfs.Send(new ExtensionRequest(cmd, Obj(pairs)));
+    }
+
+    // Sets a room variable of the room.
+    public void SetRoom(string name, object value) =>
+        Sfs.Send(new SetRoomVariablesRequest(new List<RoomVariable> { new SFSRoomVariable(name, value) }, Sfs.LastJoinedRoom));
+
+    // An SFSObject of name/value pairs (bool, int, float, string, array or object values).
+    public static SFSObject Obj(params object[] pairs)
+    {
+        var o = new SFSObject();
+        for (int i = 0; i < pairs.Length; i += 2)
+        {
+            string key = (string)pairs[i];
+            if (pairs[i + 1] is bool b) o.PutBool(key, b);
+            else if (pairs[i + 1] is int n) o.PutInt(key, n);
+            else if (pairs[i + 1] is float f) o.PutFloat(key, f);
+            else if (pairs[i + 1] is string s) o.PutUtfString(key, s);
+            else if (pairs[i + 1] is ISFSArray a) o.PutSFSArray(key, a);
+            else o.PutSFSObject(key, (ISFSObject)pairs[i + 1]);
+        }
+        return o;
+    }
+
+    public static SFSArray Floats(params float[] values)
+    {
+        var a = new SFSArray();
+        foreach (float v in values) a.AddFloat(v);
+        return a;
+    }
+
     // What a player's client publishes once in the simulation (PlayerBase.SendData), at a position.
     public void InSim(string playerName, int id, float x, float z) =>
         Set("in_sim", true, "id", id, "name", playerName, "last", "", "avatar", 0, "currenthealth", 4, "visible", true,

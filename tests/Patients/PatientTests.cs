@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Sfs2X.Entities.Data;
-using Sfs2X.Requests;
 using UnityEngine.UI;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -123,14 +122,8 @@ public class PatientTests : PatientTest
         IntoLevel();
         var john = (SimplePatient)Patient("John Walker");
         using var peer = Other("p");
-        var injury = new SFSObject();
-        injury.PutUtfString("command", "add_injury");
-        injury.PutInt("patient_id", john.Id);
-        injury.PutInt("player_id", 0);
-        injury.PutInt("injury_id", 3);
-        injury.PutInt("body_region_id", 3);
-        injury.PutSFSObject("health", new SFSObject());
-        peer.Sfs.Send(new ExtensionRequest("action_patient_panel", injury));
+        peer.Send("action_patient_panel", "command", "add_injury", "patient_id", john.Id, "player_id", 0, "injury_id", 3, "body_region_id", 3,
+            "health", new SFSObject());
         Until(() => john.CheckInjuries(3), "John injured");
         Assert.True(john.GetComponent<InjuryMarkerHandler>().marker_armLeft.activeSelf);
         Until(() => john.PercOfBloodLoss > 0, "John bleeding");

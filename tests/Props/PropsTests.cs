@@ -1,9 +1,6 @@
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Sfs2X.Entities.Data;
-using Sfs2X.Entities.Variables;
-using Sfs2X.Requests;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -37,26 +34,11 @@ public class PropsTests : LevelTest
         Host.Step();
     }
 
-    static void Send(Peer peer, string cmd, params object[] pairs)
-    {
-        var o = new SFSObject();
-        for (int i = 0; i < pairs.Length; i += 2)
-        {
-            if (pairs[i + 1] is bool b) o.PutBool((string)pairs[i], b);
-            else if (pairs[i + 1] is int n) o.PutInt((string)pairs[i], n);
-            else if (pairs[i + 1] is string s) o.PutUtfString((string)pairs[i], s);
-            else if (pairs[i + 1] is ISFSArray a) o.PutSFSArray((string)pairs[i], a);
-            else o.PutSFSObject((string)pairs[i], (ISFSObject)pairs[i + 1]);
-        }
-        if (cmd == "message") peer.Sfs.Send(new ObjectMessageRequest(o, peer.Sfs.LastJoinedRoom, peer.Sfs.UserManager.GetUserList()));
-        else peer.Sfs.Send(new ExtensionRequest(cmd, o));
-    }
-
     void FirearmsOn(Peer peer, bool on)
     {
         var admin = RoomVar("admin");
         admin.PutBool("firearms", on);
-        peer.Sfs.Send(new SetRoomVariablesRequest(new List<RoomVariable> { new SFSRoomVariable("admin", admin) }, peer.Sfs.LastJoinedRoom));
+        peer.SetRoom("admin", admin);
         Until(() => Global.firearmshot == (on ? 1 : 0), "firearms " + on);
     }
 
@@ -79,8 +61,8 @@ public class PropsTests : LevelTest
     {
         Into();
         using var peer = Other("p");
-        Send(peer, "doors", "d", "Door_Sliding", "o", true);
-        Send(peer, "doors", "d", "RailDoor_1", "o", true);
+        peer.Send("doors", "d", "Door_Sliding", "o", true);
+        peer.Send("doors", "d", "RailDoor_1", "o", true);
         var panel = Find("Door_Sliding").transform.Find("Panel");
         Until(() => panel.localPosition.x > 0.9f, "the sliding door slid open");
         Assert.Equal(Quaternion.identity, Find("Door_Sliding").transform.rotation);
@@ -111,10 +93,7 @@ public class PropsTests : LevelTest
         Assert.Equal(1, slot.CurrentObject.CurrentOption);
 
         using var peer = Other("p");
-        var wood = new SFSObject();
-        wood.PutUtfString("s", "door_wood");
-        wood.PutInt("o", 1);
-        Send(peer, "slots", "n", "Slot_Door_1", "Slot_Door_1", wood);
+        peer.Send("slots", "n", "Slot_Door_1", "Slot_Door_1", Peer.Obj("s", "door_wood", "o", 1));
         Until(() => slot.CurrentObject.ObjectID == "door_wood" && slot.CurrentObject.CurrentOption == 1, "the other client's style loaded");
     }
 
@@ -166,11 +145,10 @@ public class PropsTests : LevelTest
         Assert.False(Global.Players[0].gameObject.activeSelf);
         Assert.True(menu == null);
 
-        for (int i = 0; i < 2; i++) Send(peer, "message", "msg", "ShotFired", "shooterName", "p" + User, "hittype", "success", "playershotid", Global.MyPlayer.Id, "patientshotid", 0);
+        for (int i = 0; i < 2; i++) peer.Send("message", "msg", "ShotFired", "shooterName", "p" + User, "hittype", "success", "playershotid", Global.MyPlayer.Id, "patientshotid", 0);
         Until(() => Global.CurHealth == 2 && Global.MyPlayer.playerInjuredDisplay.activeSelf, "this player shot down");
-        var at = new SFSArray();
-        for (int i = 0; i < 3; i++) at.AddFloat(0);
-        Send(peer, "action_patient_panel", "command", "convert_player", "unit_name", "Rescue 1", "player_id", Global.MyPlayer.Id, "avatar_id", 0, "position", at, "rotation", at);
+        var at = Peer.Floats(0, 0, 0);
+        peer.Send("action_patient_panel", "command", "convert_player", "unit_name", "Rescue 1", "player_id", Global.MyPlayer.Id, "avatar_id", 0, "position", at, "rotation", at);
         Until(() => Says("Your wounds have become too severe"), "the end screen");
     }
 
@@ -186,9 +164,7 @@ public class PropsTests : LevelTest
         Until(() => { peer.Sfs.ProcessEvents(); return me.GetVariable("gclr")?.GetSFSArrayValue().GetSFSArray(0).GetFloat(1) == 0f; }, "red sent");
 
         var blue = new SFSArray();
-        var rgb = new SFSArray();
-        foreach (float c in new[] { 0f, 0f, 1f }) rgb.AddFloat(c);
-        blue.AddSFSArray(rgb);
+        blue.AddSFSArray(Peer.Floats(0, 0, 1));
         peer.Set("in_sim", true, "id", 2, "name", "Rescue 2", "last", "", "avatar", 3, "currenthealth", 4, "px", 20.0, "pz", 0.0);
         Until(() => Global.Players.Count == 1, "the other player shown");
         peer.Set("gclr", blue);
@@ -251,24 +227,14 @@ public class PropsTests : LevelTest
     {
         Into();
         using var peer = Other("p");
-        var assets = new SFSObject();
-        var box = new SFSObject();
-        box.PutUtfString("name", "Asset_1");
-        box.PutInt("assetIndex", 2);
-        box.PutFloat("px", 30);
-        box.PutFloat("pz", -3);
-        assets.PutSFSObject("Asset_0", box);
-        var arm = new SFSObject();
-        arm.PutBool("isIED", true);
-        var ied = new SFSObject();
-        ied.PutInt("armType", (int)IED.ArmType.TRIGGER);
-        foreach (string f in new[] { "sootScale", "particleScale", "radius", "force" }) ied.PutFloat(f, 1);
-        arm.PutSFSObject("IEDObject", ied);
+        var box = Peer.Obj("name", "Asset_1", "assetIndex", 2, "px", 30f, "pz", -3f);
+        var assets = Peer.Obj("Asset_0", box);
+        var arm = Peer.Obj("isIED", true, "IEDObject", Peer.Obj("armType", (int)IED.ArmType.TRIGGER, "sootScale", 1f, "particleScale", 1f, "radius", 1f, "force", 1f));
         // A loaded client expects the next asset as Asset_<assets + 1> (the loader counts one missing).
         foreach (var (key, value) in new[] { ("Asset_1", box), ("Asset_2", arm) })
         {
             assets.PutSFSObject(key, value);
-            peer.Sfs.Send(new SetRoomVariablesRequest(new List<RoomVariable> { new SFSRoomVariable("TestIEDs", assets) }, peer.Sfs.LastJoinedRoom));
+            peer.SetRoom("TestIEDs", assets);
             Until(() => RoomVar("TestIEDs").ContainsKey(key), key);
         }
         var mesh = Find("Asset_1").transform.Find("Mesh").gameObject;
@@ -284,10 +250,8 @@ public class PropsTests : LevelTest
 
     static SFSArray Vector(float x, float y, float z)
     {
-        var v = new SFSArray();
-        foreach (float c in new[] { x, y, z }) v.AddFloat(c);
         var a = new SFSArray();
-        a.AddSFSArray(v);
+        a.AddSFSArray(Peer.Floats(x, y, z));
         return a;
     }
 

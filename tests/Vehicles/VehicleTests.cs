@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Sfs2X.Entities.Data;
-using Sfs2X.Requests;
 using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -22,19 +21,8 @@ public class VehicleTests : LevelTest
     }
 
     // What another player's client asks of the "vehicle" extension: c, n, then key/value pairs.
-    static void Send(Peer peer, string c, string vehicle, params object[] pairs)
-    {
-        var o = new SFSObject();
-        o.PutUtfString("c", c);
-        o.PutUtfString("n", vehicle);
-        for (int i = 0; i < pairs.Length; i += 2)
-        {
-            if (pairs[i + 1] is int n) o.PutInt((string)pairs[i], n);
-            else if (pairs[i + 1] is ISFSArray a) o.PutSFSArray((string)pairs[i], a);
-            else o.PutSFSObject((string)pairs[i], (ISFSObject)pairs[i + 1]);
-        }
-        peer.Sfs.Send(new ExtensionRequest("vehicle", o));
-    }
+    static void Send(Peer peer, string c, string vehicle, params object[] pairs) =>
+        peer.Send("vehicle", new object[] { "c", c, "n", vehicle }.Concat(pairs).ToArray());
 
     [Fact]
     public void J26_scene_vehicles_register_against_their_room_variables()
@@ -197,11 +185,8 @@ public class VehicleTests : LevelTest
         var p = Patient("Ruth Elder");
         Send(peer, "apts", "Eng_31", "player_id", 77, "pts", Ids(p));
         Until(() => Kept("Eng_31").containsPatient(p.Id), "the patient aboard the boat");
-        var delivered = new SFSObject();
-        delivered.PutInt("pID", p.Id);
-        delivered.PutSFSObject("health", new SFSObject());
         var list = new SFSArray();
-        list.AddSFSObject(delivered);
+        list.AddSFSObject(Peer.Obj("pID", p.Id, "health", new SFSObject()));
         Send(peer, "th", "Eng_31", "player_id", 77, "h", 1, "patientsArray", list);
         Until(() => p.IsInHospital && Kept("Eng_31").getPatientCount() == 0, "the patient in the hospital");
         Assert.Equal(1, Int("SELECT hospital_id FROM patient WHERE id = @p0", p.Id));
