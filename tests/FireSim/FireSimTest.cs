@@ -1,15 +1,9 @@
 using System;
 using System.Collections;
-using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
-using Sfs2X;
 using Sfs2X.Core;
-using Sfs2X.Entities.Data;
-using Sfs2X.Entities.Variables;
-using Sfs2X.Requests;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
@@ -84,48 +78,14 @@ public abstract class FireSimTest : GameTest
         Until(() => SimulationManager.main.currentLocationId == location, "at location " + location);
     }
 
-    // Another player on its own connection (a second machine), in room Faust with a unit.
-    protected sealed class Peer : IDisposable
+    // Another player on its own connection (a second machine), in room Faust with the unit (and its
+    // callsign, as the client sets it).
+    protected Peer Crew(string name, int unit, string callsign)
     {
-        readonly SmartFox sfs = new SmartFox(false);
-        readonly ConcurrentQueue<string> replies = new ConcurrentQueue<string>();
-        readonly System.Threading.Timer pump;
-
-        public Peer(string name)
-        {
-            sfs.AddEventListener(SFSEvent.EXTENSION_RESPONSE, e => replies.Enqueue((string)e.Params["cmd"]));
-            sfs.AddEventListener(SFSEvent.LOGIN, e => replies.Enqueue("login"));
-            pump = new System.Threading.Timer(_ => sfs.ProcessEvents(), null, 0, 10);
-            sfs.Connect("127.0.0.1", int.Parse(Environment.GetEnvironmentVariable("SFS_PORT") ?? "9933"));
-            Wait(() => sfs.IsConnected);
-            sfs.Send(new LoginRequest(name, "", "NIMSPro3.2"));
-            Wait(() => replies.Contains("login"));
-        }
-
-        // Into room Faust with the unit (and its callsign, as the client sets it).
-        public Peer Join(int unit, string callsign)
-        {
-            sfs.Send(new JoinRoomRequest("Faust"));
-            Fire("reqUnit", "reqUnitId", unit);
-            sfs.Send(new SetUserVariablesRequest(new[] { new SFSUserVariable(SFSUserVariables.CALLSIGN, callsign) }));
-            Wait(() => replies.Contains("reqUnit"));
-            return this;
-        }
-
-        public void Fire(string command, string key, int value)
-        {
-            var p = new SFSObject();
-            p.PutUtfString("command", command);
-            p.PutInt(key, value);
-            sfs.Send(new ExtensionRequest("fire", p));
-        }
-
-        static void Wait(Func<bool> condition) => Xunit.Assert.True(SpinWait.SpinUntil(condition, 5000), "peer");
-
-        public void Dispose()
-        {
-            sfs.Disconnect();
-            pump.Dispose();
-        }
+        var peer = new Peer(OtherClient(name), "Faust");
+        peer.Send("fire", "command", "reqUnit", "reqUnitId", unit);
+        peer.Set(SFSUserVariables.CALLSIGN, callsign);
+        peer.Wait(SFSEvent.EXTENSION_RESPONSE, "reqUnit");
+        return peer;
     }
 }

@@ -47,7 +47,7 @@ public class FireSimTests : FireSimTest
     public void J49_LoginErrorBringsBackTheForm()
     {
         string name = Unique("fs_j49_twin");
-        using var twin = new Peer(name);
+        OtherClient(name);
         LogInBehindCheck(name);
         Until(() => Active("LoginContent") != null && Active("LoadingContent") == null, "login form back");
         Assert.True(Time.time < 10f);
@@ -65,7 +65,7 @@ public class FireSimTests : FireSimTest
     public void J50_UnitTakenByAnotherUserIsRefused()
     {
         PickSimulation(Unique("fs_j50_late"));
-        using var first = new Peer(Unique("fs_j50_first")).Join(2, "L1");
+        using var first = Crew(Unique("fs_j50_first"), 2, "L1");
         Take(2);
         Assert.False(Host.RunUntil(() => GameManager.main.isSimInProgress, 2f));
         Take(1);
@@ -166,9 +166,9 @@ public class FireSimTests : FireSimTest
         StartAs(Unique("fs_j54"), 3);
         MoveTo("Forward", 1);
         var crew = SimulationManager.main.crewManager;
-        using (var peer = new Peer(Unique("fs_j54_peer")).Join(1, "E1"))
+        using (var peer = Crew(Unique("fs_j54_peer"), 1, "E1"))
         {
-            peer.Fire("move", "moveTo", 1);
+            peer.Send("fire", "command", "move", "moveTo", 1);
             Until(() => crew.crewInScene.Count == 2 && Shows("E1"), "crew: C1 and E1");
         }
         Until(() => crew.crewInScene.Count == 1, "E1 left");
