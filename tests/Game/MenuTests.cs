@@ -7,21 +7,16 @@ using UnityEngine.StandIn;
 using Xunit;
 
 // Jobs J1-J5: the triage client's start and menus (scene 0), with the server side up.
-public class MenuTests : GameTest
+public class MenuTests : LevelTest
 {
     static bool LevelLoaded => SceneManager.GetActiveScene().buildIndex == (int)Global.LEVEL.METRA;
 
     // J1-J3 as a user clicks them: a new simulation, level Metra, player "Rescue 1", first avatar.
-    static void PlayToLevel(string user)
+    void PlayToLevel()
     {
-        LogIn(user);
-        Host.ClickGUI("new simulation");
-        Until(() => Drawn("Metra"), "the level screen");
-        Host.ClickGUI("Metra");
-        Until(() => Drawn("Rescue 1"), "the player screen");
-        Host.ClickGUI("Rescue 1");
-        Until(() => Drawn("Select"), "the avatar screen");
-        Host.ClickGUI("Select");
+        ToPlayerList();
+        Click("Rescue 1");
+        Click("Select");
         Until(() => LevelLoaded, "the level load");
     }
 
@@ -38,13 +33,9 @@ public class MenuTests : GameTest
     [Fact]
     public void J2_NewSimulation_PicksALevelAndListsThePlayersCopiedFromTheTemplate()
     {
-        var user = Unique("j2");
-        LogIn(user);
-        Host.ClickGUI("new simulation");
-        Until(() => Drawn("Metra"), "the level screen");
-        Host.ClickGUI("Metra");
+        ToPlayerList();
         Until(() => Drawn("Rescue 4"), "the template's players");
-        Assert.Equal(user + " sim", Global.SimulationRoom.Name);
+        Assert.Equal(Sim, Global.SimulationRoom.Name);
         Assert.Equal((int)Global.LEVEL.METRA, Global.SimulationRoom.GetVariable("levelselect").GetIntValue());
         Assert.True(Drawn("Rescue 1") && Drawn("Rescue 2") && Drawn("Rescue 3"));
     }
@@ -64,7 +55,7 @@ public class MenuTests : GameTest
     [Fact]
     public void J3_PlayerAndAvatar_SetTheUserVariablesAndLoadTheLevel()
     {
-        PlayToLevel(Unique("j3"));
+        PlayToLevel();
         Until(() => Global.SFS.MySelf.GetVariable("player_type") != null, "the server's user variables");
         Assert.Equal("Rescue 1", Global.SFS.MySelf.GetVariable("name").GetStringValue());
         Assert.Equal(2, Global.SFS.MySelf.GetVariable("player_type").GetIntValue());
@@ -110,7 +101,7 @@ public class MenuTests : GameTest
     [Fact]
     public void J5_ConnectionLostInTheLevel_BackToSceneZeroWithTheError_ThenLogInAgain()
     {
-        PlayToLevel(Unique("j5"));
+        PlayToLevel();
         Global.SFS.Disconnect();
         Until(() => SceneManager.GetActiveScene().buildIndex == 0 && Says("Connection Lost. Server may have shutdown."), "scene 0 with the error");
         Host.ClickGUI("close");
