@@ -21,17 +21,33 @@ namespace Tests.Glove
     }
 
     /// <summary>
+    /// The native board stand-in's settings (SOLVOMEX_*): it reads them with getenv, which
+    /// Environment.SetEnvironmentVariable does not reach on Linux.
+    /// </summary>
+    public static class BoardSettings
+    {
+        [DllImport("libc.so.6")] private static extern int setenv(string name, string value, int overwrite);
+        [DllImport("libc.so.6")] private static extern int unsetenv(string name);
+
+        /// <summary>
+        /// Sets the setting, or with null takes it away.
+        /// </summary>
+        public static void Set(string name, string value)
+        {
+            if (value == null)
+                unsetenv(name);
+            else
+                setenv(name, value, 1);
+        }
+    }
+
+    /// <summary>
     /// Jobs J55-J58 through the glove library's public calls, over the native SolvoMexCore
     /// stand-in.
     /// </summary>
     [Collection("SolvoMexCore")]
     public class GloveTests
     {
-        // The native side reads its settings with getenv, which Environment.SetEnvironmentVariable
-        // does not reach on Linux.
-        [DllImport("libc.so.6")] private static extern int setenv(string name, string value, int overwrite);
-        [DllImport("libc.so.6")] private static extern int unsetenv(string name);
-
         private static readonly StreamTimeslots EveryStream = new StreamTimeslots
         {
             TaredQuaternion = 1, AbsoluteAltitude = 1, LinearAcceleration = 1, SensorsState = 1, RawAcceleration = 1,
@@ -43,8 +59,8 @@ namespace Tests.Glove
         /// </summary>
         private static IBoardPeripheral[] Discover(string boards = null, string sensors = null)
         {
-            Set("SOLVOMEX_BOARDS", boards);
-            Set("SOLVOMEX_SENSORS", sensors);
+            BoardSettings.Set("SOLVOMEX_BOARDS", boards);
+            BoardSettings.Set("SOLVOMEX_SENSORS", sensors);
             try
             {
                 var central = new BoardFactory().MakeBoardCentral();
@@ -53,17 +69,9 @@ namespace Tests.Glove
             }
             finally
             {
-                Set("SOLVOMEX_BOARDS", null);
-                Set("SOLVOMEX_SENSORS", null);
+                BoardSettings.Set("SOLVOMEX_BOARDS", null);
+                BoardSettings.Set("SOLVOMEX_SENSORS", null);
             }
-        }
-
-        private static void Set(string name, string value)
-        {
-            if (value == null)
-                unsetenv(name);
-            else
-                setenv(name, value, 1);
         }
 
         private static void WaitUntil(Func<bool> condition)

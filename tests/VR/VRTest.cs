@@ -1,5 +1,5 @@
 using System.Linq;
-using System.Runtime.InteropServices;
+using Tests.Glove;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Valve.VR;
@@ -7,12 +7,9 @@ using Device = Valve.VR.SteamVR_TrackedObject.EIndex;
 
 // The VR build of the example (program argument "vr"): into the level as a VR player, whose rig
 // the tests pose like the headset and trackers would, with the gloves' readings set for the
-// native board stand-in (it reads SOLVOMEX_* with getenv, hence libc's setenv).
+// native board stand-in.
 public abstract class VRTest : LevelTest
 {
-    [DllImport("libc.so.6")] static extern int setenv(string name, string value, int overwrite);
-    [DllImport("libc.so.6")] static extern int unsetenv(string name);
-
     protected VRTest()
     {
         Scenes.VR = true;
@@ -25,8 +22,8 @@ public abstract class VRTest : LevelTest
         foreach (var t in Object.FindObjectsOfType<Transform>().Where(t => t.parent == null)) Object.Destroy(t.gameObject);
         Host.Step();
         SteamVR_TrackedObject.devicePoses.Clear();
-        unsetenv("SOLVOMEX_SENSORS");
-        unsetenv("SOLVOMEX_BOARDS");
+        BoardSettings.Set("SOLVOMEX_SENSORS", null);
+        BoardSettings.Set("SOLVOMEX_BOARDS", null);
         Scenes.VR = false;
         base.Dispose();
     }
@@ -34,8 +31,8 @@ public abstract class VRTest : LevelTest
     // The gloves' readings (index, middle, ring, pinky, thumb) and how many boards are found.
     protected static void Gloves(string sensors, int boards = 1)
     {
-        setenv("SOLVOMEX_SENSORS", sensors, 1);
-        setenv("SOLVOMEX_BOARDS", boards.ToString(), 1);
+        BoardSettings.Set("SOLVOMEX_SENSORS", sensors);
+        BoardSettings.Set("SOLVOMEX_BOARDS", boards.ToString());
     }
 
     // Into the level until the VR setup has run (the body-fit menu shown, the hands' triggers made).
