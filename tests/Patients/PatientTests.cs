@@ -49,9 +49,7 @@ public class PatientTests : PatientTest
         ToPlayerList();
         IntoLevel();
         var john = Patient("John Walker");
-        StandBy(john);
-        ClickPatient(john);
-        Until(() => john.activePatientPanel != null && john.activePatientPanel.gameObject.activeSelf, "the panel open");
+        OpenPanel(john);
         Assert.Same(john, Core.activePatient);
         Assert.Equal("John Walker", john.activePatientPanel.patientName.text);
         Assert.Single(john.activePatientPanel.treatmentButtons);
