@@ -48,10 +48,16 @@ public static partial class Scenes
         var crate = new GameObject("Crate");
         crate.transform.position = new Vector3(0, 0.5f, 6);
         crate.AddComponent<BoxCollider>();
-        crate.AddComponent<LerpHandler>().type = LerpHandler.ObjectType.OBJ;
-        var sync = crate.AddComponent<SFSObjSyncHandler>();
+        Synced(crate, "1");
+    }
+
+    // A networked scene object of that id: its lerp and its sync.
+    static void Synced(GameObject g, string id)
+    {
+        g.AddComponent<LerpHandler>().type = LerpHandler.ObjectType.OBJ;
+        var sync = g.AddComponent<SFSObjSyncHandler>();
         sync.objType = SFSObjSyncManager.ObjType.OTHER_OBJECT;
-        sync.objID = "1";
+        sync.objID = id;
         Set(sync, "tickRate", 0.2f);
     }
 

@@ -302,12 +302,7 @@ public static partial class Scenes
         bounds.size = new Vector3(2, 2, 2);
         handler.template = new IED { name = ied.name, effect = IED.Effect.FRAG, triggerBounds = bounds };
         var debris = Child(ied, "Debris", Vector3.zero);
-        var piece = Child(debris, "Piece", new Vector3(0, 0.2f, 0));
-        piece.AddComponent<LerpHandler>().type = LerpHandler.ObjectType.OBJ;
-        var sync = piece.AddComponent<SFSObjSyncHandler>();
-        sync.objType = SFSObjSyncManager.ObjType.OTHER_OBJECT;
-        sync.objID = "100";
-        Set(sync, "tickRate", 0.2f);
+        Synced(Child(debris, "Piece", new Vector3(0, 0.2f, 0)), "100");
         Set(handler, "mesh", mesh, "deathClone", Node("DeathClone", ied.transform, false), "scorchClone", Node("ScorchClone", ied.transform, false),
             "physicsObjs", debris, "originPoint", Child(ied, "Origin", new Vector3(0, 0.5f, 0)).transform,
             "affectedLayers", (LayerMask)LayerMask.GetMask("AffectedByForce"));
