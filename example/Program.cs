@@ -53,13 +53,15 @@ public static class Program
         ["fill"] = rest =>
         {
             var parts = rest.Split(' ', 2);
-            var field = GameObject.Find(parts[0])?.GetComponent<TMPro.TMP_InputField>();
-            var input = GameObject.Find(parts[0])?.GetComponent<UIInput>();
-            if (field != null) field.text = parts.Length > 1 ? parts[1] : "";
+            string text = parts.Length > 1 ? parts[1] : "";
+            var g = GameObject.Find(parts[0]);
+            var field = g?.GetComponent<TMPro.TMP_InputField>();
+            var input = g?.GetComponent<UIInput>();
+            if (field != null) field.text = text;
             else if (input != null)
             {
                 // An NGUI input: typed, then left (deselected).
-                input.text = parts.Length > 1 ? parts[1] : "";
+                input.text = text;
                 input.SendMessage("OnSelect", false);
             }
             else Console.WriteLine("no input field: " + parts[0]);

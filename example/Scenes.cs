@@ -217,13 +217,14 @@ public static partial class Scenes
     public static bool Press(string name)
     {
         var g = GameObject.Find(name);
-        var button = g == null ? null : g.GetComponent<Button>();
-        var toggle = g == null ? null : g.GetComponent<Toggle>();
-        var checkbox = g == null ? null : g.GetComponent<UICheckbox>();
+        if (g == null) return false;
+        var button = g.GetComponent<Button>();
+        var toggle = g.GetComponent<Toggle>();
+        var checkbox = g.GetComponent<UICheckbox>();
         if (button != null && button.enabled && button.interactable) button.onClick.Invoke();
         else if (toggle != null && toggle.enabled && toggle.interactable) toggle.isOn = !toggle.isOn;
         else if (checkbox != null) checkbox.isChecked = !checkbox.isChecked;
-        else if (g != null && g.GetComponent<Collider>() != null) g.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        else if (g.GetComponent<Collider>() != null) g.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
         else return false;
         return true;
     }
