@@ -16,8 +16,7 @@ public static partial class Scenes
 {
     public const int Faust = 12;
 
-    // Settings: the subscription check's URL (null: the stand-in's) and the video server's.
-    public static string SubscriptionUrl;
+    // Setting: the video server's URL (the subscription check's is the stand-in's).
     public static string VideoServerUrl = "http://127.0.0.1:8080/";
 
     static partial void RegisterFireSim()
@@ -30,7 +29,7 @@ public static partial class Scenes
     {
         var core = new GameObject("GameManager");
         var game = core.AddComponent<GameManager>();
-        game.loginConfig = new GameManager.LoginConfigData { subscriptionUrl = SubscriptionUrl ?? Subscription.Url, loginAuthorizationToken = "" };
+        game.loginConfig = new GameManager.LoginConfigData { subscriptionUrl = Subscription.Url, loginAuthorizationToken = "" };
         game.serverConfig = new GameManager.ServerConfigData { videoServerUrl = VideoServerUrl, videoBucketPath = "sims/faust3/", videoAuthorizationToken = "" };
         game.useLegacyConfig = false;
         game.prefabBank = new List<GameObject> { SimulationOption(), UnitOption(), OverlayOption(), PlayerOption() };
