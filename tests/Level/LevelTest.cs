@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using MySqlConnector;
+using Sfs2X.Entities.Data;
 using UnityEngine;
 using UnityEngine.StandIn;
 
@@ -67,6 +68,9 @@ public abstract class LevelTest : GameTest
     protected static PatientBase Patient(string name) => Global.Patient.Patients.First(p => p.DialogName == name);
 
     protected static MyPlayer Me => Global.MyPlayer;
+
+    // A room variable of the simulation (an object; empty while it is not set).
+    protected static ISFSObject RoomVar(string name) => Global.SimulationRoom.GetVariable(name)?.GetSFSObjectValue() ?? new SFSObject();
 
     protected static bool Near(Vector3 a, Vector3 b, float by = 0.01f) => Vector3.Distance(a, b) < by;
 }

@@ -17,7 +17,7 @@ public class LevelTests : LevelTest
         {
             // An instructor placed a box IED in the simulation: room variable TestIEDs.
             admin.SetRoom("TestIEDs", Peer.Obj("Asset_0", Peer.Obj("name", "Box 1", "assetIndex", 2, "px", 5f, "pz", 8f)));
-            Until(() => Global.SimulationRoom.GetVariable("TestIEDs").GetSFSObjectValue().ContainsKey("Asset_0"), "the IED placed");
+            Until(() => RoomVar("TestIEDs").ContainsKey("Asset_0"), "the IED placed");
         }
         IntoLevel("Start B");
 

@@ -87,8 +87,8 @@ public sealed class Peer : IDisposable
     }
 
     // What a player's client publishes once in the simulation (PlayerBase.SendData), at a position.
-    public void InSim(string playerName, int id, float x, float z) =>
-        Set("in_sim", true, "id", id, "name", playerName, "last", "", "avatar", 0, "currenthealth", 4, "visible", true,
+    public void InSim(string playerName, int id, float x, float z, int avatar = 0) =>
+        Set("in_sim", true, "id", id, "name", playerName, "last", "", "avatar", avatar, "currenthealth", 4, "visible", true,
             "px", (double)x, "py", 0.0, "pz", (double)z, "rx", 0.0, "ry", 0.0, "rz", 0.0);
 
     public void Dispose() => Sfs.Disconnect();

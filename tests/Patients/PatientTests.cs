@@ -71,7 +71,7 @@ public class PatientTests : PatientTest
         Assert.True(tag.gameObject.activeSelf);
         Assert.Equal(Color.green, tag.GetComponent<MeshRenderer>().material.color);
         Assert.True(john.activePatientPanel.tagButtons[3].highlightGlowObject.activeSelf);
-        Assert.Equal("3", Global.SimulationRoom.GetVariable("patientsStatus").GetSFSObjectValue().GetSFSObject(john.Id.ToString()).GetUtfString("tag"));
+        Assert.Equal("3", RoomVar("patientsStatus").GetSFSObject(john.Id.ToString()).GetUtfString("tag"));
     }
 
     [Fact]
@@ -160,7 +160,7 @@ public class PatientTests : PatientTest
         Until(() => !Me.isTreating && bath.state == UIActionButtonNew.State.BUTTON_CLEAR, "the assessment aborted");
         Host.RunUntil(() => false, 4);
         Assert.False(john.CheckTreatmentsExist());
-        var status = Global.SimulationRoom.GetVariable("patientsStatus").GetSFSObjectValue().GetSFSObject(john.Id.ToString());
+        var status = RoomVar("patientsStatus").GetSFSObject(john.Id.ToString());
         Assert.Equal(2, status.GetSFSObject("treatments").GetSFSObject("7").GetInt("treatment_state"));
     }
 

@@ -18,7 +18,6 @@ public class PropsTests : LevelTest
         IntoLevel(start, avatar);
     }
 
-    static ISFSObject RoomVar(string name) => Global.SimulationRoom.GetVariable(name)?.GetSFSObjectValue() ?? new SFSObject();
     static T Field<T>(object o, string name) => (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
     static GameObject Find(string name) => GameObject.Find(name);
 
@@ -165,7 +164,7 @@ public class PropsTests : LevelTest
 
         var blue = new SFSArray();
         blue.AddSFSArray(Peer.Floats(0, 0, 1));
-        peer.Set("in_sim", true, "id", 2, "name", "Rescue 2", "last", "", "avatar", 3, "currenthealth", 4, "px", 20.0, "pz", 0.0);
+        peer.InSim("Rescue 2", 2, 20, 0, avatar: 3);
         Until(() => Global.Players.Count == 1, "the other player shown");
         peer.Set("gclr", blue);
         Until(() => Global.Players[0].GetComponentInChildren<P3D_Painter>()?.Brush.Color == Color.blue, "the other player's paint gun blue");

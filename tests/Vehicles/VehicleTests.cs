@@ -222,7 +222,7 @@ public class VehicleTests : LevelTest
         Host.PressButton("Aircraft Evac");
         var slides = GameObject.Find("X_5").GetComponentsInChildren<AircraftEvacHandler>().Select(h => h.transform.Find("Slide")).ToArray();
         Until(() => slides.All(s => s.gameObject.activeSelf), "the slides out");
-        Assert.True(Global.SimulationRoom.GetVariable("X_5").GetSFSObjectValue().GetSFSObject("cu").GetBool("isEvac"));
+        Assert.True(RoomVar("X_5").GetSFSObject("cu").GetBool("isEvac"));
         Until(() => slides.All(s => !s.GetComponent<EvacSlideHandler>().isDeploying), "the slides on the ground");
         Until(() => Kept("X_5").getPatientCount() == 0, "the patients off the aircraft", 60);
         var safe = GameObject.Find("X_5").GetComponentsInChildren<Transform>().Where(t => t.name.StartsWith("SafeZone")).ToArray();
