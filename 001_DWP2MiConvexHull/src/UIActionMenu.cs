@@ -91,7 +91,6 @@ public class UIActionMenu : MonoBehaviour
 
     public void AttemptClose()
     {
-        isAttemptingClose = true;
         Invoke("Close", closeTime);
     }
 
