@@ -95,7 +95,7 @@ namespace SmartFoxServer
                 default:
                     throw new InvalidOperationException("Unknown fire command '" + command + "'");
             }
-            s.Send("extensionResponse", ZoneExtension.Response(command, reply));
+            ZoneExtension.Send(s, command, reply);
         }
 
         // Each simulation is played in a game room of its name, made with its delays.
@@ -115,7 +115,7 @@ namespace SmartFoxServer
                 }
             }
             reply.PutSFSArray("results", db.Query("SELECT name, type, path FROM firesim_simulation ORDER BY id"));
-            s.Send("extensionResponse", ZoneExtension.Response("sims", reply));
+            ZoneExtension.Send(s, "sims", reply);
         }
 
         // A unit held by another user of the room is refused; the user gets the unit's admin variable.
@@ -163,7 +163,7 @@ namespace SmartFoxServer
             reply.PutSFSArray("location", row);
             lock (Zone.Gate)
             {
-                s.Send("extensionResponse", ZoneExtension.Response("move", reply));
+                ZoneExtension.Send(s, "move", reply);
                 if (row.Size() == 0) return;
                 int from = LocationOf(state, s);
                 state.Locations[s] = to;
@@ -172,7 +172,7 @@ namespace SmartFoxServer
                     SFSObject notice = new SFSObject();
                     List<Session> here = At(room, state, location);
                     notice.PutSFSArray("results", Users(here, "ui"));
-                    foreach (Session u in here) u.Send("extensionResponse", ZoneExtension.Response("mn", notice));
+                    foreach (Session u in here) ZoneExtension.Send(u, "mn", notice);
                 }
             }
         }
@@ -233,13 +233,13 @@ namespace SmartFoxServer
                     break;
                 case "over":
                     reply.PutSFSArray("results", db.Query("SELECT MessageID, Message_Name, Message_filename FROM firesim_message ORDER BY MessageID"));
-                    s.Send("extensionResponse", ZoneExtension.Response("over", reply));
+                    ZoneExtension.Send(s, "over", reply);
                     return;
                 case "list_active":
                     SendOverlays(room, state, sub, ii, new List<Session> { s });
                     reply.PutSFSArray("results", db.Query("SELECT o.ii AS Overlay_ii, COALESCE(m.Message_Name, '') AS Overlay_name, COALESCE(l.Location_ShortName, '') AS Location_ShortName, o.ot AS Overlay_type "
                         + "FROM firesim_overlay o LEFT JOIN firesim_message m ON m.MessageID = o.oi LEFT JOIN firesim_location l ON l.LocationID = o.loci ORDER BY o.ii"));
-                    s.Send("extensionResponse", ZoneExtension.Response("list_active", reply));
+                    ZoneExtension.Send(s, "list_active", reply);
                     return;
                 default:
                     throw new InvalidOperationException("Unknown over_com sub-command '" + sub + "'");
@@ -275,7 +275,7 @@ namespace SmartFoxServer
                     push.PutUtfString("ovr_sub", sub);
                     push.PutInt("ii", ii);
                     push.PutSFSArray("results", results);
-                    u.Send("extensionResponse", ZoneExtension.Response("over_com", push));
+                    ZoneExtension.Send(u, "over_com", push);
                 }
             }
         }

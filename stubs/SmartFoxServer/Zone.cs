@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
+using Sfs2X.Core;
 using Sfs2X.Entities.Data;
 using Sfs2X.Protocol;
 
@@ -185,7 +186,7 @@ namespace SmartFoxServer
             {
                 SFSObject err = new SFSObject();
                 err.PutUtfString("errorMessage", error);
-                s.Send("loginError", err);
+                s.Send(SFSEvent.LOGIN_ERROR, err);
                 return;
             }
             s.Name = name;
@@ -202,7 +203,7 @@ namespace SmartFoxServer
             reply.PutSFSObject("data", data);
             reply.PutSFSArray("rooms", list);
             reply.PutUtfString("zone", Name);
-            s.Send("login", reply);
+            s.Send(SFSEvent.LOGIN, reply);
             Console.WriteLine("user logged in: " + name + " (" + s.Id + "), admin " + admin);
         }
 
@@ -215,7 +216,7 @@ namespace SmartFoxServer
             {
                 SFSObject err = new SFSObject();
                 err.PutUtfString("errorMessage", error);
-                s.Send("roomJoinError", err);
+                s.Send(SFSEvent.ROOM_JOIN_ERROR, err);
                 return;
             }
             Room old = s.Rooms.FirstOrDefault(r => r.Id == leaveId);
@@ -224,11 +225,11 @@ namespace SmartFoxServer
             s.Rooms.Add(room);
             SFSObject joined = new SFSObject();
             joined.PutSFSObject("room", room.ToWire(true));
-            s.Send("roomJoin", joined);
+            s.Send(SFSEvent.ROOM_JOIN, joined);
             SFSObject entered = new SFSObject();
             entered.PutInt("r", room.Id);
             entered.PutSFSObject("user", s.ToWire());
-            room.Send("userEnterRoom", entered, s);
+            room.Send(SFSEvent.USER_ENTER_ROOM, entered, s);
         }
 
         private void Leave(Session s, Room room)
@@ -236,7 +237,7 @@ namespace SmartFoxServer
             SFSObject exit = new SFSObject();
             exit.PutInt("r", room.Id);
             exit.PutInt("u", s.Id);
-            room.Send("userExitRoom", exit);
+            room.Send(SFSEvent.USER_EXIT_ROOM, exit);
             room.Users.Remove(s);
             s.Rooms.Remove(room);
         }
@@ -249,7 +250,7 @@ namespace SmartFoxServer
             {
                 SFSObject err = new SFSObject();
                 err.PutUtfString("errorMessage", "A room named " + name + " already exists");
-                s.Send("roomCreationError", err);
+                s.Send(SFSEvent.ROOM_CREATION_ERROR, err);
                 return;
             }
             Room room = new Room { Id = nextRoomId++, Name = name, IsGame = p.GetBool("gm"), MaxUsers = p.GetInt("mu") };
@@ -271,7 +272,7 @@ namespace SmartFoxServer
 
             SFSObject added = new SFSObject();
             added.PutSFSObject("room", room.ToWire(false));
-            foreach (Session u in users) u.Send("roomAdd", added);
+            foreach (Session u in users) u.Send(SFSEvent.ROOM_ADD, added);
             if (p.GetBool("aj")) Join(s, room, p.GetInt("l"));
         }
 
@@ -287,7 +288,7 @@ namespace SmartFoxServer
                 rooms.Add(room);
                 SFSObject added = new SFSObject();
                 added.PutSFSObject("room", room.ToWire(false));
-                foreach (Session u in users) u.Send("roomAdd", added);
+                foreach (Session u in users) u.Send(SFSEvent.ROOM_ADD, added);
                 return room;
             }
         }
@@ -299,7 +300,7 @@ namespace SmartFoxServer
             SFSObject update = new SFSObject();
             update.PutInt("r", room.Id);
             update.PutSFSObject("v", changes);
-            room.Send("roomVariablesUpdate", update);
+            room.Send(SFSEvent.ROOM_VARIABLES_UPDATE, update);
         }
 
         public void SetUserVars(Session s, ISFSObject changes)
@@ -308,7 +309,7 @@ namespace SmartFoxServer
             SFSObject update = new SFSObject();
             update.PutInt("u", s.Id);
             update.PutSFSObject("v", changes);
-            foreach (Session u in s.Rooms.SelectMany(r => r.Users).Append(s).Distinct().ToList()) u.Send("userVariablesUpdate", update);
+            foreach (Session u in s.Rooms.SelectMany(r => r.Users).Append(s).Distinct().ToList()) u.Send(SFSEvent.USER_VARIABLES_UPDATE, update);
         }
 
         // Delivered to every listed recipient in the room, the sender included; no list means all.
@@ -321,7 +322,7 @@ namespace SmartFoxServer
             msg.PutInt("s", s.Id);
             msg.PutInt("r", room.Id);
             msg.PutSFSObject("m", p.GetSFSObject("m"));
-            foreach (Session u in room.Users.Where(u => ids == null || ids.Contains(u.Id)).ToList()) u.Send("objectMessage", msg);
+            foreach (Session u in room.Users.Where(u => ids == null || ids.Contains(u.Id)).ToList()) u.Send(SFSEvent.OBJECT_MESSAGE, msg);
         }
 
         private static void Copy(SFSObject target, ISFSObject changes)

@@ -7,6 +7,7 @@ using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
+using Sfs2X.Core;
 using Sfs2X.Entities.Data;
 
 namespace SmartFoxServer
@@ -63,7 +64,7 @@ namespace SmartFoxServer
             return reply;
         }
 
-        internal static SFSObject Response(string cmd, ISFSObject p)
+        private static SFSObject Response(string cmd, ISFSObject p)
         {
             SFSObject msg = new SFSObject();
             msg.PutUtfString("cmd", cmd);
@@ -71,9 +72,9 @@ namespace SmartFoxServer
             return msg;
         }
 
-        private static void Send(Session s, string cmd, ISFSObject p) => s.Send("extensionResponse", Response(cmd, p));
+        internal static void Send(Session s, string cmd, ISFSObject p) => s.Send(SFSEvent.EXTENSION_RESPONSE, Response(cmd, p));
 
-        private static void Push(Room room, string cmd, ISFSObject p, Session except = null) => room.Send("extensionResponse", Response(cmd, p), except);
+        private static void Push(Room room, string cmd, ISFSObject p, Session except = null) => room.Send(SFSEvent.EXTENSION_RESPONSE, Response(cmd, p), except);
 
         private void SetRoomVar(Room room, string name, ISFSObject value)
         {
