@@ -103,7 +103,7 @@ namespace SmartFoxServer
             this.admins = admins;
             this.extension = extension;
             extension.Zone = this;
-            rooms.Add(new Room { Id = nextRoomId++, Name = "The Lobby", MaxUsers = int.MaxValue });
+            Add(new Room { Name = "The Lobby", MaxUsers = int.MaxValue });
         }
 
         public List<string> UserNames()
@@ -184,9 +184,7 @@ namespace SmartFoxServer
             else if (users.Any(u => u.Name == name)) error = "User name '" + name + "' is already logged in";
             if (error != null)
             {
-                SFSObject err = new SFSObject();
-                err.PutUtfString("errorMessage", error);
-                s.Send(SFSEvent.LOGIN_ERROR, err);
+                Refuse(s, SFSEvent.LOGIN_ERROR, error);
                 return;
             }
             s.Name = name;
@@ -214,9 +212,7 @@ namespace SmartFoxServer
                 : room.Users.Count >= room.MaxUsers ? "The room " + room.Name + " is full" : null;
             if (error != null)
             {
-                SFSObject err = new SFSObject();
-                err.PutUtfString("errorMessage", error);
-                s.Send(SFSEvent.ROOM_JOIN_ERROR, err);
+                Refuse(s, SFSEvent.ROOM_JOIN_ERROR, error);
                 return;
             }
             Room old = s.Rooms.FirstOrDefault(r => r.Id == leaveId);
@@ -248,12 +244,10 @@ namespace SmartFoxServer
             string name = p.GetUtfString("n");
             if (rooms.Any(r => r.Name == name))
             {
-                SFSObject err = new SFSObject();
-                err.PutUtfString("errorMessage", "A room named " + name + " already exists");
-                s.Send(SFSEvent.ROOM_CREATION_ERROR, err);
+                Refuse(s, SFSEvent.ROOM_CREATION_ERROR, "A room named " + name + " already exists");
                 return;
             }
-            Room room = new Room { Id = nextRoomId++, Name = name, IsGame = p.GetBool("gm"), MaxUsers = p.GetInt("mu") };
+            Room room = new Room { Name = name, IsGame = p.GetBool("gm"), MaxUsers = p.GetInt("mu") };
             // The variables the scripts read without checking, made with the room.
             SFSObject admin = new SFSObject();
             admin.PutBool("firearms", false);
@@ -267,12 +261,8 @@ namespace SmartFoxServer
             room.Vars.PutSFSObject("patientsStatus", new SFSObject());
             extension.AddVehicles(room.Vars);
             Copy(room.Vars, p.GetSFSObject("v"));
-            rooms.Add(room);
+            Add(room);
             Console.WriteLine("room created: " + name + " (" + room.Id + ") by " + s.Name);
-
-            SFSObject added = new SFSObject();
-            added.PutSFSObject("room", room.ToWire(false));
-            foreach (Session u in users) u.Send(SFSEvent.ROOM_ADD, added);
             if (p.GetBool("aj")) Join(s, room, p.GetInt("l"));
         }
 
@@ -283,14 +273,28 @@ namespace SmartFoxServer
             {
                 Room room = rooms.FirstOrDefault(r => r.Name == name);
                 if (room != null) return room;
-                room = new Room { Id = nextRoomId++, Name = name, IsGame = true, MaxUsers = int.MaxValue };
+                room = new Room { Name = name, IsGame = true, MaxUsers = int.MaxValue };
                 Copy(room.Vars, vars);
-                rooms.Add(room);
-                SFSObject added = new SFSObject();
-                added.PutSFSObject("room", room.ToWire(false));
-                foreach (Session u in users) u.Send(SFSEvent.ROOM_ADD, added);
+                Add(room);
                 return room;
             }
+        }
+
+        // Gives the room its id and shows it to every user of the zone.
+        private void Add(Room room)
+        {
+            room.Id = nextRoomId++;
+            rooms.Add(room);
+            SFSObject added = new SFSObject();
+            added.PutSFSObject("room", room.ToWire(false));
+            foreach (Session u in users) u.Send(SFSEvent.ROOM_ADD, added);
+        }
+
+        private static void Refuse(Session s, string error, string message)
+        {
+            SFSObject err = new SFSObject();
+            err.PutUtfString("errorMessage", message);
+            s.Send(error, err);
         }
 
         // Stores the changes (a NULL value deletes) and sends them to everyone in the room.
