@@ -121,20 +121,10 @@ namespace SmartFoxServer
                     reply.PutSFSArray("results", results);
                     break;
                 case "pickup_walking":
-                    int[] picked = Ints(p.GetSFSArray("array"));
-                    if (picked.Length > 0)
-                    {
-                        db.Execute("UPDATE patient SET player_id = @p0 WHERE simulation = @p1 AND id IN " + InList(2, picked.Length),
-                            new object[] { p.GetInt("id"), p.GetUtfString("sim") }.Concat(picked.Cast<object>()).ToArray());
-                    }
+                    SetListed(p, "player_id", p.GetInt("id"));
                     break;
                 case "ribbon_walking":
-                    int[] ribboned = Ints(p.GetSFSArray("array"));
-                    if (ribboned.Length > 0)
-                    {
-                        db.Execute("UPDATE patient SET ribbon_color = @p0 WHERE simulation = @p1 AND id IN " + InList(2, ribboned.Length),
-                            new object[] { "GREEN", p.GetUtfString("sim") }.Concat(ribboned.Cast<object>()).ToArray());
-                    }
+                    SetListed(p, "ribbon_color", "GREEN");
                     break;
                 case "zone_users":
                     SFSArray names = new SFSArray();
@@ -148,6 +138,15 @@ namespace SmartFoxServer
                     throw new InvalidOperationException("Unknown query command '" + command + "'");
             }
             Send(s, "query", reply);
+        }
+
+        // Sets one column of the patients of simulation "sim" listed in "array".
+        private void SetListed(ISFSObject p, string column, object value)
+        {
+            int[] ids = Ints(p.GetSFSArray("array"));
+            if (ids.Length == 0) return;
+            db.Execute("UPDATE patient SET " + column + " = @p0 WHERE simulation = @p1 AND id IN " + InList(2, ids.Length),
+                new object[] { value, p.GetUtfString("sim") }.Concat(ids.Cast<object>()).ToArray());
         }
 
         // Gives the new simulation the template simulation's player, patient and tarp rows, unless
