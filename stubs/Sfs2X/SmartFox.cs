@@ -203,7 +203,6 @@ namespace Sfs2X
                     foreach (ISFSObject r in p.GetSFSArray("rooms")) UpdateRoom(r);
                     args["user"] = MySelf;
                     args["data"] = p.GetSFSObject("data");
-                    args["zone"] = p.GetUtfString("zone");
                     break;
                 case SFSEvent.LOGIN_ERROR:
                 case SFSEvent.ROOM_JOIN_ERROR:
@@ -261,7 +260,6 @@ namespace Sfs2X
                     args["params"] = p.GetSFSObject("p");
                     break;
                 case SFSEvent.OBJECT_MESSAGE:
-                    args["sender"] = UserManager.GetUserById(p.GetInt("s"));
                     args["message"] = p.GetSFSObject("m");
                     break;
                 default:

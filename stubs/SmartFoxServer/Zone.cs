@@ -74,8 +74,6 @@ namespace SmartFoxServer
             r.PutInt("i", Id);
             r.PutUtfString("n", Name);
             r.PutBool("gm", IsGame);
-            r.PutBool("h", false);
-            r.PutBool("pw", false);
             r.PutSFSObject("v", Vars);
             if (withUsers)
             {
@@ -200,7 +198,6 @@ namespace SmartFoxServer
             reply.PutSFSObject("user", s.ToWire());
             reply.PutSFSObject("data", data);
             reply.PutSFSArray("rooms", list);
-            reply.PutUtfString("zone", Name);
             s.Send(SFSEvent.LOGIN, reply);
             Console.WriteLine("user logged in: " + name + " (" + s.Id + "), admin " + admin);
         }
@@ -316,17 +313,15 @@ namespace SmartFoxServer
             foreach (Session u in s.Rooms.SelectMany(r => r.Users).Append(s).Distinct().ToList()) u.Send(SFSEvent.USER_VARIABLES_UPDATE, update);
         }
 
-        // Delivered to every listed recipient in the room, the sender included; no list means all.
+        // Delivered to every listed recipient in the room, the sender included.
         private void ObjectMessage(Session s, ISFSObject p)
         {
             Room room = s.Rooms.FirstOrDefault(r => r.Id == p.GetInt("r"));
             if (room == null) return;
-            int[] ids = p.ContainsKey("u") ? p.GetIntArray("u") : null;
+            int[] ids = p.GetIntArray("u");
             SFSObject msg = new SFSObject();
-            msg.PutInt("s", s.Id);
-            msg.PutInt("r", room.Id);
             msg.PutSFSObject("m", p.GetSFSObject("m"));
-            foreach (Session u in room.Users.Where(u => ids == null || ids.Contains(u.Id)).ToList()) u.Send(SFSEvent.OBJECT_MESSAGE, msg);
+            foreach (Session u in room.Users.Where(u => ids.Contains(u.Id)).ToList()) u.Send(SFSEvent.OBJECT_MESSAGE, msg);
         }
 
         private static void Copy(SFSObject target, ISFSObject changes)

@@ -33,8 +33,6 @@ namespace Sfs2X.Entities
         {
             Name = wire.GetUtfString("n");
             IsGame = wire.GetBool("gm");
-            IsHidden = wire.GetBool("h");
-            IsPasswordProtected = wire.GetBool("pw");
             vars.Clear();
             SetVariables(wire.GetSFSObject("v"));
         }
@@ -42,8 +40,9 @@ namespace Sfs2X.Entities
         public int Id { get; }
         public string Name { get; private set; }
         public bool IsGame { get; private set; }
-        public bool IsHidden { get; private set; }
-        public bool IsPasswordProtected { get; private set; }
+        // The server stand-in has no hidden or locked rooms.
+        public bool IsHidden => false;
+        public bool IsPasswordProtected => false;
         internal bool IsJoined { get; set; }
 
         public RoomVariable GetVariable(string name) => vars.TryGetValue(name, out RoomVariable v) ? v : null;

@@ -9,10 +9,9 @@
 // Int count + (key string, value) pairs.
 //
 // Shapes inside "p": a user is {i Int id, n Utf name, v vars}; a room is {i, n, gm Bool game,
-// h Bool hidden, pw Bool password, v vars, u SFSArray of users (when joining)}; vars are an
-// SFSObject name -> value, a NULL value deleting the variable. The event names are SFSEvent's
-// (Core/Events.cs); the requests' names and keys are in Requests/Requests.cs, the events' keys in
-// SmartFox.Apply.
+// v vars, u SFSArray of users (when joining)}; vars are an SFSObject name -> value, a NULL value
+// deleting the variable. The event names are SFSEvent's (Core/Events.cs); the requests' names and
+// keys are in Requests/Requests.cs, the events' keys in SmartFox.Apply.
 using System;
 using System.IO;
 using Sfs2X.Entities.Data;

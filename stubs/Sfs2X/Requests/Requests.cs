@@ -53,8 +53,6 @@ namespace Sfs2X.Requests
         public LoginRequest(string userName, string password = "", string zoneName = "", ISFSObject parameters = null) : base("login")
         {
             Data.PutUtfString("un", userName ?? "");
-            Data.PutUtfString("pw", password ?? "");
-            Data.PutSFSObject("p", parameters ?? new SFSObject());
             zone = zoneName;
         }
 
@@ -68,15 +66,13 @@ namespace Sfs2X.Requests
     {
         private readonly int? roomIdToLeave;
 
-        // id is a room name, a room id or a Room. By default the last joined room is left; a
-        // negative roomIdToLeave leaves none.
+        // id is a room name or a Room. By default the last joined room is left; a negative
+        // roomIdToLeave leaves none.
         public JoinRoomRequest(object id, string pass = null, int? roomIdToLeave = null) : base("join")
         {
             if (id is string name) Data.PutUtfString("n", name);
-            else if (id is int i) Data.PutInt("i", i);
             else if (id is Room room) Data.PutInt("i", room.Id);
-            else throw new SFSValidationError("JoinRoomRequest: missing room id or name");
-            Data.PutUtfString("pw", pass ?? "");
+            else throw new SFSValidationError("JoinRoomRequest: missing room name");
             this.roomIdToLeave = roomIdToLeave;
         }
 
@@ -107,10 +103,8 @@ namespace Sfs2X.Requests
         {
             if (string.IsNullOrEmpty(settings?.Name)) throw new SFSValidationError("CreateRoomRequest: missing room name");
             Data.PutUtfString("n", settings.Name);
-            Data.PutUtfString("g", settings.GroupId);
             Data.PutBool("gm", settings.IsGame);
             Data.PutInt("mu", settings.MaxUsers);
-            Data.PutInt("ms", settings.MaxSpectators);
             Data.PutSFSObject("v", EncodeVars(settings.Variables));
             Data.PutBool("aj", autoJoin);
             Data.PutInt("l", roomToLeave?.Id ?? -1);
@@ -119,11 +113,10 @@ namespace Sfs2X.Requests
 
     public class ExtensionRequest : BaseRequest
     {
-        public ExtensionRequest(string extCmd, ISFSObject parameters = null, Room room = null) : base("ext")
+        public ExtensionRequest(string extCmd, ISFSObject parameters = null) : base("ext")
         {
             Data.PutUtfString("cmd", extCmd);
             Data.PutSFSObject("p", parameters ?? new SFSObject());
-            Data.PutInt("r", room?.Id ?? -1);
         }
     }
 
@@ -155,11 +148,10 @@ namespace Sfs2X.Requests
     {
         private readonly Room room;
 
-        // Without recipients the message goes to every user of the room.
-        public ObjectMessageRequest(ISFSObject obj, Room targetRoom = null, ICollection<User> recipients = null) : base("objMsg")
+        public ObjectMessageRequest(ISFSObject obj, Room targetRoom, ICollection<User> recipients) : base("objMsg")
         {
             Data.PutSFSObject("m", obj);
-            if (recipients != null) Data.PutIntArray("u", recipients.Where(u => u != null).Select(u => u.Id).ToArray());
+            Data.PutIntArray("u", recipients.Where(u => u != null).Select(u => u.Id).ToArray());
             room = targetRoom;
         }
 
