@@ -29,19 +29,7 @@ namespace Sfs2X.Requests
         internal static SFSObject EncodeVars(IEnumerable<Variable> vars)
         {
             SFSObject wire = new SFSObject();
-            foreach (Variable v in vars)
-            {
-                switch (v.Type)
-                {
-                    case VariableType.NULL: wire.Put(v.Name, new SFSDataWrapper(SFSDataType.NULL, null)); break;
-                    case VariableType.BOOL: wire.PutBool(v.Name, v.GetBoolValue()); break;
-                    case VariableType.INT: wire.PutInt(v.Name, v.GetIntValue()); break;
-                    case VariableType.DOUBLE: wire.PutDouble(v.Name, v.GetDoubleValue()); break;
-                    case VariableType.STRING: wire.PutUtfString(v.Name, v.GetStringValue()); break;
-                    case VariableType.OBJECT: wire.PutSFSObject(v.Name, v.GetSFSObjectValue()); break;
-                    case VariableType.ARRAY: wire.PutSFSArray(v.Name, v.GetSFSArrayValue()); break;
-                }
-            }
+            foreach (BaseVariable v in vars) wire.Put(v.Name, new SFSDataWrapper(v.Type, v.Value));
             return wire;
         }
     }

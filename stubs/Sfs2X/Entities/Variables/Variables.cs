@@ -4,15 +4,9 @@ using Sfs2X.Entities.Data;
 
 namespace Sfs2X.Entities.Variables
 {
-    public enum VariableType
-    {
-        NULL = 0, BOOL = 1, INT = 2, DOUBLE = 3, STRING = 4, OBJECT = 5, ARRAY = 6
-    }
-
     public interface Variable
     {
         string Name { get; }
-        VariableType Type { get; }
         object Value { get; }
         bool GetBoolValue();
         int GetIntValue();
@@ -38,20 +32,21 @@ namespace Sfs2X.Entities.Variables
             Value = val;
             Type = val switch
             {
-                null => VariableType.NULL,
-                bool => VariableType.BOOL,
-                int => VariableType.INT,
-                double => VariableType.DOUBLE,
-                string => VariableType.STRING,
-                ISFSObject => VariableType.OBJECT,
-                ISFSArray => VariableType.ARRAY,
+                null => SFSDataType.NULL,
+                bool => SFSDataType.BOOL,
+                int => SFSDataType.INT,
+                double => SFSDataType.DOUBLE,
+                string => SFSDataType.UTF_STRING,
+                ISFSObject => SFSDataType.SFS_OBJECT,
+                ISFSArray => SFSDataType.SFS_ARRAY,
                 _ => throw new ArgumentException("Unsupported variable type: " + val.GetType().Name + " (" + name + ")")
             };
         }
 
         public string Name { get; }
-        public VariableType Type { get; }
         public object Value { get; }
+        // The value's type on the wire.
+        internal SFSDataType Type { get; }
 
         public bool GetBoolValue() => (bool)Value;
         public int GetIntValue() => (int)Value;
