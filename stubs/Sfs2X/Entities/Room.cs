@@ -50,7 +50,5 @@ namespace Sfs2X.Entities
         public List<RoomVariable> GetVariables() => vars.Values.ToList();
 
         internal ArrayList SetVariables(ISFSObject wire) => VarTable.Apply(vars, wire, (n, v) => new SFSRoomVariable(n, v));
-
-        public override string ToString() => "[Room: " + Name + ", Id: " + Id + "]";
     }
 }

@@ -33,8 +33,6 @@ namespace Sfs2X.Entities
         public UserVariable GetVariable(string name) => vars.TryGetValue(name, out UserVariable v) ? v : null;
 
         internal ArrayList SetVariables(ISFSObject wire) => VarTable.Apply(vars, wire, (n, v) => new SFSUserVariable(n, v));
-
-        public override string ToString() => "[User: " + Name + ", Id: " + Id + "]";
     }
 
     internal static class VarTable

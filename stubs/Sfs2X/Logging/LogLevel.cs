@@ -1,8 +1,9 @@
-// Stand-in for the SmartFoxServer 2X client API (Sfs2X): log levels of the client's debug output.
+// Stand-in for the SmartFoxServer 2X client API (Sfs2X): log levels of the client's debug output
+// (namespace Sfs2X.Logging, which scripts import).
 namespace Sfs2X.Logging
 {
     public enum LogLevel
     {
-        DEBUG = 100, INFO = 200, WARN = 300, ERROR = 400
+        DEBUG = 100, WARN = 300
     }
 }

@@ -3,8 +3,8 @@
 //
 // A frame is a 4-byte little-endian length followed by that many bytes: one encoded SFSObject
 // {"c": Utf command or event name, "p": SFSObject params}. A value is one type byte
-// (SFSDataType) followed by its data: Bool/Byte 1 byte, Short 2, Int 4, Long 8, Float 4,
-// Double 8 (little-endian), UtfString as BinaryWriter strings (7-bit length + UTF-8),
+// (SFSDataType) followed by its data: Bool 1 byte, Int 4, Long 8, Float 4, Double 8
+// (little-endian), UtfString as BinaryWriter strings (7-bit length + UTF-8),
 // ByteArray/IntArray as an Int count + items, SFSArray as an Int count + values, SFSObject as an
 // Int count + (key string, value) pairs.
 //
@@ -74,10 +74,7 @@ namespace Sfs2X.Protocol
             w.Write((byte)v.Type);
             switch ((SFSDataType)v.Type)
             {
-                case SFSDataType.NULL: break;
                 case SFSDataType.BOOL: w.Write((bool)v.Data); break;
-                case SFSDataType.BYTE: w.Write((byte)v.Data); break;
-                case SFSDataType.SHORT: w.Write((short)v.Data); break;
                 case SFSDataType.INT: w.Write((int)v.Data); break;
                 case SFSDataType.LONG: w.Write((long)v.Data); break;
                 case SFSDataType.FLOAT: w.Write((float)v.Data); break;
@@ -119,8 +116,6 @@ namespace Sfs2X.Protocol
             {
                 case SFSDataType.NULL: data = null; break;
                 case SFSDataType.BOOL: data = r.ReadBoolean(); break;
-                case SFSDataType.BYTE: data = r.ReadByte(); break;
-                case SFSDataType.SHORT: data = r.ReadInt16(); break;
                 case SFSDataType.INT: data = r.ReadInt32(); break;
                 case SFSDataType.LONG: data = r.ReadInt64(); break;
                 case SFSDataType.FLOAT: data = r.ReadSingle(); break;

@@ -3,7 +3,7 @@ namespace Sfs2X.Entities.Data
 {
     public enum SFSDataType
     {
-        NULL = 0, BOOL = 1, BYTE = 2, SHORT = 3, INT = 4, LONG = 5, FLOAT = 6, DOUBLE = 7,
+        NULL = 0, BOOL = 1, INT = 4, LONG = 5, FLOAT = 6, DOUBLE = 7,
         UTF_STRING = 8, BYTE_ARRAY = 10, INT_ARRAY = 12, SFS_ARRAY = 17, SFS_OBJECT = 18
     }
 
