@@ -3,13 +3,13 @@
 -- Types follow the client's getters: GetInt -> INT, GetDouble -> DOUBLE, GetUtfString ->
 -- VARCHAR/TEXT, GetByteArray -> BLOB, GetLong -> BIGINT. Read columns are NOT NULL with a
 -- default, because the server stand-in never sends NULL and the client trims or unboxes them.
--- Loading this file drops and recreates every table (it runs inside database nimspro3).
+-- Loading this file drops and recreates every table (it runs inside the game database, NIMS_DB_NAME).
 
 DROP VIEW IF EXISTS fastlogin3;
 DROP TABLE IF EXISTS player, patient, tarp, assets, hospital, med_body, med_treat_bank,
     med_inj_bank, med_injury_type, med_graphic, med_injuries, med_treatments, florida_tag,
     smart_tag, gunshots, patient_tracking, patient_shooting, registration, registration_unit,
-    registration_assignments, registration_log, firesim_simulation, firesim_unit,
+    registration_assignments, registration_log, vehicle, firesim_simulation, firesim_unit,
     firesim_location, firesim_situation, firesim_preview, firesim_message, firesim_overlay;
 
 -- Players (crew slots) of a simulation; name prefixes Amb/Eng/Ptr/X map to vehicles.
@@ -78,7 +78,6 @@ CREATE TABLE assets (
 
 -- The server stand-in's: the vehicles a level's scene holds, each a room variable of every new
 -- simulation room (its name, the scene vehicle's index, its passenger seats and patient places).
-DROP TABLE IF EXISTS vehicle;
 CREATE TABLE vehicle (
     name VARCHAR(255) NOT NULL PRIMARY KEY,
     idx INT NOT NULL,
