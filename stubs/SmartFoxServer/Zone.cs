@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
+using Sfs2X.Core;
 using Sfs2X.Entities.Data;
 using Sfs2X.Protocol;
 
@@ -73,8 +74,6 @@ namespace SmartFoxServer
             r.PutInt("i", Id);
             r.PutUtfString("n", Name);
             r.PutBool("gm", IsGame);
-            r.PutBool("h", false);
-            r.PutBool("pw", false);
             r.PutSFSObject("v", Vars);
             if (withUsers)
             {
@@ -102,7 +101,7 @@ namespace SmartFoxServer
             this.admins = admins;
             this.extension = extension;
             extension.Zone = this;
-            rooms.Add(new Room { Id = nextRoomId++, Name = "The Lobby", MaxUsers = int.MaxValue });
+            Add(new Room { Name = "The Lobby", MaxUsers = int.MaxValue });
         }
 
         public List<string> UserNames()
@@ -183,9 +182,7 @@ namespace SmartFoxServer
             else if (users.Any(u => u.Name == name)) error = "User name '" + name + "' is already logged in";
             if (error != null)
             {
-                SFSObject err = new SFSObject();
-                err.PutUtfString("errorMessage", error);
-                s.Send("loginError", err);
+                Refuse(s, SFSEvent.LOGIN_ERROR, error);
                 return;
             }
             s.Name = name;
@@ -201,8 +198,7 @@ namespace SmartFoxServer
             reply.PutSFSObject("user", s.ToWire());
             reply.PutSFSObject("data", data);
             reply.PutSFSArray("rooms", list);
-            reply.PutUtfString("zone", Name);
-            s.Send("login", reply);
+            s.Send(SFSEvent.LOGIN, reply);
             Console.WriteLine("user logged in: " + name + " (" + s.Id + "), admin " + admin);
         }
 
@@ -213,9 +209,7 @@ namespace SmartFoxServer
                 : room.Users.Count >= room.MaxUsers ? "The room " + room.Name + " is full" : null;
             if (error != null)
             {
-                SFSObject err = new SFSObject();
-                err.PutUtfString("errorMessage", error);
-                s.Send("roomJoinError", err);
+                Refuse(s, SFSEvent.ROOM_JOIN_ERROR, error);
                 return;
             }
             Room old = s.Rooms.FirstOrDefault(r => r.Id == leaveId);
@@ -224,11 +218,11 @@ namespace SmartFoxServer
             s.Rooms.Add(room);
             SFSObject joined = new SFSObject();
             joined.PutSFSObject("room", room.ToWire(true));
-            s.Send("roomJoin", joined);
+            s.Send(SFSEvent.ROOM_JOIN, joined);
             SFSObject entered = new SFSObject();
             entered.PutInt("r", room.Id);
             entered.PutSFSObject("user", s.ToWire());
-            room.Send("userEnterRoom", entered, s);
+            room.Send(SFSEvent.USER_ENTER_ROOM, entered, s);
         }
 
         private void Leave(Session s, Room room)
@@ -236,7 +230,7 @@ namespace SmartFoxServer
             SFSObject exit = new SFSObject();
             exit.PutInt("r", room.Id);
             exit.PutInt("u", s.Id);
-            room.Send("userExitRoom", exit);
+            room.Send(SFSEvent.USER_EXIT_ROOM, exit);
             room.Users.Remove(s);
             s.Rooms.Remove(room);
         }
@@ -247,12 +241,10 @@ namespace SmartFoxServer
             string name = p.GetUtfString("n");
             if (rooms.Any(r => r.Name == name))
             {
-                SFSObject err = new SFSObject();
-                err.PutUtfString("errorMessage", "A room named " + name + " already exists");
-                s.Send("roomCreationError", err);
+                Refuse(s, SFSEvent.ROOM_CREATION_ERROR, "A room named " + name + " already exists");
                 return;
             }
-            Room room = new Room { Id = nextRoomId++, Name = name, IsGame = p.GetBool("gm"), MaxUsers = p.GetInt("mu") };
+            Room room = new Room { Name = name, IsGame = p.GetBool("gm"), MaxUsers = p.GetInt("mu") };
             // The variables the scripts read without checking, made with the room.
             SFSObject admin = new SFSObject();
             admin.PutBool("firearms", false);
@@ -266,12 +258,8 @@ namespace SmartFoxServer
             room.Vars.PutSFSObject("patientsStatus", new SFSObject());
             extension.AddVehicles(room.Vars);
             Copy(room.Vars, p.GetSFSObject("v"));
-            rooms.Add(room);
+            Add(room);
             Console.WriteLine("room created: " + name + " (" + room.Id + ") by " + s.Name);
-
-            SFSObject added = new SFSObject();
-            added.PutSFSObject("room", room.ToWire(false));
-            foreach (Session u in users) u.Send("roomAdd", added);
             if (p.GetBool("aj")) Join(s, room, p.GetInt("l"));
         }
 
@@ -282,14 +270,28 @@ namespace SmartFoxServer
             {
                 Room room = rooms.FirstOrDefault(r => r.Name == name);
                 if (room != null) return room;
-                room = new Room { Id = nextRoomId++, Name = name, IsGame = true, MaxUsers = int.MaxValue };
+                room = new Room { Name = name, IsGame = true, MaxUsers = int.MaxValue };
                 Copy(room.Vars, vars);
-                rooms.Add(room);
-                SFSObject added = new SFSObject();
-                added.PutSFSObject("room", room.ToWire(false));
-                foreach (Session u in users) u.Send("roomAdd", added);
+                Add(room);
                 return room;
             }
+        }
+
+        // Gives the room its id and shows it to every user of the zone.
+        private void Add(Room room)
+        {
+            room.Id = nextRoomId++;
+            rooms.Add(room);
+            SFSObject added = new SFSObject();
+            added.PutSFSObject("room", room.ToWire(false));
+            foreach (Session u in users) u.Send(SFSEvent.ROOM_ADD, added);
+        }
+
+        private static void Refuse(Session s, string error, string message)
+        {
+            SFSObject err = new SFSObject();
+            err.PutUtfString("errorMessage", message);
+            s.Send(error, err);
         }
 
         // Stores the changes (a NULL value deletes) and sends them to everyone in the room.
@@ -299,7 +301,7 @@ namespace SmartFoxServer
             SFSObject update = new SFSObject();
             update.PutInt("r", room.Id);
             update.PutSFSObject("v", changes);
-            room.Send("roomVariablesUpdate", update);
+            room.Send(SFSEvent.ROOM_VARIABLES_UPDATE, update);
         }
 
         public void SetUserVars(Session s, ISFSObject changes)
@@ -308,20 +310,18 @@ namespace SmartFoxServer
             SFSObject update = new SFSObject();
             update.PutInt("u", s.Id);
             update.PutSFSObject("v", changes);
-            foreach (Session u in s.Rooms.SelectMany(r => r.Users).Append(s).Distinct().ToList()) u.Send("userVariablesUpdate", update);
+            foreach (Session u in s.Rooms.SelectMany(r => r.Users).Append(s).Distinct().ToList()) u.Send(SFSEvent.USER_VARIABLES_UPDATE, update);
         }
 
-        // Delivered to every listed recipient in the room, the sender included; no list means all.
+        // Delivered to every listed recipient in the room, the sender included.
         private void ObjectMessage(Session s, ISFSObject p)
         {
             Room room = s.Rooms.FirstOrDefault(r => r.Id == p.GetInt("r"));
             if (room == null) return;
-            int[] ids = p.ContainsKey("u") ? p.GetIntArray("u") : null;
+            int[] ids = p.GetIntArray("u");
             SFSObject msg = new SFSObject();
-            msg.PutInt("s", s.Id);
-            msg.PutInt("r", room.Id);
             msg.PutSFSObject("m", p.GetSFSObject("m"));
-            foreach (Session u in room.Users.Where(u => ids == null || ids.Contains(u.Id)).ToList()) u.Send("objectMessage", msg);
+            foreach (Session u in room.Users.Where(u => ids.Contains(u.Id)).ToList()) u.Send(SFSEvent.OBJECT_MESSAGE, msg);
         }
 
         private static void Copy(SFSObject target, ISFSObject changes)
