@@ -1,7 +1,8 @@
 // Stand-in for SmartFoxServer 2X (the game's server): the zone extension's "fire" command of the
 // fire-sim client. It answers from the firesim_* tables, keeps per game room the current situation
 // and each user's unit and location, stores placed overlays in firesim_overlay and pushes them to
-// the users of the room. The reply's cmd is the sub-command. No game logic beyond that.
+// the users at the overlay's location; a unit is held by one user at a time. The reply's cmd is
+// the sub-command.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,9 @@
 // Stand-in for SmartFoxServer 2X (the game's server): the NIMSPro3.2 zone extension. It answers a
 // client's requests in the order they came, runs the client's SQL, keeps the room variables the
-// commands describe and pushes the results to the users of the game room. No game logic beyond that.
+// commands describe and pushes the results to the users of the game room. Beyond that it keeps only
+// the few rules the client leaves to the server: a treatment completes after its bank length, a
+// vehicle's seats and patient places are limited, and a converted player's patient row gets a
+// default age, weight and sex.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
