@@ -19,24 +19,16 @@ namespace UnityEngine
         public bool CompareTag(string t) => go.CompareTag(t);
 
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
         public Component GetComponent(string type) => go.GetComponent(type);
         public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) => go.GetComponentInChildren(type, includeInactive);
         public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>(false);
-        public T GetComponentInParent<T>(bool includeInactive) => go.GetComponentInParent<T>(includeInactive);
-        public Component GetComponentInParent(Type type, bool includeInactive = false) => go.GetComponentInParent(type, includeInactive);
-        public T[] GetComponentsInParent<T>() => go.GetComponentsInParent<T>(false);
-        public T[] GetComponentsInParent<T>(bool includeInactive) => go.GetComponentsInParent<T>(includeInactive);
 
         public void SendMessage(string methodName) => go.SendMessage(methodName);
         public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => go.SendMessage(methodName, value, options);
-        public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, options);
     }
 
     public partial class Behaviour : Component
@@ -65,16 +57,15 @@ namespace UnityEngine
 
         public static void print(object message) => Debug.Log(message);
 
-        public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine, null);
+        public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine);
         public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
         public Coroutine StartCoroutine(string methodName, object value)
         {
             var e = Host.CallMethod(this, methodName, value, value != null) as IEnumerator;
-            return e == null ? null : Host.StartCoroutine(this, e, methodName);
+            return e == null ? null : Host.StartCoroutine(this, e);
         }
         public void StopCoroutine(Coroutine routine) => Host.StopCoroutines(this, c => c == routine);
         public void StopCoroutine(IEnumerator routine) => Host.StopCoroutines(this, c => c.root == routine);
-        public void StopCoroutine(string methodName) => Host.StopCoroutines(this, c => c.method == methodName);
         public void StopAllCoroutines() => Host.StopCoroutines(this, c => true);
 
         public void Invoke(string methodName, float time) => Host.AddInvoke(this, methodName, time, -1f);

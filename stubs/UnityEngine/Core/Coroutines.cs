@@ -12,7 +12,6 @@ namespace UnityEngine
         internal MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new();
         internal IEnumerator root;
-        internal string method;
         internal object wait;
         internal int waitFrame;
         internal float until;

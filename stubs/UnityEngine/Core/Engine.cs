@@ -81,7 +81,6 @@ namespace UnityEngine
     {
         static void Write(LogType type, string text) => Console.WriteLine(type == LogType.Log ? text : type + ": " + text);
         public static void Log(object message) => Write(LogType.Log, message?.ToString() ?? "Null");
-        public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => Write(LogType.Warning, message?.ToString() ?? "Null");
         public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Write(LogType.Error, message?.ToString() ?? "Null");

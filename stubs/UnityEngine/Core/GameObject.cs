@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 
 namespace UnityEngine
@@ -18,10 +17,6 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, typeof(Transform), true) { }
-        public GameObject(string name, params Type[] components) : this(name, typeof(Transform), true)
-        {
-            foreach (var t in components) AddComponent(t);
-        }
         internal GameObject(string name, Type transformType, bool _)
         {
             this.name = name;
@@ -37,7 +32,6 @@ namespace UnityEngine
         public int layer { get; set; }
         public bool activeSelf => selfActive;
         public bool activeInHierarchy => selfActive && !isAsset && !destroyed && (tr.parentT is null || tr.parentT.gameObject.activeInHierarchy);
-        public Scene scene => Host.SceneOf(this);
         public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)
@@ -63,8 +57,7 @@ namespace UnityEngine
                 return null;
             }
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && GetComponent(req) == null && !req.IsAbstract) AddComponent(req);
+                if (GetComponent(rc.m_Type0) == null && !rc.m_Type0.IsAbstract) AddComponent(rc.m_Type0);
             var c = (Component)New(type);
             if (c is MonoBehaviour) FillNulls(c, 0);
             c.go = this;
@@ -126,19 +119,14 @@ namespace UnityEngine
         public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => Send(new[] { this }, methodName, value, options);
-
-        void Send(IEnumerable<GameObject> targets, string method, object value, SendMessageOptions options)
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool any = false;
-            foreach (var g in targets.ToArray())
-            {
-                if (!g.activeInHierarchy) continue;
-                foreach (var c in g.comps.ToArray())
-                    if (c is MonoBehaviour b && b.IsLive) any |= Host.CallMessage(b, method, value);
-            }
+            if (activeInHierarchy)
+                foreach (var c in comps.ToArray())
+                    if (c is MonoBehaviour b && b.IsLive) any |= Host.CallMessage(b, methodName, value);
             if (!any && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + method + " has no receiver!");
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
     }
 }

@@ -47,7 +47,6 @@ namespace UnityEngine.StandIn
         // Input, as a device would give it (Down/Up edges show in the next frame)
         public static void SetKey(KeyCode key, bool down) { if (down) Input.hostKeys.Add(key); else Input.hostKeys.Remove(key); }
         public static void PressKey(KeyCode key) { Input.hostKeys.Add(key); Input.pressed.Add(key); }
-        public static void SetButton(string name, bool down) { if (down) Input.hostButtons.Add(name); else Input.hostButtons.Remove(name); }
         public static void PressButton(string name) { Input.hostButtons.Add(name); Input.pressedButtons.Add(name); }
         public static void SetAxis(string name, float value) => Input.axes[name] = value;
         public static void SetMousePosition(Vector3 position) => Input.hostMouse = position;

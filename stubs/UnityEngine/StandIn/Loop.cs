@@ -102,7 +102,7 @@ namespace UnityEngine.StandIn
             var m = Methods(b.GetType(), name).FirstOrDefault(x => x.GetParameters().Length == 0);
             if (m == null) return null;
             var r = Invoke(b, m, null);
-            if (r is IEnumerator e && name == "Start") StartCoroutine(b, e, null);
+            if (r is IEnumerator e && name == "Start") StartCoroutine(b, e);
             return r;
         }
 
@@ -201,7 +201,7 @@ namespace UnityEngine.StandIn
         enum Phase { Update, End }
         static readonly List<Coroutine> coroutines = new();
 
-        internal static Coroutine StartCoroutine(MonoBehaviour b, IEnumerator e, string method)
+        internal static Coroutine StartCoroutine(MonoBehaviour b, IEnumerator e)
         {
             if (e == null) { Debug.LogError("Coroutine is null"); return null; }
             if (!b.IsLive || !b.gameObject.activeInHierarchy)
@@ -209,7 +209,7 @@ namespace UnityEngine.StandIn
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + b.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = b, root = e, method = method };
+            var co = new Coroutine { owner = b, root = e };
             co.stack.Push(e);
             coroutines.Add(co);
             Advance(co);
@@ -381,7 +381,6 @@ namespace UnityEngine.StandIn
 
         internal static Scene DontDestroyScene => new Scene(ddol.handle);
         internal static Scene ActiveScene => new Scene(activeHandle);
-        internal static Scene SceneOf(GameObject g) => new Scene(g.transform.root.gameObject.sceneHandle);
         internal static (string name, int index) SceneInfo(int handle)
         {
             var r = handle == ddol.handle ? ddol : loaded.FirstOrDefault(s => s.handle == handle) ?? none;
