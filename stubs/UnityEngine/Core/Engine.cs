@@ -12,13 +12,11 @@ namespace UnityEngine
 {
     public static partial class Time
     {
-        internal static readonly Stopwatch clock = Stopwatch.StartNew();
+        static readonly Stopwatch clock = Stopwatch.StartNew();
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        internal static float unscaledTime;
         public static float unscaledDeltaTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
         public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
     }

@@ -105,8 +105,8 @@ namespace UnityEngine.StandIn
             toDestroy.Clear(); timedDestroy.Clear(); loads.Clear(); loaded.Clear();
             deferDepth = 0; activeHandle = 0; fixedAccum = 0f; started = false;
             if (clearRegistrations) { registered.Clear(); Resources.assets.Clear(); }
-            Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = 0f;
-            Time.timeScale = 1f; Time.fixedDeltaTime = 0.02f; Time.frameCount = 0;
+            Time.time = Time.deltaTime = Time.unscaledDeltaTime = 0f;
+            Time.fixedDeltaTime = 0.02f; Time.frameCount = 0;
             Input.Clear(); PlayerPrefs.values.Clear(); Random.rng = new System.Random();
             clicks.Clear(); typing.Clear(); guiTexts = new(); lastScreen = new(); ScreenChanged = null;
             QuitRequested = false; SetScreen(1920, 1080); Cursor.visible = true; Cursor.lockState = CursorLockMode.None;

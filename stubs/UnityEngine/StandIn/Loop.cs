@@ -164,17 +164,14 @@ namespace UnityEngine.StandIn
             }
             Time.frameCount++;
             inFrame = true;
-            Time.unscaledDeltaTime = dt;
-            Time.unscaledTime += dt;
-            Time.deltaTime = dt * Time.timeScale;
-            Time.time += Time.deltaTime;
+            Time.unscaledDeltaTime = Time.deltaTime = dt;
+            Time.time += dt;
             Input.BeginFrame();
 
             foreach (var b in behaviours.ToArray())
                 if (b.onEnabled && !b.started && b.IsLive) { b.started = true; Call(b, "Start"); }
 
-            float frameDt = Time.deltaTime;
-            fixedAccum = Math.Min(fixedAccum + frameDt, 0.34f);
+            fixedAccum = Math.Min(fixedAccum + dt, 0.34f);
             while (Time.fixedDeltaTime > 0f && fixedAccum >= Time.fixedDeltaTime)
             {
                 fixedAccum -= Time.fixedDeltaTime;
@@ -182,11 +179,11 @@ namespace UnityEngine.StandIn
                 ForEach("FixedUpdate");
                 Hook(AfterFixedUpdate);
             }
-            Time.deltaTime = frameDt;
+            Time.deltaTime = dt;
 
             ForEach("Update");
             var au = AfterUpdate;
-            if (au != null) Hook(() => au(frameDt));
+            if (au != null) Hook(() => au(dt));
             Resume(Phase.Update);
             RunInvokes();
             ForEach("LateUpdate");
