@@ -5,7 +5,7 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
+    public enum LoadSceneMode { Single = 0 }
 
     public partial struct Scene
     {
@@ -22,17 +22,10 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() => Host.ActiveScene;
 
-        public static void LoadScene(int sceneBuildIndex) => Host.QueueLoad(sceneBuildIndex, LoadSceneMode.Single, false);
-        public static void LoadScene(string sceneName) => Host.QueueLoad(sceneName, LoadSceneMode.Single, false);
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => Host.QueueLoad(sceneBuildIndex, mode, false);
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => Host.QueueLoad(sceneName, mode, false);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => Host.QueueLoad(sceneBuildIndex, LoadSceneMode.Single, true);
-        public static AsyncOperation LoadSceneAsync(string sceneName) => Host.QueueLoad(sceneName, LoadSceneMode.Single, true);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) => Host.QueueLoad(sceneBuildIndex, mode, true);
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => Host.QueueLoad(sceneName, mode, true);
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => Host.Unload(Host.LoadedScene(sceneBuildIndex));
-        public static AsyncOperation UnloadSceneAsync(string sceneName) => Host.Unload(Host.LoadedScene(sceneName));
-        public static AsyncOperation UnloadSceneAsync(Scene scene) => Host.Unload(scene);
+        public static void LoadScene(int sceneBuildIndex) => Host.QueueLoad(sceneBuildIndex, false);
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => Host.QueueLoad(sceneBuildIndex, true);
+        public static AsyncOperation LoadSceneAsync(string sceneName) => Host.QueueLoad(sceneName, true);
+        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => Host.Unload(sceneBuildIndex);
 
         public static void MoveGameObjectToScene(GameObject go, Scene scene)
         {

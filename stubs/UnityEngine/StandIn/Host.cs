@@ -102,8 +102,8 @@ namespace UnityEngine.StandIn
                 foreach (var c in g.comps) c.destroyed = true;
             }
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); pending.Clear();
-            toDestroy.Clear(); timedDestroy.Clear(); loads.Clear(); loaded.Clear();
-            deferDepth = 0; activeHandle = 0; fixedAccum = 0f; started = false;
+            toDestroy.Clear(); timedDestroy.Clear(); loads.Clear();
+            deferDepth = 0; active = none; fixedAccum = 0f; started = false;
             if (clearRegistrations) { registered.Clear(); Resources.assets.Clear(); }
             Time.time = Time.deltaTime = Time.unscaledDeltaTime = 0f;
             Time.fixedDeltaTime = 0.02f; Time.frameCount = 0;

@@ -18,7 +18,7 @@ namespace UnityEngine.StandIn
 
         internal static void Register(GameObject g)
         {
-            g.sceneHandle = buildingHandle != 0 ? buildingHandle : activeHandle;
+            g.sceneHandle = active.handle;
             objects.Add(g);
         }
 
@@ -368,25 +368,24 @@ namespace UnityEngine.StandIn
             objects.Remove(g);
         }
 
-        // Scenes
-        sealed class SceneRec { public int handle, index; public string name = ""; public bool loaded; public Action build; }
-        sealed class Load { public SceneRec reg; public LoadSceneMode mode; public AsyncOperation op; public bool async; public int frame; }
-        static readonly List<SceneRec> registered = new(), loaded = new();
+        // Scenes: every load is Single, so one scene is loaded at a time, beside the DontDestroyOnLoad scene.
+        sealed class SceneRec { public int handle, index; public string name = ""; public Action build; }
+        sealed class Load { public SceneRec reg; public AsyncOperation op; public bool async; public int frame; }
+        static readonly List<SceneRec> registered = new();
         static readonly List<Load> loads = new();
-        static readonly SceneRec ddol = new() { handle = -1, index = -1, name = "DontDestroyOnLoad", loaded = true }, none = new() { index = -1 };
-        static int activeHandle, buildingHandle, nextHandle = 1;
+        static readonly SceneRec ddol = new() { handle = -1, index = -1, name = "DontDestroyOnLoad" }, none = new() { index = -1 };
+        static SceneRec active = none;
+        static int nextHandle = 1;
 
         internal static Scene DontDestroyScene => new Scene(ddol.handle);
-        internal static Scene ActiveScene => new Scene(activeHandle);
+        internal static Scene ActiveScene => new Scene(active.handle);
         internal static (string name, int index) SceneInfo(int handle)
         {
-            var r = handle == ddol.handle ? ddol : loaded.FirstOrDefault(s => s.handle == handle) ?? none;
+            var r = handle == ddol.handle ? ddol : handle == active.handle ? active : none;
             return (r.name, r.index);
         }
-        internal static Scene LoadedScene(int index) => new Scene(loaded.FirstOrDefault(s => s.index == index)?.handle ?? 0);
-        internal static Scene LoadedScene(string name) => new Scene(loaded.FirstOrDefault(s => s.name == name)?.handle ?? 0);
 
-        internal static AsyncOperation QueueLoad(object key, LoadSceneMode mode, bool async)
+        internal static AsyncOperation QueueLoad(object key, bool async)
         {
             var reg = registered.FirstOrDefault(r => key is int i ? r.index == i : r.name == (string)key);
             if (reg == null)
@@ -394,7 +393,7 @@ namespace UnityEngine.StandIn
                 Debug.LogError("Scene '" + key + "' couldn't be loaded because it has not been added to the build settings");
                 return null;
             }
-            var l = new Load { reg = reg, mode = mode, op = new AsyncOperation(), async = async, frame = Time.frameCount + (inFrame ? 0 : 1) };
+            var l = new Load { reg = reg, op = new AsyncOperation(), async = async, frame = Time.frameCount + (inFrame ? 0 : 1) };
             loads.Add(l);
             return async ? l.op : null;
         }
@@ -415,39 +414,30 @@ namespace UnityEngine.StandIn
 
         static void DoLoad(Load l)
         {
-            if (l.mode == LoadSceneMode.Single)
-            {
-                foreach (var g in objects.ToArray())
-                    if (!g.destroyed && g.transform.parentT is null && g.sceneHandle != ddol.handle) DestroyNow(g);
-                foreach (var s in loaded.ToArray())
-                {
-                    s.loaded = false;
-                    loaded.Remove(s);
-                }
-            }
-            var rec = new SceneRec { handle = nextHandle++, index = l.reg.index, name = l.reg.name, loaded = true };
-            loaded.Add(rec);
-            if (l.mode == LoadSceneMode.Single) activeHandle = rec.handle;
-            buildingHandle = rec.handle;
+            DestroyRoots(g => g.sceneHandle != ddol.handle);
+            active = new SceneRec { handle = nextHandle++, index = l.reg.index, name = l.reg.name };
             using (Defer())
             {
                 try { l.reg.build?.Invoke(); }
                 catch (Exception e) { Debug.LogException(e); }
             }
-            buildingHandle = 0;
-            var scene = new Scene(rec.handle);
-            Hook(() => SceneManager.RaiseLoaded(scene, l.mode));
+            var scene = ActiveScene;
+            Hook(() => SceneManager.RaiseLoaded(scene, LoadSceneMode.Single));
             l.op.Complete();
         }
 
-        internal static AsyncOperation Unload(Scene scene)
+        static void DestroyRoots(Func<GameObject, bool> which)
         {
-            var rec = loaded.FirstOrDefault(s => s.handle == scene.handle);
-            if (rec == null) return null;
             foreach (var g in objects.ToArray())
-                if (!g.destroyed && g.transform.parentT is null && g.sceneHandle == rec.handle) DestroyNow(g);
-            rec.loaded = false;
-            loaded.Remove(rec);
+                if (!g.destroyed && g.transform.parentT is null && which(g)) DestroyNow(g);
+        }
+
+        internal static AsyncOperation Unload(int index)
+        {
+            if (active == none || active.index != index) return null;
+            int handle = active.handle;
+            DestroyRoots(g => g.sceneHandle == handle);
+            active = none;
             var op = new AsyncOperation();
             op.Complete();
             return op;
