@@ -336,13 +336,7 @@ namespace UnityEngine.StandIn
                     Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
                     break;
                 case Component c:
-                    if (c is MonoBehaviour b)
-                    {
-                        Deactivate(b, true);
-                        if (b.awoken) Call(b, "OnDestroy");
-                        behaviours.Remove(b);
-                        pending.Remove(b);
-                    }
+                    if (c is MonoBehaviour b) Retire(b);
                     c.destroyed = true;
                     c.gameObject?.comps.Remove(c);
                     break;
@@ -352,16 +346,19 @@ namespace UnityEngine.StandIn
             }
         }
 
+        // A destroyed behaviour: disabled, OnDestroy if it woke, out of the frame loop.
+        static void Retire(MonoBehaviour b)
+        {
+            Deactivate(b, true);
+            if (b.awoken) Call(b, "OnDestroy");
+            behaviours.Remove(b);
+            pending.Remove(b);
+        }
+
         static void DestroyTree(GameObject g)
         {
             foreach (var c in g.comps.ToArray())
-                if (c is MonoBehaviour b)
-                {
-                    StopCoroutines(b, _ => true);
-                    if (b.awoken) Call(b, "OnDestroy");
-                    behaviours.Remove(b);
-                    pending.Remove(b);
-                }
+                if (c is MonoBehaviour b) Retire(b);
             foreach (var ch in g.transform.children.ToArray()) DestroyTree(ch.gameObject);
             g.destroyed = true;
             foreach (var c in g.comps) c.destroyed = true;
