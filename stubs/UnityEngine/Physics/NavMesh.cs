@@ -64,9 +64,7 @@ namespace UnityEngine.AI
 
         static NavMeshAgent() => Host.AfterUpdate += dt =>
         {
-            foreach (var g in Host.AllGameObjects)
-                if (g.activeInHierarchy)
-                    foreach (var a in g.GetComponents<NavMeshAgent>()) if (a.enabled) a.Tick(dt);
+            foreach (var a in FindObjectsOfType<NavMeshAgent>()) if (a.enabled) a.Tick(dt);
         };
     }
 }

@@ -26,12 +26,9 @@ namespace UnityEngine
         // Enabled colliders of active objects with their world shapes, filtered by layer mask and trigger rule.
         static IEnumerable<(Collider col, Shape s)> Colliders(int layerMask, QueryTriggerInteraction qti)
         {
-            foreach (var g in Host.AllGameObjects)
-            {
-                if (!g.activeInHierarchy || (layerMask & (1 << g.layer)) == 0) continue;
-                foreach (var c in g.GetComponents<Collider>())
-                    if (c.enabled && !(c.isTrigger && qti == QueryTriggerInteraction.Ignore) && c.GetShape(out var s)) yield return (c, s);
-            }
+            foreach (var c in Object.FindObjectsOfType<Collider>())
+                if ((layerMask & (1 << c.gameObject.layer)) != 0 && c.enabled && !(c.isTrigger && qti == QueryTriggerInteraction.Ignore) && c.GetShape(out var s))
+                    yield return (c, s);
         }
 
         internal static bool Cast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask, QueryTriggerInteraction qti, GameObject skip = null)
