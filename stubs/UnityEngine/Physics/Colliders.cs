@@ -15,16 +15,13 @@ namespace UnityEngine
         // The collider's shape in world space; false for colliders the queries do not see.
         internal virtual bool GetShape(out Shape s) { s = default; return false; }
 
-        // A capsule along local axis dir (0 x, 1 y, 2 z), scaled as Unity scales it.
-        internal bool Capsule(Vector3 center, float radius, float height, int dir, out Shape s)
+        // A capsule along the local y axis, scaled as Unity scales it.
+        internal bool Capsule(Vector3 center, float radius, float height, out Shape s)
         {
             Vector3 ls = transform.lossyScale;
-            float sx = MathF.Abs(ls.x), sy = MathF.Abs(ls.y), sz = MathF.Abs(ls.z);
-            float along = dir == 0 ? sx : dir == 1 ? sy : sz;
-            float across = dir == 0 ? MathF.Max(sy, sz) : dir == 1 ? MathF.Max(sx, sz) : MathF.Max(sx, sy);
-            var axis = new Vector3(dir == 0 ? 1f : 0f, dir == 1 ? 1f : 0f, dir == 2 ? 1f : 0f);
+            float along = MathF.Abs(ls.y), across = MathF.Max(MathF.Abs(ls.x), MathF.Abs(ls.z));
             float r = radius * across, half = MathF.Max(0f, height * along * 0.5f - r);
-            Vector3 c = transform.TransformPoint(center), d = transform.rotation * axis * half;
+            Vector3 c = transform.TransformPoint(center), d = transform.rotation * Vector3.up * half;
             s = Shape.Capsule(c - d, c + d, r);
             return true;
         }
@@ -45,10 +42,9 @@ namespace UnityEngine
 
     public partial class SphereCollider : Collider
     {
-        public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
 
-        internal override bool GetShape(out Shape s) => Capsule(center, radius, 0f, 1, out s);
+        internal override bool GetShape(out Shape s) => Capsule(Vector3.zero, radius, 0f, out s);
     }
 
     public partial class CapsuleCollider : Collider
@@ -56,9 +52,8 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
-        public int direction { get; set; } = 1;
 
-        internal override bool GetShape(out Shape s) => Capsule(center, radius, height, direction, out s);
+        internal override bool GetShape(out Shape s) => Capsule(center, radius, height, out s);
     }
 
     public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
@@ -68,11 +63,10 @@ namespace UnityEngine
     public partial class CharacterController : Collider
     {
         public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-        public float height { get; set; } = 2f;
         public bool isGrounded { get; private set; }
 
-        internal override bool GetShape(out Shape s) => Capsule(center, radius, height, 1, out s);
+        // Unity's default radius (0.5) and height (2); the scripts set neither.
+        internal override bool GetShape(out Shape s) => Capsule(center, 0.5f, 2f, out s);
 
         public CollisionFlags Move(Vector3 motion)
         {

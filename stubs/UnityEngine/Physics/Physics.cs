@@ -62,8 +62,6 @@ namespace UnityEngine
 
         public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask = ~0, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
             => Overlap(Shape.Box(center, orientation, halfExtents), layerMask, queryTriggerInteraction);
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = ~0, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Overlap(Shape.Capsule(position, position, radius), layerMask, queryTriggerInteraction);
         internal static Collider[] Overlap(Shape q, int layerMask, QueryTriggerInteraction qti)
             => Colliders(layerMask, qti).Where(x => q.Overlaps(x.s)).Select(x => x.col).ToArray();
 
