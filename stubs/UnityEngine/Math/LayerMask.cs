@@ -16,13 +16,10 @@ namespace UnityEngine
 
         int m_Mask;
 
-        public int value { get => m_Mask; set => m_Mask = value; }
-
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
         public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
 
         public static int NameToLayer(string layerName) => layerName == null ? -1 : Array.IndexOf(names, layerName);
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? names[layer] ?? "" : "";
 
         public static int GetMask(params string[] layerNames)
         {
@@ -33,16 +30,6 @@ namespace UnityEngine
                 if (layer >= 0) mask |= 1 << layer;
             }
             return mask;
-        }
-
-        // For the host: gives a name a layer (the next free user slot when layer < 0); returns the layer.
-        internal static int RegisterLayer(string layerName, int layer = -1)
-        {
-            int known = NameToLayer(layerName);
-            if (known >= 0 && layer < 0) return known;
-            if (layer < 0) layer = Array.IndexOf(names, null, 8);
-            if (layer >= 0) names[layer] = layerName;
-            return layer;
         }
     }
 }

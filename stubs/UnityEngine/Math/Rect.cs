@@ -11,9 +11,6 @@ namespace UnityEngine
 
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
 
-        public Vector2 position => new Vector2(x, y);
-        public Vector2 size => new Vector2(width, height);
-        public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
         public float xMin => MathF.Min(x, x + width);
         public float yMin => MathF.Min(y, y + height);
         public float xMax => MathF.Max(x, x + width);
