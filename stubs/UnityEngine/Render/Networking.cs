@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.Networking (UnityWebRequest and handlers) and WWWForm (Unity engine): real HTTP through System.Net.Http.HttpClient.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -26,19 +25,11 @@ namespace UnityEngine.Networking
 {
     public partial class DownloadHandler
     {
-        public byte[] data { get; protected set; }
+        public byte[] data { get; internal set; }
         public string text => data == null ? null : Encoding.UTF8.GetString(data);
-        internal virtual void Receive(byte[] bytes) => data = bytes;
     }
 
     public partial class DownloadHandlerBuffer : DownloadHandler { }
-
-    public partial class DownloadHandlerFile : DownloadHandler
-    {
-        readonly string path;
-        public DownloadHandlerFile(string path) { this.path = path; }
-        internal override void Receive(byte[] bytes) => File.WriteAllBytes(path, bytes);
-    }
 
     public partial class UploadHandlerRaw
     {
@@ -104,7 +95,7 @@ namespace UnityEngine.Networking
                     responseCode = (long)resp.StatusCode;
                     var bytes = await resp.Content.ReadAsByteArrayAsync();
                     if (!resp.IsSuccessStatusCode) error = "HTTP/1.1 " + responseCode + " " + resp.ReasonPhrase;
-                    downloadHandler?.Receive(bytes);
+                    if (downloadHandler != null) downloadHandler.data = bytes;
                 }
                 catch (Exception e)
                 {

@@ -19,14 +19,14 @@ namespace UnityEngine
             set { sharedMaterial = value; ownMaterial = true; }
         }
 
-        internal virtual Mesh LocalMesh { get { var f = GetComponent<MeshFilter>(); return f != null ? f.sharedMesh : null; } }
+        // The box in the renderer's own space: its mesh's (a skinned one keeps its own).
+        internal virtual Bounds LocalBounds { get { var f = GetComponent<MeshFilter>(); return f != null && f.sharedMesh != null ? f.sharedMesh.bounds : default; } }
 
         public Bounds bounds
         {
             get
             {
-                var m = LocalMesh;
-                var lb = this is SkinnedMeshRenderer s ? s.localBounds : m != null ? m.bounds : new Bounds(Vector3.zero, Vector3.zero);
+                var lb = LocalBounds;
                 var b = new Bounds(transform.TransformPoint(lb.min), Vector3.zero);
                 for (int i = 1; i < 8; i++)
                     b.Encapsulate(transform.TransformPoint(new Vector3((i & 1) != 0 ? lb.max.x : lb.min.x, (i & 2) != 0 ? lb.max.y : lb.min.y, (i & 4) != 0 ? lb.max.z : lb.min.z)));
@@ -41,6 +41,7 @@ namespace UnityEngine
     {
         public bool updateWhenOffscreen;
         public Bounds localBounds;
+        internal override Bounds LocalBounds => localBounds;
     }
 
     public partial class LineRenderer : Renderer

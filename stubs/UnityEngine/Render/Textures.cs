@@ -53,16 +53,12 @@ namespace UnityEngine
 
     public struct RenderTextureDescriptor
     {
-        public int width, height, depthBufferBits, mipCount;
-        public RenderTextureFormat colorFormat;
+        public int width, height;
 
         public RenderTextureDescriptor(int width, int height, RenderTextureFormat colorFormat, int depthBufferBits, int mipCount)
         {
             this.width = width;
             this.height = height;
-            this.colorFormat = colorFormat;
-            this.depthBufferBits = depthBufferBits;
-            this.mipCount = mipCount;
         }
     }
 
@@ -76,9 +72,6 @@ namespace UnityEngine
 
     public partial class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite();
     }
 }
