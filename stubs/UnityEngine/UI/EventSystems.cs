@@ -1,16 +1,10 @@
 // Stand-in for UnityEngine.EventSystems (Unity's uGUI events): pointer event data and the handler interfaces the scripts implement.
 namespace UnityEngine.EventSystems
 {
-    public partial class EventSystem : MonoBehaviour { }
-
-    public partial class BaseEventData
-    {
-        public BaseEventData(EventSystem eventSystem) { }
-    }
+    public partial class BaseEventData { }
 
     public partial class PointerEventData : BaseEventData
     {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 position { get; set; }
     }
 

@@ -6,13 +6,8 @@ using UnityEngine.StandIn;
 namespace UnityEngine
 {
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum EventType { Repaint = 7, Layout = 8 }
 
-    public partial class Event
-    {
-        public static Event current { get; set; } = new Event();
-        public EventType type { get; set; } = EventType.Repaint;
-    }
+    public partial class Event { }
 
     [Serializable]
     public partial class RectOffset
