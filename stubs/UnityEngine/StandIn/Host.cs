@@ -92,7 +92,7 @@ namespace UnityEngine.StandIn
         internal static event Action AfterFixedUpdate;
         internal static event Action<float> AfterUpdate;
         internal static event Action ResetHooks;
-        internal static IEnumerable<GameObject> AllGameObjects => objects.Where(g => !g.destroyed && !g.isAsset).ToArray();
+        internal static IEnumerable<GameObject> AllGameObjects => objects.ToArray();
 
         static void ResetAll(bool clearRegistrations)
         {

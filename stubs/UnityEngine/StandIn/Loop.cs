@@ -10,6 +10,7 @@ namespace UnityEngine.StandIn
 {
     public static partial class Host
     {
+        // Every live scene object (DontDestroyOnLoad ones too): destroyed objects and prefabs leave it.
         static readonly List<GameObject> objects = new();
         static readonly List<MonoBehaviour> behaviours = new(), pending = new();
         static int deferDepth;
