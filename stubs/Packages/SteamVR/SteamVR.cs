@@ -1,6 +1,5 @@
 // Stand-in for Valve.VR (SteamVR Unity plugin and OpenVR API): the chaperone, compositor, fade and input calls the scripts make, and the tracked objects of a camera rig; the device side (calibration state, standing zero pose, action states, device poses) is plain state the host sets.
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 namespace Valve.VR
@@ -101,16 +100,15 @@ namespace Valve.VR
         }
     }
 
-    public enum SteamVR_Input_Sources { Any, LeftHand, RightHand }
+    public enum SteamVR_Input_Sources { Any }
 
     public class SteamVR_Action_Boolean
     {
-        // Set by the host, as the controller would: true in the frame the button went down.
-        public readonly Dictionary<SteamVR_Input_Sources, bool> stateDown = new Dictionary<SteamVR_Input_Sources, bool>();
+        // Set by the host, as the controller would: true in the frame the button went down on any hand
+        // (the scripts ask only for Any).
+        public bool stateDown;
 
-        public bool GetStateDown(SteamVR_Input_Sources inputSource) => inputSource == SteamVR_Input_Sources.Any
-            ? stateDown.Values.Any(d => d)
-            : stateDown.TryGetValue(inputSource, out bool down) && down;
+        public bool GetStateDown(SteamVR_Input_Sources inputSource) => stateDown;
     }
 
     // The project's generated action set "NIMSPro" with its action group "inActions".
