@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine's collider components (Collider, BoxCollider, SphereCollider, CapsuleCollider, CharacterController, WheelCollider) and Rigidbody: state plus world-space shapes for the queries.
 using System;
-using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
@@ -84,7 +83,7 @@ namespace UnityEngine
             if (motion != Vector3.zero && GetShape(out var moved))
                 foreach (var c in Physics.Overlap(moved, ~0, QueryTriggerInteraction.Ignore))
                     if (c.gameObject != gameObject)
-                        foreach (var b in GetComponents<MonoBehaviour>()) Host.CallMessage(b, "OnControllerColliderHit", new ControllerColliderHit { collider = c, moveDirection = motion.normalized });
+                        gameObject.SendMessage("OnControllerColliderHit", new ControllerColliderHit { collider = c, moveDirection = motion.normalized }, SendMessageOptions.DontRequireReceiver);
             return isGrounded ? CollisionFlags.Below : CollisionFlags.None;
         }
     }

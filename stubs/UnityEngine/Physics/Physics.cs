@@ -108,11 +108,8 @@ namespace UnityEngine
         {
             if (!c.IsLive) return;
             var rb = c.attachedRigidbody;
-            foreach (var g in rb != null && rb.gameObject != c.gameObject ? new[] { c.gameObject, rb.gameObject } : new[] { c.gameObject })
-            {
-                if (!g.activeInHierarchy) continue;
-                foreach (var b in g.GetComponents<MonoBehaviour>()) if (b.IsLive) Host.CallMessage(b, message, other);
-            }
+            c.gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
+            if (rb != null && rb.gameObject != c.gameObject) rb.gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
         }
     }
 }
