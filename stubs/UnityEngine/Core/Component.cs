@@ -61,7 +61,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
         public Coroutine StartCoroutine(string methodName, object value)
         {
-            var e = Host.CallMethod(this, methodName, value, value != null) as IEnumerator;
+            var e = Host.CallMethod(this, methodName, value) as IEnumerator;
             return e == null ? null : Host.StartCoroutine(this, e);
         }
         public void StopCoroutine(Coroutine routine) => Host.StopCoroutines(this, c => c == routine);

@@ -115,20 +115,20 @@ namespace UnityEngine.StandIn
             return null;
         }
 
-        // Calls a method by name with 0 or 1 argument (SendMessage, Invoke, StartCoroutine(string)); returns false if none.
+        // SendMessage to one behaviour: calls the method by name if it has one; returns false if none.
         internal static bool CallMessage(MonoBehaviour b, string name, object value)
         {
             var ms = Methods(b.GetType(), name);
             if (ms.Length == 0) return false;
-            CallMethod(b, name, value, value != null);
+            CallMethod(b, name, value);
             return true;
         }
 
-        // Calls a script method by name, with an optional argument.
-        internal static object CallMethod(MonoBehaviour b, string name, object value, bool hasArg)
+        // Calls a script method by name with 0 or 1 argument (a null value: none) (SendMessage, Invoke, StartCoroutine(string)).
+        internal static object CallMethod(MonoBehaviour b, string name, object value)
         {
             var ms = Methods(b.GetType(), name);
-            var m = ms.FirstOrDefault(x => x.GetParameters().Length == 1 && hasArg && x.GetParameters()[0].ParameterType.IsInstanceOfType(value))
+            var m = ms.FirstOrDefault(x => x.GetParameters().Length == 1 && x.GetParameters()[0].ParameterType.IsInstanceOfType(value))
                 ?? ms.FirstOrDefault(x => x.GetParameters().Length == 0)
                 ?? ms.FirstOrDefault(x => x.GetParameters().Length == 1);
             if (m == null)
@@ -291,7 +291,7 @@ namespace UnityEngine.StandIn
                 if (Time.time < i.due || !invokes.Contains(i)) continue;
                 if (i.rate < 0f) invokes.Remove(i);
                 else i.due += Math.Max(i.rate, 1e-4f);
-                CallMethod(i.b, i.name, null, false);
+                CallMethod(i.b, i.name, null);
             }
         }
 
