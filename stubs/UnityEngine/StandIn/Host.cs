@@ -1,4 +1,4 @@
-// The stand-in's host API, playing the Unity player's part: scenes, resources, frame stepping, input, the IMGUI click/typing queue.
+// Stand-in for the Unity player, its host side: the host API (scenes, resources, frame stepping, input, the IMGUI click/typing queue).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
