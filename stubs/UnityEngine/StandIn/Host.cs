@@ -42,7 +42,6 @@ namespace UnityEngine.StandIn
             }
             return true;
         }
-        public static void Reset(bool clearRegistrations = false) => ResetAll(clearRegistrations);
 
         // Input, as a device would give it (Down/Up edges show in the next frame)
         public static void SetKey(KeyCode key, bool down) { if (down) Input.hostKeys.Add(key); else Input.hostKeys.Remove(key); }
@@ -94,7 +93,8 @@ namespace UnityEngine.StandIn
         internal static event Action ResetHooks;
         internal static IEnumerable<GameObject> AllGameObjects => objects.ToArray();
 
-        static void ResetAll(bool clearRegistrations)
+        // A clean start: every object gone (no callbacks), time, input, prefs, pending loads and the parts' static state cleared; registrations kept unless asked.
+        public static void Reset(bool clearRegistrations = false)
         {
             foreach (var g in objects)
             {
