@@ -105,7 +105,7 @@ namespace UnityEngine
                 if (pos.HasValue) { if (parent != null) t.SetParent(parent, false); t.position = pos.Value; t.rotation = rot.Value; }
                 else if (parent != null && !worldStays) { t.localPosition = st.localPosition; t.localRotation = st.localRotation; t.SetParent(parent, false); }
                 else { t.position = st.position; t.rotation = st.rotation; if (parent != null) t.SetParent(parent, true); }
-                Host.Adopt(root);
+                if (root.activeInHierarchy) Host.ActiveChanged(root, true);
             }
             return original is GameObject ? root : (Object)map[original];
         }

@@ -81,11 +81,6 @@ namespace UnityEngine.StandIn
                 if (ch.gameObject.selfActive) ActiveChanged(ch.gameObject, now);
         }
 
-        internal static void Adopt(GameObject root)
-        {
-            if (root.activeInHierarchy) ActiveChanged(root, true);
-        }
-
         // Reflection: lifecycle and message methods by name, any access, declared on the class or a base class.
         static readonly Dictionary<(Type, string), MethodInfo[]> methods = new();
         static MethodInfo[] Methods(Type t, string name)
