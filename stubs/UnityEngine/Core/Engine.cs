@@ -12,13 +12,11 @@ namespace UnityEngine
 {
     public static partial class Time
     {
-        internal static readonly Stopwatch clock = Stopwatch.StartNew();
+        static readonly Stopwatch clock = Stopwatch.StartNew();
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        internal static float unscaledTime;
         public static float unscaledDeltaTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
         public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
     }
@@ -81,7 +79,6 @@ namespace UnityEngine
     {
         static void Write(LogType type, string text) => Console.WriteLine(type == LogType.Log ? text : type + ": " + text);
         public static void Log(object message) => Write(LogType.Log, message?.ToString() ?? "Null");
-        public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => Write(LogType.Warning, message?.ToString() ?? "Null");
         public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Write(LogType.Error, message?.ToString() ?? "Null");

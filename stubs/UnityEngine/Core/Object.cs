@@ -73,10 +73,7 @@ namespace UnityEngine
         }
 
         // Instantiate: deep copy of a GameObject tree (or of a plain asset) with reference remapping.
-        public static Object Instantiate(Object original) => Clone(original, null, false, null, null);
-        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false, null, null);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, true, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Clone(original, parent, true, position, rotation);
         public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false, null, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false, null, null);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Clone(original, parent, worldPositionStays, null, null);
@@ -108,7 +105,7 @@ namespace UnityEngine
                 if (pos.HasValue) { if (parent != null) t.SetParent(parent, false); t.position = pos.Value; t.rotation = rot.Value; }
                 else if (parent != null && !worldStays) { t.localPosition = st.localPosition; t.localRotation = st.localRotation; t.SetParent(parent, false); }
                 else { t.position = st.position; t.rotation = st.rotation; if (parent != null) t.SetParent(parent, true); }
-                Host.Adopt(root);
+                if (root.activeInHierarchy) Host.ActiveChanged(root, true);
             }
             return original is GameObject ? root : (Object)map[original];
         }

@@ -26,12 +26,9 @@ namespace UnityEngine
         // Enabled colliders of active objects with their world shapes, filtered by layer mask and trigger rule.
         static IEnumerable<(Collider col, Shape s)> Colliders(int layerMask, QueryTriggerInteraction qti)
         {
-            foreach (var g in Host.AllGameObjects)
-            {
-                if (!g.activeInHierarchy || (layerMask & (1 << g.layer)) == 0) continue;
-                foreach (var c in g.GetComponents<Collider>())
-                    if (c.enabled && !(c.isTrigger && qti == QueryTriggerInteraction.Ignore) && c.GetShape(out var s)) yield return (c, s);
-            }
+            foreach (var c in Object.FindObjectsOfType<Collider>())
+                if ((layerMask & (1 << c.gameObject.layer)) != 0 && c.enabled && !(c.isTrigger && qti == QueryTriggerInteraction.Ignore) && c.GetShape(out var s))
+                    yield return (c, s);
         }
 
         internal static bool Cast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask, QueryTriggerInteraction qti, GameObject skip = null)
@@ -65,8 +62,6 @@ namespace UnityEngine
 
         public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask = ~0, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
             => Overlap(Shape.Box(center, orientation, halfExtents), layerMask, queryTriggerInteraction);
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = ~0, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Overlap(Shape.Capsule(position, position, radius), layerMask, queryTriggerInteraction);
         internal static Collider[] Overlap(Shape q, int layerMask, QueryTriggerInteraction qti)
             => Colliders(layerMask, qti).Where(x => q.Overlaps(x.s)).Select(x => x.col).ToArray();
 
@@ -113,11 +108,8 @@ namespace UnityEngine
         {
             if (!c.IsLive) return;
             var rb = c.attachedRigidbody;
-            foreach (var g in rb != null && rb.gameObject != c.gameObject ? new[] { c.gameObject, rb.gameObject } : new[] { c.gameObject })
-            {
-                if (!g.activeInHierarchy) continue;
-                foreach (var b in g.GetComponents<MonoBehaviour>()) if (b.IsLive) Host.CallMessage(b, message, other);
-            }
+            c.gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
+            if (rb != null && rb.gameObject != c.gameObject) rb.gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
         }
     }
 }

@@ -1,4 +1,4 @@
-// The stand-in's host API, playing the Unity player's part: scenes, resources, frame stepping, input, the IMGUI click/typing queue.
+// Stand-in for the Unity player, its host side: the host API (scenes, resources, frame stepping, input, the IMGUI click/typing queue).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -42,12 +42,10 @@ namespace UnityEngine.StandIn
             }
             return true;
         }
-        public static void Reset(bool clearRegistrations = false) => ResetAll(clearRegistrations);
 
         // Input, as a device would give it (Down/Up edges show in the next frame)
         public static void SetKey(KeyCode key, bool down) { if (down) Input.hostKeys.Add(key); else Input.hostKeys.Remove(key); }
         public static void PressKey(KeyCode key) { Input.hostKeys.Add(key); Input.pressed.Add(key); }
-        public static void SetButton(string name, bool down) { if (down) Input.hostButtons.Add(name); else Input.hostButtons.Remove(name); }
         public static void PressButton(string name) { Input.hostButtons.Add(name); Input.pressedButtons.Add(name); }
         public static void SetAxis(string name, float value) => Input.axes[name] = value;
         public static void SetMousePosition(Vector3 position) => Input.hostMouse = position;
@@ -93,9 +91,10 @@ namespace UnityEngine.StandIn
         internal static event Action AfterFixedUpdate;
         internal static event Action<float> AfterUpdate;
         internal static event Action ResetHooks;
-        internal static IEnumerable<GameObject> AllGameObjects => objects.Where(g => !g.destroyed && !g.isAsset).ToArray();
+        internal static IEnumerable<GameObject> AllGameObjects => objects.ToArray();
 
-        static void ResetAll(bool clearRegistrations)
+        // A clean start: every object gone (no callbacks), time, input, prefs, pending loads and the parts' static state cleared; registrations kept unless asked.
+        public static void Reset(bool clearRegistrations = false)
         {
             foreach (var g in objects)
             {
@@ -103,11 +102,11 @@ namespace UnityEngine.StandIn
                 foreach (var c in g.comps) c.destroyed = true;
             }
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); pending.Clear();
-            toDestroy.Clear(); timedDestroy.Clear(); loads.Clear(); loaded.Clear();
-            deferDepth = 0; activeHandle = 0; fixedAccum = 0f; started = false;
+            toDestroy.Clear(); timedDestroy.Clear(); loads.Clear();
+            deferDepth = 0; active = none; fixedAccum = 0f; started = false;
             if (clearRegistrations) { registered.Clear(); Resources.assets.Clear(); }
-            Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = 0f;
-            Time.timeScale = 1f; Time.fixedDeltaTime = 0.02f; Time.frameCount = 0;
+            Time.time = Time.deltaTime = Time.unscaledDeltaTime = 0f;
+            Time.fixedDeltaTime = 0.02f; Time.frameCount = 0;
             Input.Clear(); PlayerPrefs.values.Clear(); Random.rng = new System.Random();
             clicks.Clear(); typing.Clear(); guiTexts = new(); lastScreen = new(); ScreenChanged = null;
             QuitRequested = false; SetScreen(1920, 1080); Cursor.visible = true; Cursor.lockState = CursorLockMode.None;

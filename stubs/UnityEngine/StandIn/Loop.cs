@@ -10,6 +10,7 @@ namespace UnityEngine.StandIn
 {
     public static partial class Host
     {
+        // Every live scene object (DontDestroyOnLoad ones too): destroyed objects and prefabs leave it.
         static readonly List<GameObject> objects = new();
         static readonly List<MonoBehaviour> behaviours = new(), pending = new();
         static int deferDepth;
@@ -18,7 +19,7 @@ namespace UnityEngine.StandIn
 
         internal static void Register(GameObject g)
         {
-            g.sceneHandle = buildingHandle != 0 ? buildingHandle : activeHandle;
+            g.sceneHandle = active.handle;
             objects.Add(g);
         }
 
@@ -80,11 +81,6 @@ namespace UnityEngine.StandIn
                 if (ch.gameObject.selfActive) ActiveChanged(ch.gameObject, now);
         }
 
-        internal static void Adopt(GameObject root)
-        {
-            if (root.activeInHierarchy) ActiveChanged(root, true);
-        }
-
         // Reflection: lifecycle and message methods by name, any access, declared on the class or a base class.
         static readonly Dictionary<(Type, string), MethodInfo[]> methods = new();
         static MethodInfo[] Methods(Type t, string name)
@@ -102,7 +98,7 @@ namespace UnityEngine.StandIn
             var m = Methods(b.GetType(), name).FirstOrDefault(x => x.GetParameters().Length == 0);
             if (m == null) return null;
             var r = Invoke(b, m, null);
-            if (r is IEnumerator e && name == "Start") StartCoroutine(b, e, null);
+            if (r is IEnumerator e && name == "Start") StartCoroutine(b, e);
             return r;
         }
 
@@ -114,20 +110,20 @@ namespace UnityEngine.StandIn
             return null;
         }
 
-        // Calls a method by name with 0 or 1 argument (SendMessage, Invoke, StartCoroutine(string)); returns false if none.
+        // SendMessage to one behaviour: calls the method by name if it has one; returns false if none.
         internal static bool CallMessage(MonoBehaviour b, string name, object value)
         {
             var ms = Methods(b.GetType(), name);
             if (ms.Length == 0) return false;
-            CallMethod(b, name, value, value != null);
+            CallMethod(b, name, value);
             return true;
         }
 
-        // Calls a script method by name, with an optional argument.
-        internal static object CallMethod(MonoBehaviour b, string name, object value, bool hasArg)
+        // Calls a script method by name with 0 or 1 argument (a null value: none) (SendMessage, Invoke, StartCoroutine(string)).
+        internal static object CallMethod(MonoBehaviour b, string name, object value)
         {
             var ms = Methods(b.GetType(), name);
-            var m = ms.FirstOrDefault(x => x.GetParameters().Length == 1 && hasArg && x.GetParameters()[0].ParameterType.IsInstanceOfType(value))
+            var m = ms.FirstOrDefault(x => x.GetParameters().Length == 1 && x.GetParameters()[0].ParameterType.IsInstanceOfType(value))
                 ?? ms.FirstOrDefault(x => x.GetParameters().Length == 0)
                 ?? ms.FirstOrDefault(x => x.GetParameters().Length == 1);
             if (m == null)
@@ -164,17 +160,14 @@ namespace UnityEngine.StandIn
             }
             Time.frameCount++;
             inFrame = true;
-            Time.unscaledDeltaTime = dt;
-            Time.unscaledTime += dt;
-            Time.deltaTime = dt * Time.timeScale;
-            Time.time += Time.deltaTime;
+            Time.unscaledDeltaTime = Time.deltaTime = dt;
+            Time.time += dt;
             Input.BeginFrame();
 
             foreach (var b in behaviours.ToArray())
                 if (b.onEnabled && !b.started && b.IsLive) { b.started = true; Call(b, "Start"); }
 
-            float frameDt = Time.deltaTime;
-            fixedAccum = Math.Min(fixedAccum + frameDt, 0.34f);
+            fixedAccum = Math.Min(fixedAccum + dt, 0.34f);
             while (Time.fixedDeltaTime > 0f && fixedAccum >= Time.fixedDeltaTime)
             {
                 fixedAccum -= Time.fixedDeltaTime;
@@ -182,11 +175,11 @@ namespace UnityEngine.StandIn
                 ForEach("FixedUpdate");
                 Hook(AfterFixedUpdate);
             }
-            Time.deltaTime = frameDt;
+            Time.deltaTime = dt;
 
             ForEach("Update");
             var au = AfterUpdate;
-            if (au != null) Hook(() => au(frameDt));
+            if (au != null) Hook(() => au(dt));
             Resume(Phase.Update);
             RunInvokes();
             ForEach("LateUpdate");
@@ -201,7 +194,7 @@ namespace UnityEngine.StandIn
         enum Phase { Update, End }
         static readonly List<Coroutine> coroutines = new();
 
-        internal static Coroutine StartCoroutine(MonoBehaviour b, IEnumerator e, string method)
+        internal static Coroutine StartCoroutine(MonoBehaviour b, IEnumerator e)
         {
             if (e == null) { Debug.LogError("Coroutine is null"); return null; }
             if (!b.IsLive || !b.gameObject.activeInHierarchy)
@@ -209,7 +202,7 @@ namespace UnityEngine.StandIn
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + b.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = b, root = e, method = method };
+            var co = new Coroutine { owner = b, root = e };
             co.stack.Push(e);
             coroutines.Add(co);
             Advance(co);
@@ -293,7 +286,7 @@ namespace UnityEngine.StandIn
                 if (Time.time < i.due || !invokes.Contains(i)) continue;
                 if (i.rate < 0f) invokes.Remove(i);
                 else i.due += Math.Max(i.rate, 1e-4f);
-                CallMethod(i.b, i.name, null, false);
+                CallMethod(i.b, i.name, null);
             }
         }
 
@@ -339,13 +332,7 @@ namespace UnityEngine.StandIn
                     Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
                     break;
                 case Component c:
-                    if (c is MonoBehaviour b)
-                    {
-                        Deactivate(b, true);
-                        if (b.awoken) Call(b, "OnDestroy");
-                        behaviours.Remove(b);
-                        pending.Remove(b);
-                    }
+                    if (c is MonoBehaviour b) Retire(b);
                     c.destroyed = true;
                     c.gameObject?.comps.Remove(c);
                     break;
@@ -355,42 +342,43 @@ namespace UnityEngine.StandIn
             }
         }
 
+        // A destroyed behaviour: disabled, OnDestroy if it woke, out of the frame loop.
+        static void Retire(MonoBehaviour b)
+        {
+            Deactivate(b, true);
+            if (b.awoken) Call(b, "OnDestroy");
+            behaviours.Remove(b);
+            pending.Remove(b);
+        }
+
         static void DestroyTree(GameObject g)
         {
             foreach (var c in g.comps.ToArray())
-                if (c is MonoBehaviour b)
-                {
-                    StopCoroutines(b, _ => true);
-                    if (b.awoken) Call(b, "OnDestroy");
-                    behaviours.Remove(b);
-                    pending.Remove(b);
-                }
+                if (c is MonoBehaviour b) Retire(b);
             foreach (var ch in g.transform.children.ToArray()) DestroyTree(ch.gameObject);
             g.destroyed = true;
             foreach (var c in g.comps) c.destroyed = true;
             objects.Remove(g);
         }
 
-        // Scenes
-        sealed class SceneRec { public int handle, index; public string name = ""; public bool loaded; public Action build; }
-        sealed class Load { public SceneRec reg; public LoadSceneMode mode; public AsyncOperation op; public bool async; public int frame; }
-        static readonly List<SceneRec> registered = new(), loaded = new();
+        // Scenes: every load is Single, so one scene is loaded at a time, beside the DontDestroyOnLoad scene.
+        sealed class SceneRec { public int handle, index; public string name = ""; public Action build; }
+        sealed class Load { public SceneRec reg; public AsyncOperation op; public bool async; public int frame; }
+        static readonly List<SceneRec> registered = new();
         static readonly List<Load> loads = new();
-        static readonly SceneRec ddol = new() { handle = -1, index = -1, name = "DontDestroyOnLoad", loaded = true }, none = new() { index = -1 };
-        static int activeHandle, buildingHandle, nextHandle = 1;
+        static readonly SceneRec ddol = new() { handle = -1, index = -1, name = "DontDestroyOnLoad" }, none = new() { index = -1 };
+        static SceneRec active = none;
+        static int nextHandle = 1;
 
         internal static Scene DontDestroyScene => new Scene(ddol.handle);
-        internal static Scene ActiveScene => new Scene(activeHandle);
-        internal static Scene SceneOf(GameObject g) => new Scene(g.transform.root.gameObject.sceneHandle);
+        internal static Scene ActiveScene => new Scene(active.handle);
         internal static (string name, int index) SceneInfo(int handle)
         {
-            var r = handle == ddol.handle ? ddol : loaded.FirstOrDefault(s => s.handle == handle) ?? none;
+            var r = handle == ddol.handle ? ddol : handle == active.handle ? active : none;
             return (r.name, r.index);
         }
-        internal static Scene LoadedScene(int index) => new Scene(loaded.FirstOrDefault(s => s.index == index)?.handle ?? 0);
-        internal static Scene LoadedScene(string name) => new Scene(loaded.FirstOrDefault(s => s.name == name)?.handle ?? 0);
 
-        internal static AsyncOperation QueueLoad(object key, LoadSceneMode mode, bool async)
+        internal static AsyncOperation QueueLoad(object key, bool async)
         {
             var reg = registered.FirstOrDefault(r => key is int i ? r.index == i : r.name == (string)key);
             if (reg == null)
@@ -398,7 +386,7 @@ namespace UnityEngine.StandIn
                 Debug.LogError("Scene '" + key + "' couldn't be loaded because it has not been added to the build settings");
                 return null;
             }
-            var l = new Load { reg = reg, mode = mode, op = new AsyncOperation(), async = async, frame = Time.frameCount + (inFrame ? 0 : 1) };
+            var l = new Load { reg = reg, op = new AsyncOperation(), async = async, frame = Time.frameCount + (inFrame ? 0 : 1) };
             loads.Add(l);
             return async ? l.op : null;
         }
@@ -419,39 +407,30 @@ namespace UnityEngine.StandIn
 
         static void DoLoad(Load l)
         {
-            if (l.mode == LoadSceneMode.Single)
-            {
-                foreach (var g in objects.ToArray())
-                    if (!g.destroyed && g.transform.parentT is null && g.sceneHandle != ddol.handle) DestroyNow(g);
-                foreach (var s in loaded.ToArray())
-                {
-                    s.loaded = false;
-                    loaded.Remove(s);
-                }
-            }
-            var rec = new SceneRec { handle = nextHandle++, index = l.reg.index, name = l.reg.name, loaded = true };
-            loaded.Add(rec);
-            if (l.mode == LoadSceneMode.Single) activeHandle = rec.handle;
-            buildingHandle = rec.handle;
+            DestroyRoots(g => g.sceneHandle != ddol.handle);
+            active = new SceneRec { handle = nextHandle++, index = l.reg.index, name = l.reg.name };
             using (Defer())
             {
                 try { l.reg.build?.Invoke(); }
                 catch (Exception e) { Debug.LogException(e); }
             }
-            buildingHandle = 0;
-            var scene = new Scene(rec.handle);
-            Hook(() => SceneManager.RaiseLoaded(scene, l.mode));
+            var scene = ActiveScene;
+            Hook(() => SceneManager.RaiseLoaded(scene, LoadSceneMode.Single));
             l.op.Complete();
         }
 
-        internal static AsyncOperation Unload(Scene scene)
+        static void DestroyRoots(Func<GameObject, bool> which)
         {
-            var rec = loaded.FirstOrDefault(s => s.handle == scene.handle);
-            if (rec == null) return null;
             foreach (var g in objects.ToArray())
-                if (!g.destroyed && g.transform.parentT is null && g.sceneHandle == rec.handle) DestroyNow(g);
-            rec.loaded = false;
-            loaded.Remove(rec);
+                if (!g.destroyed && g.transform.parentT is null && which(g)) DestroyNow(g);
+        }
+
+        internal static AsyncOperation Unload(int index)
+        {
+            if (active == none || active.index != index) return null;
+            int handle = active.handle;
+            DestroyRoots(g => g.sceneHandle == handle);
+            active = none;
             var op = new AsyncOperation();
             op.Complete();
             return op;
