@@ -72,15 +72,19 @@ public class FireSimTests : FireSimTest
         Until(() => GameManager.main.isSimInProgress, "a free unit is granted");
     }
 
+    // The moving screen is gone and the location's video (for the room's situation) has been fetched.
+    static bool Playing(string video) =>
+        Active("MovingScreen") == null && File.Exists(Path.Combine(Root, "_scene.mp4")) && Video("_scene.mp4").StartsWith(video);
+
     [Fact]
     public void J51_DirectionButtonsMoveAndFetchTheLocationVideos()
     {
         StartAs(Unique("fs_j51"), 1);
         MoveTo("Forward", 1);
-        Until(() => Shows("A") && Active("EquipmentMenu") != null && !Active("Button_Back").GetComponent<Button>().enabled, "at A with the equipment menu");
+        Until(() => Shows("A") && Active("EquipmentMenu") != null && !Active("Button_Back").GetComponent<Button>().enabled && Playing("A"), "at A with its video and the equipment menu");
         MoveTo("Forward", 2);
-        Until(() => Active("MovingScreen") == null && File.Exists(Path.Combine(Root, "_scene.mp4")), "video playing");
-        Assert.True(Video("_scene.mp4") == "B" && Shows("B") && Active("EquipmentMenu") == null && Active("SCBAMask") != null);
+        Until(() => Playing("B"), "B's video playing");
+        Assert.True(Shows("B") && Active("EquipmentMenu") == null && Active("SCBAMask") != null);
     }
 
     [Fact]
