@@ -17,6 +17,7 @@ public static partial class Scenes
         floor.center = new Vector3(0, -0.5f, 0);
         StartPoint("Start A", new Vector3(0, 0, 0));
         StartPoint("Start B", new Vector3(10, 0, 0));
+        StartPoint("Staging", new Vector3(0, 0, -10));
         new GameObject("PatientStartPoint").AddComponent<PatientStartPoint>().Visible = false;
 
         var go = new GameObject("Actor_MyPlayer");

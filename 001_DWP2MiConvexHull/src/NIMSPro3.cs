@@ -201,9 +201,9 @@ public class NIMSPro3 : MonoBehaviour
 		}
 		else
 		{
-			// In the menu scene the client is replaced, so this new instance has none of the
-			// listeners added in Start.
+			// In the menu scene the client is replaced; its connection-lost listener is added again.
 			Global.SFS = new SmartFox(false);//To override multiple SmartFoxConection instance error upon successive login attempts.
+			Global.SFS.AddEventListener(SFSEvent.CONNECTION_LOST, OnConnectionLost);
 			Global.MyPlayer = null;
 			Global.MyUser = null;
 			Global.PlayerId = 0;

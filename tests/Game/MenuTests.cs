@@ -69,7 +69,8 @@ public class MenuTests : LevelTest
         Scenes.FastLogin = true;
         Until(() => Drawn("Roe, Rick\nRescue 2 | trainer sim"), "the roster");
         Host.ClickGUI("Roe, Rick\nRescue 2 | trainer sim");
-        Until(() => LevelLoaded, "the level load");
+        Until(() => Me != null && Me.InSimulation, "the player set up", 30f);
+        Assert.True(Near(Me.transform.position, GameObject.Find("Staging").transform.position, 0.5f));
         Assert.Equal("2", Global.GuestName);
         Assert.Equal("trainer sim", Global.SimulationRoom.Name);
         Assert.Equal("Rescue 2", Global.PlayerName);
@@ -98,19 +99,10 @@ public class MenuTests : LevelTest
         Until(() => Host.QuitRequested, "quit");
     }
 
+    // A login refused (name in use) shows the reason and replaces the client (NIMSPro3.OnConnectionLost);
+    // the new client, logged in, still notices a lost connection in the level.
     [Fact]
-    public void J5_ConnectionLostInTheLevel_BackToSceneZeroWithTheError_ThenLogInAgain()
-    {
-        PlayToLevel();
-        Global.SFS.Disconnect();
-        Until(() => SceneManager.GetActiveScene().buildIndex == 0 && Says("Connection Lost. Server may have shutdown."), "scene 0 with the error");
-        Host.ClickGUI("close");
-        Until(() => Drawn("Connect"), "the connect screen");
-        LogIn(Unique("again"));
-    }
-
-    [Fact]
-    public void LoginError_NameInUse_ShowsTheReasonOnTheConnectScreen()
+    public void J5_ConnectionLostInTheLevel_AfterARefusedLogin_BackToSceneZeroWithTheError_ThenLogInAgain()
     {
         var user = Unique("dup");
         OtherClient(user);
@@ -119,7 +111,12 @@ public class MenuTests : LevelTest
         Host.ClickGUI("Connect");
         Until(() => Says("Login Error: \nUser name '" + user + "' is already logged in"), "the login error");
         Host.ClickGUI("close");
+        PlayToLevel();
+        Global.SFS.Disconnect();
+        Until(() => SceneManager.GetActiveScene().buildIndex == 0 && Says("Connection Lost. Server may have shutdown."), "scene 0 with the error");
+        Host.ClickGUI("close");
         Until(() => Drawn("Connect"), "the connect screen");
+        LogIn(Unique("again"));
     }
 
     [Fact]
