@@ -80,11 +80,8 @@ public class MenuTests : LevelTest
     [Fact]
     public void J5_PauseResume_ThenEndOfSessionExits()
     {
-        Host.Step();
-        var player = new GameObject("MyPlayer");
-        player.SetActive(false);
-        Global.MyPlayer = player.AddComponent<MyPlayer>(); // the level's player, as SetupPlayer leaves it
-        Global.MyPlayer.IsPaused = false;
+        ToPlayerList();
+        IntoLevel();
         Host.PressKey(KeyCode.Escape);
         Until(() => Drawn("resume") && Drawn("exit"), "the exit screen");
         Assert.True(Global.MyPlayer.IsPaused);
@@ -92,8 +89,7 @@ public class MenuTests : LevelTest
         Until(() => !Drawn("resume"), "the exit screen closed");
         Assert.False(Global.MyPlayer.IsPaused);
 
-        Global.shotTooMuch = true;
-        NIMSPro3.simulation.Logout(); // as MyPlayer does when shot too often
+        Global.shotTooMuch = true; // as this player's convert_player sets it (J35); MyPlayer logs out
         Until(() => Says("you are now a victim") && Drawn("exit"), "the end screen");
         Host.ClickGUI("exit");
         Until(() => Host.QuitRequested, "quit");

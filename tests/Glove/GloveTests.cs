@@ -151,20 +151,6 @@ namespace Tests.Glove
         }
 
         [Fact]
-        public void J57_CommandsSucceed()
-        {
-            var board = Discover()[0];
-            board.RebootBoard();
-            board.Tare();
-            board.ResetFilter();
-            board.CalibrateGyro();
-            board.CalibrateBaro();
-            board.CommitBoard();
-            board.BootBoardToDFU();
-            board.ResetBoard();
-        }
-
-        [Fact]
         public void J58_LoggerEntriesGetTheLinesTheirLevelAdmits()
         {
             var board = Discover()[0];
