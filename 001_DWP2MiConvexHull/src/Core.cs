@@ -218,12 +218,12 @@ public class Core
 	    //Player Interactions
 	    case Action.PLAYER_JOIN:
 		MyPlayer.main.ActionJoinPlayer();
-		actionMenuActive?.Close();
+		actionMenuActive.Close();
 		break;
 
 	    case Action.PLAYER_RESCUE:
 		MyPlayer.main.ActionRescuePlayer();
-		actionMenuActive?.Close();
+		actionMenuActive.Close();
 		break;
 		
 	    /////////////////////////////////

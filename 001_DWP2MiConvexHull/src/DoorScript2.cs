@@ -43,7 +43,7 @@ public class DoorScript2 : MonoBehaviour, DoorInterface {
 	private Vector3 LDefaultPosition, LCurrentPosition;
 	private Vector3 RDefaultPosition, RCurrentPosition;
 
-	public float OpenDist = 1.0f;
+	private float OpenDist = 1.0f;
 
 	private bool opened = false;
 	private int objCount = 0;

@@ -123,7 +123,7 @@ public class MainMenuManager : MonoBehaviour
                 else
                 {
                     // Stops the pending timeout check so it cannot report a failure later.
-                    if(timeoutCoroutine != null) StopCoroutine(timeoutCoroutine);
+                    StopCoroutine(timeoutCoroutine);
                 }
                 break;
         }

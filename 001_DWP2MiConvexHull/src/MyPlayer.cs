@@ -1318,10 +1318,9 @@ public class MyPlayer : PlayerBase {
 
         ray = Global.cam.ScreenPointToRay(center);
 
-        // A door stays hovered (highlighted, and clickable by HandleClick) while it is looked at;
-        // VR doors have no interactable.
-        if (doorSelected != null) doorSelected.interactableScript?.OnUnHover();
-        if (railwayDoorSelected != null) railwayDoorSelected.interactableScript?.OnUnHover();
+        // A door stays hovered (highlighted, and clickable by HandleClick) while it is looked at.
+        if (doorSelected != null) doorSelected.interactableScript.OnUnHover();
+        if (railwayDoorSelected != null) railwayDoorSelected.interactableScript.OnUnHover();
 
         // Only interactable layers are tested here; this pass sets what is selected, and the
         // second pass decides dropping.
@@ -1345,8 +1344,8 @@ public class MyPlayer : PlayerBase {
                 railwayDoorSelected = null;
             }
 
-            if (doorSelected != null) doorSelected.interactableScript?.OnHover();
-            if (railwayDoorSelected != null) railwayDoorSelected.interactableScript?.OnHover();
+            if (doorSelected != null) doorSelected.interactableScript.OnHover();
+            if (railwayDoorSelected != null) railwayDoorSelected.interactableScript.OnHover();
 
 
             /* Prop Literacy: */
