@@ -50,7 +50,19 @@ public class Global : MonoBehaviour
 	public static int VersionPatch = 1;
 	public static int LevelSelect = 1;
 	// Scene build indices of the levels; 0 and 7 are menu scenes (NIMSPro3.OnLevelFinishedloading).
-	public enum LEVEL { METRA = 1, UNF_CAMPUS, CRUISE_SHIP, WILDWOOD, VILLAGES, AIRPORT, MALL = 8, JEWISH_COMMUNITY_CENTER, COMMUTER_RAIL, COURTHOUSE }
+	public enum LEVEL
+	{
+		METRA = 1,
+		UNF_CAMPUS,
+		CRUISE_SHIP,
+		WILDWOOD,
+		VILLAGES,
+		AIRPORT,
+		MALL = 8,
+		JEWISH_COMMUNITY_CENTER,
+		COMMUTER_RAIL,
+		COURTHOUSE
+	}
 	public static int NewSimSelected = 0;
 
 

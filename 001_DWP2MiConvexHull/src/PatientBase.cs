@@ -10,7 +10,11 @@ using TMPro;
 public class PatientBase : MonoBehaviour, IPatient, IGlanceable
 {
     // AddEventToPatient load types for events a server reply applies locally (1 broadcasts).
-    public static class EventType { public const int INJURY = 2; public const int TREATMENT = 3; }
+    public static class EventType
+    {
+        public const int INJURY = 2;
+        public const int TREATMENT = 3;
+    }
     //======================================================================
     //GLANCEABLE INTERFACE CODE
     //======================================================================
