@@ -62,16 +62,17 @@ public static partial class Scenes
     static GameObject SimulationOption()
     {
         var p = Host.Prefab("SimulationOption");
-        p.AddComponent<Button>();
-        p.AddComponent<SimulationRoomOptionHandler>().text = Text("Name", p.transform);
+        var h = p.AddComponent<SimulationRoomOptionHandler>();
+        h.text = Text("Name", p.transform);
+        Host.AddPersistentListener(p.AddComponent<Button>().onClick, h.OnButtonClicked);
         return p;
     }
 
     static GameObject UnitOption()
     {
         var p = Host.Prefab("UnitOption");
-        p.AddComponent<Button>();
-        Set(p.AddComponent<UnitOptionHandler>(), "title", Text("Title", p.transform), "id", Text("Id", p.transform));
+        var h = Set(p.AddComponent<UnitOptionHandler>(), "title", Text("Title", p.transform), "id", Text("Id", p.transform));
+        Host.AddPersistentListener(p.AddComponent<Button>().onClick, h.OnButtonClicked);
         return p;
     }
 
@@ -81,17 +82,17 @@ public static partial class Scenes
         var h = p.AddComponent<OverlayOptionHandler>();
         Set(h, "instanceText", Text("Instance", p.transform), "typeText", Text("Type", p.transform), "displayText", Text("Display", p.transform),
             "typeDisplayText", Text("TypeDisplay", p.transform), "locationText", Text("Location", p.transform));
-        Btn("RemoveButton", p.transform, "Remove");
+        Host.AddPersistentListener(Btn("RemoveButton", p.transform, "Remove").onClick, h.OnRemove);
         return p;
     }
 
     static GameObject PlayerOption()
     {
         var p = Host.Prefab("PlayerOption");
-        p.AddComponent<Button>();
         var location = Node("Location", p.transform, false);
-        Set(p.AddComponent<PlayerOptionHandler>(), "selectedTab", Node<Image>("SelectedTab", p.transform, false), "playerText", Text("Unit", p.transform),
+        var h = Set(p.AddComponent<PlayerOptionHandler>(), "selectedTab", Node<Image>("SelectedTab", p.transform, false), "playerText", Text("Unit", p.transform),
             "LocationObject", location, "LocationText", Text("Name", location.transform));
+        Host.AddPersistentListener(p.AddComponent<Button>().onClick, h.OnButtonPressed);
         return p;
     }
 
@@ -123,6 +124,7 @@ public static partial class Scenes
         Spot("_Canvas_MagnetBoard_", ui, 960, 540);
         var menus = Node<MenuOrganizer>("_Canvas_Menus_", ui);
         var carry = Node<UI_CarryingHelper>("CarryingHelper", ui);
+        Host.AddPersistentListener(carry.gameObject.AddComponent<Button>().onClick, carry.UseOrDropEquipment);
         var hover = carry.gameObject.AddComponent<UI_HoverDetails>();
         hover.detailsToShow = Group("CarryDetails", carry.transform, false, "Carrying");
         Set(carry, "icons", Enumerable.Range(1, 7).Select(i => Node("CarryIcon (" + i + ")", carry.transform, false)).ToArray());
@@ -251,7 +253,7 @@ public static partial class Scenes
         m.sliderScaler = Node<Slider>("Scale", controls.transform);
         m.sliderPos = Node<Slider>("Position", controls.transform);
         m.posObject = Node("Bottom", p.transform);
-        Btn("Button_Confirm", controls.transform, "Confirm");
+        Host.AddPersistentListener(Btn("Button_Confirm", controls.transform, "Confirm").onClick, m.OnConfirmObject);
         var info = Node("HoverInfo", p.transform, false);
         return Set(m, "isVictim", poses > 0, "controlsPanel", controls, "infoPanel", info, "infoTitle", Text("Title", info.transform),
             "callsignText", Text("Callsign", p.transform), "pfxsystem", Node("Fire", p.transform, false),

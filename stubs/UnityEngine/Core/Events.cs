@@ -1,4 +1,6 @@
-// Stand-in for UnityEngine.Events (Unity engine): UnityEvent and UnityAction with runtime listeners.
+// Stand-in for UnityEngine.Events (Unity engine): UnityEvent and UnityAction with persistent listeners
+// (the inspector's wiring: a target object and a method name, serialized, so Instantiate carries them
+// to the copy pointing at the copy's components) and runtime listeners (AddListener; not carried).
 using System;
 using System.Collections.Generic;
 
@@ -9,19 +11,31 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
     [Serializable]
+    internal class PersistentCall
+    {
+        public Object target;
+        public string method;
+    }
+
+    [Serializable]
     public abstract partial class UnityEventBase
     {
+        internal List<PersistentCall> persistentCalls = new();
         [NonSerialized] internal List<Delegate> calls = new();
 
         internal void Add(Delegate d) => calls.Add(d);
         internal void Remove(Delegate d) { int i = calls.LastIndexOf(d); if (i >= 0) calls.RemoveAt(i); }
+        // As Unity: the persistent listeners whose target lives first, then the runtime ones.
         internal void Raise(params object[] args)
         {
-            foreach (var d in calls.ToArray())
-            {
-                try { d.DynamicInvoke(args); }
-                catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException); }
-            }
+            foreach (var p in persistentCalls.ToArray())
+                if (p.target) Call(() => p.target.GetType().GetMethod(p.method).Invoke(p.target, args));
+            foreach (var d in calls.ToArray()) Call(() => d.DynamicInvoke(args));
+        }
+        static void Call(Action call)
+        {
+            try { call(); }
+            catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException); }
         }
     }
 

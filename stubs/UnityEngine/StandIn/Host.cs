@@ -1,9 +1,10 @@
-// Stand-in for the Unity player, its host side: the host API (scenes, resources, frame stepping, input, the IMGUI click/typing queue).
+// Stand-in for the Unity player, its host side: the host API (scenes, resources, the inspector's event wiring, frame stepping, input, the IMGUI click/typing queue).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading;
+using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine.StandIn
@@ -28,6 +29,10 @@ namespace UnityEngine.StandIn
             MakeAsset(g);
             return g;
         }
+
+        // The inspector's wiring of an event to a method of a scene or prefab object (as UnityEventTools.AddPersistentListener).
+        public static void AddPersistentListener(UnityEvent e, UnityAction call) =>
+            e.persistentCalls.Add(new PersistentCall { target = (Object)call.Target, method = call.Method.Name });
 
         // Frames
         public static void Step(float deltaTime = 1f / 60f) => RunFrame(deltaTime);
