@@ -2,7 +2,9 @@
 // fire-sim client. It answers from the firesim_* tables, keeps per game room the current situation
 // and each user's unit and location, stores placed overlays in firesim_overlay and pushes them to
 // the users at the overlay's location; a unit is held by one user at a time. The reply's cmd is
-// the sub-command.
+// the sub-command. SCBA air: each wearer's cylinder (45 cu ft at 4500 psi) is full at first and
+// after a refill ("sr"), and empties at 5 % a second of wear (from "son" to "soff"; a full one lasts
+// 20 s, a training pace as the example's delays are); each "scba" reply gives what is left.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,6 +15,7 @@ namespace SmartFoxServer
     public class FireExtension
     {
         private const int CeilingFire = 1; // the overlay type of a ceiling fire
+        private const double AirPerSecond = 5.0; // percent of a full cylinder breathed a second
         private const string Location = "SELECT l.LocationID, COALESCE(pr.Visual_filename, l.Visual_filename) AS Visual_filename, Forward, Backward, `Left`, `Right`, Up, Down, Dir7, Dir8, Dir9, Dir10, Dir11, Dir12 "
             + "FROM firesim_location l LEFT JOIN firesim_preview pr ON pr.LocationID = l.LocationID AND pr.SituLevelID = @p1 WHERE l.LocationID = @p0";
 
@@ -21,6 +24,7 @@ namespace SmartFoxServer
             public int Situation;
             public readonly Dictionary<Session, int> Units = new Dictionary<Session, int>();
             public readonly Dictionary<Session, int> Locations = new Dictionary<Session, int>();
+            public readonly Dictionary<Session, (double Used, DateTime? Since)> Air = new Dictionary<Session, (double Used, DateTime? Since)>();
         }
 
         private readonly Db db;
@@ -85,10 +89,11 @@ namespace SmartFoxServer
                     PlayerLocations(room, state, reply);
                     break;
                 case "scba":
-                    // The stand-in keeps no air model: the cylinder always reads full.
-                    reply.PutDouble("vol", 45.0);
-                    reply.PutDouble("perc", 100.0);
-                    reply.PutDouble("pres", 4500.0);
+                    double left;
+                    lock (Zone.Gate) left = Breathe(state, s, p.GetUtfString("st"));
+                    reply.PutDouble("vol", 45.0 * left / 100);
+                    reply.PutDouble("perc", left);
+                    reply.PutDouble("pres", 4500.0 * left / 100);
                     break;
                 case "over_com":
                     Overlay(s, room, state, p);
@@ -135,6 +140,18 @@ namespace SmartFoxServer
                 }
                 reply.PutBool("isSuccess", free);
             }
+        }
+
+        // The percent of air the wearer has left, after the worn time up to now; then the sub-command
+        // starts ("son") or stops ("soff") the wear, or fills the cylinder ("sr").
+        private static double Breathe(FireRoom state, Session s, string sub)
+        {
+            DateTime now = DateTime.UtcNow;
+            (double used, DateTime? since) = state.Air.TryGetValue(s, out var air) ? air : (0.0, null);
+            if (since.HasValue) used += (now - since.Value).TotalSeconds * AirPerSecond;
+            bool worn = sub == "son" || sub != "soff" && since.HasValue;
+            state.Air[s] = (sub == "sr" ? 0.0 : used, worn ? now : null);
+            return Math.Max(0.0, 100.0 - state.Air[s].Used);
         }
 
         private static int LocationOf(FireRoom state, Session u) => state.Locations.TryGetValue(u, out int l) ? l : 0;

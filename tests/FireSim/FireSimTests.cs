@@ -164,6 +164,22 @@ public class FireSimTests : FireSimTest
         Until(() => Find<UI_MagnetControls>(m => m.data.typeId == 300 && m.transform.position == new Vector3(480f, 270f, 0f)) != null, "pike pole placed");
     }
 
+    // Worn at B (a location needing SCBA), the air runs down; taken off at A, 6 s later, it reads
+    // below 75 %: one light goes out.
+    [Fact]
+    public void J53_ScbaAirRunsDownWhileWorn()
+    {
+        StartAs(Unique("fs_j53_air"), 1);
+        MoveTo("Forward", 1);
+        MoveTo("Forward", 2);
+        var mask = UI_ButtonHelper.main.scbaMask;
+        Until(() => mask.currentStateId == 0, "mask on, full");
+        Host.RunUntil(() => false, 6f);
+        MoveTo("Back", 1);
+        Until(() => mask.currentStateId == 1, "air below 75 %");
+        Assert.True(mask.transform.Find("Light (4)").GetComponent<Image>().color == Color.black);
+    }
+
     [Fact]
     public void J54_CrewListAndEndOfSimulation()
     {
