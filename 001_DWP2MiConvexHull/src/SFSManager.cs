@@ -271,6 +271,7 @@ public class SFSManager : MonoBehaviour
         {
             if (usesEncryption) SFS.InitCrypto();
         }
+        if (!success) FindObjectOfType<MainMenuManager>()?.OnLoginFailed();
     }
 
     private void SFSEvent_OnConnectionLost(BaseEvent e)

@@ -53,6 +53,15 @@ public class FireSimTests : FireSimTest
         Assert.True(Time.time < 10f);
     }
 
+    // Nothing listening on the SFS port: the failed connection brings the form back.
+    [Fact]
+    public void J49_ServerDownBringsBackTheForm()
+    {
+        SFSManager.main.defaultTcpPort = FreePort();
+        LogInBehindCheck(Unique("fs_j49_down"));
+        Until(() => Active("LoginContent") != null && Active("LoadingContent") == null, "login form back");
+    }
+
     [Fact]
     public void J50_SimulationAndUnitChoiceStartsTheSimulation()
     {

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using Sfs2X;
 using Sfs2X.Core;
@@ -58,6 +60,16 @@ public abstract class GameTest : IDisposable
 
     // A name no earlier run has used on the (long-lived) server.
     protected static string Unique(string name) => name + "-" + Guid.NewGuid().ToString("N").Substring(0, 6);
+
+    // A loopback port nothing listens on.
+    protected static int FreePort()
+    {
+        var free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        int port = ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        return port;
+    }
 
     // Scene 0 up to the lobby, as a user types a name and clicks Connect.
     protected static void LogIn(string user)
