@@ -5,6 +5,8 @@
 //   type <n> <text>      type into the n-th text field of the screen (as shown by [n: ...])
 //   key <KeyCode>        press a key for one frame (e.g. key Escape)
 //   mouse <n>            click mouse button n for one frame (0 left)
+//   hold <KeyCode|mouse n>  hold a key or mouse button down until released (e.g. hold Z, hold mouse 1)
+//   release <KeyCode|mouse n>  let a held key or mouse button go
 //   button <name>        press an input button for one frame (e.g. button Fire1, button Admin Menu Toggle)
 //   axis <name> <value>  hold an input axis (e.g. axis Vertical 1, axis Mouse X 0.5; 0 lets go)
 //   joystick <name>      connect a joystick (e.g. joystick Pro-Flight Stick; a level looks at load)
@@ -41,6 +43,8 @@ public static class Program
         },
         ["key"] = key => { Host.PressKey(Enum.Parse<KeyCode>(key, true)); return true; },
         ["mouse"] = button => { Host.ClickMouse(int.Parse(button)); return true; },
+        ["hold"] = what => { Hold(what, true); return true; },
+        ["release"] = what => { Hold(what, false); return true; },
         ["button"] = name => { Host.PressButton(name); return true; },
         ["axis"] = rest =>
         {
@@ -84,6 +88,13 @@ public static class Program
         },
         ["quit"] = _ => false,
     };
+
+    // A key (KeyCode name) or a mouse button ("mouse n") held down or let go.
+    static void Hold(string what, bool down)
+    {
+        if (what.StartsWith("mouse ")) Host.SetMouseButton(int.Parse(what.Substring(6)), down);
+        else Host.SetKey(Enum.Parse<KeyCode>(what, true), down);
+    }
 
     public static int Main(string[] args)
     {
