@@ -7,11 +7,13 @@
 //   mouse <n>            click mouse button n for one frame (0 left)
 //   hold <KeyCode|mouse n>  hold a key or mouse button down until released (e.g. hold Z, hold mouse 1)
 //   release <KeyCode|mouse n>  let a held key or mouse button go
+//   point <x> <y>        move the mouse to that screen position (pixels from the bottom left)
 //   button <name>        press an input button for one frame (e.g. button Fire1, button Admin Menu Toggle)
 //   axis <name> <value>  hold an input axis (e.g. axis Vertical 1, axis Mouse X 0.5; 0 lets go)
 //   joystick <name>      connect a joystick (e.g. joystick Pro-Flight Stick; a level looks at load)
 //   press <name>         press the uGUI button (or toggle, or NGUI widget) of that object name
 //   fill <name> <text>   type the text into the uGUI (or NGUI) input field of that object name
+//   choose <name> <option>  choose the option of that text in the TMP dropdown of that object name
 //   aim <name>           move the mouse until the crosshair is on that object (a name it holds will do)
 //   walk <name> <m>      turn to that object and walk until m metres from it
 //   track <n> <x> <y> <z> [yaw]  a tracked VR device's pose in the rig (0 headset, 1/2 left/right
@@ -45,6 +47,12 @@ public static class Program
         ["mouse"] = button => { Host.ClickMouse(int.Parse(button)); return true; },
         ["hold"] = what => { Hold(what, true); return true; },
         ["release"] = what => { Hold(what, false); return true; },
+        ["point"] = rest =>
+        {
+            var v = rest.Split(' ').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+            Host.SetMousePosition(new Vector3(v[0], v[1], 0f));
+            return true;
+        },
         ["button"] = name => { Host.PressButton(name); return true; },
         ["axis"] = rest =>
         {
@@ -69,6 +77,15 @@ public static class Program
                 input.SendMessage("OnSelect", false);
             }
             else Console.WriteLine("no input field: " + parts[0]);
+            return true;
+        },
+        ["choose"] = rest =>
+        {
+            var parts = rest.Split(' ', 2);
+            var dropdown = GameObject.Find(parts[0])?.GetComponent<TMPro.TMP_Dropdown>();
+            int option = dropdown?.options.FindIndex(o => o.text == (parts.Length > 1 ? parts[1] : "")) ?? -1;
+            if (option >= 0) dropdown.value = option;
+            else Console.WriteLine("no dropdown option: " + rest);
             return true;
         },
         ["aim"] = name => { var g = Scenes.Named(name); if (g != null) Scenes.Aim(g.transform.position); else Console.WriteLine("nothing named " + name); return true; },
