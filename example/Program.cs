@@ -1,6 +1,7 @@
 // The program's start. It plays the Unity host's part and no more: it builds the scenes (Scenes),
-// runs the frame loop, passes the user's typed input in and prints what the screen shows (IMGUI, and
-// the uGUI's texts) when it changes. Start the server side first (./server-up.sh). Commands, one a line:
+// runs the frame loop (each frame steps by the real time since the last), passes the user's typed
+// input in and prints what the screen shows (IMGUI, and the uGUI's texts) when it changes. Start
+// the server side first (./server-up.sh). Commands, one a line:
 //   click <label>        click the IMGUI button (or toggle) drawn with that text (\n: a line break)
 //   type <n> <text>      type into the n-th text field of the screen (as shown by [n: ...])
 //   key <KeyCode>        press a key for one frame (e.g. key Escape)
@@ -137,6 +138,7 @@ public static class Program
             input.Enqueue("quit");
         }) { IsBackground = true }.Start();
 
+        float frameStart = Time.realtimeSinceStartup;
         while (!Host.QuitRequested)
         {
             while (input.TryDequeue(out var line))
@@ -149,7 +151,9 @@ public static class Program
                 }
                 if (!command(parts.Length > 1 ? parts[1] : "")) return 0;
             }
-            Host.Step();
+            float now = Time.realtimeSinceStartup;
+            Host.Step(now - frameStart);
+            frameStart = now;
             var ui = Scenes.UIText();
             if (!ui.SequenceEqual(shownUI))
             {
