@@ -1,15 +1,20 @@
 // The program's start. It plays the Unity host's part and no more: it builds the scenes (Scenes),
-// runs the frame loop, passes the user's typed input in and prints what the screen shows (IMGUI, and
-// the uGUI's texts) when it changes. Start the server side first (./server-up.sh). Commands, one a line:
+// runs the frame loop (each frame steps by the real time since the last), passes the user's typed
+// input in and prints what the screen shows (IMGUI, and the uGUI's texts) when it changes. Start
+// the server side first (./server-up.sh). Commands, one a line:
 //   click <label>        click the IMGUI button (or toggle) drawn with that text (\n: a line break)
 //   type <n> <text>      type into the n-th text field of the screen (as shown by [n: ...])
 //   key <KeyCode>        press a key for one frame (e.g. key Escape)
 //   mouse <n>            click mouse button n for one frame (0 left)
+//   hold <KeyCode|mouse n>  hold a key or mouse button down until released (e.g. hold Z, hold mouse 1)
+//   release <KeyCode|mouse n>  let a held key or mouse button go
+//   point <x> <y>        move the mouse to that screen position (pixels from the bottom left)
 //   button <name>        press an input button for one frame (e.g. button Fire1, button Admin Menu Toggle)
 //   axis <name> <value>  hold an input axis (e.g. axis Vertical 1, axis Mouse X 0.5; 0 lets go)
 //   joystick <name>      connect a joystick (e.g. joystick Pro-Flight Stick; a level looks at load)
 //   press <name>         press the uGUI button (or toggle, or NGUI widget) of that object name
 //   fill <name> <text>   type the text into the uGUI (or NGUI) input field of that object name
+//   choose <name> <option>  choose the option of that text in the TMP dropdown of that object name
 //   aim <name>           move the mouse until the crosshair is on that object (a name it holds will do)
 //   walk <name> <m>      turn to that object and walk until m metres from it
 //   track <n> <x> <y> <z> [yaw]  a tracked VR device's pose in the rig (0 headset, 1/2 left/right
@@ -41,6 +46,14 @@ public static class Program
         },
         ["key"] = key => { Host.PressKey(Enum.Parse<KeyCode>(key, true)); return true; },
         ["mouse"] = button => { Host.ClickMouse(int.Parse(button)); return true; },
+        ["hold"] = what => { Hold(what, true); return true; },
+        ["release"] = what => { Hold(what, false); return true; },
+        ["point"] = rest =>
+        {
+            var v = rest.Split(' ').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+            Host.SetMousePosition(new Vector3(v[0], v[1], 0f));
+            return true;
+        },
         ["button"] = name => { Host.PressButton(name); return true; },
         ["axis"] = rest =>
         {
@@ -67,6 +80,15 @@ public static class Program
             else Console.WriteLine("no input field: " + parts[0]);
             return true;
         },
+        ["choose"] = rest =>
+        {
+            var parts = rest.Split(' ', 2);
+            var dropdown = GameObject.Find(parts[0])?.GetComponent<TMPro.TMP_Dropdown>();
+            int option = dropdown?.options.FindIndex(o => o.text == (parts.Length > 1 ? parts[1] : "")) ?? -1;
+            if (option >= 0) dropdown.value = option;
+            else Console.WriteLine("no dropdown option: " + rest);
+            return true;
+        },
         ["aim"] = name => { var g = Scenes.Named(name); if (g != null) Scenes.Aim(g.transform.position); else Console.WriteLine("nothing named " + name); return true; },
         ["walk"] = rest =>
         {
@@ -84,6 +106,13 @@ public static class Program
         },
         ["quit"] = _ => false,
     };
+
+    // A key (KeyCode name) or a mouse button ("mouse n") held down or let go.
+    static void Hold(string what, bool down)
+    {
+        if (what.StartsWith("mouse ")) Host.SetMouseButton(int.Parse(what.Substring(6)), down);
+        else Host.SetKey(Enum.Parse<KeyCode>(what, true), down);
+    }
 
     public static int Main(string[] args)
     {
@@ -109,6 +138,7 @@ public static class Program
             input.Enqueue("quit");
         }) { IsBackground = true }.Start();
 
+        float frameStart = Time.realtimeSinceStartup;
         while (!Host.QuitRequested)
         {
             while (input.TryDequeue(out var line))
@@ -121,7 +151,9 @@ public static class Program
                 }
                 if (!command(parts.Length > 1 ? parts[1] : "")) return 0;
             }
-            Host.Step();
+            float now = Time.realtimeSinceStartup;
+            Host.Step(now - frameStart);
+            frameStart = now;
             var ui = Scenes.UIText();
             if (!ui.SequenceEqual(shownUI))
             {
