@@ -1,6 +1,4 @@
 using System;
-using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
@@ -128,12 +126,8 @@ public class MenuTests : LevelTest
     [Fact]
     public void WrongServer_NothingListening_CouldNotConnect()
     {
-        var free = new TcpListener(IPAddress.Loopback, 0);
-        free.Start();
-        var port = ((IPEndPoint)free.LocalEndpoint).Port;
-        free.Stop();
         var configured = Environment.GetEnvironmentVariable("SFS_PORT");
-        Environment.SetEnvironmentVariable("SFS_PORT", port.ToString());
+        Environment.SetEnvironmentVariable("SFS_PORT", FreePort().ToString());
         try { Host.Step(); }
         finally { Environment.SetEnvironmentVariable("SFS_PORT", configured); }
         Host.ClickGUI("Connect");
