@@ -304,6 +304,10 @@ public class Player : PlayerBase
                 fingerComponents = GetComponentInChildren<FingerComponentManager>();
                 fingerComponents?.LeftHand?.DisableGloveDataFilters();
                 fingerComponents?.RightHand?.DisableGloveDataFilters();
+                // The copy's other glove readers would read this client's own gloves.
+                foreach (MonoBehaviour glovePart in GetComponentsInChildren<MonoBehaviour>())
+                    if (glovePart is GloveData || glovePart is BendFingers || glovePart is FingerIKTargetSelector)
+                        glovePart.enabled = false;
                 leftSnapPoint = fingerComponents?.LeftHand?.GunSnapPoint;
                 rightSnapPoint = fingerComponents?.RightHand?.GunSnapPoint;
             }

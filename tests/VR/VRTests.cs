@@ -95,10 +95,15 @@ public class VRTests : VRTest
         foreach (var v in new[] { new Vector3(5, 1.8f, 5), Vector3.zero, new Vector3(5.3f, 1.1f, 5.3f), Vector3.zero, new Vector3(4.7f, 1.1f, 5.3f), Vector3.zero })
             targets.AddSFSArray(new SFSVector3(v));
         var fingers = new SFSArray();
-        foreach (var f in Mixed) fingers.AddUtfString(f);
+        for (int i = 0; i < 5; i++) fingers.AddUtfString("Closed");
         peer.Set("vr", targets, "vro", targets, "lft", fingers, "rft", fingers);
         Transform hand = other.Avatar.GetComponent<FingerComponentManager>().LeftHand.transform;
-        Until(() => Posed(hand).SequenceEqual(Mixed), "the other player's fingers posed");
+        Until(() => Posed(hand).All(p => p == "Closed"), "the other player's fingers posed");
+        // This client's own open middle and pinky readings neither open the copy's finger weights
+        // nor pick its finger targets.
+        Wait(1);
+        Assert.All(hand.GetComponent<FingerRig>().fingers, f => Assert.Equal(1f, f.weight));
+        Assert.DoesNotContain("Open", IKPosed(hand));
         Assert.True(Near(other.Head.position, new Vector3(5, 1.8f, 5)));
         Assert.True(Near(other.Avatar.GetComponent<FingerComponentManager>().RightHand.transform.position, new Vector3(5.3f, 1.1f, 5.3f)));
     }
