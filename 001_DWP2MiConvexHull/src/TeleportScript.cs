@@ -7,7 +7,8 @@ public class TeleportScript : MonoBehaviour {
 	private static Transform last;
 	private CameraFade cameraFade;
 
-	void Awake() {
+	// Looked up at each fade: the VR rig switches the desktop camera off after the scene loads.
+	void FindCameraFade() {
 		Camera camera = Camera.main;
 		
 		cameraFade = camera.GetComponent<CameraFade> ();
@@ -35,6 +36,7 @@ public class TeleportScript : MonoBehaviour {
 	}
 	
 	IEnumerator TeleportWithFade(Collider other) {
+		FindCameraFade ();
 		cameraFade.FadeOutScene ();
 		
 		yield return new WaitForSeconds (cameraFade.fadeTime + 0.1f);

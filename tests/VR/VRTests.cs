@@ -210,6 +210,14 @@ public class VRTests : VRTest
         Pose(Device.Device2, button.x, button.y, button.z);
         Until(() => rig.position == new Vector3(-20, 0, 0), "the rig moved to the button's destination");
     }
+
+    [Fact]
+    public void J47_the_fading_pad_fades_the_headset_camera()
+    {
+        IntoVR();
+        Pose(Device.Hmd, 30, 0.5f, -12);
+        Until(() => Camera.main.GetComponent<CameraFade>() != null, "the headset's camera fading");
+    }
 }
 
 // J47 without VR: the desktop player walks through a teleport door and onto a fading pad, pushing
