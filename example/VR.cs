@@ -1,7 +1,7 @@
 // The level scene's VR part (jobs J42-J47) as the editor's project would hold it. The VR build
 // (program argument "vr", Scenes.VR) gives every avatar a VR body (AddVRRig: VRIK and its
-// activators, gloved hands with finger posers and finger IK targets, a tracked gun in a holster)
-// and puts the SteamVR camera rig (headset, controllers, trackers: SteamVR_TrackedObject, posed by
+// activators, gloved hands with finger posers and finger IK targets; the armed avatar's gun
+// tracked, in a holster) and puts the SteamVR camera rig (headset, controllers, trackers: SteamVR_TrackedObject, posed by
 // the host), its IK targets, the body-fit buttons, the calibration cube and the teleport zones in
 // the level. Either build holds a teleport door, a fading teleport pad and a crate to push.
 using System.Collections.Generic;
@@ -39,6 +39,11 @@ public static partial class Scenes
         padExit.position = new Vector3(30, 0, -20);
         Trigger("Fade Pad", new Vector3(30, 0.5f, -12), new Vector3(2, 1, 1)).AddComponent<TeleportScript>().exit = padExit;
         if (!VR) return;
+
+        // TestingScene (the keys) and the gun tracker are the local player's, as scene objects
+        // would be: a remote player's copy goes without them.
+        Simulation.OnPlayerAdded -= LocalOnly;
+        Simulation.OnPlayerAdded += LocalOnly;
 
         new GameObject("Compass"); // SteamVRActivator hides it
         var rig = new GameObject("[CameraRig]");
@@ -88,6 +93,12 @@ public static partial class Scenes
         Set(new GameObject("Teleport Manager").AddComponent<TeleportManager>(), "zones", new List<TeleportZone> { zoneA, zoneB }, "movingObject", rig.transform);
     }
 
+    static void LocalOnly(Player copy)
+    {
+        Object.Destroy(copy.Avatar.GetComponent<TestingScene>());
+        Object.Destroy(copy.Avatar.GetComponent<GunTrackerBehavior>());
+    }
+
     // A VR avatar: the body the IK rig drives (detached from the avatar on activation), its two
     // gloved hands and the tracked gun, plus the targets a remote copy follows (Player).
     static void AddVRRig(GameObject avatar)
@@ -113,20 +124,7 @@ public static partial class Scenes
         ik.references.rightHand = fingers.RightHand.transform;
         var triggers = Set(avatar.AddComponent<HandTriggerActivator>(), "leftHand", fingers.LeftHand.gameObject, "rightHand", fingers.RightHand.gameObject, "size", new Vector3(0.1f, 0.1f, 0.15f));
 
-        var gun = Child(Child(avatar, "Holster", new Vector3(0.25f, 0.9f, 0)), "Gun", Vector3.zero);
-        gun.tag = "Interactable";
-        gun.AddComponent<BoxCollider>().size = new Vector3(0.05f, 0.15f, 0.3f);
-        gun.AddComponent<Rigidbody>().isKinematic = true;
-        gun.AddComponent<Gun>();
-        var grabPoints = new List<GrabbableTrackedObject.GrabPoint>
-        {
-            Set(new GrabbableTrackedObject.GrabPoint(), "point", Child(gun, "Grip", new Vector3(0, -0.05f, -0.05f)).transform, "location", GrabbableTrackedObject.pointLocation.Side, "snapPoint", true),
-            Set(new GrabbableTrackedObject.GrabPoint(), "point", Child(gun, "Barrel", new Vector3(0, 0.03f, 0.12f)).transform, "location", GrabbableTrackedObject.pointLocation.Top),
-        };
-        var tracked = Set(gun.AddComponent<GrabbableTrackedObject>(), "objectName", "Gun", "grabPoints", grabPoints);
-        var gunTracker = Set(avatar.AddComponent<GunTrackerBehavior>(), "gun", tracked);
         var keys = avatar.AddComponent<TestingScene>();
-        keys.gunTracker = gunTracker;
         keys.vrControls = switcher;
         keys.activator = activator;
 
@@ -136,6 +134,22 @@ public static partial class Scenes
         body.AddComponent<SteamVRActivator>().enabled = false;
         Set(body.AddComponent<ModelHeightScaler>(), "modelEyeHeight", 1.6f).enabled = false;
         triggers.enabled = false;
+
+        // The armed avatar's gun (Props.cs) is the tracked one, in a holster; the others carry none.
+        var gun = avatar.GetComponentInChildren<Gun>(true)?.gameObject;
+        if (gun == null) return;
+        gun.transform.SetParent(Child(avatar, "Holster", new Vector3(0.25f, 0.9f, 0)).transform, false);
+        gun.transform.localPosition = Vector3.zero;
+        gun.tag = "Interactable";
+        gun.AddComponent<BoxCollider>().size = new Vector3(0.05f, 0.15f, 0.3f);
+        gun.AddComponent<Rigidbody>().isKinematic = true;
+        var grabPoints = new List<GrabbableTrackedObject.GrabPoint>
+        {
+            Set(new GrabbableTrackedObject.GrabPoint(), "point", Child(gun, "Grip", new Vector3(0, -0.05f, -0.05f)).transform, "location", GrabbableTrackedObject.pointLocation.Side, "snapPoint", true),
+            Set(new GrabbableTrackedObject.GrabPoint(), "point", Child(gun, "Barrel", new Vector3(0, 0.03f, 0.12f)).transform, "location", GrabbableTrackedObject.pointLocation.Top),
+        };
+        var tracked = Set(gun.AddComponent<GrabbableTrackedObject>(), "objectName", "Gun", "grabPoints", grabPoints);
+        keys.gunTracker = Set(avatar.AddComponent<GunTrackerBehavior>(), "gun", tracked);
     }
 
     // An arm of the body down to the gloved hand: its glove, finger posers (FK, with the glove's

@@ -35,11 +35,12 @@ public abstract class VRTest : LevelTest
         BoardSettings.Set("SOLVOMEX_BOARDS", boards.ToString());
     }
 
-    // Into the level until the VR setup has run (the body-fit menu shown, the hands' triggers made).
-    protected void IntoVR()
+    // Into the level as the n-th avatar until the VR setup has run (the body-fit menu shown, the
+    // hands' triggers made).
+    protected void IntoVR(int avatar = 0)
     {
         if (!Drawn("Rescue 1")) ToPlayerList();
-        IntoLevel();
+        IntoLevel(avatar: avatar);
         Until(() => GameObject.Find("VR Menu") != null && Hand(true).GetComponent<BoxCollider>() != null, "the VR rig set up");
     }
 

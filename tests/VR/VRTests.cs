@@ -138,7 +138,7 @@ public class VRTests : VRTest
     [Fact]
     public void J45_the_tracked_gun_snaps_into_the_hand_and_drops_when_its_tracker_leaves_the_arms()
     {
-        IntoVR();
+        IntoVR(3);
         var tracker = Global.MyPlayer.Avatar.GetComponent<GunTrackerBehavior>();
         Transform gun = tracker.Gun.transform, hand = Hand(true);
         Host.PressKey(KeyCode.Tab);
