@@ -160,6 +160,8 @@ public static partial class Scenes
         var lower = Child(upper, side + "LowerArm", new Vector3(0, -0.2f, 0.1f));
         var hand = Child(lower, side + "Hand", new Vector3(0, -0.2f, 0.2f));
         hand.tag = "PlayerHand";
+        // Kinematic, as the scene's hands are, so their triggers touch the room's panels and icons.
+        hand.AddComponent<Rigidbody>().isKinematic = true;
         Set(body.AddComponent<GrowArms>(), "upperArm", upper.transform, "lowerArm", lower.transform, "hand", hand.transform);
         var glove = Set(hand.AddComponent<GloveData>(), "gloveIndex", gloveIndex, "debugFingerData", GloveData.Fingers.None, "middleStream", 1, "ringStream", 2, "pinkyStream", 3, "thumbStream", 4);
         var fingerRig = hand.AddComponent<FingerRig>();

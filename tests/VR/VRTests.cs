@@ -218,6 +218,18 @@ public class VRTests : VRTest
         Pose(Device.Hmd, 30, 0.5f, -12);
         Until(() => Camera.main.GetComponent<CameraFade>() != null, "the headset's camera fading");
     }
+
+    [Fact]
+    public void J33_the_tracked_hand_touches_the_door_set_and_style_icons()
+    {
+        IntoVR();
+        Touch("Mode4");
+        Assert.Equal(DoorGroup.DoorSetting.LeftSingleDoorIn, GameObject.Find("DoorGroup_1").GetComponent<DoorGroup>().CurrentSetting);
+        Until(() => GameObject.Find("icon_door_glass(Clone)") != null, "the style icons");
+        Touch("icon_door_glass(Clone)");
+        Assert.Equal("door_glass", GameObject.Find("Slot_Door_1").GetComponent<DoorSlot>().CurrentObject.ObjectID);
+        Until(() => RoomVar("slots").GetSFSObject("Slot_Door_1")?.GetUtfString("s") == "door_glass", "the style sent");
+    }
 }
 
 // J47 without VR: the desktop player walks through a teleport door and onto a fading pad, pushing
