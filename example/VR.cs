@@ -1,9 +1,10 @@
 // The level scene's VR part (jobs J42-J47) as the editor's project would hold it. The VR build
 // (program argument "vr", Scenes.VR) gives every avatar a VR body (AddVRRig: VRIK and its
 // activators, gloved hands with finger posers and finger IK targets; the armed avatar's gun
-// tracked, in a holster) and puts the SteamVR camera rig (headset, controllers, trackers: SteamVR_TrackedObject, posed by
-// the host), its IK targets, the body-fit buttons, the calibration cube and the teleport zones in
-// the level. Either build holds a teleport door, a fading teleport pad and a crate to push.
+// tracked, in a holster) and puts the SteamVR camera rig (headset, controllers, trackers:
+// SteamVR_TrackedObject, posed by the host), its IK targets, the body-fit buttons, the calibration
+// cube and the teleport zones in the level. Either build holds a teleport door, a fading teleport
+// pad and a crate to push.
 using System.Collections.Generic;
 using RootMotion.FinalIK;
 using UnityEngine;
@@ -100,7 +101,7 @@ public static partial class Scenes
     }
 
     // A VR avatar: the body the IK rig drives (detached from the avatar on activation), its two
-    // gloved hands and the tracked gun, plus the targets a remote copy follows (Player).
+    // gloved hands and (armed) the tracked gun, plus the targets a remote copy follows (Player).
     static void AddVRRig(GameObject avatar)
     {
         var body = Child(Child(avatar, "IKRig", Vector3.zero), "Body", Vector3.zero);
