@@ -95,10 +95,15 @@ public class VRTests : VRTest
         foreach (var v in new[] { new Vector3(5, 1.8f, 5), Vector3.zero, new Vector3(5.3f, 1.1f, 5.3f), Vector3.zero, new Vector3(4.7f, 1.1f, 5.3f), Vector3.zero })
             targets.AddSFSArray(new SFSVector3(v));
         var fingers = new SFSArray();
-        foreach (var f in Mixed) fingers.AddUtfString(f);
+        for (int i = 0; i < 5; i++) fingers.AddUtfString("Closed");
         peer.Set("vr", targets, "vro", targets, "lft", fingers, "rft", fingers);
         Transform hand = other.Avatar.GetComponent<FingerComponentManager>().LeftHand.transform;
-        Until(() => Posed(hand).SequenceEqual(Mixed), "the other player's fingers posed");
+        Until(() => Posed(hand).All(p => p == "Closed"), "the other player's fingers posed");
+        // This client's own open middle and pinky readings neither open the copy's finger weights
+        // nor pick its finger targets.
+        Wait(1);
+        Assert.All(hand.GetComponent<FingerRig>().fingers, f => Assert.Equal(1f, f.weight));
+        Assert.DoesNotContain("Open", IKPosed(hand));
         Assert.True(Near(other.Head.position, new Vector3(5, 1.8f, 5)));
         Assert.True(Near(other.Avatar.GetComponent<FingerComponentManager>().RightHand.transform.position, new Vector3(5.3f, 1.1f, 5.3f)));
     }
@@ -133,7 +138,7 @@ public class VRTests : VRTest
     [Fact]
     public void J45_the_tracked_gun_snaps_into_the_hand_and_drops_when_its_tracker_leaves_the_arms()
     {
-        IntoVR();
+        IntoVR(3);
         var tracker = Global.MyPlayer.Avatar.GetComponent<GunTrackerBehavior>();
         Transform gun = tracker.Gun.transform, hand = Hand(true);
         Host.PressKey(KeyCode.Tab);
@@ -204,6 +209,26 @@ public class VRTests : VRTest
         Vector3 button = GameObject.Find("Teleport Button").transform.position - rig.position;
         Pose(Device.Device2, button.x, button.y, button.z);
         Until(() => rig.position == new Vector3(-20, 0, 0), "the rig moved to the button's destination");
+    }
+
+    [Fact]
+    public void J47_the_fading_pad_fades_the_headset_camera()
+    {
+        IntoVR();
+        Pose(Device.Hmd, 30, 0.5f, -12);
+        Until(() => Camera.main.GetComponent<CameraFade>() != null, "the headset's camera fading");
+    }
+
+    [Fact]
+    public void J33_the_tracked_hand_touches_the_door_set_and_style_icons()
+    {
+        IntoVR();
+        Touch("Mode4");
+        Assert.Equal(DoorGroup.DoorSetting.LeftSingleDoorIn, GameObject.Find("DoorGroup_1").GetComponent<DoorGroup>().CurrentSetting);
+        Until(() => GameObject.Find("icon_door_glass(Clone)") != null, "the style icons");
+        Touch("icon_door_glass(Clone)");
+        Assert.Equal("door_glass", GameObject.Find("Slot_Door_1").GetComponent<DoorSlot>().CurrentObject.ObjectID);
+        Until(() => RoomVar("slots").GetSFSObject("Slot_Door_1")?.GetUtfString("s") == "door_glass", "the style sent");
     }
 }
 
