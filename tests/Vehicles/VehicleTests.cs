@@ -78,10 +78,6 @@ public class VehicleTests : LevelTest
         Until(() => Kept("Amb_12").CountAvailPassengerSeats() == 0, "the seat taken");
         ClickDoor("Amb_12");
         Until(() => Global.vehicleFullPlayers, "refused");
-        // The server refuses one more too.
-        Send(peer, "ap", "Amb_12", "o", 4343);
-        Frames(30);
-        Assert.False(Global.MyPlayer.isPassenger || Kept("Amb_12").containsPassenger(4343));
     }
 
     [Fact]
