@@ -94,14 +94,12 @@ public class VehicleTests : LevelTest
         Host.SetAxis("Steering", 5);
         Until(() => drive.axleInfos[1].leftWheel.motorTorque == 400 && drive.currentSteering > 10, "gas and steering");
         Host.SetAxis("Steering", 0);
-        // The wheels' torque moves the car (as the physics engine would).
-        car.transform.position += new Vector3(0, 0, 8);
-        var streamed = new Vector3(Scenes.CarSpot.x, 0, Scenes.CarSpot.z + 8);
+        // The wheels drive the car on and turn it right.
         Until(() =>
         {
             peer.Sfs.ProcessEvents();
             var seen = new SFSVehicle(peer.Sfs.LastJoinedRoom.GetVariable("Ptrl_5").GetSFSObjectValue());
-            return Near(seen.Position, streamed, 0.05f) && seen.getWheel() == drive.currentSteering;
+            return Vector3.Distance(seen.Position, Scenes.CarSpot) > 8 && seen.Rotation.y > 10 && seen.getWheel() == drive.currentSteering;
         }, "the pose streamed to the other player");
 
         // The other player drives the ambulance away and steers.

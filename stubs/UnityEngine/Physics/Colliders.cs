@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine's collider components (Collider, BoxCollider, SphereCollider, CapsuleCollider, CharacterController, WheelCollider) and Rigidbody: state plus world-space shapes for the queries.
+// Stand-in for UnityEngine's collider components (Collider, BoxCollider, SphereCollider, CapsuleCollider, CharacterController, WheelCollider) and Rigidbody: state plus world-space shapes for the queries; wheels drive their body (a plain wheel model).
 using System;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -88,7 +89,7 @@ namespace UnityEngine
         }
     }
 
-    // Wheels take no part in the queries; they keep what the scripts set.
+    // Wheels take no part in the queries; their torque and steering drive their Rigidbody (below).
     public partial class WheelCollider : Collider
     {
         public float steerAngle { get; set; }
@@ -114,12 +115,39 @@ namespace UnityEngine
         public Vector3 normal { get; internal set; }
     }
 
-    // No dynamics: the body keeps its state; moving it moves the transform.
+    // Moving it moves the transform. The only dynamics, each physics step, is a plain wheel model for
+    // a non-kinematic body with WheelColliders (taken as a tonne on wheels of Unity's default 0.5 m
+    // radius): their motor torque pushes it along its forward, their brake torque slows it to a stop,
+    // a steered wheel turns it by speed * tan(angle) / wheelbase, and its velocity moves it.
     public partial class Rigidbody : Component
     {
+        const float Mass = 1000f, WheelRadius = 0.5f;
+
         public Vector3 velocity { get; set; }
         public bool isKinematic { get; set; }
         public Vector3 position { get => transform.position; set => transform.position = value; }
         public void MovePosition(Vector3 position) => transform.position = position;
+
+        internal static void StepWheels()
+        {
+            float dt = Time.fixedDeltaTime;
+            foreach (var rb in FindObjectsOfType<Rigidbody>())
+            {
+                var wheels = rb.GetComponentsInChildren<WheelCollider>();
+                if (rb.isKinematic || wheels.Length == 0) continue;
+                Transform t = rb.transform;
+                float speed = Vector3.Dot(rb.velocity, t.forward) + wheels.Sum(w => w.motorTorque) / (WheelRadius * Mass) * dt;
+                speed -= MathF.Sign(speed) * MathF.Min(MathF.Abs(speed), wheels.Sum(w => w.brakeTorque) / (WheelRadius * Mass) * dt);
+                var steered = wheels.FirstOrDefault(w => w.steerAngle != 0f);
+                var rolling = wheels.FirstOrDefault(w => w.steerAngle == 0f);
+                if (steered != null && rolling != null)
+                {
+                    float wheelbase = Vector3.Dot(steered.transform.position - rolling.transform.position, t.forward);
+                    t.Rotate(0f, speed * MathF.Tan(steered.steerAngle * Mathf.Deg2Rad) / wheelbase * Mathf.Rad2Deg * dt, 0f);
+                }
+                rb.velocity = t.forward * speed;
+                t.position += rb.velocity * dt;
+            }
+        }
     }
 }

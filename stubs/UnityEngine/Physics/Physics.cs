@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Physics (Unity engine): ray and overlap queries over the enabled colliders of active objects, and trigger enter/stay/exit after each FixedUpdate. No dynamics.
+// Stand-in for UnityEngine.Physics (Unity engine): ray and overlap queries over the enabled colliders of active objects, and trigger enter/stay/exit after each FixedUpdate, once the wheel model (Rigidbody, Colliders.cs) has moved the bodies on wheels; no other dynamics.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -76,6 +76,7 @@ namespace UnityEngine
 
         internal static void Init()
         {
+            Host.AfterFixedUpdate += Rigidbody.StepWheels;
             Host.AfterFixedUpdate += StepTriggers;
             Host.ResetHooks += () => touching = new(new PairEq());
         }
