@@ -20,8 +20,8 @@ public static partial class Scenes
     // Where each vehicle stands (its origin on the floor).
     public static readonly Vector3 AmbulanceSpot = new Vector3(-30, 0, -30), CarSpot = new Vector3(-15, 0, -30),
         BoatSpot = new Vector3(0, 0, -30), HelicopterSpot = new Vector3(15, 0, -30), AircraftSpot = new Vector3(35, 0, -30);
-    // The drop-off at the hospital road: driving into it opens the hospital menu.
-    public static readonly Vector3 VehicleExitSpot = new Vector3(-30, 0, -60);
+    // The drop-off on the hospital road ahead of the ambulance: driving into it opens the hospital menu.
+    public static readonly Vector3 VehicleExitSpot = new Vector3(-30, 0, -10);
 
     static partial void AddLevelVehicles()
     {

@@ -152,8 +152,9 @@ public class VehicleTests : LevelTest
         ClickDoor("Amb_12");
         Until(() => Global.MyPlayer.isDriving, "driving");
         // Driven down the hospital road into the drop-off.
-        amb.transform.position = Scenes.VehicleExitSpot;
+        Host.SetAxis("Vertical", 1);
         Until(() => GameObject.Find("Hospital1") != null, "the hospital menu");
+        Host.SetAxis("Vertical", 0);
         Assert.Equal("General Hospital", GameObject.Find("Hospital1").GetComponentInChildren<UnityEngine.UI.Text>().text);
         Press("Hospital1");
         Until(() => patients.All(p => p.IsInHospital) && Kept("Amb_12").getPatientCount() == 0, "the patients in the hospital");
