@@ -2039,8 +2039,8 @@ public class MyPlayer : PlayerBase {
                         isQualifiedToDrive = true;
                     }
 
-                    // Carrying patients blocks entering; a full vehicle sets the flag only when
-                    // both driver and passenger requests fail.
+                    // Carrying patients blocks entering; a full vehicle (both driver and passenger
+                    // requests fail) says so.
                     if (PlayerPatientInventory.Count != 0) {
                         arePatientsFollowing = true;
                         ClearScreen();
@@ -2048,6 +2048,8 @@ public class MyPlayer : PlayerBase {
                         IsPaused = true;
                     } else if (isQualifiedToDrive && !Global.vehicles.addDriverRequest(hit.transform.name) && !Global.vehicles.addPassengerRequest(hit.transform.name)) {
                         Global.vehicleFullPlayers = true;
+                        ClearScreen();
+                        errorMenuScript.OpenErrorPanel(UnavailbleMenuManager.UseCase.VEHICLE_FULL);
                     }
                     StartCoroutine(IOnEnterVehicle());
                     return;

@@ -77,7 +77,7 @@ public class VehicleTests : LevelTest
         Send(peer, "ap", "Amb_12", "o", 4242);
         Until(() => Kept("Amb_12").CountAvailPassengerSeats() == 0, "the seat taken");
         ClickDoor("Amb_12");
-        Until(() => Global.vehicleFullPlayers, "refused");
+        Until(() => Shows("The vehicle is full."), "refused with a message");
     }
 
     [Fact]
