@@ -74,12 +74,18 @@ public static partial class Scenes
         Child(body, "PassCamSpot", new Vector3(0.5f, 1.5f, 0));
         Child(body, "Engine", Vector3.zero).AddComponent<AudioSource>();
         // The door on the left of the rear face: a player 1.1 behind it looking ahead clicks it.
-        var door = Child(body, "Door", new Vector3(-0.6f, 0.5f, -size.z / 2 - 0.1f));
-        door.tag = "VehicleDoor";
+        Door(body, "Door", "VehicleDoor", new Vector3(-0.6f, 0.5f, -size.z / 2 - 0.1f));
+        return body;
+    }
+
+    // A door of a vehicle, tagged for what a click on it does.
+    static void Door(GameObject body, string name, string tag, Vector3 position)
+    {
+        var door = Child(body, name, position);
+        door.tag = tag;
         var doorBox = door.AddComponent<BoxCollider>();
         doorBox.center = new Vector3(0, 1.1f, 0);
         doorBox.size = new Vector3(1, 1.4f, 0.2f);
-        return body;
     }
 
     // Where a player stands to click a vehicle's door, facing +z.
@@ -156,11 +162,13 @@ public static partial class Scenes
         heli.AddComponent<VehicleHelicopter>().index = 4;
     }
 
-    // An airliner: Silantro engines, gear and wings operated by OperateAircraftSilantro, and six
-    // evacuation slides (one handler each).
+    // An airliner: Silantro engines, gear and wings operated by OperateAircraftSilantro, a door on
+    // the right of the rear face that patients are loaded through (a click opens the ambulance
+    // menu), and six evacuation slides (one handler each).
     static void Aircraft()
     {
         var plane = VehicleBody("Airliner", "Vehicle", AircraftSpot, new Vector3(4, 4, 16));
+        Door(plane, "PatientDoor", "PatientDoor", new Vector3(1.2f, 0.5f, -8.1f));
         var drive = plane.AddComponent<OperateAircraftSilantro>();
         drive.eng1 = Child(plane, "Engine1", new Vector3(-4, 2, 0)).AddComponent<SilantroTurboFan>();
         drive.eng2 = Child(plane, "Engine2", new Vector3(4, 2, 0)).AddComponent<SilantroTurboFan>();
