@@ -200,10 +200,13 @@ public static partial class Scenes
             borders.Add(Node<Image>("Border", icon.transform));
             backs.Add(Node<Image>("Back", icon.transform));
         }
+        // The followed player's and the vehicle's names show on their icons.
+        var following = Node("FollowingIcon", hud.transform);
+        var vehicle = Node("VehicleIcon", hud.transform);
         me.hudDisplayScript = Set(hud.AddComponent<HUDDisplayManager>(), "unitIcon", Node("UnitIcon", hud.transform),
-            "followingIcon", Node("FollowingIcon", hud.transform), "vehicleIcon", Node("VehicleIcon", hud.transform),
-            "unitText", Node<Text>("UnitText", hud.transform), "followingText", Node<Text>("FollowingText", hud.transform),
-            "vehicleText", Node<Text>("VehicleText", hud.transform), "patientIcons", icons, "patientNames", names,
+            "followingIcon", following, "vehicleIcon", vehicle,
+            "unitText", Node<Text>("UnitText", hud.transform), "followingText", Node<Text>("FollowingText", following.transform),
+            "vehicleText", Node<Text>("VehicleText", vehicle.transform), "patientIcons", icons, "patientNames", names,
             "patientColorBorder", borders, "patientColorBG", backs, "tickRate", 30f);
         // Over the player, where the vehicles take it from and put it back.
         var compass = Child(me.gameObject, "[UI_Compass]", new Vector3(0, 2.2f, 0)).AddComponent<Compass>();
