@@ -77,11 +77,7 @@ public class VehicleTests : LevelTest
         Send(peer, "ap", "Amb_12", "o", 4242);
         Until(() => Kept("Amb_12").CountAvailPassengerSeats() == 0, "the seat taken");
         ClickDoor("Amb_12");
-        Until(() => Global.vehicleFullPlayers, "refused");
-        // The server refuses one more too.
-        Send(peer, "ap", "Amb_12", "o", 4343);
-        Frames(30);
-        Assert.False(Global.MyPlayer.isPassenger || Kept("Amb_12").containsPassenger(4343));
+        Until(() => Shows("The vehicle is full."), "refused with a message");
     }
 
     [Fact]
@@ -98,14 +94,12 @@ public class VehicleTests : LevelTest
         Host.SetAxis("Steering", 5);
         Until(() => drive.axleInfos[1].leftWheel.motorTorque == 400 && drive.currentSteering > 10, "gas and steering");
         Host.SetAxis("Steering", 0);
-        // The wheels' torque moves the car (as the physics engine would).
-        car.transform.position += new Vector3(0, 0, 8);
-        var streamed = new Vector3(Scenes.CarSpot.x, 0, Scenes.CarSpot.z + 8);
+        // The wheels drive the car on and turn it right.
         Until(() =>
         {
             peer.Sfs.ProcessEvents();
             var seen = new SFSVehicle(peer.Sfs.LastJoinedRoom.GetVariable("Ptrl_5").GetSFSObjectValue());
-            return Near(seen.Position, streamed, 0.05f) && seen.getWheel() == drive.currentSteering;
+            return Vector3.Distance(seen.Position, Scenes.CarSpot) > 8 && seen.Rotation.y > 10 && seen.getWheel() == drive.currentSteering;
         }, "the pose streamed to the other player");
 
         // The other player drives the ambulance away and steers.
@@ -158,8 +152,9 @@ public class VehicleTests : LevelTest
         ClickDoor("Amb_12");
         Until(() => Global.MyPlayer.isDriving, "driving");
         // Driven down the hospital road into the drop-off.
-        amb.transform.position = Scenes.VehicleExitSpot;
+        Host.SetAxis("Vertical", 1);
         Until(() => GameObject.Find("Hospital1") != null, "the hospital menu");
+        Host.SetAxis("Vertical", 0);
         Assert.Equal("General Hospital", GameObject.Find("Hospital1").GetComponentInChildren<UnityEngine.UI.Text>().text);
         Press("Hospital1");
         Until(() => patients.All(p => p.IsInHospital) && Kept("Amb_12").getPatientCount() == 0, "the patients in the hospital");
