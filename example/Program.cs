@@ -50,7 +50,7 @@ public static class Program
         ["release"] = what => { Hold(what, false); return true; },
         ["point"] = rest =>
         {
-            var v = rest.Split(' ').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+            var v = rest.Split(' ').Select(Number).ToArray();
             Host.SetMousePosition(new Vector3(v[0], v[1], 0f));
             return true;
         },
@@ -58,7 +58,7 @@ public static class Program
         ["axis"] = rest =>
         {
             int at = rest.LastIndexOf(' ');
-            Host.SetAxis(rest.Substring(0, at), float.Parse(rest.Substring(at + 1), System.Globalization.CultureInfo.InvariantCulture));
+            Host.SetAxis(rest.Substring(0, at), Number(rest.Substring(at + 1)));
             return true;
         },
         ["joystick"] = name => { Host.SetJoysticks(Input.GetJoystickNames().Append(name).ToArray()); return true; },
@@ -94,18 +94,21 @@ public static class Program
         {
             int at = rest.LastIndexOf(' ');
             var g = Scenes.Named(rest.Substring(0, at));
-            if (g != null) Scenes.WalkTo(g.transform.position, float.Parse(rest.Substring(at + 1), System.Globalization.CultureInfo.InvariantCulture));
+            if (g != null) Scenes.WalkTo(g.transform.position, Number(rest.Substring(at + 1)));
             else Console.WriteLine("nothing named " + rest.Substring(0, at));
             return true;
         },
         ["track"] = rest =>
         {
-            var v = rest.Split(' ').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+            var v = rest.Split(' ').Select(Number).ToArray();
             Valve.VR.SteamVR_TrackedObject.devicePoses[(Valve.VR.SteamVR_TrackedObject.EIndex)(int)v[0]] = (new Vector3(v[1], v[2], v[3]), Quaternion.Euler(0, v.Length > 4 ? v[4] : 0, 0));
             return true;
         },
         ["quit"] = _ => false,
     };
+
+    // A number as typed (a dot for the decimal point).
+    static float Number(string text) => float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
 
     // A key (KeyCode name) or a mouse button ("mouse n") held down or let go.
     static void Hold(string what, bool down)
