@@ -13,6 +13,7 @@ public class MainMenuManager : MonoBehaviour
     {
         SUBSCRIPTION,
         MISSING_LOGIN_INFO,
+        CONNECTION,
         DEFAULT
     }
 
@@ -112,6 +113,10 @@ public class MainMenuManager : MonoBehaviour
                 if(password == "") passwordErrorContent.SetActive(true);                
                 if(subscriptionCode == "") subscriptionCodeErrorContent.SetActive(true);
                 loginErrorContent.text = "ERROR: Missing Login Info";
+                loginErrorContent.gameObject.SetActive(true);
+                break;
+            case ErrorType.CONNECTION:
+                loginErrorContent.text = "ERROR: Could not connect. Server may be unavailable.";
                 loginErrorContent.gameObject.SetActive(true);
                 break;
             default:

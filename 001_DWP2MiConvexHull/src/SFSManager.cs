@@ -271,7 +271,7 @@ public class SFSManager : MonoBehaviour
         {
             if (usesEncryption) SFS.InitCrypto();
         }
-        if (!success) FindObjectOfType<MainMenuManager>()?.OnLoginFailed();
+        if (!success) FindObjectOfType<MainMenuManager>()?.OnLoginFailed(MainMenuManager.ErrorType.CONNECTION);
     }
 
     private void SFSEvent_OnConnectionLost(BaseEvent e)

@@ -53,13 +53,14 @@ public class FireSimTests : FireSimTest
         Assert.True(Time.time < 10f);
     }
 
-    // Nothing listening on the SFS port: the failed connection brings the form back.
+    // Nothing listening on the SFS port: the failed connection brings the form back with its error.
     [Fact]
     public void J49_ServerDownBringsBackTheForm()
     {
         SFSManager.main.defaultTcpPort = FreePort();
         LogInBehindCheck(Unique("fs_j49_down"));
         Until(() => Active("LoginContent") != null && Active("LoadingContent") == null, "login form back");
+        Assert.True(Shows("ERROR: Could not connect. Server may be unavailable."));
     }
 
     [Fact]
