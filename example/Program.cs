@@ -1,7 +1,7 @@
 // The program's start. It plays the Unity host's part and no more: it builds the scenes (Scenes),
-// runs the frame loop (each frame steps by the real time since the last), passes the user's typed
-// input in and prints what the screen shows (IMGUI, and the uGUI's texts) when it changes. Start
-// the server side first (./server-up.sh). Commands, one a line:
+// runs the frame loop (60 frames a second, each stepping by the real time since the last), passes
+// the user's typed input in and prints what the screen shows (IMGUI, and the uGUI's texts) when it
+// changes. Start the server side first (./server-up.sh). Commands, one a line:
 //   click <label>        click the IMGUI button (or toggle) drawn with that text (\n: a line break)
 //   type <n> <text>      type into the n-th text field of the screen (as shown by [n: ...])
 //   key <KeyCode>        press a key for one frame (e.g. key Escape)
@@ -144,6 +144,7 @@ public static class Program
         float frameStart = Time.realtimeSinceStartup;
         while (!Host.QuitRequested)
         {
+            float commandsStart = Time.realtimeSinceStartup;
             while (input.TryDequeue(out var line))
             {
                 var parts = line.Trim().Split(' ', 2);
@@ -154,6 +155,8 @@ public static class Program
                 }
                 if (!command(parts.Length > 1 ? parts[1] : "")) return 0;
             }
+            // Commands such as walk step frames themselves: their time is not the next frame's.
+            frameStart += Time.realtimeSinceStartup - commandsStart;
             float now = Time.realtimeSinceStartup;
             Host.Step(now - frameStart);
             frameStart = now;
@@ -164,7 +167,8 @@ public static class Program
                 Console.WriteLine("--- ui ---");
                 foreach (var line in ui) Console.WriteLine("  " + line);
             }
-            Thread.Sleep(16);
+            // 60 frames a second, as on a 60 Hz display: sleep what is left of the frame.
+            Thread.Sleep(Math.Max(0, (int)((now + 1f / 60f - Time.realtimeSinceStartup) * 1000f)));
         }
         return 0;
     }
