@@ -144,7 +144,9 @@ public static class Program
         float frameStart = Time.realtimeSinceStartup;
         while (!Host.QuitRequested)
         {
-            float commandsStart = Time.realtimeSinceStartup;
+            // The frame's time is taken before the commands, and the next starts after them: commands
+            // such as walk step frames themselves.
+            float frameTime = Time.realtimeSinceStartup - frameStart;
             while (input.TryDequeue(out var line))
             {
                 var parts = line.Trim().Split(' ', 2);
@@ -155,11 +157,8 @@ public static class Program
                 }
                 if (!command(parts.Length > 1 ? parts[1] : "")) return 0;
             }
-            // Commands such as walk step frames themselves: their time is not the next frame's.
-            frameStart += Time.realtimeSinceStartup - commandsStart;
-            float now = Time.realtimeSinceStartup;
-            Host.Step(now - frameStart);
-            frameStart = now;
+            frameStart = Time.realtimeSinceStartup;
+            Host.Step(frameTime);
             var ui = Scenes.UIText();
             if (!ui.SequenceEqual(shownUI))
             {
@@ -168,7 +167,7 @@ public static class Program
                 foreach (var line in ui) Console.WriteLine("  " + line);
             }
             // 60 frames a second, as on a 60 Hz display: sleep what is left of the frame.
-            Thread.Sleep(Math.Max(0, (int)((now + 1f / 60f - Time.realtimeSinceStartup) * 1000f)));
+            Thread.Sleep(Math.Max(0, (int)((frameStart + 1f / 60f - Time.realtimeSinceStartup) * 1000f)));
         }
         return 0;
     }
