@@ -106,8 +106,8 @@ public static partial class Scenes
         p.tag = "Patient";
         p.AddComponent<BoxCollider>().center = new Vector3(0, 0.5f, 0);
         p.AddComponent<Animator>();
-        p.AddComponent<NavMeshAgent>();
-        p.AddComponent<FollowScript>();
+        p.AddComponent<NavMeshAgent>().enabled = false;
+        p.AddComponent<FollowScript>().enabled = false;
         var cross = Child(p, "BloodCross", new Vector3(0, 1.5f, 0)).AddComponent<UIGlanceBloodCross>();
         cross.bloodCrossRoot = Child(cross.gameObject, "Root", Vector3.zero);
         cross.bloodCrossFill = cross.bloodCrossRoot.AddComponent<Image>();
