@@ -296,14 +296,15 @@ public class AdminMenuManager : MonoBehaviour
             // speed comes only from the local Global.AdminSpeed.
             Global.firearmshot = 1;
             toggleFirearms = true;
-            // ToggleOverlay is called only in the on branch, so an overlay left active from
-            // earlier is not cleared here.
+            // ToggleOverlay is called in both branches, so each overlay matches the current
+            // state.
             ToggleOverlay(0);
         }
         else
         {
             Global.firearmshot = 0;
             toggleFirearms = false;
+            ToggleOverlay(0);
         }
 
         // Check for Speed
@@ -315,6 +316,7 @@ public class AdminMenuManager : MonoBehaviour
         else
         {
             toggleSpeed = false;
+            ToggleOverlay(1);
         }
 
         // Check for Invulnerability
@@ -328,6 +330,7 @@ public class AdminMenuManager : MonoBehaviour
         {
             Global.invulnerability = 0;
             toggleInvulnerability = false;
+            ToggleOverlay(2);
         }
     }
     #endregion
