@@ -57,7 +57,7 @@ public class BendFingers : MonoBehaviour {
 
     /// <summary>
     /// There are thirty weights, heaviest first, and they total 515. Weight 0 pairs with
-    /// collectedData[0], the oldest sample in the window.
+    /// the last entry of collectedData, the newest sample in the window.
     /// </summary>
     private void ConfigureWeights() {
         // 30
@@ -183,7 +183,7 @@ public class BendFingers : MonoBehaviour {
         // sums each term with it's weight
         for (int i = 0; i < weights.Count; i++) {
             // Assumes collectedData holds at least weights.Count items.
-            avg += collectedData[i] * (weights[i] / weightTotal);
+            avg += collectedData[collectedData.Count - 1 - i] * (weights[i] / weightTotal);
         }
 
         return avg;
