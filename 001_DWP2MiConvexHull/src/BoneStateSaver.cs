@@ -38,8 +38,8 @@ public class BoneStateSaver : MonoBehaviour
 
     private void Start()
     {
-        // bones stays empty here and is only cleared and replayed, so OnCharacterUpdated restores
-        // nothing until entries are added.
+        // bones starts empty here and is filled in OnCharacterBegun before OnCharacterUpdated
+        // replays it.
         bones = new List<CachedBone>();
     }
 
@@ -53,6 +53,10 @@ public class BoneStateSaver : MonoBehaviour
         if (manager.isFullRagdoll)
         {
             bones.Clear();
+            foreach (Transform boneTransform in GetComponentsInChildren<Transform>())
+            {
+                bones.Add(new CachedBone(boneTransform));
+            }
         }
     }
 
