@@ -94,7 +94,11 @@ public class CameraSmooth : MonoBehaviour
         // the inspector holds.
         lerpSpeed = 1.0f;
 
-        // This needs targetTransform to be set, or it fails on every LateUpdate.
+        // This needs targetTransform to be set; until then there is nothing to follow.
+        if (targetTransform == null)
+        {
+            return;
+        }
         Vector3 position = Vector3.Lerp(gameObject.transform.position, targetTransform.position, lerpSpeed);
         Quaternion rotation = Quaternion.Lerp(gameObject.transform.rotation, targetTransform.rotation, lerpSpeed);
 
