@@ -59,7 +59,7 @@ public class ConnectScreen : IScreen
         GUI.Label(new Rect(buttonRect.x - 65, buttonRect.y, buttonRect.width, 20), "Password: ");
 
         StartMenu.UserName = GUI.TextField(new Rect(buttonRect.x, buttonRect.y - 32, buttonRect.width, 24), StartMenu.UserName, 256); // 256 = max char count
-        StartMenu.Password = GUI.TextField(new Rect(buttonRect.x, buttonRect.y - 2, buttonRect.width, 24), StartMenu.Password, 256); // 256 = max char count
+        StartMenu.Password = GUI.PasswordField(new Rect(buttonRect.x, buttonRect.y - 2, buttonRect.width, 24), StartMenu.Password, '*', 256); // 256 = max char count
 
         buttonRect.y = (Screen.height * 0.5f) - (buttonRect.height * 0.5f) + 40;
         GUI.Label(new Rect(Screen.width - 150, Screen.height - 40, buttonRect.width, 20), "NIMSPro3" + "   v" + Global.VersionMajor + "." + Global.VersionMinor + "." + Global.VersionPatch);

@@ -83,12 +83,12 @@ namespace UnityEngine
             return enabled && Host.ConsumeClick(text);
         }
         internal static void Text(string text) { if (!string.IsNullOrEmpty(text)) Host.RecordText(text); }
-        internal static string Field(string text, int maxLength)
+        internal static string Field(string text, int maxLength, char? maskChar = null)
         {
             int i = Host.NextTextFieldIndex();
             string typed = Host.ConsumeTyped(i);
             if (typed != null && enabled) text = maxLength > 0 && typed.Length > maxLength ? typed.Substring(0, maxLength) : typed;
-            Host.RecordText("[" + i + ": " + text + "]");
+            Host.RecordText("[" + i + ": " + (maskChar == null ? text : new string(maskChar.Value, text.Length)) + "]");
             return text;
         }
 
@@ -98,6 +98,7 @@ namespace UnityEngine
         public static void Label(Rect position, string text) => Text(text);
         public static void Label(Rect position, string text, GUIStyle style) => Text(text);
         public static string TextField(Rect position, string text, int maxLength) => Field(text, maxLength);
+        public static string PasswordField(Rect position, string password, char maskChar, int maxLength) => Field(password, maxLength, maskChar);
         public static void DrawTexture(Rect position, Texture image) { }
         public static void BeginGroup(Rect position) { }
         public static void BeginGroup(Rect position, GUIStyle style) { }
