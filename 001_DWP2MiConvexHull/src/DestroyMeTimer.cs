@@ -7,11 +7,10 @@ public class DestroyMeTimer : MonoBehaviour
     /// <summary>
     /// In seconds
     /// </summary>
-    public float WaitSeconds;
+    public float WaitSeconds = 2f;
 
     private void Start()
     {
-        WaitSeconds = 2f;
         StartCoroutine(KillSelf());
     }
 
