@@ -124,11 +124,11 @@ public class DoorScript2 : MonoBehaviour, DoorInterface {
 		if(DoorType == doorType.SIMPLE){
 		var qTo = new Quaternion();
 			if(openDir == OpenDirection.x)
-				qTo = Quaternion.Euler(CurrentAngle.x, transform.eulerAngles.y, transform.eulerAngles.z);
+				qTo = Quaternion.Euler(CurrentAngle.x, transform.localEulerAngles.y, transform.localEulerAngles.z);
 			if(openDir == OpenDirection.y)
-				qTo = Quaternion.Euler(transform.eulerAngles.x, CurrentAngle.y, transform.eulerAngles.z);
+				qTo = Quaternion.Euler(transform.localEulerAngles.x, CurrentAngle.y, transform.localEulerAngles.z);
 			if(openDir == OpenDirection.z)
-				qTo = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y, CurrentAngle.z);
+				qTo = Quaternion.Euler(transform.localEulerAngles.x, transform.localEulerAngles.y, CurrentAngle.z);
 			// Moves a fraction deltaTime*smooth of the remaining distance per frame, e.g. 0.016*10
 			// = 16%, so it slows toward the target and the frame cost is independent of the
 			// distance left.
@@ -304,9 +304,11 @@ public class DoorScript2 : MonoBehaviour, DoorInterface {
 
 		foreach(string t in tags){
 			if(other.CompareTag(t)){
+				if(objCount <= 0)
+					continue;
 				objCount--;
 				// Closes only when the last tagged object leaves; the count is shared with entries
-				// made while unlocked, so toggling Lock between events can leave it off balance.
+				// made while unlocked and never drops below zero.
 				if(objCount == 0){
 					if(openStyle == OpenStyle.Automatic){
 						if(DoorType == doorType.SIMPLE){
