@@ -208,8 +208,8 @@ public class FingerIKTargetSelector : MonoBehaviour {
         // start using finger and reset the target set so it resets to the correct
         // position under Update()
         useFingerTracking = true;
-        // previousData is not reset here. The manual pose therefore stays until a reading leaves
-        // the 150 band around that value or drops below the floor.
+        // previousData is cleared so the next glove reading always selects a pose.
+        previousData = 0;
         targetSet = "";
     }
 
