@@ -153,6 +153,7 @@ public class FireMenuManager : MonoBehaviour
     /// </summary>
     public void SetFireCeilingState()
     {
+        if(currentPreviewState == null) return;
         if(ceilingFireToggle.isOn)
         {
             if(currentPreviewState.SFSPreview().ceilingFireId == 0)
