@@ -99,12 +99,14 @@ public class FrameRateManager : MonoBehaviour
     private float CalculateFPS()
     {
         total = 0f;
+        int count = 0;
         foreach (float deltaTime in frameDeltaTimeArray)
         {
             total += deltaTime;
+            if (deltaTime > 0f) count++;
         }
         // Frames over total time: 50 frames summing 1.0 s give 50 fps.
-        return frameDeltaTimeArray.Length / total;
+        return count / total;
     }
 
     private void changeQuality(float frameRate, bool increase)
