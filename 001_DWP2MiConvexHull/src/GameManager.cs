@@ -96,11 +96,11 @@ public class GameManager : MonoBehaviour
 
     private void InitSingleton()
     {
-        // A second copy only removes this component, not its GameObject, and DontDestroyOnLoad
-        // below still runs on it.
+        // A second copy destroys its whole GameObject and is not made persistent.
         if (main != null)
         {
-            Destroy(this);
+            Destroy(gameObject);
+            return;
         }
         else
         {
@@ -212,19 +212,18 @@ public class GameManager : MonoBehaviour
                 break;
             case PrefabBank.OVERLAY_OPTION:
                 // Overlay and player options re-fetch their parent from MenuOrganizer on every
-                // call and overwrite the cached vertical group, so a later simulation option lands
-                // in that list.
-                verticalLayoutGroup = GameObject.FindObjectOfType<MenuOrganizer>().OverlayOptionsList;
-                GameObject _overlayOption = Instantiate(prefabBank[(int)PrefabBank.OVERLAY_OPTION], verticalLayoutGroup.transform);
+                // call into a local, leaving the cached vertical group for simulation options.
+                VerticalLayoutGroup _overlayList = GameObject.FindObjectOfType<MenuOrganizer>().OverlayOptionsList;
+                GameObject _overlayOption = Instantiate(prefabBank[(int)PrefabBank.OVERLAY_OPTION], _overlayList.transform);
                 _overlayOption.GetComponent<OverlayOptionHandler>().Init(_data);
                 break;
             case PrefabBank.PLAYER_OPTION:
-                verticalLayoutGroup = GameObject.FindObjectOfType<MenuOrganizer>().PlayerList;
+                VerticalLayoutGroup _playerList = GameObject.FindObjectOfType<MenuOrganizer>().PlayerList;
                 // The player list may be absent in the current scene; in that case no player
                 // option is created.
-                if (verticalLayoutGroup != null)
+                if (_playerList != null)
                 {
-                    GameObject _playerOption = Instantiate(prefabBank[(int)PrefabBank.PLAYER_OPTION], verticalLayoutGroup.transform);
+                    GameObject _playerOption = Instantiate(prefabBank[(int)PrefabBank.PLAYER_OPTION], _playerList.transform);
                     _playerOption.GetComponent<PlayerOptionHandler>().Init(_data);
                 }
                 break;
