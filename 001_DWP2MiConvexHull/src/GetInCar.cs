@@ -59,8 +59,7 @@ public class GetInCar : MonoBehaviour {
         }
         catch {
             Debug.Log("failed to load car compass");
-            // This retries by recursion with no limit; if the lookup keeps throwing, it recurses
-            // until the stack overflows.
+            // This retries on a later frame, and keeps retrying until the lookup succeeds.
             resetCompass();
         }
         //Finds camera pswitch
@@ -91,7 +90,7 @@ public class GetInCar : MonoBehaviour {
         }
         catch {
             Debug.Log("failed to load car compass, keep trying");
-            resetCompass();
+            Invoke("resetCompass", 0f);
         }
     }
 
@@ -360,6 +359,7 @@ public class GetInCar : MonoBehaviour {
                     cameraP.SetActive(false);
                 }
                 cameraPassenger.SetActive(true);
+                Character.GetComponent<CharacterController>().enabled = false;
                 Character.transform.position = new Vector3(-150, -150, -150);
                 Global.MyPlayer.vehicleName = this.transform.name;
 
