@@ -91,8 +91,8 @@ public class GetInCar2 : MonoBehaviour, VehicleInOutInterface
         catch (Exception e)
         {
             Debug.Log("GetInCar2.resetCompass(): failed to load car compass, keep trying" + e.ToString());
-            // This retries by recursion with no limit, the same as in GetInCar.
-            ResetCompass();
+            // This retries on the next frame until the player is available.
+            Invoke("ResetCompass", 0f);
         }
     }
 
