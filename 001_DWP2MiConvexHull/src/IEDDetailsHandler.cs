@@ -71,28 +71,28 @@ public class IEDDetailsHandler: MonoBehaviour
     }
 
     /// <summary>
-    /// Only the focused field is written back, one per call; input must be an integer, since
-    /// int.Parse throws on text such as "1.5".
+    /// Only the focused field is written back, one per call; input is parsed as a float, so
+    /// text such as "1.5" is accepted.
     /// </summary>
     public void OnOverrideValues()
     {
         if (sootScaleInput.isFocused) {
-            MyPlayer.main.iedController.GetIEDByID(activeIEDID).template.sootScale = int.Parse(sootScaleInput.text);
+            MyPlayer.main.iedController.GetIEDByID(activeIEDID).template.sootScale = float.Parse(sootScaleInput.text);
             return;
         }
 
         if (particleScaleInput.isFocused) {
-            MyPlayer.main.iedController.GetIEDByID(activeIEDID).template.particleScale = int.Parse(particleScaleInput.text);
+            MyPlayer.main.iedController.GetIEDByID(activeIEDID).template.particleScale = float.Parse(particleScaleInput.text);
             return;
         }
 
         if (radiusInput.isFocused) {
-            MyPlayer.main.iedController.GetIEDByID(activeIEDID).template.effectRadius = int.Parse(radiusInput.text);
+            MyPlayer.main.iedController.GetIEDByID(activeIEDID).template.effectRadius = float.Parse(radiusInput.text);
             return;
         }
 
         if (forceInput.isFocused) {
-            MyPlayer.main.iedController.GetIEDByID(activeIEDID).template.forceMultiplier = int.Parse(forceInput.text);
+            MyPlayer.main.iedController.GetIEDByID(activeIEDID).template.forceMultiplier = float.Parse(forceInput.text);
         }
     }
 
