@@ -10,6 +10,8 @@ public class IEDs : MonoBehaviour
     public bool Active;
     float sleep = 6f;
     bool inrange;
+    int occupants;
+    Coroutine sleepRoutine;
 
     // Use this for initialization
     
@@ -46,8 +48,14 @@ public class IEDs : MonoBehaviour
     {
         if (col.transform.root.name == "Actor_MyPlayer" || col.transform.root.tag == "Vehicle")
         {
+            occupants++;
             inrange = true;
             Active = true;
+            if (sleepRoutine != null)
+            {
+                StopCoroutine(sleepRoutine);
+                sleepRoutine = null;
+            }
         }
     }
 
@@ -55,9 +63,15 @@ public class IEDs : MonoBehaviour
     {
         if (col.transform.root.name == "Actor_MyPlayer" || col.transform.root.tag == "Vehicle")
         {
+            occupants--;
+            if (occupants > 0)
+                return;
+            occupants = 0;
             inrange = false;
             
-            StartCoroutine(SleepTimer(sleep));
+            if (sleepRoutine != null)
+                StopCoroutine(sleepRoutine);
+            sleepRoutine = StartCoroutine(SleepTimer(sleep));
 
             
         }
