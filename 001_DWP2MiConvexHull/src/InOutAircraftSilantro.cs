@@ -105,14 +105,13 @@ public class InOutAircraftSilantro : MonoBehaviour,VehicleInOutInterface
     {
         try
         {
-            // A failed lookup retries by calling itself with no delay or limit, so a lasting
-            // failure recurses until the stack overflows.
+            // A failed lookup retries on the next frame until it succeeds.
             compass = (Compass)Global.MyPlayer.GetComponentInChildren<Compass>();
         }
         catch (System.Exception e)
         {
             Debug.Log("GetInCar2.resetCompass(): failed to load car compass, keep trying" + e.ToString());
-            resetCompass();
+            Invoke("resetCompass", 0f);
         }
     }
 
