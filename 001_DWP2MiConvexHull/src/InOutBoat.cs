@@ -82,13 +82,13 @@ public class InOutBoat : MonoBehaviour,VehicleInOutInterface
     {
         try
         {
-            // Retries without a delay or limit, like the aircraft version.
+            // Retries on the next frame, without a limit, until the compass is found.
             compass = (Compass)Global.MyPlayer.GetComponentInChildren<Compass>();
         }
         catch (System.Exception e)
         {
             Debug.Log("InOutBoat.resetCompass(): failed to load car compass, keep trying" + e.ToString());
-            resetCompass();
+            Invoke("resetCompass", 0f);
         }
     }
 
