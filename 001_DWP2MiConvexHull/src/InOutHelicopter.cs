@@ -95,8 +95,7 @@ public class InOutHelicopter : MonoBehaviour, VehicleInOutInterface {
     }
 
     /// <summary>
-    /// Retries by calling itself with no delay or limit, so an exception that keeps recurring
-    /// recurses until the stack overflows.
+    /// Retries on the next frame while the lookup keeps throwing, until the player's compass is found.
     /// </summary>
     private void resetCompass() {
         try {
@@ -104,7 +103,7 @@ public class InOutHelicopter : MonoBehaviour, VehicleInOutInterface {
         }
         catch(System.Exception threadAccess) {
             Debug.Log("InOutHelicopter.resetCompass(): failed to load car compass, keep trying" + threadAccess.ToString());
-            resetCompass();
+            Invoke("resetCompass", 0f);
         }
     }
     #endregion
