@@ -52,8 +52,9 @@ public class LargeStylePanel : MonoBehaviour, IPanel
         // Populate fills.
         Populate();
         ScrollToIcon(slotScript);
-        // OnEnable has already subscribed before Start runs, so this second subscription makes
-        // ScrollToIcon run twice per event until the next disable.
+        // OnEnable has already subscribed before Start runs, so that subscription is removed first
+        // to keep ScrollToIcon subscribed once.
+        Global.slots.OnStyleChanged -= ScrollToIcon;
         Global.slots.OnStyleChanged += ScrollToIcon;
     }
 
