@@ -85,16 +85,15 @@ public class MedMath : MonoBehaviour
 
             int index = br.FindIndex(element => element.Region == e.BodyReg);
 
-            // A new region is created already holding this event's rate and eff, and the lines
-            // below add them again, so the first event of a region counts twice. Example: rate 10
-            // and eff 0.25 give 20 and 0.5.
+            // A new region is created with zero rate and eff, and the lines below add this event's
+            // values, so each event counts once. Example: rate 10 and eff 0.25 give 10 and 0.25.
             if (index == -1)
             {
                 br.Add(new Blood
                 {
                     Region = e.BodyReg,
-                    Rate = e.Rate,
-                    Eff = e.Eff
+                    Rate = 0,
+                    Eff = 0
                 });
 
                 index = br.FindIndex(element => element.Region == e.BodyReg);
@@ -141,8 +140,8 @@ public class MedMath : MonoBehaviour
             rates.Add(new Blood
             {
                 Region = bodyReg,
-                Rate = rate,
-                Eff = eff
+                Rate = 0,
+                Eff = 0
             });
 
             index = rates.FindIndex(element => element.Region == bodyReg);

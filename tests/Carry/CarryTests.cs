@@ -8,7 +8,7 @@ using Xunit;
 public class CarryTests : LevelTest
 {
     // A casualty of this test's simulation, bleeding (Scalp cut) for that many minutes: about an
-    // hour makes MedMath's triage GREEN (walking wounded), four days RED, none WHITE (uninjured).
+    // hour makes MedMath's triage GREEN (walking wounded), eight days RED, none WHITE (uninjured).
     int Casualty(string name, float x, float z, int minutes = 0, int line = 0, int slot = 0)
     {
         string level = minutes == 0 ? "WHITE" : minutes < 1000 ? "GREEN" : "RED";
@@ -94,7 +94,7 @@ public class CarryTests : LevelTest
     [Fact]
     public void J21_a_patient_picked_up_follows_the_player_and_is_dropped_where_he_looks()
     {
-        int id = Casualty("Rita Red", 1, 3, 5760);
+        int id = Casualty("Rita Red", 1, 3, 11520);
         ToPlayerList();
         IntoLevel();
         var rita = Patient("Rita Red");
@@ -273,8 +273,8 @@ public class CarryTests : LevelTest
     [Fact]
     public void A_second_stretcher_patient_or_one_over_the_limit_is_not_picked_up()
     {
-        Casualty("Rita Red", 1, 3, 5760);
-        Casualty("Rob Red", -1, 3, 5760);
+        Casualty("Rita Red", 1, 3, 11520);
+        Casualty("Rob Red", -1, 3, 11520);
         ToPlayerList();
         IntoLevel();
         var reds = new[] { "Rita Red", "Rob Red" }.Select(Patient).ToArray();

@@ -6,10 +6,10 @@ using Xunit;
 public class MedMathTests : GameTest
 {
     [Fact]
-    public void A_wound_bleeds_at_twice_its_first_rate_until_a_full_treatment_stops_it()
+    public void A_wound_bleeds_at_its_rate_until_a_full_treatment_stops_it()
     {
         var med = new GameObject("Casualty").AddComponent<MedMath>();
-        med.Add("Inj", DateTime.Now.AddMinutes(-10), "Thigh", 5, 60, 0, 0, 0, 0, 0);
+        med.Add("Inj", DateTime.Now.AddMinutes(-10), "Thigh", 5, 120, 0, 0, 0, 0, 0);
         var bleeding = med.Condition(80);
         Assert.Equal(1200.0 / 5600, bleeding.Key, 3);
         Assert.Equal("Sitting", bleeding.Value);

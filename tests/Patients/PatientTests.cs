@@ -13,7 +13,7 @@ public class PatientTests : PatientTest
     public void J10_an_injured_patient_bleeds_and_shows_it()
     {
         ToPlayerList();
-        Injure("Ruth Elder", 5, 10);
+        Injure("Ruth Elder", 5, 20);
         IntoLevel();
         var ruth = (SimplePatient)Patient("Ruth Elder");
         Until(() => ruth.activeBloodCross.bloodCrossFill.fillAmount < 0.3f, "Ruth's blood cross down to 30%");
