@@ -112,6 +112,7 @@ public class MovementJob : MonoBehaviour
 
     private void getYellowPeopsTransforms()
     {
+        transforms.Clear();
         foreach(SimplePatient sPat in GameObject.FindObjectsOfType<SimplePatient>())
         {
             transforms.Add(sPat.gameObject.transform);
@@ -123,6 +124,7 @@ public class MovementJob : MonoBehaviour
     {
         GameObject sPat = new GameObject();
         Rigidbody rb = new Rigidbody();
+        Destroy(sPat);
     }
 
     private void setColliders(bool s)
