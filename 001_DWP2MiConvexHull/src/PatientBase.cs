@@ -721,9 +721,12 @@ public class PatientBase : MonoBehaviour, IPatient, IGlanceable
         }
 
         // Recomputed after every update so the panel flags always reflect the current list.
-        ValidateTreatments();
+        if (activePatientPanel != null)
+        {
+            ValidateTreatments();
 
-        activePatientPanel.closeHandler.CheckWarning(MyPlayer.main, "disable", false);
+            activePatientPanel.closeHandler.CheckWarning(MyPlayer.main, "disable", false);
+        }
     }
 
     private void ValidateTreatments()
