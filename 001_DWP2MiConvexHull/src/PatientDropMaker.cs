@@ -47,7 +47,10 @@ public class PatientDropMaker : MonoBehaviour
 
                 // Lifts or lowers the marker so it sits hover units above the hit point. For
                 // example, a hit 1.5 below with hover 0.1 moves it down 1.4.
-                this.gameObject.transform.Translate(0, hover - testHit.distance, 0);
+                if (Physics.Raycast(this.gameObject.transform.position, -Vector3.up, out RaycastHit dropHit))
+                {
+                    this.gameObject.transform.Translate(0, hover - dropHit.distance, 0);
+                }
 
             }
             // Each request moves the marker only once, so something must set MoveMarker again for
