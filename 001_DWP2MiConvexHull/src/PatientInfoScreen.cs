@@ -35,6 +35,7 @@ public class PatientInfoScreen : IScreen
 	{
 		// Wraps the text with a heading and a click hint over three lines or more.
 		info = "INFO:\n" + str + "\nLEFT CLICK: Options";
+		color = Color.white;
 	}
 	
 	public void Reset()
