@@ -146,6 +146,7 @@ public class Player : PlayerBase
             switch (handIndex)
             {
                 case 0:
+                if (leftSnapPoint == null) break;
                 // Parents to the snap point's parent and copies its local pose, so the gun ends up
                 // where the snap point is.
                 gun.transform.parent = leftSnapPoint.parent;
@@ -153,6 +154,7 @@ public class Player : PlayerBase
                 gun.transform.localRotation = leftSnapPoint.localRotation;
                 break;
                 case 1:
+                if (rightSnapPoint == null) break;
                 gun.transform.parent = rightSnapPoint.parent;
                 gun.transform.localPosition = rightSnapPoint.localPosition;
                 gun.transform.localRotation = rightSnapPoint.localRotation;
@@ -449,6 +451,7 @@ public class Player : PlayerBase
                     if (AimingIK == null)
                     {
                         AimingIK = gun.transform.root.GetComponentInChildren<AimIK>();
+                        tar = transform.root.GetComponentInChildren<CameraPositionSync>();
                     }
                 }
             }
@@ -501,9 +504,9 @@ public class Player : PlayerBase
                     }
                 }
 
-                // Throws if no CameraPositionSync was found; tar is set only on the first frame
-                // when AimingIK was null.
-                tar.playertar = GunPosition;
+                // Skipped if no CameraPositionSync was found; tar is set whenever AimingIK is
+                // looked up.
+                if (tar != null) tar.playertar = GunPosition;
             }
             else
             {
