@@ -213,7 +213,7 @@ public class PlayerMenuManager : MonoBehaviour
         List<int> userIDs = new List<int>();
         foreach (PlayerOptionHandler playerOption in playerOptions)
         {
-            if (playerOption.isSelected)
+            if (playerOption.isSelected && playerOption.data.user != null)
             {
                 userIDs.Add(playerOption.data.user.Id);
             }
@@ -233,7 +233,7 @@ public class PlayerMenuManager : MonoBehaviour
             List<int> userIDs = new List<int>();
             foreach (PlayerOptionHandler playerOption in playerOptions)
             {
-                if (playerOption.isSelected)
+                if (playerOption.isSelected && playerOption.data.user != null)
                 {
                     userIDs.Add(playerOption.data.user.Id);
                     // This runs once for each selected player, not once per assignment.
@@ -256,7 +256,7 @@ public class PlayerMenuManager : MonoBehaviour
         List<int> userIDs = new List<int>();
         foreach (PlayerOptionHandler playerOption in playerOptions)
         {
-            if (playerOption.isSelected)
+            if (playerOption.isSelected && playerOption.data.user != null)
             {
                 userIDs.Add(playerOption.data.user.Id);
             }
