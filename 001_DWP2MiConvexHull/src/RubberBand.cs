@@ -66,11 +66,13 @@ public class RubberBand : MonoBehaviour {
     }
 
     void OnTriggerExit(Collider other) {
-        if( other.CompareTag("Player") && other.GetComponent<MyPlayer>() != null ) {
+        if( other.CompareTag("Player") && other.GetComponent<MyPlayer>() != null && other.GetComponent<MyPlayer>().Id == Global.PlayerId ) {
             isWarning = true;
             // thisPlayer is only set on a matching enter, so exit before any enter has nothing to
             // notify.
-            thisPlayer.OnStartRubberband();
+            if( thisPlayer != null ) {
+                thisPlayer.OnStartRubberband();
+            }
         }
     }
 
@@ -82,6 +84,11 @@ public class RubberBand : MonoBehaviour {
         {
             timer += Time.deltaTime;
         }
+
+        if (thisPlayer == null) {
+            return;
+        }
+        dist = Vector3.Distance(thisPlayer.transform.position, transform.position);
 
         // Breaks off when within 0.1 of the exit range, when the warning timer runs out for the
         // local player, or when no patient panel is open.
