@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 public class SFSDBQueries
 {
@@ -124,13 +125,13 @@ public class SFSDBQueries
     public string SendPatientDrop(int id, string simName, Vector3 pos)
     {
         //This Query Updates The Patients Position Coordinates, And Clears Their Player_ID (Used When Dropping)
-        return "UPDATE patient SET player_id = 0,  pos_x = " + pos.x + ",  pos_y = " + pos.y + ",  pos_z = " + pos.z + ",  moved = 1  WHERE id = " + id + " AND simulation = '" + Esc(simName) + "'";
+        return "UPDATE patient SET player_id = 0,  pos_x = " + pos.x.ToString(CultureInfo.InvariantCulture) + ",  pos_y = " + pos.y.ToString(CultureInfo.InvariantCulture) + ",  pos_z = " + pos.z.ToString(CultureInfo.InvariantCulture) + ",  moved = 1  WHERE id = " + id + " AND simulation = '" + Esc(simName) + "'";
     }
 
     public string SendPatientPosition(int id, string simName, Vector3 pos)
     {
         //This Query Updates The Patients Position Coordinates, Only Used For Carried Patients
-        return "UPDATE patient SET pos_x = " + pos.x + ",  pos_y = " + pos.y + ",  pos_z = " + pos.z + ",  moved = 1  WHERE id = " + id + " AND player_id > 0  AND simulation = '" + Esc(simName) + "'";
+        return "UPDATE patient SET pos_x = " + pos.x.ToString(CultureInfo.InvariantCulture) + ",  pos_y = " + pos.y.ToString(CultureInfo.InvariantCulture) + ",  pos_z = " + pos.z.ToString(CultureInfo.InvariantCulture) + ",  moved = 1  WHERE id = " + id + " AND player_id > 0  AND simulation = '" + Esc(simName) + "'";
     }
 
     public string SendDeleteTarp(int id, string simName)
@@ -142,7 +143,7 @@ public class SFSDBQueries
     public string ThrowTarpInsert(string color, Vector3 pos, Vector3 rot, string simName)
     {
         //This Query Inserts A New Tarp Into Database
-        return "INSERT INTO tarp ( simulation, color, pos_x, pos_y, pos_z, rot_x, rot_y, rot_z )  VALUES ( '" + Esc(simName) + "' , '"+Esc(color)+"' , '"+pos.x+"' , '"+pos.y+"' , '"+pos.z+"' ,"+rot.x+" , "+rot.y+", "+rot.z+" )";
+        return "INSERT INTO tarp ( simulation, color, pos_x, pos_y, pos_z, rot_x, rot_y, rot_z )  VALUES ( '" + Esc(simName) + "' , '"+Esc(color)+"' , '"+pos.x.ToString(CultureInfo.InvariantCulture)+"' , '"+pos.y.ToString(CultureInfo.InvariantCulture)+"' , '"+pos.z.ToString(CultureInfo.InvariantCulture)+"' ,"+rot.x.ToString(CultureInfo.InvariantCulture)+" , "+rot.y.ToString(CultureInfo.InvariantCulture)+", "+rot.z.ToString(CultureInfo.InvariantCulture)+" )";
     }
 
     public string SendPatientToHospital(int id, string simName, int hosID)
@@ -187,8 +188,8 @@ public class SFSDBQueries
 
     public string PatInUseZero(int id, string simName, int playerID)
     {
-        //This Query Marks The Patient As Moved
-        return "UPDATE patient SET moved = 1  WHERE id = " + id + " AND simulation = '" + Esc(simName) + "'";
+        //This Query Clears The Patients In Use Player And Marks The Patient As Moved
+        return "UPDATE patient SET InUseBy = 0,  moved = 1  WHERE id = " + id + " AND simulation = '" + Esc(simName) + "'";
     }
 
     public string SendDeleteTag(int id)
@@ -227,9 +228,9 @@ public class SFSDBQueries
         // age is written quoted, relying on the database to convert the text to a number.
         query = query + end2 + age + end1;
         query = query + end2 + Esc(sex) + end1;
-        query = query + pos.x + end3;
-        query = query + pos.y + end3;
-        query = query + pos.z + end3;
+        query = query + pos.x.ToString(CultureInfo.InvariantCulture) + end3;
+        query = query + pos.y.ToString(CultureInfo.InvariantCulture) + end3;
+        query = query + pos.z.ToString(CultureInfo.InvariantCulture) + end3;
         // moved is set to 1 so a newly added patient is picked up like any moved patient.
         query = query + 1 + end3;
         query = query + weight;
@@ -241,7 +242,7 @@ public class SFSDBQueries
     public string AddPlayerPatient(string name, string triage, int avatarid, Vector3 pos)
     {
         //This Query Inserts A Player As A New Patient TO The Database
-        return "INSERT INTO patient (name, triage_level, simulation, player_id, pos_x, pos_y, pos_z, presentation, moved, weight) VALUES ('" + Esc(name) + "(" + avatarid + ")', '" + Esc(triage) + "', '" + Esc(Global.SimulationName) + "', '" + Global.PlayerId + "', '" + pos.x + "', '" + (pos.y - .2) + "', '" + pos.z + "', 'Filler', 1, 85)";
+        return "INSERT INTO patient (name, triage_level, simulation, player_id, pos_x, pos_y, pos_z, presentation, moved, weight) VALUES ('" + Esc(name) + "(" + avatarid + ")', '" + Esc(triage) + "', '" + Esc(Global.SimulationName) + "', '" + Global.PlayerId + "', '" + pos.x.ToString(CultureInfo.InvariantCulture) + "', '" + (pos.y - .2).ToString(CultureInfo.InvariantCulture) + "', '" + pos.z.ToString(CultureInfo.InvariantCulture) + "', 'Filler', 1, 85)";
     }
 
     //This Query gets a random presentation based on age, sex and triage level. Only used for shooting studies
@@ -273,9 +274,9 @@ public class SFSDBQueries
     public string PutPatientInAmbulance(int id, int count, string ambname)
     {
         // count picks the column name, so p1 with count 1; it is spliced in unescaped and must be
-        // a small integer for which a pN column exists. No simulation filter is applied, so the
-        // ambulance name alone selects the row.
-        return "UPDATE assets SET p" +count+ " = " + id + " WHERE name = '" + Esc(ambname) + "'";
+        // a small integer for which a pN column exists. The ambulance name and the current
+        // simulation together select the row.
+        return "UPDATE assets SET p" +count+ " = " + id + " WHERE name = '" + Esc(ambname) + "' AND simulation = '" + Esc(Global.SimulationName) + "'";
     }
 
     public string FromAmbToHosp(int id, string ambname, string time)
@@ -291,7 +292,7 @@ public class SFSDBQueries
     public string SendPatientsDrop(int id, int id2, int id3, string simName, Vector3 pos)
     {
         //This Query Updates The Patients Position Coordinates, And Clears Their Player_ID (Used When Dropping)
-        return "UPDATE patient SET player_id = 0,  pos_x = " + pos.x + ",  pos_y = " + pos.y + ",  pos_z = " + pos.z + ",  moved = 1  WHERE (id = " + id + " OR id = " + id2 + " OR id = " + id3 + ") AND simulation = '" + Esc(simName) + "'";
+        return "UPDATE patient SET player_id = 0,  pos_x = " + pos.x.ToString(CultureInfo.InvariantCulture) + ",  pos_y = " + pos.y.ToString(CultureInfo.InvariantCulture) + ",  pos_z = " + pos.z.ToString(CultureInfo.InvariantCulture) + ",  moved = 1  WHERE (id = " + id + " OR id = " + id2 + " OR id = " + id3 + ") AND simulation = '" + Esc(simName) + "'";
     }
 
     public string CheckPatDBinfo(int pid, string simName)

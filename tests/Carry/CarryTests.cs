@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -113,6 +114,29 @@ public class CarryTests : LevelTest
         Assert.True(Vector3.Dot(at - Me.transform.position, Me.transform.forward) > 1.5f && Vector3.Distance(at, Me.transform.position) < 4, "dropped in front: " + at);
         Until(() => Int("SELECT player_id FROM patient WHERE id = @p0", id) == 0, "the drop stored");
         Assert.Equal(at.z, Convert.ToDouble(Scalar("SELECT pos_z FROM patient WHERE id = @p0", id)), 1);
+    }
+
+    [Fact]
+    public void A_drop_is_stored_on_a_machine_that_writes_decimal_commas()
+    {
+        int id = Casualty("Wanda White", 0, 4);
+        ToPlayerList();
+        IntoLevel();
+        var wanda = Patient("Wanda White");
+        PickUp(wanda);
+        WalkOn(8);
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            ClickGround();
+            Until(() => !Carries(wanda) && wanda.PlayerId == 0, "dropped", 20);
+            Until(() => Int("SELECT player_id FROM patient WHERE id = @p0", id) == 0, "the drop stored");
+            Assert.Equal(wanda.transform.position.z, Convert.ToDouble(Scalar("SELECT pos_z FROM patient WHERE id = @p0", id)), 1);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        }
     }
 
     [Fact]
