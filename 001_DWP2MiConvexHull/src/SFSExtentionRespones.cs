@@ -384,6 +384,7 @@ public class SFSExtentionRespones
                 Global.MyPlayer.StopAnyTreatment();
             }
 
+            simulation = NIMSPro3.simulation;
             simulation.CreatePatientFromPlayer(unit_name, pid, avatarID, pos, rot, gender, age, weight, 0);
             // The player's avatar is hidden, because the new patient object at the same position
             // takes its place.
