@@ -8,7 +8,7 @@ public class SFSOccupants : SFSObject, ISFSOccupants
     public SFSOccupants(int max)
     {
         PutInt(KEY_MAX, max);
-        PutIntArray(KEY_OCCUPANTS, new int[max]);
+        PutIntArray(KEY_OCCUPANTS, new int[0]);
     }
 
     public SFSOccupants(ISFSObject occupants)
