@@ -314,7 +314,7 @@ public class SimplePatient : PatientBase
                 AI(false);
             }
 
-            if (dropPending && navMeshAgent.velocity.x < 0.01f && navMeshAgent.velocity.z < 0.01f)
+            if (dropPending && Mathf.Abs(navMeshAgent.velocity.x) < 0.01f && Mathf.Abs(navMeshAgent.velocity.z) < 0.01f)
             {
                 dropPendingLowVelocityCount++;    
             }
@@ -505,9 +505,13 @@ public class SimplePatient : PatientBase
             newSafePos = hit.position;
             Debug.Log("Patient SUCCEEDED in finding a safe spot");
         }
+        else if (UnityEngine.AI.NavMesh.SamplePosition(_safeZone.position, out hit, _radius * 2f, 1))
+        {
+            newSafePos = hit.position;
+            Debug.Log("Patient SUCCEEDED in finding a safe spot");
+        }
         else
         {
-            EvacPatientToSafety(_safeZone, _radius);
             Debug.Log("Patients FAILED to find a safe spot");
             return;
         }
