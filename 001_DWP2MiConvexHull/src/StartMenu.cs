@@ -59,6 +59,7 @@ public class StartMenu : MonoBehaviour
 	private string[] roomStrings;
 	private bool stopped;
 	private bool started = false;
+	private bool awaitingRoomJoin = false;
 
 	public bool Stop
 	{
@@ -355,6 +356,20 @@ public class StartMenu : MonoBehaviour
         {
             AdminMenuManager.ReceiveAllIEDDescriptions();
         }
+        if (awaitingRoomJoin && RoomMatchesSimulation())
+        {
+            awaitingRoomJoin = false;
+            GetPlayers();
+        }
+	}
+
+	//=============================================================================
+	private bool RoomMatchesSimulation()
+	{
+		string roomName = Global.SimulationRoom?.Name ?? "badsim";
+		if (roomName == "Residential_3D")
+			roomName = "Residential 3D";
+		return Global.SimulationName == roomName || Global.SimulationName == Global.SimulationRoom?.Name;
 	}
 
 	//=============================================================================
@@ -365,6 +380,7 @@ public class StartMenu : MonoBehaviour
 		}
 		loadingScreen.label = "LOADING.";
 		started = false;
+		awaitingRoomJoin = false;
 		ChangeScreen (connectScreen);
 
 		Global.ShowMessage( "Room Join Error. Reason: " + error );
@@ -409,10 +425,10 @@ public class StartMenu : MonoBehaviour
 		string cmd = (string) e.Params ["cmd"];
 		SFSObject dataIn = (SFSObject) e.Params ["params"];
 
-        if (Global.SimulationName != (Global.SimulationRoom?.Name ?? "badsim"))
+        if (!RoomMatchesSimulation())
         {
-            Debug.LogError("Attempted to get players before room was joined. Trying Again");
-            GetPlayers();
+            Debug.LogError("Attempted to get players before room was joined. Waiting for room join.");
+            awaitingRoomJoin = true;
             return;
         }
 
