@@ -74,8 +74,9 @@ public class StylePanel : MonoBehaviour, IPanel
 
         // Highlights the icon for the slot's current object right after the list is built.
         ScrollToIcon(slotScript);
-        // OnEnable runs before Start, so this second subscription makes ScrollToIcon fire twice
-        // per change while the panel stays enabled.
+        // OnEnable runs before Start, so the earlier subscription is removed first to keep
+        // ScrollToIcon registered once while the panel stays enabled.
+        Global.slots.OnStyleChanged -= ScrollToIcon;
         Global.slots.OnStyleChanged += ScrollToIcon;
     }
 
