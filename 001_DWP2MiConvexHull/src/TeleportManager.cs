@@ -80,6 +80,11 @@ public class TeleportManager : MonoBehaviour
     {
         OpenVR.Compositor.FadeGrid(0.5f, true);
 
+        if (carryAvatar)
+        {
+            Global.MyPlayer.Avatar.transform.SetParent(movingObject);
+        }
+
         yield return new WaitForSeconds(1);
 
         // The zone's stored result rotation is Euler angles and must be converted.
