@@ -10,7 +10,7 @@ public class TimerFixedUpdate : Timer
 
     public override void UpdateTimer()
     {
-        this.Tick += Time.fixedDeltaTime;
+        this.Tick += Time.deltaTime;
         CheckTimer();
     }
 }
