@@ -27,7 +27,7 @@ public class UIActionButtonReplacer : UIActionButtonNew {
             }
         }
 
-        if (Global.MyPlayer.isTreating || activePatientPanel.isMyTreatmentOngoing || activePatientPanel.isOtherTreatmentOngoing) {
+        if (Global.MyPlayer.isTreating || (activePatientPanel != null && (activePatientPanel.isMyTreatmentOngoing || activePatientPanel.isOtherTreatmentOngoing))) {
             return true;
         } else {
             return false;
