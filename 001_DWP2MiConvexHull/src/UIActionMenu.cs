@@ -153,7 +153,7 @@ public class UIActionMenu : MonoBehaviour
     /// </summary>
     public void CheckForExistingTreatments()
     {
-        for (int i = 0; i < buttons.Count; i ++, i ++)
+        for (int i = 0; i < buttons.Count; i ++)
         {
             foreach(var inj in Core.activePatient.GetInjuries())
             {
