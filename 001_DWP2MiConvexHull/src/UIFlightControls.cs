@@ -61,9 +61,8 @@ public class UIFlightControls : MonoBehaviour
     
     // Pool of 25 tape marks: 20 on screen plus 5 spare to recycle.
     _airSpeedIncrements = new UIIncrementNumbered[AIRSPEED_NUMBER_INCREMENTS_ONSCREEN + POOL_BUFFER];
-    // Loop starts at _currentAirSpeed, so a nonzero speed leaves low pool slots null. A speed
-    // above 24 leaves the whole pool empty.
-    for (int index = _currentAirSpeed; index < AIRSPEED_NUMBER_INCREMENTS_ONSCREEN + POOL_BUFFER; index++)
+    // Loop starts at 0, so every pool slot is filled.
+    for (int index = 0; index < AIRSPEED_NUMBER_INCREMENTS_ONSCREEN + POOL_BUFFER; index++)
     {
       _airSpeedIncrements[index] = Instantiate(_airSpeedIncrement, _airSpeedIncrementsParent, false);
       _airSpeedIncrements[index].SetIncrementValue(
@@ -77,8 +76,8 @@ public class UIFlightControls : MonoBehaviour
     _airSpeedText.text = _currentAirSpeed.ToString();
 
     _altitudeIncrements = new UIIncrementNumbered[ALTITUDE_NUMBER_INCREMENTS_ONSCREEN + POOL_BUFFER];
-    // Same start rule as the speed tape, using _currentAltitude.
-    for (int index = _currentAltitude; index < ALTITUDE_NUMBER_INCREMENTS_ONSCREEN + POOL_BUFFER; index++)
+    // Same start rule as the speed tape.
+    for (int index = 0; index < ALTITUDE_NUMBER_INCREMENTS_ONSCREEN + POOL_BUFFER; index++)
     {
       _altitudeIncrements[index] = Instantiate(_altitudeIncrement, _altitudeIncrementsParent, false);
       _altitudeIncrements[index].SetIncrementValue(
