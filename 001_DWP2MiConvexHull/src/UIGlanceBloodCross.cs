@@ -86,10 +86,11 @@ public class UIGlanceBloodCross : MonoBehaviour
 
     public void ApplyData()
     {
-        data = target.data;
+        data = target != null ? target.data : null;
 
         //Blood bar display
-        bloodCrossFill.fillAmount = data.bloodLevel;
+        if (data != null)
+            bloodCrossFill.fillAmount = data.bloodLevel;
 
         if (bloodCrossFill.fillAmount < 1)
         {
