@@ -134,6 +134,21 @@ public class UIPanelManager : MonoBehaviour
     }
 
     /// <summary>
+    /// Closing the panel stopped the coroutines that free finished video players; reopening it
+    /// starts them again.
+    /// </summary>
+    private void OnEnable()
+    {
+        foreach (VideoPlayer videoPlayer in videoPlayers)
+        {
+            if (videoPlayer.gameObject.activeSelf)
+            {
+                StartCoroutine(IOnAssignVideo(videoPlayer));
+            }
+        }
+    }
+
+    /// <summary>
     /// Each texture is released and unhooked so that a later CreateRTs does not leak the GPU memory
     /// of the old one.
     /// </summary>
@@ -521,7 +536,7 @@ public class UIPanelManager : MonoBehaviour
         {
             foreach (UIPanelHandler bankItem in MyPlayer.main.panelLoaderScript.injuryPanelBank)
             {
-                if (injID == bankItem.template.injID)
+                if (injID == bankItem.template.injID && !injSubpanels.Exists(p => p.template.injID == injID))
                 {
                     UIPanelHandler newInjury = Instantiate(bankItem);
                     injSubpanels.Add(newInjury);
