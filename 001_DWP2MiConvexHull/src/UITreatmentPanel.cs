@@ -125,7 +125,8 @@ public class UITreatmentPanel : MonoBehaviour
         {
             if (Core.glanceableActive.data.isWitness)
             {
-                string statement = activePatient.DialogPresentation.Substring(activePatient.DialogPresentation.LastIndexOf("STATEMENT:"));
+                int statementStart = activePatient.DialogPresentation.LastIndexOf("STATEMENT:");
+                string statement = statementStart >= 0 ? activePatient.DialogPresentation.Substring(statementStart) : "Witness has no information.";
                 descriptionText.text = statement;
             }
             else
