@@ -57,6 +57,7 @@ public class VRIKActivator : MonoBehaviour
     void OnEnable()
     {
         // Start is also called on enable, so goals are found twice on first activation.
-        Start();
+        if (VRIKHandlerManager.Instance != null)
+            Start();
     }
 }
