@@ -53,9 +53,9 @@ public class VehicleHandler
                         vehToRegister.Name(_roomVar.Name);
                         AddToLocalDictionary(_roomVar.Name, vehToRegister);
 
-                        // If the server copy is away from home, the server is overwritten with
+                        // If the server copy is at home, the server is overwritten with
                         // this local transform; otherwise the server state is applied locally.
-                        if (!sfsVehicle.isHome())
+                        if (sfsVehicle.isHome())
                         {
                             sfsVehicle.putPosition(vehToRegister.GetTransform(), Vector3.zero, 0, 0);
                             sendPosition(sfsVehicle);

@@ -377,7 +377,7 @@ namespace SmartFoxServer
         }
 
         // The scene vehicles' room variables (table vehicle) a new simulation room starts with: no one
-        // aboard, not evacuating, away from home (so the first client to register one sends its pose).
+        // aboard, not evacuating, at home (so the first client to register one sends its pose).
         public void AddVehicles(SFSObject vars)
         {
             foreach (Dictionary<string, object> row in db.RawRows("SELECT name, idx, passengers, patients FROM vehicle"))
@@ -394,7 +394,7 @@ namespace SmartFoxServer
                 vehicle.PutFloat("w", 0);
                 vehicle.PutFloat("rp", 0);
                 vehicle.PutBool("v", true);
-                vehicle.PutBool("h", false);
+                vehicle.PutBool("h", true);
                 vehicle.PutBool("tx", false);
                 vehicle.PutSFSObject("d", Seats(1));
                 vehicle.PutSFSObject("pa", Seats(Convert.ToInt32(row["passengers"])));
@@ -431,8 +431,8 @@ namespace SmartFoxServer
                 SFSArray pts = new SFSArray();
                 switch (c)
                 {
-                    // The pose only: who is aboard stays as kept here.
-                    case "u": foreach (string key in new[] { "p", "r", "t", "w", "rp" }) vehicle.Put(key, update.GetData(key)); break;
+                    // The pose only: who is aboard stays as kept here. A vehicle with a pose is no longer home.
+                    case "u": foreach (string key in new[] { "p", "r", "t", "w", "rp" }) vehicle.Put(key, update.GetData(key)); vehicle.PutBool("h", false); break;
                     case "ad": AddOccupant(vehicle, "d", p.GetInt("o")); break;
                     case "ap": AddOccupant(vehicle, "pa", p.GetInt("o")); break;
                     case "rd": RemoveOccupant(vehicle, "d", p.GetInt("o")); break;

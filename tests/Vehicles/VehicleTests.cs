@@ -34,8 +34,22 @@ public class VehicleTests : LevelTest
             Until(() => GameObject.Find(name) != null && Global.vehicles.GetVehicle(name) != null, name + " registered");
         }
         Assert.Equal("12", GameObject.Find("Amb_12").transform.Find("BackNumbers").GetComponent<TextMeshPro>().text);
-        // The server's copies were away from home: they now hold the scene's poses.
+        // The server's copies were at home: they now hold the scene's poses.
         Until(() => Near(Kept("X_5").Position, Scenes.AircraftSpot, 0.05f) && Near(Kept("Amb_12").Position, Scenes.AmbulanceSpot, 0.05f), "the poses sent");
+    }
+
+    [Fact]
+    public void A_vehicle_driven_away_before_this_client_joins_is_shown_where_it_was_driven()
+    {
+        ToPlayerList();
+        using var peer = Other("p");
+        var moved = new SFSVehicle(peer.Sfs.LastJoinedRoom.GetVariable("Amb_12").GetSFSObjectValue());
+        var target = Scenes.AmbulanceSpot + new Vector3(0, 0, 10);
+        moved.putPosition(new SFSVector3(target), new SFSVector3(0, 90, 0), new SFSVector3(0, 0, 0), 0, 0);
+        Send(peer, "u", "Amb_12", "vehicle", (ISFSObject)moved);
+        IntoLevel();
+        Until(() => Near(GameObject.Find("Amb_12").transform.position, target, 0.05f), "the ambulance where it was driven");
+        Assert.True(Near(Kept("Amb_12").Position, target, 0.05f));
     }
 
     [Fact]
