@@ -30,7 +30,7 @@ public class Walk : MonoBehaviour
 
     private void Start()
     {
-        
+        target = transform.position;
     }
 
     private void OnEnable()
@@ -126,7 +126,7 @@ public class Walk : MonoBehaviour
         
         // Rig position is captured at landing, so the target is relative to where the rig stood
         // then.
-        currentPosition = new Vector3(transform.position.x, 0, transform.position.z);
+        currentPosition = transform.position;
     }
 
     private void CalculateTarget()
