@@ -57,9 +57,8 @@ public class WitnessRoomDisplayManager : MonoBehaviour
 
     private void PopulateList()
     {
-        // Old rows are cleared only when there are witnesses, so an empty room leaves the previous
-        // rows showing.
-        if (witnessRoomScript.witnesses.Count > 0)
+        // Old rows are cleared whenever any exist, so an empty room shows an empty list.
+        if (_missingPersonAnchor.childCount > 0)
         {
             foreach(Transform child in _missingPersonAnchor)
             {
