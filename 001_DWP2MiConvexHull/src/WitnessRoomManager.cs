@@ -9,12 +9,19 @@ public class WitnessRoomManager : MonoBehaviour
     // this list tells us which patients are witnesses - and it's used when a patient dies
     public List<string> witnesses = new List<string>();
 
+    // number of each patient's colliders currently inside the trigger
+    private readonly Dictionary<SimplePatient, int> insideColliders = new Dictionary<SimplePatient, int>();
+
     private void OnTriggerEnter(Collider other)
     {
         if (other.gameObject.CompareTag("Patient"))
         {
             // Assumes every collider tagged "Patient" has a SimplePatient on itself or a parent.
             SimplePatient tempPatient = other.gameObject.GetComponentInParent<SimplePatient>();
+
+            int count;
+            insideColliders.TryGetValue(tempPatient, out count);
+            insideColliders[tempPatient] = count + 1;
 
             // update patient - sets witness value to true
             tempPatient.CheckPatientWitnessRoom(true);
@@ -37,10 +44,19 @@ public class WitnessRoomManager : MonoBehaviour
         {
             SimplePatient tempPatient = other.gameObject.GetComponentInParent<SimplePatient>();
 
+            int count;
+            insideColliders.TryGetValue(tempPatient, out count);
+            if (count > 1)
+            {
+                insideColliders[tempPatient] = count - 1;
+                return;
+            }
+            insideColliders.Remove(tempPatient);
+
             // update patient - sets witness value to false
             tempPatient.CheckPatientWitnessRoom(false);
 
-            // Removes one matching name, even if another collider of that patient is still inside.
+            // Removes the name once no collider of that patient is still inside.
             witnesses.Remove(tempPatient.DialogName);
         }
     }
