@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using Sfs2X.Entities;
 using Sfs2X.Core;
 using Sfs2X.Entities.Variables;
@@ -2196,9 +2197,9 @@ public class Simulation : MonoBehaviour {
     {
         string query = "";
         query = "UPDATE patient SET player_id = 0, " +
-            " pos_x = " + pos.x + ", " +
-                " pos_y = " + pos.y + ", " +
-                " pos_z = " + pos.z + ", " +
+            " pos_x = " + pos.x.ToString(CultureInfo.InvariantCulture) + ", " +
+                " pos_y = " + pos.y.ToString(CultureInfo.InvariantCulture) + ", " +
+                " pos_z = " + pos.z.ToString(CultureInfo.InvariantCulture) + ", " +
                 " moved = 1 " +
                 " WHERE id = " + id + " AND simulation = '" + EscapeSql(Global.SimulationName) + "'";
 
