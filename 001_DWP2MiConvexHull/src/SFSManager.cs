@@ -99,7 +99,8 @@ public class SFSManager : MonoBehaviour
     {
         if (main != null)
         {
-            Destroy(this);
+            Destroy(gameObject);
+            return;
         }
         else
         {
