@@ -530,7 +530,7 @@ public class PatientBase : MonoBehaviour, IPatient, IGlanceable
         // 0.3 units along the anchor's negative z axis.
         activeGlancePanel.glancePanelHandler.transform.parent = anchor;
         activeGlancePanel.glancePanelHandler.transform.localPosition = new Vector3(0f, 0f, -0.3f);
-        if (data.isWitness)
+        if (data.isWitness && this.DialogPresentation.Contains("STATEMENT:"))
         {
             string temp = this.DialogPresentation.Substring(this.DialogPresentation.LastIndexOf("STATEMENT:"));
             temp = temp.Replace("STATEMENT:", "\"");

@@ -331,11 +331,10 @@ public class UIPanelManager : MonoBehaviour
 
     public void AssignWitnessStatement()
     {
-        if (activePatient.data.isWitness)
+        if (activePatient.data.isWitness && activePatient.DialogPresentation.Contains("STATEMENT:"))
         {
             // Keeps the text from the last "STATEMENT:" marker on and swaps the marker for an
-            // opening quote. LastIndexOf gives -1 when the marker is absent, and Substring then
-            // throws.
+            // opening quote.
             string statement = activePatient.DialogPresentation.Substring(activePatient.DialogPresentation.LastIndexOf("STATEMENT:"));
             statement = statement.Replace("STATEMENT:", "\"");
             witnessText.text = statement + "\"";
