@@ -1,4 +1,4 @@
-// The level scene's carrying and crew-command part (jobs J21-J25) as the editor's scene would hold
+// The level scene's carrying and crew-command part as the editor's scene would hold
 // it: what MyPlayer's drop, command and follow paths reference (drop menu, command panel, follow
 // agent), the player menu's tag menu, and a line-up with its missing-persons board and a witness
 // room with its board. The patient panel's Pick Up button is in Patients.cs.

@@ -1,4 +1,4 @@
-// The level scene's player part (jobs J6-J9) as the editor's scene would hold it: MyPlayer and the
+// The level scene's player part as the editor's scene would hold it: MyPlayer and the
 // objects it references, the start points, a floor and one networked object; and
 // (SetSimulationPrefabs) the blank prefabs scene 0's Simulation hands to the scene loader.
 using System.Reflection;

@@ -1,4 +1,4 @@
-// The level scene's patient part (jobs J10-J20) as the editor's scene and prefabs would hold it:
+// The level scene's patient part as the editor's scene and prefabs would hold it:
 // the patient prefab's parts (Level.cs's PatientPrefab ends in PatientParts), its glance card and
 // assessment panel, the parts the loader's treatment and injury prefabs lack, MyPlayer's patient
 // notices and menus, the legacy 2D medical module and the paper tag sheets (resources FloridaTag and
@@ -141,7 +141,7 @@ public static partial class Scenes
         var tags = new[] { Core.Action.SET_TAG_P0, Core.Action.SET_TAG_P1, Core.Action.SET_TAG_P2, Core.Action.SET_TAG_P3 };
         for (int i = 0; i < 4; i++) panel.tagButtons.Add(PanelButton(treat, "P" + i, tags[i], -0.3f + 0.15f * i, -0.15f));
         PanelButton(treat, "NoTag", Core.Action.SET_TAG_NONE, 0.3f, -0.15f);
-        PanelButton(treat, "PickUp", Core.Action.PICK_UP, 0, -0.22f).button = UIActionButtonNew.Button.PICKUP; // carrying (J21)
+        PanelButton(treat, "PickUp", Core.Action.PICK_UP, 0, -0.22f).button = UIActionButtonNew.Button.PICKUP; // carrying
         PanelButton(panel.abortPanel, "ConfirmAbort", Core.Action.ABORT_CONFIRM, -0.1f, 0).transform.localPosition += new Vector3(0, 0, -0.01f);
         PanelButton(panel.abortPanel, "CancelAbort", Core.Action.ABORT_CANCEL, 0.1f, 0).transform.localPosition += new Vector3(0, 0, -0.01f);
 

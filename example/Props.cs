@@ -1,4 +1,4 @@
-// The level scene's props part (jobs J32-J41) as the editor's scene would hold it: a door of each
+// The level scene's props part as the editor's scene would hold it: a door of each
 // networked kind, a room with its door group, door panel, room switcher, door slot and style and
 // option panels (asset bundle "nimsprobundle": blank style prefabs and icons), a paint room, the
 // HUD display, compass and north marker, the admin menu, and MyPlayer's impact prefabs. Scene 0's

@@ -1,4 +1,4 @@
-// The level scene's VR part (jobs J42-J47) as the editor's project would hold it. The VR build
+// The level scene's VR part as the editor's project would hold it. The VR build
 // (program argument "vr", Scenes.VR) gives every avatar a VR body (AddVRRig: VRIK and its
 // activators, gloved hands with finger posers and finger IK targets; the armed avatar's gun
 // tracked, in a holster) and puts the SteamVR camera rig (headset, controllers, trackers:

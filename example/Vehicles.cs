@@ -1,4 +1,4 @@
-// The level's vehicles (jobs J26-J31) as the editor's scene would hold them: an ambulance and one
+// The level's vehicles as the editor's scene would hold them: an ambulance and one
 // vehicle of each operated kind (car, boat, helicopter, aircraft), blank bodies carrying the
 // components the scripts use; the flight instrument panel and MFD objects the aircraft look up; the
 // hospital drop-off trigger; the ambulance and hospital menus and the refusals MyPlayer shows.

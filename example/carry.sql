@@ -1,4 +1,4 @@
--- Carrying and crew commands (J21-J25): the casualties of "trainer sim", the simulation the user
+-- Carrying and crew commands: the casualties of "trainer sim", the simulation the user
 -- "trainer" makes (it has its own crew, so create_sim copies none of the template's patients into
 -- it). Positions are relative to the PatientStartPoint; a Scalp cut bleeding eight days makes Rita
 -- RED, one bleeding an hour makes Gil GREEN (walking wounded, line 1); Wanda and Will are

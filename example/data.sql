@@ -1,4 +1,4 @@
--- The menus' input (jobs J1-J5): the template simulation whose players "create_sim" copies into a
+-- The menus' input: the template simulation whose players "create_sim" copies into a
 -- new simulation, and a registration roster for fast login: today's scenario "trainer sim" (the
 -- simulation the user "trainer" creates), its crew and who is assigned to which unit; and the crew
 -- of the simulation "Residential_3D", kept under the name "Residential 3D".

@@ -1,4 +1,4 @@
--- The level's input (jobs J6-J9): the template simulation's patients and tarp (create_sim copies
+-- The level's input: the template simulation's patients and tarp (create_sim copies
 -- them into each new simulation, patient positions are relative to the PatientStartPoint), one
 -- row of each medical bank (the images are blank PNG headers) and a hospital of jurisdiction 0.
 INSERT INTO patient (simulation, name, presentation, triage_level, sex, age, weight, pos_x, pos_y, pos_z) VALUES

@@ -1,4 +1,4 @@
--- The patients' input (jobs J10-J20): the body regions and medical banks beyond level.sql's one row
+-- The patients' input: the body regions and medical banks beyond level.sql's one row
 -- each. Every region has an injury and a treatment (an injury joins the treatments of its region);
 -- BATH (region 0) is the assessment. Videos are blank files in StreamingAssets; images blank PNG
 -- headers. Rates are mL/min, bleed_eff the share of a region's bleeding a treatment stops.

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-// Jobs J21-J25 from the program's start, and the rules they rest on.
+// The jobs from the program's start, and the rules they rest on.
 public class CarryTests : LevelTest
 {
     // A casualty of this test's simulation, bleeding (Scalp cut) for that many minutes: about an
@@ -93,7 +93,7 @@ public class CarryTests : LevelTest
     }
 
     [Fact]
-    public void J21_a_patient_picked_up_follows_the_player_and_is_dropped_where_he_looks()
+    public void A_patient_picked_up_follows_the_player_and_is_dropped_where_he_looks()
     {
         int id = Casualty("Rita Red", 1, 3, 11520);
         ToPlayerList();
@@ -140,7 +140,7 @@ public class CarryTests : LevelTest
     }
 
     [Fact]
-    public void J21_with_more_than_one_carried_the_drop_menu_drops_one_or_all()
+    public void With_more_than_one_carried_the_drop_menu_drops_one_or_all()
     {
         Casualty("Wanda White", 0, 4);
         ToPlayerList();
@@ -163,7 +163,7 @@ public class CarryTests : LevelTest
     }
 
     [Fact]
-    public void J22_crew_commands_ribbon_line_up_call_and_pick_up_the_walking()
+    public void Crew_commands_ribbon_line_up_call_and_pick_up_the_walking()
     {
         int id = Casualty("Gil Green", 2, 6, 60, 1);
         ToPlayerList();
@@ -189,7 +189,7 @@ public class CarryTests : LevelTest
     }
 
     [Fact]
-    public void J23_a_flag_thrown_from_the_command_panel_is_a_coloured_tarp_that_a_click_removes()
+    public void A_flag_thrown_from_the_command_panel_is_a_coloured_tarp_that_a_click_removes()
     {
         ToPlayerList();
         IntoLevel();
@@ -209,7 +209,7 @@ public class CarryTests : LevelTest
     }
 
     [Fact]
-    public void J24_the_menu_over_a_player_closes_for_the_command_panel_and_rescues_him()
+    public void The_menu_over_a_player_closes_for_the_command_panel_and_rescues_him()
     {
         ToPlayerList();
         IntoLevel();
@@ -243,7 +243,7 @@ public class CarryTests : LevelTest
     }
 
     [Fact]
-    public void J25_J_or_the_menu_s_Join_follows_the_player_in_the_crosshair_until_J_again()
+    public void J_or_the_menu_s_Join_follows_the_player_in_the_crosshair_until_J_again()
     {
         ToPlayerList();
         IntoLevel();
@@ -274,7 +274,7 @@ public class CarryTests : LevelTest
     }
 
     [Fact]
-    public void J25_the_boards_list_who_is_missing_from_the_line_and_who_is_in_the_witness_room()
+    public void The_boards_list_who_is_missing_from_the_line_and_who_is_in_the_witness_room()
     {
         Casualty("Gil Green", 2, 6, 60, 1, 0);
         Casualty("Lena Lined", 1, 12.65f, 60, 1, 1);

@@ -6,7 +6,7 @@ using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 
-// The fire-sim client's jobs J48-J54 (JOBS.md K). J49-J54 begin behind the subscription check.
+// The fire-sim client's jobs. All but the subscription check's own begin behind the check.
 public class FireSimTests : FireSimTest
 {
     static void Fill(string field, string text) => Active(field).GetComponent<TMP_InputField>().text = text;
@@ -14,7 +14,7 @@ public class FireSimTests : FireSimTest
     static TMP_Dropdown Dropdown(string name) => Active(name).GetComponent<TMP_Dropdown>();
 
     [Fact]
-    public void J48_SubscriptionStandInRefusesTheCode()
+    public void SubscriptionStandInRefusesTheCode()
     {
         Fill("Username", "Trainee");
         Fill("Password", "secret");
@@ -25,7 +25,7 @@ public class FireSimTests : FireSimTest
     }
 
     [Fact]
-    public void J48_MissingFieldsShowTheirErrors()
+    public void MissingFieldsShowTheirErrors()
     {
         Fill("Username", "Trainee");
         Press("LoginButton");
@@ -34,7 +34,7 @@ public class FireSimTests : FireSimTest
 
     // A successful login is not reset by the 10 s timeout check.
     [Fact]
-    public void J49_LoginListsTheSimulationsAndStays()
+    public void LoginListsTheSimulationsAndStays()
     {
         LogInBehindCheck(Unique("fs_j49"));
         Until(() => Find<SimulationRoomOptionHandler>()?.text.text == "Faust" && Active("LoginMenu") == null, "simulation list");
@@ -44,7 +44,7 @@ public class FireSimTests : FireSimTest
     }
 
     [Fact]
-    public void J49_LoginErrorBringsBackTheForm()
+    public void LoginErrorBringsBackTheForm()
     {
         string name = Unique("fs_j49_twin");
         OtherClient(name);
@@ -55,7 +55,7 @@ public class FireSimTests : FireSimTest
 
     // Nothing listening on the SFS port: the failed connection brings the form back with its error.
     [Fact]
-    public void J49_ServerDownBringsBackTheForm()
+    public void ServerDownBringsBackTheForm()
     {
         SFSManager.main.defaultTcpPort = FreePort();
         LogInBehindCheck(Unique("fs_j49_down"));
@@ -64,7 +64,7 @@ public class FireSimTests : FireSimTest
     }
 
     [Fact]
-    public void J50_SimulationAndUnitChoiceStartsTheSimulation()
+    public void SimulationAndUnitChoiceStartsTheSimulation()
     {
         StartAs(Unique("fs_j50"), 1);
         Assert.True(Active("UnitSelectionScreen") == null && Active("_MenuAdminPivot_") == null && Shows("Engine 1"));
@@ -72,7 +72,7 @@ public class FireSimTests : FireSimTest
     }
 
     [Fact]
-    public void J50_UnitTakenByAnotherUserIsRefused()
+    public void UnitTakenByAnotherUserIsRefused()
     {
         PickSimulation(Unique("fs_j50_late"));
         using var first = Crew(Unique("fs_j50_first"), 2, "L1");
@@ -87,7 +87,7 @@ public class FireSimTests : FireSimTest
         Active("MovingScreen") == null && File.Exists(Path.Combine(Root, "_scene.mp4")) && Video("_scene.mp4").StartsWith(video);
 
     [Fact]
-    public void J51_DirectionButtonsMoveAndFetchTheLocationVideos()
+    public void DirectionButtonsMoveAndFetchTheLocationVideos()
     {
         StartAs(Unique("fs_j51"), 1);
         MoveTo("Forward", 1);
@@ -98,7 +98,7 @@ public class FireSimTests : FireSimTest
     }
 
     [Fact]
-    public void J52_TrainerMenus()
+    public void TrainerMenus()
     {
         StartAs(Unique("fs_j52"), 3);
         var fire = FireMenuManager.main;
@@ -140,7 +140,7 @@ public class FireSimTests : FireSimTest
     }
 
     [Fact]
-    public void J53_EquipmentScbaAndFireHose()
+    public void EquipmentScbaAndFireHose()
     {
         StartAs(Unique("fs_j53"), 1);
         MoveTo("Forward", 1);
@@ -177,7 +177,7 @@ public class FireSimTests : FireSimTest
     // Worn at B (a location needing SCBA), the air runs down; taken off at A, 6 s later, it reads
     // below 75 %: one light goes out.
     [Fact]
-    public void J53_ScbaAirRunsDownWhileWorn()
+    public void ScbaAirRunsDownWhileWorn()
     {
         StartAs(Unique("fs_j53_air"), 1);
         MoveTo("Forward", 1);
@@ -191,7 +191,7 @@ public class FireSimTests : FireSimTest
     }
 
     [Fact]
-    public void J54_CrewListAndEndOfSimulation()
+    public void CrewListAndEndOfSimulation()
     {
         StartAs(Unique("fs_j54"), 3);
         MoveTo("Forward", 1);

@@ -4,12 +4,12 @@ using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
 
-// Jobs J1-J5: the triage client's start and menus (scene 0), with the server side up.
+// The triage client's start and menus (scene 0), with the server side up.
 public class MenuTests : LevelTest
 {
     static bool LevelLoaded => SceneManager.GetActiveScene().buildIndex == (int)Global.LEVEL.METRA;
 
-    // J1-J3 as a user clicks them: a new simulation, level Metra, player "Rescue 1", first avatar.
+    // As a user clicks them: a new simulation, level Metra, player "Rescue 1", first avatar.
     void PlayToLevel()
     {
         ToPlayerList();
@@ -19,7 +19,7 @@ public class MenuTests : LevelTest
     }
 
     [Fact]
-    public void J1_ConnectAndLogIn_ReachesTheLobby()
+    public void ConnectAndLogIn_ReachesTheLobby()
     {
         var user = Unique("j1");
         LogIn(user);
@@ -29,7 +29,7 @@ public class MenuTests : LevelTest
     }
 
     [Fact]
-    public void J2_NewSimulation_PicksALevelAndListsThePlayersCopiedFromTheTemplate()
+    public void NewSimulation_PicksALevelAndListsThePlayersCopiedFromTheTemplate()
     {
         ToPlayerList();
         Until(() => Drawn("Rescue 4"), "the template's players");
@@ -40,7 +40,7 @@ public class MenuTests : LevelTest
 
     // Joining lists the simulation's players; "Residential_3D" reads them as "Residential 3D".
     [Fact]
-    public void J2_JoinAnExistingSimulation_ListsItsPlayers()
+    public void JoinAnExistingSimulation_ListsItsPlayers()
     {
         OtherSim("Residential_3D");
         LogIn(Unique("j2join"));
@@ -51,7 +51,7 @@ public class MenuTests : LevelTest
     }
 
     [Fact]
-    public void J3_PlayerAndAvatar_SetTheUserVariablesAndLoadTheLevel()
+    public void PlayerAndAvatar_SetTheUserVariablesAndLoadTheLevel()
     {
         PlayToLevel();
         Until(() => Global.SFS.MySelf.GetVariable("player_type") != null, "the server's user variables");
@@ -61,7 +61,7 @@ public class MenuTests : LevelTest
     }
 
     [Fact]
-    public void J4_FastLogin_ListsTheRosterAndLogsInAsThePickedPerson()
+    public void FastLogin_ListsTheRosterAndLogsInAsThePickedPerson()
     {
         OtherSim("trainer sim");
         Scenes.FastLogin = true;
@@ -76,7 +76,7 @@ public class MenuTests : LevelTest
     }
 
     [Fact]
-    public void J5_PauseResume_ThenEndOfSessionExits()
+    public void PauseResume_ThenEndOfSessionExits()
     {
         ToPlayerList();
         IntoLevel();
@@ -87,7 +87,7 @@ public class MenuTests : LevelTest
         Until(() => !Drawn("resume"), "the exit screen closed");
         Assert.False(Global.MyPlayer.IsPaused);
 
-        Global.shotTooMuch = true; // as this player's convert_player sets it (J35); MyPlayer logs out
+        Global.shotTooMuch = true; // as this player's convert_player sets it; MyPlayer logs out
         Until(() => Says("you are now a victim") && Drawn("exit"), "the end screen");
         Host.ClickGUI("exit");
         Until(() => Host.QuitRequested, "quit");
@@ -96,7 +96,7 @@ public class MenuTests : LevelTest
     // A login refused (name in use) shows the reason and replaces the client (NIMSPro3.OnConnectionLost);
     // the new client, logged in, still notices a lost connection in the level.
     [Fact]
-    public void J5_ConnectionLostInTheLevel_AfterARefusedLogin_BackToSceneZeroWithTheError_ThenLogInAgain()
+    public void ConnectionLostInTheLevel_AfterARefusedLogin_BackToSceneZeroWithTheError_ThenLogInAgain()
     {
         var user = Unique("dup");
         OtherClient(user);

@@ -42,7 +42,7 @@ namespace Tests.Glove
     }
 
     /// <summary>
-    /// Jobs J55-J58 through the glove library's public calls, over the native SolvoMexCore
+    /// The jobs through the glove library's public calls, over the native SolvoMexCore
     /// stand-in.
     /// </summary>
     [Collection("SolvoMexCore")]
@@ -83,7 +83,7 @@ namespace Tests.Glove
         }
 
         [Fact]
-        public void J55_DiscoverStartReceiveStreamsAndStop()
+        public void DiscoverStartReceiveStreamsAndStop()
         {
             var peripherals = Discover("2", "0.25,0.5,0.75");
             Assert.Equal(2, peripherals.Length);
@@ -115,7 +115,7 @@ namespace Tests.Glove
         }
 
         [Fact]
-        public void J56_ReadAndWriteSettingsRaisePropertyChanged()
+        public void ReadAndWriteSettingsRaisePropertyChanged()
         {
             var board = Discover()[0];
             var changed = new List<string>();
@@ -151,7 +151,7 @@ namespace Tests.Glove
         }
 
         [Fact]
-        public void J58_LoggerEntriesGetTheLinesTheirLevelAdmits()
+        public void LoggerEntriesGetTheLinesTheirLevelAdmits()
         {
             var board = Discover()[0];
             var info = new CallbackLogEntry(LogLevel.Info);

@@ -6,11 +6,11 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-// Jobs J6-J9 from the program's start, and the rules they rest on.
+// The jobs from the program's start, and the rules they rest on.
 public class LevelTests : LevelTest
 {
     [Fact]
-    public void J6_the_level_loads_the_player_patients_tarp_and_placed_ied()
+    public void The_level_loads_the_player_patients_tarp_and_placed_ied()
     {
         ToPlayerList();
         using (var admin = Other("a"))
@@ -34,7 +34,7 @@ public class LevelTests : LevelTest
     }
 
     [Fact]
-    public void J7_own_state_is_published_and_other_players_appear_move_and_leave()
+    public void Own_state_is_published_and_other_players_appear_move_and_leave()
     {
         ToPlayerList();
         IntoLevel("Start B");
@@ -58,7 +58,7 @@ public class LevelTests : LevelTest
     }
 
     [Fact]
-    public void J8_move_aim_select_and_click()
+    public void Move_aim_select_and_click()
     {
         ToPlayerList();
         IntoLevel();
@@ -88,7 +88,7 @@ public class LevelTests : LevelTest
     }
 
     [Fact]
-    public void J9_clock_sync_and_networked_object_motion()
+    public void Clock_sync_and_networked_object_motion()
     {
         TimeSynch.ServerTime = 0;
         ToPlayerList();

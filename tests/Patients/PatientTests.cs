@@ -6,11 +6,11 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-// Jobs J10-J20 from the program's start, and the rules they rest on.
+// The jobs from the program's start, and the rules they rest on.
 public class PatientTests : PatientTest
 {
     [Fact]
-    public void J10_an_injured_patient_bleeds_and_shows_it()
+    public void An_injured_patient_bleeds_and_shows_it()
     {
         ToPlayerList();
         Injure("Ruth Elder", 5, 20);
@@ -25,7 +25,7 @@ public class PatientTests : PatientTest
     }
 
     [Fact]
-    public void J11_a_glance_card_shows_a_nearby_patient_and_goes_when_the_player_leaves()
+    public void A_glance_card_shows_a_nearby_patient_and_goes_when_the_player_leaves()
     {
         ToPlayerList();
         Sql("UPDATE patient SET presentation = 'Saw it all. STATEMENT: A van hit the bus stop.' WHERE simulation = @p0 AND name = 'John Walker'", Sim);
@@ -44,7 +44,7 @@ public class PatientTests : PatientTest
     }
 
     [Fact]
-    public void J12_clicking_a_free_patient_opens_its_panel_and_its_close_button_closes_it()
+    public void Clicking_a_free_patient_opens_its_panel_and_its_close_button_closes_it()
     {
         ToPlayerList();
         IntoLevel();
@@ -59,7 +59,7 @@ public class PatientTests : PatientTest
     }
 
     [Fact]
-    public void J13_a_tag_button_tags_the_patient()
+    public void A_tag_button_tags_the_patient()
     {
         ToPlayerList();
         IntoLevel();
@@ -75,7 +75,7 @@ public class PatientTests : PatientTest
     }
 
     [Fact]
-    public void J14_the_assessment_reveals_the_injuries_region_by_region()
+    public void The_assessment_reveals_the_injuries_region_by_region()
     {
         ToPlayerList();
         Injure("John Walker", 6, 1);
@@ -90,7 +90,7 @@ public class PatientTests : PatientTest
     }
 
     [Fact]
-    public void J15_a_treatment_plays_its_video_and_when_done_stops_the_bleeding()
+    public void A_treatment_plays_its_video_and_when_done_stops_the_bleeding()
     {
         ToPlayerList();
         Injure("John Walker", 6, 1);
@@ -114,7 +114,7 @@ public class PatientTests : PatientTest
     }
 
     [Fact]
-    public void J16_an_injury_from_another_client_reaches_the_patient()
+    public void An_injury_from_another_client_reaches_the_patient()
     {
         ToPlayerList();
         IntoLevel();
@@ -129,7 +129,7 @@ public class PatientTests : PatientTest
     }
 
     [Fact]
-    public void J17_leaving_the_patient_warns_then_aborts_the_treatment_and_closes_the_panel()
+    public void Leaving_the_patient_warns_then_aborts_the_treatment_and_closes_the_panel()
     {
         ToPlayerList();
         IntoLevel();
@@ -165,7 +165,7 @@ public class PatientTests : PatientTest
     }
 
     [Fact]
-    public void J18_the_2D_medical_module_treats_one_at_a_time_and_is_free_again_after()
+    public void The_2D_medical_module_treats_one_at_a_time_and_is_free_again_after()
     {
         ToPlayerList();
         Injure("John Walker", 6, 1);
@@ -187,7 +187,7 @@ public class PatientTests : PatientTest
     }
 
     [Fact]
-    public void J19_the_paper_tag_opens_from_the_glance_card_and_keeps_what_is_written_on_it()
+    public void The_paper_tag_opens_from_the_glance_card_and_keeps_what_is_written_on_it()
     {
         ToPlayerList();
         int tag = Sql("INSERT INTO florida_tag (patient_name) VALUES ('J. Walker')");
@@ -210,7 +210,7 @@ public class PatientTests : PatientTest
     }
 
     [Fact]
-    public void J20_a_patient_following_another_player_is_refused_then_taken_over()
+    public void A_patient_following_another_player_is_refused_then_taken_over()
     {
         ToPlayerList();
         int other = Int("SELECT id FROM player WHERE simulation = @p0 AND name = 'Rescue 2'", Sim);

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-// Jobs J32-J41 from the program's start (start point C, in front of the doors), and the rules they
+// The jobs from the program's start (start point C, in front of the doors), and the rules they
 // rest on. The server's admin list is a setting (SFS_ADMINS); tests that need the instructor set
 // Global.Admin as an admin login would.
 public class PropsTests : LevelTest
@@ -42,7 +42,7 @@ public class PropsTests : LevelTest
     }
 
     [Fact]
-    public void J32_a_clicked_door_and_a_touched_handle_open_through_the_doors_variable()
+    public void A_clicked_door_and_a_touched_handle_open_through_the_doors_variable()
     {
         Into();
         var office = Find("Door_Office").GetComponent<SimplifiedDoors>();
@@ -69,7 +69,7 @@ public class PropsTests : LevelTest
     }
 
     [Fact]
-    public void J33_door_sets_room_moves_and_slot_styles_by_touch_and_from_the_slots_variable()
+    public void Door_sets_room_moves_and_slot_styles_by_touch_and_from_the_slots_variable()
     {
         Into();
         Touch(Find("Mode4").transform.position);
@@ -97,7 +97,7 @@ public class PropsTests : LevelTest
     }
 
     [Fact]
-    public void J34_a_shot_hits_a_player_and_is_recorded_with_its_sound_direction()
+    public void A_shot_hits_a_player_and_is_recorded_with_its_sound_direction()
     {
         Into(3);
         using var peer = Other("p");
@@ -125,7 +125,7 @@ public class PropsTests : LevelTest
     }
 
     [Fact]
-    public void J35_an_injured_player_is_rescued_as_a_patient_and_a_player_shot_down_and_converted_sees_the_end()
+    public void An_injured_player_is_rescued_as_a_patient_and_a_player_shot_down_and_converted_sees_the_end()
     {
         Into();
         using var peer = Other("p");
@@ -152,7 +152,7 @@ public class PropsTests : LevelTest
     }
 
     [Fact]
-    public void J36_the_paint_gun_colour_cycles_in_the_paint_room_and_reaches_the_other_players()
+    public void The_paint_gun_colour_cycles_in_the_paint_room_and_reaches_the_other_players()
     {
         Into(3);
         var selector = Global.MyPlayer.Avatar.GetComponentInChildren<PaintSelector>();
@@ -171,7 +171,7 @@ public class PropsTests : LevelTest
     }
 
     [Fact]
-    public void J37_the_admin_menu_sets_firearms_speed_invulnerability_god_view_and_recovers_a_lost_patient()
+    public void The_admin_menu_sets_firearms_speed_invulnerability_god_view_and_recovers_a_lost_patient()
     {
         Into(0, true);
         Host.PressButton("Admin Menu Toggle");
@@ -197,7 +197,7 @@ public class PropsTests : LevelTest
     }
 
     [Fact]
-    public void J38_an_admin_places_a_box_and_detonates_it_injuring_the_patients_in_sight()
+    public void An_admin_places_a_box_and_detonates_it_injuring_the_patients_in_sight()
     {
         Into(0, true, "Start A");
         Host.SetAxis("Mouse Y", -1);
@@ -255,7 +255,7 @@ public class PropsTests : LevelTest
     }
 
     [Fact]
-    public void J39_the_hud_shows_the_unit_turns_the_compass_and_blinks_the_carried_counts_on_a_change()
+    public void The_hud_shows_the_unit_turns_the_compass_and_blinks_the_carried_counts_on_a_change()
     {
         Into(0, false, "Start A");
         var hud = Global.MyPlayer.hudScreen;
@@ -265,7 +265,7 @@ public class PropsTests : LevelTest
         Until(() => heading.rotation != Quaternion.identity, "the compass turned with the player");
         Host.SetAxis("Mouse X", 0);
 
-        Global.MyPlayer.PlayerPatientInventory.Add(Patient("John Walker")); // as a pickup (J21) adds it
+        Global.MyPlayer.PlayerPatientInventory.Add(Patient("John Walker")); // as a pickup adds it
         Until(() => Field<Color>(hud, "blinkColor") == Color.clear, "the counts blink");
         Until(() => Field<Color>(hud, "blinkColor") == Color.white && !Field<bool>(hud, "blink"), "the blink over");
         var arrow = Field<Rect>(hud, "dropArrowRect");
@@ -274,7 +274,7 @@ public class PropsTests : LevelTest
     }
 
     [Fact]
-    public void J40_a_spectator_views_through_another_players_camera()
+    public void A_spectator_views_through_another_players_camera()
     {
         Into(4);
         Until(() => Global.MyPlayer.CameraSlave, "the spectator camera");
@@ -288,7 +288,7 @@ public class PropsTests : LevelTest
     }
 
     [Fact]
-    public void J41_a_low_frame_rate_lowers_the_quality_and_waits_its_lowered_cool_down()
+    public void A_low_frame_rate_lowers_the_quality_and_waits_its_lowered_cool_down()
     {
         Into();
         Assert.Equal(5, QualitySettings.GetQualityLevel());

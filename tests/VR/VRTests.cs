@@ -8,7 +8,7 @@ using Valve.VR;
 using Xunit;
 using Device = Valve.VR.SteamVR_TrackedObject.EIndex;
 
-// Jobs J42-J47 as a VR player in the level, and the rules they rest on.
+// The jobs as a VR player in the level, and the rules they rest on.
 public class VRTests : VRTest
 {
     static string[] Posed(Transform hand) => hand.GetComponentsInChildren<FingerPoser>().Select(p => p.Target).ToArray();
@@ -18,7 +18,7 @@ public class VRTests : VRTest
     static readonly string[] Mixed = { "Closed", "Open", "Closed", "Open", "Closed" };
 
     [Fact]
-    public void J42_the_glove_bends_pose_the_fingers_and_a_glove_with_no_board_stays_open()
+    public void The_glove_bends_pose_the_fingers_and_a_glove_with_no_board_stays_open()
     {
         Gloves("100,700,100,700,100");
         IntoVR();
@@ -69,7 +69,7 @@ public class VRTests : VRTest
     }
 
     [Fact]
-    public void J43_finger_poses_and_ik_targets_go_to_and_come_from_another_player()
+    public void Finger_poses_and_ik_targets_go_to_and_come_from_another_player()
     {
         Gloves("100,700,100,700,100");
         ToPlayerList();
@@ -109,7 +109,7 @@ public class VRTests : VRTest
     }
 
     [Fact]
-    public void J44_the_vr_rig_takes_over_and_the_keys_switch_the_control_setup()
+    public void The_vr_rig_takes_over_and_the_keys_switch_the_control_setup()
     {
         IntoVR();
         VRIK ik = Global.MyPlayer.PlayerIK;
@@ -136,7 +136,7 @@ public class VRTests : VRTest
     }
 
     [Fact]
-    public void J45_the_tracked_gun_snaps_into_the_hand_and_drops_when_its_tracker_leaves_the_arms()
+    public void The_tracked_gun_snaps_into_the_hand_and_drops_when_its_tracker_leaves_the_arms()
     {
         IntoVR(3);
         var tracker = Global.MyPlayer.Avatar.GetComponent<GunTrackerBehavior>();
@@ -162,7 +162,7 @@ public class VRTests : VRTest
     }
 
     [Fact]
-    public void J46_hand_touches_lower_the_floor_grow_the_arms_scale_the_avatar_and_calibrate()
+    public void Hand_touches_lower_the_floor_grow_the_arms_scale_the_avatar_and_calibrate()
     {
         OpenVR.ChaperoneSetup.liveStandingZeroPose = new HmdMatrix34_t();
         IntoVR();
@@ -191,7 +191,7 @@ public class VRTests : VRTest
     }
 
     [Fact]
-    public void J47_the_headset_in_a_zone_or_a_hand_on_the_button_moves_the_rig_behind_a_grid_fade()
+    public void The_headset_in_a_zone_or_a_hand_on_the_button_moves_the_rig_behind_a_grid_fade()
     {
         IntoVR();
         var rig = GameObject.Find("[CameraRig]").transform;
@@ -212,7 +212,7 @@ public class VRTests : VRTest
     }
 
     [Fact]
-    public void J47_the_fading_pad_fades_the_headset_camera()
+    public void The_fading_pad_fades_the_headset_camera()
     {
         IntoVR();
         Pose(Device.Hmd, 30, 0.5f, -12);
@@ -220,7 +220,7 @@ public class VRTests : VRTest
     }
 
     [Fact]
-    public void J33_the_tracked_hand_touches_the_door_set_and_style_icons()
+    public void The_tracked_hand_touches_the_door_set_and_style_icons()
     {
         IntoVR();
         Touch("Mode4");
@@ -232,12 +232,12 @@ public class VRTests : VRTest
     }
 }
 
-// J47 without VR: the desktop player walks through a teleport door and onto a fading pad, pushing
+// Teleports without VR: the desktop player walks through a teleport door and onto a fading pad, pushing
 // a crate on the way.
 public class DesktopTeleportTests : LevelTest
 {
     [Fact]
-    public void J47_the_player_walks_through_a_teleport_door_and_a_fading_pad()
+    public void The_player_walks_through_a_teleport_door_and_a_fading_pad()
     {
         ToPlayerList();
         IntoLevel("Start B");

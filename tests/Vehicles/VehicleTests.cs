@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-// Jobs J26-J31 from the program's start, and the rules they rest on.
+// The jobs from the program's start, and the rules they rest on.
 public class VehicleTests : LevelTest
 {
     static ISFSVehicle Kept(string vehicle) => Global.vehicles.getSFSVehicle(vehicle);
@@ -25,7 +25,7 @@ public class VehicleTests : LevelTest
         peer.Send("vehicle", new object[] { "c", c, "n", vehicle }.Concat(pairs).ToArray());
 
     [Fact]
-    public void J26_scene_vehicles_register_against_their_room_variables()
+    public void Scene_vehicles_register_against_their_room_variables()
     {
         ToPlayerList();
         IntoLevel();
@@ -53,7 +53,7 @@ public class VehicleTests : LevelTest
     }
 
     [Fact]
-    public void J27_get_in_and_out_of_a_car_as_driver()
+    public void Get_in_and_out_of_a_car_as_driver()
     {
         ToPlayerList();
         IntoLevel();
@@ -95,7 +95,7 @@ public class VehicleTests : LevelTest
     }
 
     [Fact]
-    public void J28_drive_and_stream_the_pose_and_see_another_players_vehicle_move()
+    public void Drive_and_stream_the_pose_and_see_another_players_vehicle_move()
     {
         ToPlayerList();
         IntoLevel();
@@ -147,7 +147,7 @@ public class VehicleTests : LevelTest
     }
 
     [Fact]
-    public void J29_load_patients_into_the_ambulance_and_deliver_them_to_a_hospital()
+    public void Load_patients_into_the_ambulance_and_deliver_them_to_a_hospital()
     {
         ToPlayerList();
         IntoLevel();
@@ -216,7 +216,7 @@ public class VehicleTests : LevelTest
     }
 
     [Fact]
-    public void J30_the_aircraft_driver_evacuates_the_patients_aboard_down_the_slides()
+    public void The_aircraft_driver_evacuates_the_patients_aboard_down_the_slides()
     {
         Host.SetJoysticks("Pro-Flight Stick");
         ToPlayerList();
@@ -239,7 +239,7 @@ public class VehicleTests : LevelTest
     }
 
     [Fact]
-    public void J31_flight_stick_calibration_and_the_flight_instrument_panel()
+    public void Flight_stick_calibration_and_the_flight_instrument_panel()
     {
         Host.SetJoysticks("Pro-Flight Stick");
         ToPlayerList();
