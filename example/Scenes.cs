@@ -24,9 +24,9 @@ public static partial class Scenes
 
     public static void Register()
     {
-        Host.StreamingAssetsPath = Path.Combine(Root, "001_DWP2MiConvexHull", "StreamingAssets");
+        Host.StreamingAssetsPath = Path.Combine(Root, "Assembly-CSharp", "StreamingAssets");
         // The player runs in its folder, where the flight-stick calibration FlightControls/ is.
-        Directory.SetCurrentDirectory(Path.Combine(Root, "001_DWP2MiConvexHull"));
+        Directory.SetCurrentDirectory(Path.Combine(Root, "Assembly-CSharp"));
         RegisterMenuResources();
         Host.RegisterScene(Menu, "Menu", BuildMenu);
         foreach (Global.LEVEL level in Enum.GetValues(typeof(Global.LEVEL)))
@@ -47,7 +47,7 @@ public static partial class Scenes
         nims.Port = int.Parse(Environment.GetEnvironmentVariable("SFS_PORT") ?? "9933");
         nims.Zone = "NIMSPro3.2";
         nims.Production = false;
-        nims.ConfigTesting = Path.Combine(Root, "001_DWP2MiConvexHull", "config") + Path.DirectorySeparatorChar;
+        nims.ConfigTesting = Path.Combine(Root, "Assembly-CSharp", "config") + Path.DirectorySeparatorChar;
         nims.ConfigXML = "nimspro3.xml";
         nims.Skin = new GUISkin { name = "NIMSSkin" };
         nims.avatars = menuAvatars;

@@ -1,5 +1,5 @@
 /* Stand-in for SolvoMexCore (the native SolvoMex glove board driver and its boards): the entry
- * points 002_SolvoMexCortex P/Invokes as "SolvoMexCore.dll"; no hardware, it makes the boards.
+ * points SolvoMexCortex P/Invokes as "SolvoMexCore.dll"; no hardware, it makes the boards.
  *
  * Settings, read at each discovery:
  *   SOLVOMEX_BOARDS   number of boards found (default 1).
