@@ -106,7 +106,7 @@ public class InOutAircraftSilantro : MonoBehaviour,VehicleInOutInterface
         try
         {
             // A failed lookup retries on the next frame until it succeeds.
-            compass = (Compass)Global.MyPlayer.GetComponentInChildren<Compass>();
+            compass = Global.MyPlayer.GetComponentInChildren<Compass>();
         }
         catch (System.Exception e)
         {

@@ -83,7 +83,7 @@ public class InOutBoat : MonoBehaviour,VehicleInOutInterface
         try
         {
             // Retries on the next frame, without a limit, until the compass is found.
-            compass = (Compass)Global.MyPlayer.GetComponentInChildren<Compass>();
+            compass = Global.MyPlayer.GetComponentInChildren<Compass>();
         }
         catch (System.Exception e)
         {

@@ -1651,10 +1651,10 @@ public class Simulation : MonoBehaviour {
 							GameObject tmp = GameObject.Find(keys[i]);
 							
 							// Gets the GetInCar script to modify the Unity representation information
-							GetInCar tmpGetCarScript = (GetInCar)tmp.GetComponent<GetInCar>();
+							GetInCar tmpGetCarScript = tmp.GetComponent<GetInCar>();
 							if(tmp.transform.name != "33_SPCLE_3DS")
 							{
-								IVehicleOperate tmpCarScript = (IVehicleOperate)tmp.GetComponent<IVehicleOperate>();
+								IVehicleOperate tmpCarScript = tmp.GetComponent<IVehicleOperate>();
 								
 								tmpCarScript.currentSteering = curVeh.GetFloat("wheels");
 								
