@@ -500,12 +500,8 @@ public class SimplePatient : PatientBase
     {
         Vector3 newSafePos = Vector3.zero;
         UnityEngine.AI.NavMeshHit hit;
-        if (UnityEngine.AI.NavMesh.SamplePosition(_safeZone.position + UnityEngine.Random.insideUnitSphere * _radius, out hit, _radius, 1))
-        {
-            newSafePos = hit.position;
-            Debug.Log("Patient SUCCEEDED in finding a safe spot");
-        }
-        else if (UnityEngine.AI.NavMesh.SamplePosition(_safeZone.position, out hit, _radius * 2f, 1))
+        if (UnityEngine.AI.NavMesh.SamplePosition(_safeZone.position + UnityEngine.Random.insideUnitSphere * _radius, out hit, _radius, 1)
+            || UnityEngine.AI.NavMesh.SamplePosition(_safeZone.position, out hit, _radius * 2f, 1))
         {
             newSafePos = hit.position;
             Debug.Log("Patient SUCCEEDED in finding a safe spot");
