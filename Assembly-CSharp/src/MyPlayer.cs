@@ -2608,7 +2608,12 @@ public class MyPlayer : PlayerBase {
             isJumping = true;
         }
 
-        // Gravity builds on jump.y every frame, including when grounded, so it keeps the
+        // A landing ends the fall, so a long stand does not build speed for the next drop.
+        if (controller.isGrounded && jump.y < 0) {
+            jump.y = 0;
+        }
+
+        // Gravity adds one frame's fall every frame, including when grounded, so it keeps the
         // controller pressed to the ground; it is zero on ladders and in god mode.
         jump.y -= fallSpeed * Time.deltaTime;
 

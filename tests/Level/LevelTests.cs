@@ -151,6 +151,19 @@ public class LevelTests : LevelTest
     }
 
     [Fact]
+    public void A_player_who_stood_a_while_walks_off_a_ledge_and_falls_from_rest()
+    {
+        ToPlayerList();
+        IntoLevel();
+        Frames(180); // three seconds on the floor
+        Me.transform.position = new Vector3(0, 0, -99.6f); // the floor ends at z = -100
+        Host.SetAxis("Vertical", -1);
+        Until(() => Me.transform.position.y < -0.001f, "over the edge");
+        Host.SetAxis("Vertical", 0);
+        Assert.True(Me.transform.position.y > -0.5f);
+    }
+
+    [Fact]
     public void Users_listed_after_one_not_in_the_simulation_still_appear()
     {
         ToPlayerList();
