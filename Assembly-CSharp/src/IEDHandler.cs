@@ -41,6 +41,7 @@ public class IEDHandler : MonoBehaviour
     private bool isPatientDetected;
     [SerializeField]
     private int attemptIndex;
+    private bool isDetonated;
 
     private void Start()
     {
@@ -144,6 +145,10 @@ public class IEDHandler : MonoBehaviour
     /// </summary>
     private void DetonateIED()
     {
+        // A device goes off once; a later trigger contact, timer or command finds it spent.
+        if (isDetonated)
+            return;
+        isDetonated = true;
         // Globals are set during scene load, so detonating earlier waits for the loader.
         if (Global.SceneLoaderComplete)
         {

@@ -243,8 +243,16 @@ public class PropsTests : LevelTest
 
         Host.SetAxis("Vertical", -1);
         Until(() => !mesh.activeSelf, "the IED set off by the player walking into it");
-        Host.SetAxis("Vertical", 0);
         Assert.Empty(Global.MyPlayer.iedController.IEDsInScene);
+
+        // Out of its bounds and back in: it went off once.
+        Host.SetAxis("Vertical", 1);
+        Until(() => Me.transform.position.z > -1, "out of its bounds");
+        Host.SetAxis("Vertical", -1);
+        Until(() => Me.transform.position.z < -2.5f, "back in its bounds");
+        Host.SetAxis("Vertical", 0);
+        Frames(5);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<IEDExplosionHandler>(), h => h.name == "Blast_Frag(Clone)");
     }
 
     static SFSArray Vector(float x, float y, float z)
