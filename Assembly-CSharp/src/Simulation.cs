@@ -2068,7 +2068,7 @@ public class Simulation : MonoBehaviour {
 
 					string _triage_tag_url = null;
 					
-					PatientBase p = GetPatientById(QuickFix);
+					PatientBase p = GetPatientById(result.GetInt("id"));
 					
 					p.SetInfo(_age, _sex, _triage_tag_url);
 

@@ -138,15 +138,19 @@ public class LevelTests : LevelTest
     }
 
     [Fact]
-    public void A_patient_added_later_aged_60_or_more_gets_the_elderly_model()
+    public void Patients_added_later_get_their_own_details_and_from_60_the_elderly_model()
     {
         ToPlayerList();
         IntoLevel();
         using var peer = Other("p");
         peer.InSim("Rescue 2", 2, 8, 0);
         int id = Sql("INSERT INTO patient (simulation, name, sex, age, pos_x, pos_z) VALUES (@p0, 'Walter Old', 'M', 70, 6, 6)", Sim);
+        int next = Sql("INSERT INTO patient (simulation, name, sex, age, pos_x, pos_z) VALUES (@p0, 'Nina New', 'F', 30, 7, 6)", Sim);
+        // Both announced before either is loaded.
         peer.Send("message", "msg", "new_patient", "id", id);
-        Until(() => Global.Patient.GetPatientById(id) != null, "the new patient spawned");
+        peer.Send("message", "msg", "new_patient", "id", next);
+        Until(() => (Global.Patient.GetPatientById(next) as SimplePatient)?.infoAge == 30, "the second patient's details");
+        Until(() => ((SimplePatient)Global.Patient.GetPatientById(id)).infoAge == 70, "the first patient's details");
         Assert.StartsWith("dep_oldMan", Global.Patient.GetPatientById(id).name);
     }
 
