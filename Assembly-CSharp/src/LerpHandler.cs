@@ -219,9 +219,8 @@ public class LerpHandler : MonoBehaviour
 
     private bool CheckIsNeeded()
     {
-        // Checks rotation against lerpQuaternions[1], which must exist; with one sample this
-        // throws, and the caller's catch handles it.
-        if (Vector3.Distance(lerpObj.transform.position, endPos) > .01f || Quaternion.Angle(lerpObj.transform.rotation, lerpQuaternions[1]) > 1.5f)
+        // Checks against the end pose Lerp has just set, so a single sample is checked too.
+        if (Vector3.Distance(lerpObj.transform.position, endPos) > .01f || Quaternion.Angle(lerpObj.transform.rotation, endRot) > 1.5f)
         {
             return true;
         }

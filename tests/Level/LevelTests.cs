@@ -107,6 +107,12 @@ public class LevelTests : LevelTest
         Assert.Equal(1f, move.GetSFSArray("position").GetFloat(0));
         Until(() => !sync.isUpdating, "the crate's sync stopped once it rests");
 
+        // A first move from the other client that only turns it.
+        var at = crate.transform.position;
+        var turn = Peer.Obj("id", 1, "type", "obj", "position", Peer.Floats(at.x, at.y, at.z), "rotation", Peer.Floats(0, 90, 0));
+        peer.Send("transform", "command", "move", "transform", turn);
+        Until(() => Mathf.Abs(crate.transform.eulerAngles.y - 90) < 1, "the other client's turn applied");
+
         var t = Peer.Obj("id", 1, "type", "obj", "position", Peer.Floats(3, 0.5f, 6), "rotation", Peer.Floats(0, 90, 0));
         peer.Send("transform", "command", "move", "transform", t);
         Until(() => Near(crate.transform.position, new Vector3(3, 0.5f, 6)), "the other client's move applied");
