@@ -149,8 +149,9 @@ namespace SolvoMex.Cortex
         {
             this.handle = pointer;
             // The GCHandle is allocated before either callback is connected, because the callbacks
-            // need it as userInfo.
-            this.thisHandle = GCHandle.ToIntPtr(GCHandle.Alloc(this));
+            // need it as userInfo. It is weak, so a dropped wrapper is still finalized; it tracks
+            // the wrapper until the finalizer has disconnected both callbacks.
+            this.thisHandle = GCHandle.ToIntPtr(GCHandle.Alloc(this, GCHandleType.WeakTrackResurrection));
             this.callback = new BoardStreamSignal(AnyRawStreamReceived);
             // The returned identifier is kept so the finalizer can disconnect this exact callback.
             this.streamId = SolvoMexBoardPeripheralConnectStreamCallback(pointer, callback, this.thisHandle);
@@ -171,6 +172,7 @@ namespace SolvoMex.Cortex
             SolvoMexBoardPeripheralDisconnectStreamCallback(this.handle, this.streamId);
             SolvoMexBoardPeripheralDisconnectPropertyCallback(this.handle, this.propertyId);
             Library.Release(this.handle);
+            GCHandle.FromIntPtr(this.thisHandle).Free();
         }
 
         #endregion

@@ -141,8 +141,9 @@ namespace SolvoMex.Cortex
         public CallbackLogEntry(LogLevel level)
         {
             this.Level = level;
-            // The GCHandle is allocated before Make so the callback can resolve this instance.
-            this.ThisHandle = GCHandle.ToIntPtr(GCHandle.Alloc(this));
+            // The GCHandle is allocated before Make so the callback can resolve this instance. It is
+            // weak, so a dropped entry is still finalized; the logger keeps the entries it holds.
+            this.ThisHandle = GCHandle.ToIntPtr(GCHandle.Alloc(this, GCHandleType.WeakTrackResurrection));
             // The level crosses to native as its int value, from 1 to 5.
             this.Handle = Make((int)this.Level, signal, this.ThisHandle);
         }
@@ -151,6 +152,7 @@ namespace SolvoMex.Cortex
         {
             // Releases the native entry created by Make.
             Library.Release(this.Handle);
+            GCHandle.FromIntPtr(this.ThisHandle).Free();
         }
 
         /// <summary>

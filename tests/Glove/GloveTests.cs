@@ -185,6 +185,24 @@ namespace Tests.Glove
         }
 
         [Fact]
+        public void ABoardTheApplicationDropsIsFinalized()
+        {
+            var dropped = StartedAndDropped();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            Assert.False(dropped.IsAlive);
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static WeakReference StartedAndDropped()
+        {
+            var board = Discover()[0];
+            board.StreamReceived += (sender, e) => { };
+            board.Start();
+            return new WeakReference(board);
+        }
+
+        [Fact]
         public void FailingResultsRaiseExceptions()
         {
             var board = Discover(sensors: "0.1,0.2")[0];
