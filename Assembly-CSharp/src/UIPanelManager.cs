@@ -859,7 +859,7 @@ public class UIPanelManager : MonoBehaviour
     public void OnAbortConfirm()
     {
         //Send event for abort
-        MyPlayer.main.sfsMyPlayer.SFSRequest_AbortTreatmentEvent(MyPlayer.main.treatingPID, MyPlayer.main.Id, MyPlayer.main.ongoingTID, activePatient.CalculateHealth());
+        MyPlayer.main.sfsMyPlayer.SFSRequest_AbortTreatmentEvent(MyPlayer.main.treatingPID, MyPlayer.main.Id, MyPlayer.main.ongoingTID, Global.Patient.GetPatientById(MyPlayer.main.treatingPID).CalculateHealth());
         //Send event for new treatment
         MyPlayer.main.sfsMyPlayer.SFSRequest_AddTreatmentEvent(activePatient.Id, MyPlayer.main.Id, tempTID, activePatient.CalculateHealth());
 
