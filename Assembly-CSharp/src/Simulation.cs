@@ -1140,6 +1140,7 @@ public class Simulation : MonoBehaviour {
                 else
                 {
                     Debug.Log("*!*!*Failed to send message: " + msg + ". Ignoring*!*!*");
+                    trymessageagain = 0;
                 }
          }
     }
