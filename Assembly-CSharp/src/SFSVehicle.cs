@@ -32,7 +32,7 @@ public class SFSVehicle : SFSObject, ISFSVehicle
                         ISFSArray vPosition, ISFSArray vRotation,
                         ISFSArray vTire, float vWheel, float vRpm,
                         bool vVisible, bool vHome,
-                        ISFSArray vDriver, ISFSArray vPassengers, ISFSArray vPatients, bool vTrans)
+                        ISFSObject vDriver, ISFSObject vPassengers, ISFSObject vPatients, bool vTrans)
     {
         PutUtfString(KEY_NAME, vName);
         PutInt(KEY_INDEX, vIndex);
@@ -43,9 +43,9 @@ public class SFSVehicle : SFSObject, ISFSVehicle
         PutFloat(KEY_RPM, vRpm);
         PutBool(KEY_VISIBLE, vVisible);
         PutBool(KEY_HOME, vHome);
-        PutSFSArray(KEY_DRIVER, vDriver);
-        PutSFSArray(KEY_PASSENGERS, vPassengers);
-        PutSFSArray(KEY_PATIENTS, vPatients);
+        PutOccupants(KEY_DRIVER, vDriver);
+        PutOccupants(KEY_PASSENGERS, vPassengers);
+        PutOccupants(KEY_PATIENTS, vPatients);
         PutBool(KEY_TRANSPORTFLAG, vTrans);
     }
 
@@ -98,9 +98,9 @@ public class SFSVehicle : SFSObject, ISFSVehicle
                         vehicleRoomVar.GetFloat(KEY_RPM),
                         vehicleRoomVar.GetBool(KEY_VISIBLE),
                         vehicleRoomVar.GetBool(KEY_HOME),
-                        vehicleRoomVar.GetSFSArray(KEY_DRIVER),
-                        vehicleRoomVar.GetSFSArray(KEY_PASSENGERS),
-                        vehicleRoomVar.GetSFSArray(KEY_PATIENTS),
+                        vehicleRoomVar.GetSFSObject(KEY_DRIVER),
+                        vehicleRoomVar.GetSFSObject(KEY_PASSENGERS),
+                        vehicleRoomVar.GetSFSObject(KEY_PATIENTS),
                         vehicleRoomVar.GetBool(KEY_TRANSPORTFLAG));
     }
 
